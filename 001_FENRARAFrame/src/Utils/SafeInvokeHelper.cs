@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+namespace FENRARA.Frame.Utils
+{
+    public class SafeInvokeHelper
+    {
+
+    }
+}

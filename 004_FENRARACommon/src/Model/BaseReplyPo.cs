@@ -1,0 +1,22 @@
+using Ats.Foundation.Message.Reply;
+using System;
+
+
+namespace FENRARA.Common.Model
+{
+    public class BaseReplyPo
+    {
+        public string Code;
+        public string Msg;
+        public int? IsAll;
+
+        /// <summary>
+        /// Success only when Code is exactly "0000".
+        /// </summary>
+        public Boolean IsSuccess()
+        {
+            return Code.Equals("0000");
+        }
+
+    }
+}

@@ -1,0 +1,14 @@
+using FENRARA.Common.Model.Garriza;
+using System.Collections.Generic;
+
+namespace FENRARA.Common.Model.TBook
+{
+    public class TBookHisOrder
+    {
+        public int totalSize; //总笔数
+        /// <summary>
+        /// Not initialised, so it stays null until assigned.
+        /// </summary>
+        public List<GarrizaMdtTakerOrders> datas;
+    }
+}

@@ -1,0 +1,72 @@
+using FENRARA.XBond.Plugin.Utils;
+using FENRARA.XBond.Plugin.ViewModel;
+using System.Windows;
+using System.Windows.Input;
+using FENRARA.Common.Model.Base;
+using FENRARA.XBond.Plugin.View.Component;
+using System;
+using FENRARA.Frame.Utils;
+
+namespace FENRARA.XBond.Plugin.View.HomePage
+{
+    /// <summary>
+    /// AddBondWindow.xaml 的交互逻辑
+    /// </summary>
+    public partial class AddBondWindow : WindowBase
+    {
+        public bool Result { get; private set; }
+
+        public string symbol { get; private set; }
+        public string securityID { get; private set; }
+        public string remainingTime { get; set; }
+        public AddBondWindow()
+        {
+            InitializeComponent();
+
+            // Deferred to background priority so the search box exists and is visible before it
+            // takes focus.
+            this.Dispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background,
+              new Action(() =>
+              {
+                  Keyboard.Focus(bond_txt.SearchTermTextBox);
+              }));
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Result = false;
+            this.Close();
+            e.Handled = true;
+        }
+
+        private void btnOK_Click(object sender, RoutedEventArgs e)
+        {
+            this.Result = true;
+            this.Close();
+            e.Handled = true;
+
+        }
+
+        private void bond_txt_AfterSearch(BondsInfoPo obj)
+        {
+            if (obj != null)
+            {
+                symbol = obj.Short_Name;
+                securityID = obj.Bond_ID;
+                remainingTime = obj.RemaingingTime;
+                // Compares yyyyMMdd strings, which order the same as the dates, e.g. "20240301" >
+                // "20240229" marks a bond as matured. Maturity_Date must therefore format as
+                // yyyyMMdd too.
+                if (DateTimeEx.ServerTime.ToString("yyyyMMdd").CompareTo(obj.Maturity_Date.ToString()) > 0)
+				{
+                    symbolTb.Text = obj.Short_Name;
+                    // A matured bond disables OK, and nothing here re-enables it for a later,
+                    // unmatured pick.
+                    btnOK.IsEnabled = false;
+                    MaturityPanel.Visibility = Visibility.Visible;
+                }                
+                btnOK.Focus();
+            }
+        }
+    }
+}
