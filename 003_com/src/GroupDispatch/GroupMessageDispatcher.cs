@@ -1,9 +1,6 @@
 using System;
 using com.dalreTia.utils;
 using com.dalreTia.message;
-using com.dalreTia.net.session;
-using com.dalreTia.net.interfaces.session_Observer;
-using com.dalreTia.net.io.interfaces;
 using com.dalreTia.net.base_Renamed;
 
 namespace GroupDispatch

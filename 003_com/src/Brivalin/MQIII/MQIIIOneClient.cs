@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Text;
 using com.dalreTia.client;
-using com.dalreTia.drivers;
 using com.dalreTia.message;
 using com.dalreTia.utils;
 using com.dalreTia.event_c;

@@ -345,8 +345,9 @@ namespace com.dalreTia.convert
 			btMsgBuf.clear();
 			btMsgBuf.put(btInput, 0, iInputLen);
 
-			// Each pass handles one frame and stops when 2 bytes or fewer remain.
-			while (iInputLen - iVaildByte > 2)
+			// Each pass handles one frame and stops when 2 bytes or fewer remain past the last
+			// whole frame read.
+			while (iInputLen - iCurrPos > 2)
 			{
 				byte tempByte = btMsgBuf.getByte();
 

@@ -21,6 +21,18 @@ namespace com.dalreTia.message
 
         private byte __IsCachedMessage__ = 0;
 
+		/// <summary>Frame type codes: hello (ping), login control, publish, request, group publish.</summary>
+		public const byte SVC_ID_HELLO = ConstsMessage.MSG_TYPE_CTRL_HB;
+		public const byte APP_MSG_ID_CONTROL = ConstsMessage.MSG_TYPE_CTRL_LOGIN;
+		public const byte APP_MSG_ID_P2P = ConstsMessage.MSG_TYPE_DATA_PUB;
+		public const byte SVC_ID_MULTICAST_P2P_REQUEST = ConstsMessage.MSG_TYPE_DATA_REQ;
+		public const byte APP_MSG_ID_MULTICAST_P2P = ConstsMessage.MSG_TYPE_DATA_PUB_GROUP;
+
+		/// <summary>Control codes of the login control message.</summary>
+		public const byte CTRL_LOGIN = ConstsMessage.CTRL_CODE_LOGIN;
+		public const byte CTRL_UPDATE_SAT_INFO_BORKER = ConstsMessage.CTRL_CODE_LOGIN_SID;
+		public const byte CTRL_UPDATE_VSINFO = ConstsMessage.CTRL_CODE_LOGIN_VS;
+
 		public Message()
 		{
 			// MessageType is set here but declared in another part of this partial class; 97 is

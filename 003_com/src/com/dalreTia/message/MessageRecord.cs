@@ -50,6 +50,16 @@ namespace com.dalreTia.message
             Append.setBlobField(nPosition, bdata);
 		}
 		
+		/// <summary>Field positions of the control messages' bodies (login, login result, subscriptions).</summary>
+		public const int TAG_USERNAME_VALUE = 1;
+		public const int TAG_PASSWORD_VALUE = 2;
+		public const int TAG_CLIENTID_VALUE = 3;
+		public const int TAG_NAME_VALUE = 4;
+		public const int TAG_RESULT_VALUE = 5;
+		public const int TAG_LOGIN_CONNID = 6;
+		public const int TAG_ERROR_VALUE = 7;
+		public const int TAG_SAT_VALUE = 8;
+
 		public const byte NONE = 0x00;
 		public const byte INT = 0x01;
 		public const byte LONG = 0x02;

@@ -1,5 +1,4 @@
 using Ats.Foundation;
-using Ats.Foundation.Codec.Coder;
 using com.dalreTia.client;
 using System;
 using System.IO;

@@ -16,6 +16,18 @@ namespace com.dalreTia.utils
         public const int LEVEL_MEDIUM = NORMAL;
         public const int LEVEL_HIGH = HIGH;
 
+        /// <summary>Error levels and log codes the API passes to printError and printDebug.</summary>
+        public const int LOG_F = NORMAL;
+        public const int ELEMENT_CLIENT = LOW;
+        public const int DEBUG_INFO = HIGH;
+        public const int LOG_DALVEVEX_PARAM = 100;
+        public const int LOG_DALVEVEX_PARAM_CONVERT = 101;
+        public const int LOG_DALVEVEX_PARAM_API = 102;
+        public const int LOG_DALVEVEX_PARAM_API4 = 104;
+        public const int LOG_DALVEVEX_PARAM_API1000 = 1000;
+        public const int NET_ABS_SRV_SOCK = 250;
+        public const int NET_WRITE_ERROR = 262;
+
         private static bool bInitialised = false;
 
         private static BrivalinLog log = null;

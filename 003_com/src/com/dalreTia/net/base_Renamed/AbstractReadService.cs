@@ -2,7 +2,6 @@ using System;
 using System.Net.Sockets;
 using System.IO;
 using Ats.Foundation;
-using Ats.Foundation.Codec.Coder;
 using com.dalreTia.messagemgr;
 using com.dalreTia.client;
 using com.dalreTia.event_c;

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Net.Sockets;
 using Ats.Foundation;
-using Ats.Foundation.Codec.Coder;
 using com.dalreTia.messagemgr;
 using com.dalreTia.convert;
 using com.dalreTia.client;

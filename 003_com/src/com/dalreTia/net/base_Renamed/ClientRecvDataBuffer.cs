@@ -4,7 +4,6 @@ using com.dalreTia.utils;
 using com.dalreTia.convert;
 using com.dalreTia.message;
 
-using JCGkvHpFhWAbOYZSUS;
 using D9SRMq8VZ56ADM46Ur;
 using RP46sknywlTKWfveRQ;
 
@@ -26,7 +25,7 @@ namespace com.dalreTia.net.base_Renamed
 		}
 		
 		private ClientSession session;
-		private YJnn3kPAQ1nQKjud53 messageDispatcher;
+		private GroupDispatch.GroupMessageDispatcher messageDispatcher;
 		private BufferByte bufferByte;
 		private byte[] tailBuffer;
 		private int tailLength;
@@ -40,7 +39,7 @@ namespace com.dalreTia.net.base_Renamed
 			tailBuffer = new byte[65535];
 			parseBuffer = new byte[131070];
 			this.session = session;
-			messageDispatcher = new YJnn3kPAQ1nQKjud53(this.session);
+			messageDispatcher = new GroupDispatch.GroupMessageDispatcher(this.session);
 			bufferByte = new BufferByte();
 			tailLength = 0;
 		}
@@ -115,7 +114,7 @@ namespace com.dalreTia.net.base_Renamed
 				{
 					try
 					{
-						messageDispatcher.TUZCXM4ITo((Message)message); //Normal message procedure, do it in background thread;
+						messageDispatcher.dispatch((Message)message); //Normal message procedure, do it in background thread;
 					}
 					catch (Exception e)
 					{

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Text;
 using System.Runtime.CompilerServices;
-using com.dalreTia.Adapter;
 using com.dalreTia.utils;
 using com.dalreTia.client;
 using com.dalreTia.message;
@@ -154,6 +153,12 @@ namespace com.dalreTia.net.base_Renamed
 			{
 				isPassiveReconnect = true;
 			}
+		}
+
+		/// <summary>Hands an inbound message to the session's processor.</summary>
+		internal void tHHWiF48Ze(Message message)
+		{
+			messageProcessor.addInMessage(message);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
