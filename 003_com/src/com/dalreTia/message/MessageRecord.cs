@@ -60,6 +60,18 @@ namespace com.dalreTia.message
 		public const int TAG_ERROR_VALUE = 7;
 		public const int TAG_SAT_VALUE = 8;
 
+		/// <summary>Field positions of request, reply and push bodies: 3 the text (or its gzip
+		/// bytes), 5 the encode flag, 7 the send time, as the push readers use them; 9 marks an
+		/// unsubscribed topic in a reply.</summary>
+		public const short FldParaType = 1;
+		public const short FldParaValue = 2;
+		public const short FldParaValue1 = 3;
+		public const short FldStatusFlag = 4;
+		public const short FldEncode = 5;
+		public const short FldStatus = 6;
+		public const short FldSendTime = 7;
+		public const short FldFixType = 8;
+
 		public const byte NONE = 0x00;
 		public const byte INT = 0x01;
 		public const byte LONG = 0x02;
