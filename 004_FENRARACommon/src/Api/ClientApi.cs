@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ats.Foundation.Message;
+using Serializer = Ats.Foundation.Message.Serializer;
 using FENRARA.Common.Handler.Distribution.Model;
 using FENRARA.Common.Model;
 using FENRARA.Common.Model.Admin;
@@ -336,7 +337,7 @@ namespace FENRARA.Common.Api
         }
         #endregion
         #region 取消委托
-        public TBookCancelReplyPo cancelOrderForTBook(OrderCancelRequest cancelPo)
+        public TBookCancelReplyPo cancelOrderForTBook(Model.TBook.OrderCancelRequest cancelPo)
         {
             string data = MsgHelper.Serializer(cancelPo);
             AtsMsg<TBookCancelReplyPo> msg = this.RequestMessage<TBookCancelReplyPo>("SorSvr", "sor.order.withdraw", data, "JSON", this.Sid);

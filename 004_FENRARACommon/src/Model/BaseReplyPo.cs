@@ -1,4 +1,3 @@
-using Ats.Foundation.Message.Reply;
 using System;
 
 

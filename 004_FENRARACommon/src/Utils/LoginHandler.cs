@@ -4,21 +4,15 @@ using System.Linq;
 using System.Net;
 using com.dalreTia.client;
 using com.dalreTia.message;
-using com.dalreTia.provider;
 using FENRARA.Common.Api;
 using FENRARA.Common.Model.Login;
 using FENRARA.Common.Model;
 using Ats.Foundation.Message;
 using FENRARA.Common.Model.TBook;
-using Ats.Foundation.Message.Reply;
 using FENRARA.Common.Handler.TBook;
 using FENRARA.Common.Handler.Admin;
-using FENRARA.Common.Handler.USTrading;
-using FENRARA.Common.Model.MonitorQuery;
 using Brivalin.MQIII;
-using FENRARA.Common.Handler.MonitorQuery;
 using FENRARA.Common.Model.Garriza;
-using FENRARA.Common.Api.Receiver;
 
 namespace FENRARA.Common.Utils
 {

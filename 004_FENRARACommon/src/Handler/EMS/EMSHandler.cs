@@ -1,6 +1,5 @@
 using Ats.Foundation.Condition;
 using Ats.Foundation.Message;
-using FENRARA.Common.Model.Broadcast;
 using FENRARA.Common.Model.EMS;
 using FENRARA.Common.Model.TBook;
 using System.Collections.Concurrent;

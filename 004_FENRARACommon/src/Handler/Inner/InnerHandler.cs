@@ -1,5 +1,4 @@
 using FENRARA.Common.Api;
-using FENRARA.Common.Model.Broadcast;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.Inner;
 using FENRARA.Common.Model.TBook;

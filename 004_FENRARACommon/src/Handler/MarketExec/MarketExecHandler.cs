@@ -1,10 +1,8 @@
 using Ats.Foundation.Condition;
 using Ats.Foundation.Message;
 using FENRARA.Common.Api;
-using FENRARA.Common.Handler.HcService;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
-using FENRARA.Common.Model.Week;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

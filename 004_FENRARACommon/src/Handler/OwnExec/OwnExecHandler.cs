@@ -1,9 +1,7 @@
 using FENRARA.Common.Api;
-using FENRARA.Common.LBM;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
 using FENRARA.Common.Utils;
-using FENRARA.Common.Utils.Dic;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;

@@ -6,10 +6,7 @@ using FENRARA.Common.Utils;
 using FENRARA.Common.Model.Fix.Message;
 using System.Collections.Concurrent;
 using log4net;
-using FENRARA.Common.LBM;
 using FENRARA.Common.Model;
-using FENRARA.Common.Utils.Dic;
-using FENRARA.Common.Model.Fix.QueryRequest;
 namespace FENRARA.Common.Handler.Price
 {
     /// <summary>

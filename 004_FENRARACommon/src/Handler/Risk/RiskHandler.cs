@@ -1,5 +1,4 @@
 using FENRARA.Common.Api;
-using FENRARA.Common.Log;
 using FENRARA.Common.Model.Risk;
 using System;
 using System.Collections.Concurrent;

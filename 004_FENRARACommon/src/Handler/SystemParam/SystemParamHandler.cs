@@ -1,8 +1,6 @@
 using Ats.Foundation.Message;
 using FENRARA.Common.Handler.TBook;
-using FENRARA.Common.Log;
 using FENRARA.Common.Model.Fix.Message;
-using FENRARA.Common.Model.Security;
 using FENRARA.Common.Model.TBook;
 using System;
 using System.Collections.Generic;

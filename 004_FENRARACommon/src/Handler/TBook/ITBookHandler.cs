@@ -53,7 +53,7 @@ namespace FENRARA.Common.Handler.TBook
         /// <summary>
         /// 取消订单
         /// </summary>
-        TBookCancelReplyPo CancelOrder(OrderCancelRequest cancelPo);
+        TBookCancelReplyPo CancelOrder(Model.TBook.OrderCancelRequest cancelPo);
 
         /// <summary>
         /// 下新订单

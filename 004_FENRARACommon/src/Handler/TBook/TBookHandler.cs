@@ -1,6 +1,5 @@
 using FENRARA.Common.Api;
 using FENRARA.Common.Handler.SystemParam;
-using FENRARA.Common.Log;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.ODM;
 using FENRARA.Common.Model.Risk;
@@ -303,7 +302,7 @@ namespace FENRARA.Common.Handler.TBook
             }).ToList<ExecutionReport>();
         }
 
-        public TBookCancelReplyPo CancelOrder(OrderCancelRequest cancelPo)
+        public TBookCancelReplyPo CancelOrder(Model.TBook.OrderCancelRequest cancelPo)
         {
 
             TBookCancelReplyPo reply = ClientApi.Instance.cancelOrderForTBook(cancelPo);

@@ -1,4 +1,3 @@
-using Ats.Foundation.Message.Record;
 
 namespace FENRARA.Common.Model.TBook
 {

@@ -1,4 +1,3 @@
-using Ats.Foundation.Message.Record;
 using FENRARA.Common.Model.Fix.Message;
 using System;
 

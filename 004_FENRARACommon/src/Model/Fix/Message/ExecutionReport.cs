@@ -1,4 +1,3 @@
-using Ats.Foundation.Fix33.Warper;
 
 namespace FENRARA.Common.Model.Fix.Message
 {

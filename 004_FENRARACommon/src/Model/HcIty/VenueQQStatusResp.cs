@@ -1,0 +1,9 @@
+namespace FENRARA.Common.Model.HcIty
+{
+    /// <summary>
+    /// Reply of a venue's web QQ status. Its fields travel as JSON; no caller reads them.
+    /// </summary>
+    public class VenueQQStatusResp
+    {
+    }
+}
