@@ -123,9 +123,9 @@ namespace com.dalreTia.messagemgr
 			
 			Message message = (Message) msg;
 			string dest = message.Destination;
-			// Messages for AdministratorChannel go only to the login listener and never to
-			// registered listeners.
-			if (dest.Equals("AdministratorChannel"))
+			// Messages for AdministratorChannel and the login result on SYS.ATS.LOGIN go only to
+			// the login listener and never to registered listeners.
+			if (dest.Equals("AdministratorChannel") || dest.Equals(ConstsMessage.TOPIC_ATS_LOGIN))
 			{
 				if (mLogListener != null)
 				{

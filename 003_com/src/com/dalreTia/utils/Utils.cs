@@ -256,17 +256,17 @@ namespace com.dalreTia.utils
 				StringTokenizer sztokenizer = new StringTokenizer(szDest, '.');
 
 				// Token counts may differ by at most one, with the topic one token shorter, unless
-				// the pattern holds '>'. For example "a.*" against "a" passes, but "a.*" against
-				// "a.b.c" fails.
+				// the pattern holds '>' or '**'. For example "a.*" against "a" passes, but "a.*"
+				// against "a.b.c" fails.
 				int wtokencount = sztokenizer.countTokens() - szwtokenizer.countTokens();
-				if (wtokencount != 0 && wtokencount != -1 && szWildDest.IndexOf(">") < 0)
+				if (wtokencount != 0 && wtokencount != -1 && szWildDest.IndexOf(">") < 0 && szWildDest.IndexOf(ConstsMessage.ALL_WILDCARD) < 0)
 				{
 					return false;
 				}
 
 
-				// '*' stands for any single token, and '>' accepts the rest of the topic. If the
-				// topic runs out first, the result is whatever the last compared token gave.
+				// '*' stands for any single token, and '>' or '**' accepts the rest of the topic. If
+				// the topic runs out first, the result is whatever the last compared token gave.
 				while (szwtokenizer.hasMoreElements() && sztokenizer.hasMoreElements())
 				{
 					string st = szwtokenizer.nextElement();
@@ -277,7 +277,7 @@ namespace com.dalreTia.utils
 						continue;
 					}
 
-					if (st.Equals(">"))
+					if (st.Equals(">") || st.Equals(ConstsMessage.ALL_WILDCARD))
 					{
 						bmatch = true;
 						break;

@@ -211,11 +211,13 @@ namespace com.dalreTia.net.base_Renamed
 				{
 					if (b.subType == SUB_BASIC)
 					{
-						messageProcessor.subscribe(subParam.destinations);
+						// Listeners are registered before the subscription is sent, so a push
+						// that follows it at once finds them.
 						foreach (string str in subParam.destinations)
 						{
 							listenerAdded(str, subParam.listener);
 						}
+						messageProcessor.subscribe(subParam.destinations);
 					}
 					else if (b.subType == SUB_SIGNAL)
 					{

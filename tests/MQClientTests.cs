@@ -1,0 +1,194 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Brivalin.MQIII;
+using com.dalreTia.client;
+using com.dalreTia.event_c;
+using com.dalreTia.message;
+using com.dalreTia.utils;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace FENRARA.Tests
+{
+	/// <summary>The MQ client through MQIIIManager against the stand-in back end.</summary>
+	public class MQClientTests : IDisposable
+	{
+		private readonly string dataDir = Path.Combine(Path.GetTempPath(), "mqtests-" + Guid.NewGuid().ToString("N"));
+		private readonly MQServer.MQServer server;
+		private readonly ConcurrentQueue<MQIIIEventStatus> events = new ConcurrentQueue<MQIIIEventStatus>();
+		private readonly LoginListener login = new LoginListener();
+		private readonly ConcurrentQueue<string> pushes = new ConcurrentQueue<string>();
+		private ClientInfo info;
+
+		public MQClientTests()
+		{
+			Directory.CreateDirectory(dataDir);
+			server = new MQServer.MQServer(dataDir);
+			server.Users["trader"] = "secret";
+			server.Start();
+			MQIIIManager.DefaultAppName = "MQClientTests";
+			MQIIIManager.Instance.MQConnectionEvent += OnEvent;
+		}
+
+		public void Dispose()
+		{
+			MQIIIManager.Instance.MQConnectionEvent -= OnEvent;
+			MQIIIManager.Instance.StopDefaultServer();
+			server.Stop();
+			Directory.Delete(dataDir, true);
+		}
+
+		private void OnEvent(string appName, MQIIIEventStatus status)
+		{
+			events.Enqueue(status);
+		}
+
+		private class LoginListener : IMessageListener
+		{
+			public readonly ConcurrentQueue<JObject> Results = new ConcurrentQueue<JObject>();
+
+			public void onMessage(Message msg)
+			{
+				if (msg.Destination == ConstsMessage.TOPIC_ATS_LOGIN)
+				{
+					Results.Enqueue(JObject.Parse(msg.MessageBody.getString(3)));
+				}
+			}
+		}
+
+		private int LoginSuccesses
+		{
+			get { return events.Count(e => e == MQIIIEventStatus.CONNECTION_LOGIN_SUCCESS); }
+		}
+
+		private static bool WaitFor(Func<bool> done, int ms = 10000)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(ms);
+			while (!done())
+			{
+				if (DateTime.Now > end)
+				{
+					return false;
+				}
+				Thread.Sleep(50);
+			}
+			return true;
+		}
+
+		/// <summary>Starts the client the way LoginHandler does: the login JSON rides in field 3 of LoginMessage.</summary>
+		private void Start(string user, string password)
+		{
+			Message loginMsg = new Message();
+			JObject param = new JObject { ["userName"] = user, ["password"] = password };
+			loginMsg.MessageBody.addString(3, new JObject { ["method"] = "login", ["isManage"] = "N", ["parameter"] = param }.ToString());
+			info = new ClientInfo();
+			info.setAddress("127.0.0.1", server.Port);
+			info.setUser(user, "******");
+			info.Protocol = ClientInfo.PROTOCOL_TCP;
+			info.LoginMessage = loginMsg;
+			MQIIIManager.Instance.StartDefaultServer(info, login);
+		}
+
+		private JObject LogIn()
+		{
+			Start("trader", "secret");
+			Assert.True(WaitFor(() => LoginSuccesses == 1 && login.Results.Count == 1));
+			return login.Results.Single();
+		}
+
+		private void Subscribe(string topic)
+		{
+			MessageHandler handler = MQIIIManager.Instance.RegisterHandler(Guid.NewGuid().ToString());
+			handler.MQMessage += (app, dest, msg) => pushes.Enqueue(dest + " " + msg.MessageBody.getString(3));
+			handler.SubscribeTopics(new string[] { topic });
+			Assert.True(WaitFor(() => server.Subscriptions.Contains(topic)));
+		}
+
+		[Fact]
+		public void LoginAcceptedReachesTheLoginListener()
+		{
+			JObject result = LogIn();
+
+			Assert.Equal("0001", (string)result["Code"]);
+			Assert.Equal("trader", (string)result["userName"]);
+			Assert.True(MQIIIManager.Instance.RequestEnabled("BaseSvr"));
+		}
+
+		[Fact]
+		public void WrongPasswordIsRefused()
+		{
+			Start("trader", "guess");
+
+			Assert.True(WaitFor(() => login.Results.Count == 1 && events.Contains(MQIIIEventStatus.CONNECTION_CLOSED)));
+			Assert.Equal("0002", (string)login.Results.Single()["Code"]);
+			Assert.Equal(0, LoginSuccesses);
+			Assert.False(MQIIIManager.Instance.RequestEnabled("BaseSvr"));
+		}
+
+		[Fact]
+		public void RequestGetsItsReplyOnTheReplyTo()
+		{
+			File.WriteAllText(Path.Combine(dataDir, "garriza.base.search.json"), "{\"bonds\":[\"190210\"]}");
+			LogIn();
+			Message request = new Message();
+			request.Destination = "garriza.base.search";
+			request.MessageBody.addInt(MessageRecord.FldEncode, 0);
+			request.MessageBody.addString(MessageRecord.FldParaValue1, "{\"key\":\"19\"}");
+
+			Message reply = MQIIIManager.Instance.RequestMessage("BaseSvr", request, 5000);
+
+			Assert.NotNull(reply);
+			Assert.Equal("{\"bonds\":[\"190210\"]}", reply.MessageBody.getString(MessageRecord.FldParaValue1));
+			MQServer.ReceivedRequest received = server.Requests.Single();
+			Assert.Equal("BaseSvr", received.SvrID);
+			Assert.Equal(request.ReplyTo, received.ReplyTo);
+			Assert.Equal("{\"key\":\"19\"}", received.Body);
+		}
+
+		[Fact]
+		public void PushOnAWildcardSubscriptionReachesOnlyItsHandler()
+		{
+			LogIn();
+			Subscribe("garriza.ems.e.**");
+
+			server.Push("garriza.ems.v.odm.1", "{\"n\":0}");
+			server.Push("garriza.ems.e.odm.1", "{\"n\":1}");
+
+			Assert.True(WaitFor(() => pushes.Count > 0));
+			Thread.Sleep(200);
+			Assert.Equal("garriza.ems.e.odm.1 {\"n\":1}", pushes.Single());
+		}
+
+		[Fact]
+		public void AnsweredPingKeepsTheLink()
+		{
+			LogIn();
+
+			// The client pings after 30 idle seconds and every second after that until an answer comes.
+			Assert.True(WaitFor(() => server.PingCount > 0, 45000));
+			Thread.Sleep(3000);
+
+			Assert.Equal(1, server.PingCount);
+			Assert.Equal(1, server.LoginCount);
+			Assert.True(MQIIIManager.Instance.RequestEnabled("BaseSvr"));
+		}
+
+		[Fact]
+		public void DroppedLinkLogsInAgainWithItsSessionAndSubscriptions()
+		{
+			string sid = (string)LogIn()["sid"];
+			info.SID = sid;
+			Subscribe("garriza.cdh.d.**");
+
+			server.DropClients();
+
+			Assert.True(WaitFor(() => LoginSuccesses == 2 && server.Subscriptions.Count(t => t == "garriza.cdh.d.**") == 2));
+			Assert.Equal(new[] { sid, sid }, login.Results.Select(r => (string)r["sid"]));
+			server.Push("garriza.cdh.d.7", "{}");
+			Assert.True(WaitFor(() => pushes.Count == 1));
+		}
+	}
+}
