@@ -5,6 +5,7 @@ using FENRARA.Frame;
 using FENRARA.Data.Plugin.Handler;
 using FENRARA.Frame.Common;
 using FENRARA.Common.Utils;
+using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.MDL;
 using FENRARA.Common.Model;
@@ -82,6 +83,8 @@ namespace FENRARA.Data.Plugin
         protected override void load()
         {
             DataHandler.Instance.Start();
+            SyncDataHandler.Instance.Start();
+            BaseHandler.Instance.Init(Instance_OnClear);
             // The "IsEndOfLoadFromDB" and "Bond" objects are registered only when bond loading is
             // configured, so consumers must allow for them being absent.
             if (LoadConfig.LoadBond)
