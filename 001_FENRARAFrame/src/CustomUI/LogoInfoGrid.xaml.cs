@@ -1,13 +1,7 @@
-using MELVARIA.ThirdParty.Control;
-using FENRARA.Common.Enums;
 using FENRARA.Common.Handler.TBook;
-using FENRARA.Common.Model.API;
-using FENRARA.Common.Model.Fix.Message.Trade;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.Handler;
-using FENRARA.Frame.Tabs;
 using FENRARA.Frame.Utils;
-using FENRARA.Frame.WorkPlugins;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -139,7 +133,7 @@ namespace FENRARA.Frame.CustomUI
             {
                 switch (status)
                 {
-                    case Brivalin.MQIII.MQIIIEventStatus.Reconnected:
+                    case Brivalin.MQIII.MQIIIEventStatus.CONNECTION_RECONNECT:
                         bdSTC.Background = this.FindResource("ColorBrush.Red7") as Brush;
                         tbSTC.Foreground = this.FindResource("ColorBrush.Red7") as Brush;
                         int count = 1;
@@ -169,7 +163,7 @@ namespace FENRARA.Frame.CustomUI
                         bdConStatus.Background = FindResource("ColorBrush.Red7") as Brush;
                         bdStatus.Background = tbConStatusTxt.Foreground = FindResource("ColorBrush.Red7") as Brush;
                         break;
-                    case Brivalin.MQIII.MQIIIEventStatus.Errord:
+                    case Brivalin.MQIII.MQIIIEventStatus.CONNECTION_LOGIN_SUCCESS:
                         bdSTC.Background = FindResource("ColorBrush.Green14") as Brush;
                         tbSTC.Foreground = FindResource("ColorBrush.While") as Brush;
                         break;

@@ -1,5 +1,5 @@
 using Ats.Foundation.Message;
-using MELVARIA.Tools.Wpf.AutoUpdater;
+using MDT.Tools.Wpf.AutoUpdater;
 using FENRARA.Common.Api;
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Model.Admin;

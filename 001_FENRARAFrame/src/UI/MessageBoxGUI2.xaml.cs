@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Ats.Foundation.Log;
 using FENRARA.Frame.Utils;
 
 namespace FENRARA.Frame.UI

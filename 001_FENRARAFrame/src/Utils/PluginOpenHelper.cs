@@ -1,6 +1,6 @@
 using FENRARA.Common.Utils;
 using System.Windows.Controls;
-using FENRARA.Frame.Common.AppUtils;
+using static FENRARA.Frame.Common.AppUtils;
 using FENRARA.Frame.UI;
 
 namespace FENRARA.Frame.Utils
