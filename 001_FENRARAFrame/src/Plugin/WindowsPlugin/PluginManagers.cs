@@ -51,21 +51,33 @@ namespace FENRARA.Frame.Plugin.WindowsPlugin
                         {
                             continue;
                         }
-                        IPlugin plugin = (IPlugin)Activator.CreateInstance(type);
-                        // The first plug-in found under a key keeps it.
-                        if (plugins.ContainsKey(plugin.PluginKey))
-                        {
-                            LogHelper.Warn($"plugin key {plugin.PluginKey} of {type.FullName} is taken, skipped");
-                            continue;
-                        }
-                        plugin.Application = Application;
-                        plugins.Add(plugin.PluginKey, plugin);
+                        Add(type);
                     }
                 }
                 catch (Exception ex)
                 {
                     LogHelper.Error($"load plugin {file}", ex);
                 }
+            }
+        }
+
+        /// <summary>A plug-in that fails to start is left out; the first one found under a key keeps it.</summary>
+        private void Add(Type type)
+        {
+            try
+            {
+                IPlugin plugin = (IPlugin)Activator.CreateInstance(type);
+                if (plugins.ContainsKey(plugin.PluginKey))
+                {
+                    LogHelper.Warn($"plugin key {plugin.PluginKey} of {type.FullName} is taken, skipped");
+                    return;
+                }
+                plugin.Application = Application;
+                plugins.Add(plugin.PluginKey, plugin);
+            }
+            catch (Exception ex)
+            {
+                LogHelper.Error($"create plugin {type.FullName}", ex);
             }
         }
 
