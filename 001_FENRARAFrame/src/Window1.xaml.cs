@@ -315,6 +315,8 @@ public partial class Window1 : Window, IForm, IApplication
 	{
 		// Closing the window runs the same exit path as the close button, then flushes operation
 		// records and logs out.
+		WriteHistory();
+		SaveLocation();
 		closeBox_Click(null, null);
 		OperationRecordHandler.Instance.SendRecord();
 		ClientApi.Instance.Logout();
@@ -405,6 +407,7 @@ public partial class Window1 : Window, IForm, IApplication
 			DataTimeSequence.Instance.Number = 1;
 			DesignHandler.IsShow = true;
 			GetUI();
+			InitLocation();
 		});
 	}
 
@@ -580,6 +583,7 @@ public partial class Window1 : Window, IForm, IApplication
 		AppUtils.Application = this;
 		PluginManager.PluginChanged += PluginManager_PluginChanged;
 		LoadPlugin();
+		ReadHistory();
 	}
 
 	private void CheckHistory()
@@ -637,7 +641,7 @@ public partial class Window1 : Window, IForm, IApplication
 
 	public TabControl Panel => tcPlugin;
 
-	public Grid CommonPanel => new Grid();
+	public Grid CommonPanel => uiCommonPanel;
 
 	public Grid CustomePanel => new Grid();
 

@@ -1,4 +1,3 @@
-using FENRARA.XBond.Plugin.Controls.Custom;
 using System;
 using System.Globalization;
 using System.Windows;

@@ -1,6 +1,5 @@
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
-using FENRARA.Common.Model.Real;
 using FENRARA.Common.Utils;
 using FENRARA.XBond.Plugin.Utils;
 using System;

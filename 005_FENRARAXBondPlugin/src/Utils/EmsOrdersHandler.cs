@@ -3,7 +3,6 @@ using FENRARA.Common.Handler.MarketExec;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
-using FENRARA.Frame.Interface;
 using FENRARA.Frame.Utils;
 using System;
 using System.Collections.Concurrent;

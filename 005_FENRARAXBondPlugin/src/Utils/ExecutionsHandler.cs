@@ -6,7 +6,7 @@ using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.Utils;
-using FENRARA.XBond.Plugin.Utils.DataProcesser.MyExecutionProcesser;
+using static FENRARA.XBond.Plugin.Utils.DataProcesser.MyExecutionProcesser;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;

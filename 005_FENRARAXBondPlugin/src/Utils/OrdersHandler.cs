@@ -11,6 +11,7 @@ using System.Collections.Concurrent;
 using System.Data;
 using System.Linq;
 using System.Threading;
+using OrderCancelRequest = FENRARA.Common.Model.TBook.OrderCancelRequest;
 
 namespace FENRARA.XBond.Plugin.Utils
 {
@@ -68,7 +69,7 @@ namespace FENRARA.XBond.Plugin.Utils
         {
             if (!isInit)
             {
-                TBookHandler.Instance.Init(this.Instance_OnOrder);
+                TBookHandler.Instance.Init(this.Instance_OnOrder, null);
                 this.RequestOrders();
                 isInit = true;
             }

@@ -12,7 +12,6 @@ namespace FENRARA.XBond.Plugin.Utils
     using FENRARA.Common.Handler.Price;
     using FENRARA.Common.Model.Base;
     using FENRARA.Common.Model.Fix.Message;
-    using FENRARA.Common.Model.Quote.RespQue;
     using FENRARA.Common.Utils;
     using FENRARA.Frame.Utils;
     using FENRARA.XBond.Plugin.ViewModel.Data;

@@ -2,7 +2,6 @@ using FENRARA.Common.Handler;
 using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
-using FENRARA.Frame.MVVM;
 using FENRARA.Frame.Utils;
 using System;
 using System.Collections.Concurrent;

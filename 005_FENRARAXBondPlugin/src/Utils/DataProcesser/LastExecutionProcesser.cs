@@ -1,5 +1,4 @@
 using FENRARA.Common;
-using FENRARA.Common.Enums;
 using FENRARA.Common.Handler;
 using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Model.Base;
@@ -7,8 +6,6 @@ using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
 using FENRARA.Common.Utils;
 using FENRARA.XBond.Plugin.ViewModel.Data;
-using FENRARA.XBond.Plugin.ViewModel.Tree;
-using FENRARA.XBond.Plugin.ViewModel.Trade.MarketPrice;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using Ats.Foundation.Utils;
 using FENRARA.Common.Api;
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.Base;
-using FENRARA.Common.Handler.Biz;
 using FENRARA.Common.Model.Admin;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Utils;

@@ -6,38 +6,20 @@ using System.Linq;
 using System.Collections.ObjectModel;
 
 using FENRARA.XBond.Plugin.ViewModel.Data;
-using FENRARA.Common.Model.Rfs;
-using FENRARA.Common.Handler.RFS;
 using FENRARA.Common.Model.Fix;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.Utils;
-using FENRARA.Frame.Views;
 using System.Windows;
-using FENRARA.Common.Handler.Rfs;
-using FENRARA.XBond.Plugin.Views;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
 using System.Threading;
-using FENRARA.Common.Utils.Str;
 using System.Windows.Threading;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Handler.Base;
-using FENRARA.Common.Model.XQuote;
-using FENRARA.Common.Handler.XQuote;
-using FENRARA.Common.Handler.Fix;
 using FENRARA.Common.Model.Garriza;
 using FENRARA.Common.Handler.Admin;
-using FENRARA.Common.Model.Rfq;
-using FENRARA.Common.Handler.Rfq;
 using FENRARA.Common.Handler;
-using FENRARA.Common.Utils.Cef;
-using FENRARA.Common.CefSharp;
-using FENRARA.Common.Handler.Pricer;
 using FENRARA.Common.Model.Admin;
-using FENRARA.Common.Model.Pricer;
-using FENRARA.Common.Utils.Admin;
-using static FENRARA.XBond.Plugin.ViewModel.Data.XTraderInitInfoItem;
-using FENRARA.Common.Model.TData;
 using FENRARA.Common.Handler.TBook;
 
 namespace FENRARA.XBond.Plugin.Utils.DataProcesser

@@ -1,5 +1,4 @@
 using FENRARA.Common.Utils;
-using FENRARA.XBond.Plugin.Resource;
 using FENRARA.XBond.Plugin.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using FENRARA.Common.Interface.Plugin.XBond;
 
 namespace FENRARA.XBond.Plugin.View.Component
 {

@@ -1,0 +1,12 @@
+namespace FENRARA.Common.Utils
+{
+    /// <summary>
+    /// Sort direction of a list column; None (the default) is unsorted.
+    /// </summary>
+    public enum MyListSortDirection
+    {
+        None,
+        Ascending,
+        Descending
+    }
+}
