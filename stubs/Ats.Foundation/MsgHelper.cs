@@ -1,10 +1,13 @@
 // Stand-in for the maker's foundation library (Ats.Foundation), which cannot be had: the message
 // helper that turns objects into JSON text and back, through Newtonsoft.Json. Dictionary models
 // (the FIX messages are Dictionary<string,object> subclasses) come back with nested objects as
-// Dictionary<string,object> and arrays (repeating groups) as IList.
+// Dictionary<string,object> and arrays (repeating groups) as IList of them; where the model
+// declares a property of that name typed as such a dictionary or a List of them (a group such as
+// NoMDEntries), the value is read as that type.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using Ats.Foundation.Message.Serializer;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -53,9 +56,23 @@ namespace Ats.Foundation.Message
 				var target = (Dictionary<string, object>)(existingValue ?? Activator.CreateInstance(objectType));
 				foreach (var p in JObject.Load(reader).Properties())
 				{
-					target[p.Name] = ToPlain(p.Value);
+					Type typed = TypedValue(objectType, p.Name);
+					target[p.Name] = typed != null && p.Value.Type != JTokenType.Null ? p.Value.ToObject(typed, serializer) : ToPlain(p.Value);
 				}
 				return target;
+			}
+
+			/// <summary>The type of the model's property of that name when it is a dictionary model or a List of them.</summary>
+			private static Type TypedValue(Type model, string name)
+			{
+				PropertyInfo prop = Array.Find(model.GetProperties(BindingFlags.Public | BindingFlags.Instance), x => x.Name == name);
+				if (prop == null)
+				{
+					return null;
+				}
+				Type t = prop.PropertyType;
+				Type item = t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : t;
+				return typeof(Dictionary<string, object>).IsAssignableFrom(item) ? t : null;
 			}
 
 			public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

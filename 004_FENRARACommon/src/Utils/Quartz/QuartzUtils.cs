@@ -6,7 +6,7 @@ namespace FENRARA.Common.Utils.Quartz
 {
     /// <summary>
     /// Holds the Quartz scheduler that runs RecordJob, which sends the batched operation records,
-    /// every RecordIntervalSeconds.
+    /// every RecordIntervalSeconds, the first time one interval after Start.
     /// </summary>
     public class QuartzUtils
     {
@@ -32,7 +32,7 @@ namespace FENRARA.Common.Utils.Quartz
             IJobDetail job = JobBuilder.Create<RecordJob>().WithIdentity("RecordJob").Build();
             ITrigger trigger = TriggerBuilder.Create()
                 .WithIdentity("RecordTrigger")
-                .StartNow()
+                .StartAt(DateBuilder.FutureDate(RecordIntervalSeconds, IntervalUnit.Second))
                 .WithSimpleSchedule(x => x.WithIntervalInSeconds(RecordIntervalSeconds).RepeatForever())
                 .Build();
             scheduler.ScheduleJob(job, new List<ITrigger> { trigger }, true).Wait();

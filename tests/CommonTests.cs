@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Ats.Foundation.Message;
+using Brivalin.MQIII;
+using com.dalreTia.message;
+using FENRARA.Common.Api;
+using FENRARA.Common.Handler.OperationRecord;
+using FENRARA.Common.Model.Base;
+using FENRARA.Common.Model.Fix.Message;
+using FENRARA.Common.Model.HcIty;
+using FENRARA.Common.Utils;
+using FENRARA.Common.Utils.Quartz;
+using Xunit;
+using LoginResult = FENRARA.Common.Model.Login.LoginResult;
+
+namespace FENRARA.Tests
+{
+	/// <summary>FENRARA.Common (004): login, ClientApi requests and pushes, operation records, against the stand-in back end.</summary>
+	public class CommonTests : IDisposable
+	{
+		private readonly string dataDir = Path.Combine(Path.GetTempPath(), "commontests-" + Guid.NewGuid().ToString("N"));
+		private readonly MQServer.MQServer server;
+
+		public CommonTests()
+		{
+			Directory.CreateDirectory(dataDir);
+			server = new MQServer.MQServer(dataDir);
+			server.Users["trader"] = "secret";
+			server.Start();
+			MQIIIManager.DefaultAppName = "CommonTests";
+		}
+
+		public void Dispose()
+		{
+			ClientApi.Instance.TimeOut = 30000;
+			MQIIIManager.Instance.StopDefaultServer();
+			server.Stop();
+			Directory.Delete(dataDir, true);
+		}
+
+		/// <summary>Keeps the pushed LoginResult where LoginHandler waits for it, as the frame's LoginMsgListener does.</summary>
+		private class LoginListener : BaseListener
+		{
+			public override void onMessage(Message msg)
+			{
+				if (msg.Destination == "SYS.ATS.LOGIN")
+				{
+					LoginResult result = MsgHelper.Deserialize<LoginResult>(msg.MessageBody.getString(3));
+					ClientApi.Instance.Sid = result.sid;
+					ClientApi.Instance.UserName = result.userName;
+					LoginHandler.Instance.MsgCache["login"] = result;
+				}
+			}
+		}
+
+		private LoginResult LogIn(string password)
+		{
+			return LoginHandler.Instance.Login("trader", password, false, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener());
+		}
+
+		private void Reply(string destination, string json)
+		{
+			File.WriteAllText(Path.Combine(dataDir, destination + ".json"), json);
+		}
+
+		private static bool WaitFor(Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!done() && DateTime.Now < end)
+			{
+				Thread.Sleep(50);
+			}
+			return done();
+		}
+
+		[Fact]
+		public void LoginAcceptedGivesTheSession()
+		{
+			LoginResult result = LogIn("secret");
+
+			Assert.Equal("0001", result.Code);
+			Assert.False(string.IsNullOrEmpty(result.sid));
+			Assert.True(MQIIIManager.Instance.RequestEnabled("AdminSvr"));
+		}
+
+		[Fact]
+		public void LoginRefusedStopsTheLink()
+		{
+			LoginResult result = LogIn("guess");
+
+			Assert.Equal("0002", result.Code);
+			Assert.False(MQIIIManager.Instance.RequestEnabled("AdminSvr"));
+		}
+
+		[Fact]
+		public void ChoicesComeBackGroupedInTheirOrder()
+		{
+			Reply("adbc.search.request", "{\"Code\":\"0000\",\"Msg\":[{\"AdbchoicesId\":1,\"AdbchoicesName\":\"Term\"}],\"Msg2\":["
+				+ "{\"AdbchoicesId\":1,\"Choiceorder\":2,\"Internalvalue\":\"5Y\"},{\"AdbchoicesId\":2,\"Choiceorder\":0,\"Internalvalue\":\"X\"},"
+				+ "{\"AdbchoicesId\":1,\"Choiceorder\":1,\"Internalvalue\":\"1Y\"}]}");
+			LogIn("secret");
+
+			List<Adbchoicesvalues> term = AdbChoicesCache.GetInstance().GetAdbchoicesvalues("Term");
+
+			Assert.Equal(new[] { "1Y", "5Y" }, term.Select(v => v.Internalvalue));
+			Assert.Equal("adbc.search.request", server.Requests.Single().Destination);
+		}
+
+		[Fact]
+		public void UnansweredRequestGivesTheTimeOutCode()
+		{
+			// A reply this large takes the stand-in longer than the 1 ms the client waits.
+			Reply("adbc.search.request", "{\"Code\":\"" + new string('0', 4 << 20) + "\"}");
+			LogIn("secret");
+			ClientApi.Instance.TimeOut = 1;
+
+			AtsMsg<AdbchoicesRes> msg = ClientApi.Instance.SearchAdbc();
+
+			Assert.Equal("0005", msg.Header.Code);
+			Assert.Null(msg.Body);
+		}
+
+		[Fact]
+		public void PushReachesTheSubscribersCallback()
+		{
+			LogIn("secret");
+			var reports = new List<ExecutionReport>();
+			ClientApi.Instance.subscribeForEMSExecutionReport(r => { lock (reports) reports.Add(r); });
+			Assert.True(WaitFor(() => server.Subscriptions.Contains("garriza.ems.e.**")));
+
+			server.Push("garriza.ems.e.odm.1", "{\"OrderID\":\"42\"}");
+
+			Assert.True(WaitFor(() => { lock (reports) return reports.Count == 1; }));
+			Assert.Equal("42", reports[0].OrderID);
+		}
+
+		[Fact]
+		public void RecordJobSendsTheBatchedRecordsOnce()
+		{
+			Reply("garriza.record", "{\"Code\":\"0000\"}");
+			LogIn("secret");
+			OperationRecordHandler.Instance.AddRecord(new OperationRecordPo { user_name = "trader", party = "P1" });
+			try
+			{
+				new RecordJob().Execute(null).Wait();
+				new RecordJob().Execute(null).Wait();
+			}
+			finally
+			{
+				QuartzUtils.Instance.ClearJobTrigger();
+			}
+
+			MQServer.ReceivedRequest sent = server.Requests.Single(r => r.Destination == "garriza.record");
+			Assert.Contains("\"action\":\"insert\"", sent.Body);
+			Assert.Contains("\"user_name\":\"trader\"", sent.Body);
+		}
+
+		[Fact]
+		public void FixMessageKeepsItsRepeatingGroup()
+		{
+			var md = new MarketDataSnapshotFullRefresh { SecurityID = "190210" };
+			md.NoMDEntries = new List<MarketDataSnapshotFullRefresh.GNoMDEntries>
+			{
+				new MarketDataSnapshotFullRefresh.GNoMDEntries { MDEntryType = "0", FirmFlag = "1" },
+				new MarketDataSnapshotFullRefresh.GNoMDEntries { MDEntryType = "1" }
+			};
+
+			var back = MsgHelper.Deserialize<MarketDataSnapshotFullRefresh>(MsgHelper.Serializer(md));
+
+			Assert.Equal("190210", back.SecurityID);
+			Assert.Equal(2, back.GetGroupCount("NoMDEntries"));
+			Assert.Equal(new[] { "0", "1" }, back.NoMDEntries.Select(e => e.MDEntryType));
+			Assert.Equal("1", back.getGroup(0, "NoMDEntries")["FirmFlag"]);
+			Assert.Equal("W", ((Dictionary<string, object>)back["StandardHeader"])["MsgType"]);
+		}
+	}
+}
