@@ -103,7 +103,7 @@ namespace FENRARA.XBond.Plugin
         /// </summary>
         private void LoadStyle(string styleFile)
         {
-            Application.Current.Resources.MergedDictionaries.Add(Application.LoadComponent(new Uri(styleFile, UriKind.Relative)) as ResourceDictionary);
+            System.Windows.Application.Current.Resources.MergedDictionaries.Add(System.Windows.Application.LoadComponent(new Uri(styleFile, UriKind.Relative)) as ResourceDictionary);
         }
 
 

@@ -1,8 +1,6 @@
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Handler.BookManagement;
-using FENRARA.Common.Handler.FormatConvert;
-using FENRARA.Common.Handler.OPS;
 using FENRARA.Common.Model.Admin;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;

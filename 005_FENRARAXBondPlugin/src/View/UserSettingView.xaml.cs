@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FENRARA.Frame.Utils;
-using FENRARA.MVVM;
 using FENRARA.XBond.Plugin.ViewModel;
 using System.Text.RegularExpressions;
 

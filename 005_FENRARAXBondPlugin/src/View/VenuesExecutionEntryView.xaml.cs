@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using FENRARA.Common.ViewModel;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.ViewModel;

@@ -1,6 +1,4 @@
 using FENRARA.Common.Model.Fix.Message;
-using FENRARA.XBond.Plugin.Model.VenuesExecution;
-using FENRARA.XBond.Plugin.Service.VenuesExecution;
 using FENRARA.XBond.Plugin.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

@@ -5,7 +5,6 @@ using FENRARA.Common.Model.BookManagement;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.Utils;
-using FENRARA.XBond.Plugin.Mode;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.View.Book;
 using FENRARA.XBond.Plugin.View.Component;

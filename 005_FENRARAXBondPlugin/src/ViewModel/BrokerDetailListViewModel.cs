@@ -1,27 +1,17 @@
 using FENRARA.Common.Utils;
-using FENRARA.DataGridExtra;
-using FENRARA.Frame.Interface;
 using System.Data;
 using System.Data.OleDb;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
-using FENRARA.Common.Model.FrameWork;
-using FENRARA.Frame.UIBase;
 
 using System.Data;
 using System.Windows;
 using System.Windows.Controls;
 using FENRARA.Common.Utils;
-using FENRARA.Common.Model.UserInfo;
-using FENRARA.Common.Model.FunctionAuth;
-using FENRARA.Frame.Interface;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Api;
-using FENRARA.Common.Interface;
-using FENRARA.Common.Model.CnBondBroker;
-using FENRARA.XBond.Plugin.Windows;
 using FENRARA.Common.Model.BookManagement;
 using Ats.Foundation.Message;
 using FENRARA.XBond.Plugin.View.Component;

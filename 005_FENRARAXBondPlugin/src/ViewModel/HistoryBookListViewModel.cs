@@ -2,7 +2,6 @@ using FENRARA.Common.Api;
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.BookManagement;
 using FENRARA.Common.Model.BookManagement;
-using FENRARA.Common.Model.Constant;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.Utils;

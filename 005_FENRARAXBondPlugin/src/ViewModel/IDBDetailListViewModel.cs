@@ -340,7 +340,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     foreach (DataRow dr in drs)//取消
                     {
                         string isCheckMDEntryID = CommonUtils.ConvertToString(dr[IDBDetailListViewModel.MDENTRYID_FIELD]);
-                        OrderCancelRequest cancle = new OrderCancelRequest();
+                        FENRARA.Common.Model.TBook.OrderCancelRequest cancle = new FENRARA.Common.Model.TBook.OrderCancelRequest();
                         cancle.AlgoName = "CROSS";
                         cancle.ClOrdID = DataTimeSequence.Instance.GetId();
                         cancle.OrderID = isCheckMDEntryID;

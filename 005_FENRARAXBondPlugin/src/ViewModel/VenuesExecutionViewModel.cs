@@ -1,8 +1,6 @@
-using FENRARA.Common.Extenal.UI;
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Handler.Inner;
-using FENRARA.Common.Handler.UI;
 using FENRARA.Common.Model;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
@@ -14,8 +12,6 @@ using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.View;
 using FENRARA.XBond.Plugin.View.Component;
-using FENRARA.XBond.Plugin.Utils.ViewUtils;
-using Ats.Foundation.Pair;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1391,7 +1387,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
 		{
 			if (this._currentSelectItem != null)
 			{
-				var view = new VenuesExecutionEntryView(DataRowToExecutionReport(this._currentSelectItem));
+				var view = new VenuesExecutionEntryView(DataRowToExecutionReport(this._currentSelectItem), false, false);
 				view.Show();
 			}
 		}
@@ -1507,7 +1503,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
 						dg.CopyOneData(dg,true);
 					}
 				}
-				var view = new VenuesExecutionEntryView(DataRowToExecutionReport(this._currentSelectItem), true);
+				var view = new VenuesExecutionEntryView(DataRowToExecutionReport(this._currentSelectItem), true, false);
 				view.Show();
 			}
 		}

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using FENRARA.Common.Model.Base;
 using FENRARA.Frame.Utils;
-using FENRARA.Common.Consts;
 
 namespace FENRARA.XBond.Plugin.View.Book
 {

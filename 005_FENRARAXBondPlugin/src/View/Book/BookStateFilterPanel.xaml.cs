@@ -1,8 +1,5 @@
 using Ats.Foundation.Message;
-using FENRARA.Common.Model.FunctionAuth;
-using FENRARA.Common.Model.UserInfo;
 using FENRARA.Common.Utils;
-using FENRARA.Frame.UIBase;
 using FENRARA.XBond.Plugin.Utils;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,6 +1,4 @@
-using FENRARA.Frame.UiFrames;
 using FENRARA.XBond.Plugin.View.Component;
-using FENRARA.Frame.UiFrames.Base;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.ViewModel;
 using System.Data;

@@ -1,5 +1,3 @@
-using FENRARA.XBond.Plugin.Model.Risk.Limit;
-using FENRARA.XBond.Plugin.Model.Risk.Result;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,5 +1,4 @@
 using FENRARA.Common.Model;
-using FENRARA.Common.Util;
 using System.Windows;
 
 namespace FENRARA.XBond.Plugin.ViewModel.Risk
