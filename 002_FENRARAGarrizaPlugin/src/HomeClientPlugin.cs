@@ -3,7 +3,6 @@ using FENRARA.Frame.Plugin;
 using FENRARA.Garriza.Plugin.Information;
 using FENRARA.Garriza.Plugin.Main;
 using FENRARA.XBond.Plugin;
-using FENRARA.XBond.Plugin.Strategy;
 
 namespace FENRARA.Garriza.Plugin
 {

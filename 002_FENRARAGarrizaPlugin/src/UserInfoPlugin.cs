@@ -1,4 +1,3 @@
-using FENRARA.Frame.Model;
 using FENRARA.Frame.Plugin;
 using FENRARA.Garriza.Plugin.Web;
 

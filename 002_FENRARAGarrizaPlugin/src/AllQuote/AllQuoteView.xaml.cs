@@ -355,13 +355,13 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         /// </summary>
         private void HomePageDataHandler_OnFavoritesChanged(HomePageDataHandler.FavoriteTypeEnum favoriteTypeEnum, string groupID, string securityID)
         {
-            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.Add
-             || favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.Delete)
+            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.AddBond
+             || favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.DelBond)
             {
                 return;//上面修改时已经处理完不用再次处理，避免concurrentmodificationexception
             }
-            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.Modify
-                || favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.Reload)
+            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.UpdateGroup
+                || favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.BatchImport)
             {
                 // RequestGroups(false) here, where BindHomeGroup passes true.
                 var homeGroups = HomePageDataHandler.RequestGroups(false);
@@ -387,7 +387,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
                         // Reload and Modify refresh the list's favourite marks through different
                         // calls (updataValueT and updataValueF), once for each group.
-                        if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.Reload)
+                        if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.BatchImport)
                         {
                             uiQLViewAll.updataValueT(list);
                         }

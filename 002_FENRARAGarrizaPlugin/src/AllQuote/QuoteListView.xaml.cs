@@ -1,12 +1,7 @@
-using FENRARA.Common.Data;
-using FENRARA.Common.Dock;
 using FENRARA.Common.Model.HcIty;
 using FENRARA.Frame;
 using FENRARA.Frame.UI;
-using FENRARA.Frame.Util;
 using FENRARA.Garriza.Plugin.AllQuote.Model;
-using FENRARA.Garriza.Plugin.DataUpDown.DataDownWindow.DownLoadFile;
-using FENRARA.Garriza.Plugin.VolRank;
 using FENRARA.XBond.Plugin.View;
 using Newtonsoft.Json;
 using System;

@@ -7,6 +7,7 @@ using FENRARA.Frame;
 using FENRARA.Frame.UI;
 using FENRARA.Garriza.Plugin.Main;
 using FENRARA.XBond.Plugin.Utils;
+using FENRARA.XBond.Plugin.View.Component;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

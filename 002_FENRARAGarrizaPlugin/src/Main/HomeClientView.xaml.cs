@@ -20,7 +20,6 @@ namespace FENRARA.Garriza.Plugin.Main
     using FENRARA.Common.Handler.Admin;
     using FENRARA.Common.Handler.Base;
     using FENRARA.Common.Handler.Garriza;
-    using FENRARA.Common.Handler.Garriza.Motan;
     using FENRARA.Common.Model;
     using FENRARA.Common.Model.Admin;
     using FENRARA.Common.Model.Base;
@@ -29,14 +28,12 @@ namespace FENRARA.Garriza.Plugin.Main
     using FENRARA.Common.Model.Garriza;
     using FENRARA.Common.Utils;
     using FENRARA.Data.Plugin.Handler;
-    using FENRARA.Frame.Common.AppUtils.Application;
     using FENRARA.Frame.UI;
     using FENRARA.Frame.Utils;
     using FENRARA.Garriza.Plugin.Framework.Controls.CustomTextBox;
     using FENRARA.Garriza.Plugin.Information;
     using FENRARA.Garriza.Plugin.Main;
     using FENRARA.XBond.Plugin;
-    using FENRARA.XBond.Plugin.DataHelper;
     using FENRARA.XBond.Plugin.Utils;
     using FENRARA.XBond.Plugin.Utils.DataProcesser;
     using FENRARA.XBond.Plugin.View;
@@ -309,9 +306,9 @@ namespace FENRARA.Garriza.Plugin.Main
 
             public void OpenNewsDetails(int key, string header, string msg)
             {
-                if (PluginManager.GetPlugin(key) != null)
+                if (FENRARA.Frame.Common.AppUtils.Application.PluginManager.GetPlugin(key) != null)
                 {
-                    PluginManager.EnablePlugin(key);
+                    FENRARA.Frame.Common.AppUtils.Application.PluginManager.EnablePlugin(key);
 
                     if (FENRARA.Frame.Common.AppUtils.Application.Panel.Items.Count > 0)
                     {
@@ -2473,7 +2470,7 @@ namespace FENRARA.Garriza.Plugin.Main
                 if (result != null && result.Code == "0000")
                 {
                     HomePageDataHandler.RequestGroups(true);
-                    HomePageDataHandler.Notify(HomePageDataHandler.FavoriteTypeEnum.SecurityIDAdded, groupId, securityID);
+                    HomePageDataHandler.Notify(HomePageDataHandler.FavoriteTypeEnum.AddBond, groupId, securityID);
                 }
                 else
                 {
@@ -3250,12 +3247,12 @@ namespace FENRARA.Garriza.Plugin.Main
         /// </summary>
         private void HomePageDataHandler_OnFavoritesChanged(HomePageDataHandler.FavoriteTypeEnum favoriteTypeEnum, string groupID, string securityID)
         {
-            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.GroupAdded)
+            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.AddGroup)
             {
                 AddTabItem(groupID, securityID);
             }
-            else if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.SecurityIDAdded
-                || favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.SecurityIDRemoved)
+            else if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.AddBond
+                || favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.DelBond)
             {
                 var homegroups = HomePageDataHandler.RequestGroups(false);
                 HomeGroupInfo group = HomePageDataHandler.GetHomeGroupInfo(homegroups, groupID);
@@ -3267,7 +3264,7 @@ namespace FENRARA.Garriza.Plugin.Main
                 dicBondView[groupID].FilterData(new BondDiscernParam(), group.ListCode);
 
 
-                if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.SecurityIDRemoved)
+                if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.DelBond)
                 {
                     // On removal the favourite set is rebuilt from every group, and rows no longer
                     // in any group get their tick cleared.

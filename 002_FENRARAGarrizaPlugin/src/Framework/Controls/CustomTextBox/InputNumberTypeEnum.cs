@@ -28,5 +28,10 @@ namespace FENRARA.Garriza.Plugin.Framework.Controls.CustomTextBox {
         /// 输入自定长度小数类型
         /// </summary>
         DecimalWithLength,
+
+        /// <summary>
+        /// 文本输入类型 (NumericTextBox reads it: no decimal-length check, no fixed format)
+        /// </summary>
+        Text,
     }
 }
