@@ -99,8 +99,8 @@ namespace FENRARA.XBond.Plugin
             LoadConfig.LoadBond = true;
 
 
-            // Opens the bond list tab tagged with PluginKey 20.
-            TabPageHelper.OpenTabPage(this.Description, new BondList(), this.PluginKey);
+            // Opens the bond list tab (with my trading below it) tagged with PluginKey 20.
+            TabPageHelper.OpenTabPage(this.Description, new XBondView(), this.PluginKey);
             this.Application.Subscribe("STC_Clear", this);
 
             base.load();

@@ -1,9 +1,6 @@
-using FENRARA.Frame.ExportInterface;
 using FENRARA.XBond.Plugin.CustomeUI;
 using FENRARA.XBond.Plugin.ViewModel.Data;
 using FENRARA.XBond.Plugin.Utils;
-using EventEmptyArgs = FENRARA.XBond.Plugin.Events.EventEmptyArgs;
-using EventViewModelArgs = FENRARA.XBond.Plugin.Events.EventViewModelArgs;
 using FENRARA.XBond.Plugin.ViewModel;
 using FENRARA.XBond.Plugin.View.Component;
 using System;

@@ -1,7 +1,4 @@
-using EventSmartListReqArgs = FENRARA.XBond.Plugin.Events.EventSmartListReqArgs;
-using EventViewModelArgs = FENRARA.XBond.Plugin.Events.EventViewModelArgs;
 using FENRARA.Common.Model.Fix.Message;
-using FENRARA.Frame.ExportInterface;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.CustomeUI;
 using FENRARA.XBond.Plugin.Utils;

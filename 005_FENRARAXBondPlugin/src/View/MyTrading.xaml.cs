@@ -3,11 +3,10 @@ using CefSharp.Wpf;
 using FENRARA.Common.Model;
 using FENRARA.Common.Model.Garriza;
 using FENRARA.Frame.Enums;
-using FENRARA.Frame.Garriza;
 using FENRARA.Frame.UI;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.Command;
-using FENRARA.XBond.Plugin.Model.BLL;
+using PopupTypeEnum = FENRARA.XBond.Plugin.Command.PopupTypeEnum;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.Utils.DataProcesser;
 using FENRARA.XBond.Plugin.View.Component;
@@ -593,6 +592,21 @@ namespace FENRARA.XBond.Plugin.View
                 Clipboard.SetDataObject(_myTraderViewModel.CopyRowText(MyCancels_dataGrid.SelectedItems , "Cancels"), true);
                 MyCancels_dataGrid.UnselectAll();
             }
+        }
+
+        /// <summary>
+        /// The cancel-all choice runs CancelAllOrdersCommand with the combo box and the chosen text,
+        /// the two values DeleteAllOrders expects; the choice is then cleared so it can be made again.
+        /// </summary>
+        private void CancelAll_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox cbm = sender as ComboBox;
+            if (cbm == null || !(cbm.SelectedItem is ComboBoxItem))
+            {
+                return;
+            }
+            _myTraderViewModel.CancelAllOrdersCommand.Execute(new object[] { cbm, (cbm.SelectedItem as ComboBoxItem).Content as string });
+            cbm.SelectedIndex = -1;
         }
 
         private void copySTCCode_Click(object sender, RoutedEventArgs e)

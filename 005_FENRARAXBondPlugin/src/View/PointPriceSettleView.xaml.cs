@@ -1,13 +1,10 @@
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.CustomeUI;
-using EventViewModelArgs = FENRARA.XBond.Plugin.Events.EventViewModelArgs;
 using FENRARA.XBond.Plugin.Utils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using FENRARA.Frame.ExportInterface;
 using FENRARA.XBond.Plugin.ViewModel.Data;
-using FENRARA.ModuleService;
 using FENRARA.XBond.Plugin.ViewModel;
 
 namespace FENRARA.XBond.Plugin.View

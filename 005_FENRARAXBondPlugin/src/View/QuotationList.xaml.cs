@@ -19,6 +19,7 @@ using FENRARA.XBond.Plugin.ViewModel;
 using FENRARA.Frame.Utils;
 using FENRARA.Common.Model.Base;
 
+using OrderCancelRequest = FENRARA.Common.Model.TBook.OrderCancelRequest;
 namespace FENRARA.XBond.Plugin.View
 {
     /// <summary>

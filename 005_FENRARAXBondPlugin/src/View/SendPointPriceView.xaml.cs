@@ -1,5 +1,3 @@
-using FENRARA.Common.Model.LegalEntity.Order;
-using FENRARA.Frame.MultipleThread.SwitchThread;
 using FENRARA.XBond.Plugin.CustomeUI;
 using FENRARA.XBond.Plugin.ViewModel;
 using System;

@@ -5,8 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
 using FENRARA.XBond.Plugin.ViewModel;
-using FENRARA.Common.Model.LegalEntity.Order;
-using FENRARA.Frame.MultipleThread.SwitchThread;
 using FENRARA.XBond.Plugin.CustomeUI;
 
 namespace FENRARA.XBond.Plugin.View

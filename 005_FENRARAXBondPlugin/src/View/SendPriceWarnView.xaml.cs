@@ -7,7 +7,6 @@ using System.Windows.Input;
 using FENRARA.Common.Model;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Frame.Utils;
-using FENRARA.XBond.Plugin.Enum;
 using FENRARA.XBond.Plugin.ViewModel;
 using FENRARA.Common.Model.TBook;
 

@@ -1,9 +1,6 @@
-using FENRARA.Common.Interface;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.Model;
-using FENRARA.XBond.Plugin.Model.VenuesExecution;
-using FENRARA.XBond.Plugin.Service.VenuesExecution;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.ViewModel;
 using System.Windows;

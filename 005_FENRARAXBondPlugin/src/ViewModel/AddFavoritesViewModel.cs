@@ -5,14 +5,10 @@ using System.Linq;
 using System.Timers;
 using FENRARA.Common.Utils;
 using FENRARA.Common.Model;
-using FENRARA.Common.Model.ViewModel;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.ViewModel.Data;
 using FENRARA.Frame.Utils;
-using FENRARA.Frame.Model;
-using FENRARA.Frame.Model.MarketInfo;
 using FENRARA.Common.Model.Fix.Message;
-using FENRARA.Common.Model.Fix.Enum;
 using FENRARA.Frame.Enums;
 using FENRARA.Common.Model.Admin;
 using System.Threading;
@@ -148,7 +144,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 try
                 {
-                    var groups = HomePageDataHandler.RequestGroups();
+                    var groups = HomePageDataHandler.RequestGroups(false);
                     if (groups != null)
                     {
                         foreach (var item in _groupsList)
@@ -219,9 +215,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
         private void HomePageDataHandler_OnFavoritesChanged(HomePageDataHandler.FavoriteTypeEnum favoriteTypeEnum, string groupID, string securityID)
         {
-            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.NewGroup)
+            if (favoriteTypeEnum == HomePageDataHandler.FavoriteTypeEnum.AddGroup)
             {
-                var groups = HomePageDataHandler.RequestGroups();
+                var groups = HomePageDataHandler.RequestGroups(false);
                 if (groups != null)
                 {
                     // Assumes the newly created group is the last entry of the returned groups.

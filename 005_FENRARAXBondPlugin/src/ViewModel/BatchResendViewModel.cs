@@ -7,18 +7,14 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using FENRARA.Common.Model;
-using FENRARA.Common.Model.Fix.Enum;
 using FENRARA.Common.Utils;
-using FENRARA.Frame.Model.MarketInfo;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.CustomeUI;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.ViewModel.Data;
-using FENRARA.XBond.Plugin.ViewModel.Request;
 using FENRARA.XBond.Plugin.View;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.XBond.Plugin.View.Component;
-using OrdStatus = FENRARA.XBond.Plugin.Utils.OrdStatus;
 
 namespace FENRARA.XBond.Plugin.ViewModel
 {

@@ -1,4 +1,3 @@
-using FENRARA.Common.Enum;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.Utils;

@@ -5,7 +5,7 @@ using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
 using FENRARA.Common.Utils;
-using FENRARA.Frame.Common.AppUtils;
+using OrderCancelRequest = FENRARA.Common.Model.TBook.OrderCancelRequest;
 using FENRARA.Frame.Plugin;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.CustomeUI;
@@ -388,6 +388,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 lock (Utils.DataProcesser.MyOrderProcesser.Processer.LockObj_MyCancelOrders)
                 {
+                    if (_MyCancelOrdersDV == null)
+                    {
+                        _MyCancelOrdersDV = new DataView(Utils.DataProcesser.MyOrderProcesser.Processer.MyCancelOrdersDT);
+                    }
                     return _MyCancelOrdersDV;
                 }
             }
@@ -934,6 +938,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 }
 
                 filter.Append(this.filter_cancelOrders);
+            }
+            lock (Utils.DataProcesser.MyOrderProcesser.Processer.LockObj_MyCancelOrders)
+            {
+                MyCancelOrdersDV.RowFilter = filter.ToString();
             }
         }
 

@@ -2,7 +2,6 @@ using FENRARA.Common.Api;
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Model.Fix.Message;
-using FENRARA.Common.Model.FenraraMeta;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.Utils;
@@ -874,7 +873,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
         private void SetPermission()
         {
-            if (AdminHandler.Instance.CheckPermission(MODULEID))
+            if (AdminHandler.Instance.CheckPermission(MODULEID, string.Empty))
             {
                 ShowOrderBtn = Visibility.Visible;
             }

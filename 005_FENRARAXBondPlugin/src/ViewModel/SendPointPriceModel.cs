@@ -10,7 +10,6 @@ using FENRARA.Common.Model.TBook;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.UI;
 using FENRARA.Frame.Utils;
-using FENRARA.XBond.Plugin.Controls;
 using FENRARA.XBond.Plugin.Utils;
 using FENRARA.XBond.Plugin.View;
 using FENRARA.XBond.Plugin.ViewModel.Adapter;

@@ -1,7 +1,6 @@
 using FENRARA.Common;
 using FENRARA.Common.Handler.Price;
 using FENRARA.Common.Handler.SystemParam;
-using FENRARA.Common.Helper;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
 using FENRARA.XBond.Plugin.Utils;
