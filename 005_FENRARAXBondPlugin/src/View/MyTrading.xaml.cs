@@ -103,6 +103,12 @@ namespace FENRARA.XBond.Plugin.View
                 firmToNoTimer.Tick += FirmToNoTimer_Tick;
             }
             SetContextMenu();
+            // The pop-out button (btnFullScreen) opens the chosen list in its own window: another
+            // MyTrading on the tab of that PopupTypeEnum (the tabs are in the enum's order).
+            if (CommonUtils.PopupWindowCommand.ContentFactory == null)
+            {
+                CommonUtils.PopupWindowCommand.ContentFactory = type => { var view = new MyTrading(); view.TradeInfo_tabControl.SelectedIndex = (int)type; return view; };
+            }
             if(copyIdeal == null)
             {
                 // This depends on the order of items in the CopyContextMenu resource: index 2 must
