@@ -122,13 +122,13 @@ namespace FENRARA.XBond.Plugin
         /// </summary>
         private void ShowCustomMsg()
         {
-            Application.Current.Dispatcher.Invoke(() =>
+            System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
                 CustomeUI.CustomMsgView customMsgView = new CustomeUI.CustomMsgView();
                 // Placed 60 px below the main window's top edge and 130 px in from its right edge,
                 // e.g. a window at Left 0 and Width 1920 gives Left 1790.
-                customMsgView.Top = Application.Current.MainWindow.Top + 60;
-                customMsgView.Left = Application.Current.MainWindow.Left + Application.Current.MainWindow.Width - 130;
+                customMsgView.Top = System.Windows.Application.Current.MainWindow.Top + 60;
+                customMsgView.Left = System.Windows.Application.Current.MainWindow.Left + System.Windows.Application.Current.MainWindow.Width - 130;
                 customMsgView.Show();
             });
         }

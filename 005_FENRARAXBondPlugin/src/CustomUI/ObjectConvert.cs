@@ -1,19 +1,15 @@
 using Ats.Foundation.Message;
 using Ats.Foundation.Message.Serializer;
 using FENRARA.Common.Model.Admin;
-using FENRARA.Common.Model.Constant;
 using FENRARA.Common.Utils;
-using FENRARA.Frame.CoreEnum;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.CustomeUI;
-using FENRARA.XBond.Plugin.Globo;
 using FENRARA.XBond.Plugin.Utils;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using static FENRARA.Common.Model.Admin.TradeMessage;
 using static FENRARA.XBond.Plugin.CustomeUI.PriceMatchDetail;
 
 namespace FENRARA.XBond.Plugin.CustomUI

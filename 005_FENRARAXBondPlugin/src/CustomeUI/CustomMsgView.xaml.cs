@@ -2,13 +2,11 @@ using System.Windows;
 using System.Windows.Input;
 using FENRARA.Common.Model.Admin;
 using FENRARA.XBond.Plugin.CustomUI;
-using FENRARA.Frame.CoreEnum;
 using FENRARA.XBond.Plugin.Utils;
 using System;
 using FENRARA.Frame.Utils;
 using FENRARA.Common.Utils;
 using System.Timers;
-using FENRARA.Common.Model.Constant;
 using System.Windows.Threading;
 
 namespace FENRARA.XBond.Plugin.CustomeUI

@@ -5,6 +5,7 @@ using FENRARA.Common.Model;
 using FENRARA.Common.Model.EMS;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.TBook;
+using OrderCancelRequest = FENRARA.Common.Model.TBook.OrderCancelRequest;
 using FENRARA.Common.Utils;
 using FENRARA.Frame.UI;
 using FENRARA.Frame.Utils;
@@ -856,7 +857,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         {
             _msgTask.Clear();
             _msgTask.Dispose();
-            MDHandler.Instance.UnSubscribe(OnMarketData);
+            MDHandler.Instance.UnSubscribe(OnMarketData, null);
         }
 
         /// <summary>
@@ -868,7 +869,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
             // so no queued snapshot is processed after the window is gone.
             _msgTask.Clear();
             _msgTask.Dispose();
-            MDHandler.Instance.UnSubscribe(OnMarketData);
+            MDHandler.Instance.UnSubscribe(OnMarketData, null);
             _myWindow.Close();
         }
 
@@ -958,7 +959,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
 
         private void OnMarketData(MarketDataSnapshotFullRefresh marketDataSnapshotFullRefresh)
         {
-            _msgTask.Dequeue(marketDataSnapshotFullRefresh);
+            _msgTask.Enqueue(marketDataSnapshotFullRefresh);
         }
 
         private void Process(MarketDataSnapshotFullRefresh marketDataSnapshotFullRefresh)

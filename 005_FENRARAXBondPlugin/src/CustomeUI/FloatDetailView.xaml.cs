@@ -1,13 +1,10 @@
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.CustomUI;
 using FENRARA.XBond.Plugin.Utils;
-using Lib.Utils;
 using System.Windows;
 using System.Windows.Controls;
-using FENRARA.Common.Helper;
 using FENRARA.Common.Model.Fix.Message;
 using Ats.Foundation.Message;
-using FENRARA.XBond.Plugin.FixServices;
 
 namespace FENRARA.XBond.Plugin.CustomeUI
 {

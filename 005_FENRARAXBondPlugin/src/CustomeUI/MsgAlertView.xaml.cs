@@ -1,11 +1,8 @@
-using Lib.Utils;
-using Lib.UtilsM;
 using FENRARA.XBond.Plugin.CustomeUI;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.XBond.Plugin.Utils;
 using Ats.Foundation.Message;
 using FENRARA.XBond.Plugin.CustomUI;
-using NLog;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,8 +1,5 @@
-using Lib.Utils;
-using FENRARA.XBond.Plugin.Common;
 using FENRARA.XBond.Plugin.CustomUI;
 using FENRARA.XBond.Plugin.ViewModel;
-using NLog;
 using System;
 using System.Collections.Generic;
 using System.Windows;

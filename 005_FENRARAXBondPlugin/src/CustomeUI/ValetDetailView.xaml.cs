@@ -1,6 +1,5 @@
 using FENRARA.Common.Model.EMS;
 using FENRARA.XBond.Plugin.CustomeUI;
-using FENRARA.XBond.Plugin.Performance;
 using System;
 using System.Windows;
 using System.Windows.Controls;

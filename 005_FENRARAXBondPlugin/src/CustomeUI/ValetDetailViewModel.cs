@@ -2,7 +2,6 @@ using FENRARA.Common.Handler.Cal;
 using FENRARA.Common.Model;
 using FENRARA.Common.Model.Cal;
 using FENRARA.Common.Model.EMS;
-using FENRARA.XBond.Plugin.Controls.FloatingAssemblies;
 using FENRARA.XBond.Plugin.Convertor;
 using FENRARA.XBond.Plugin.Utils;
 using System;

@@ -1,4 +1,3 @@
-using FENRARA.XBond.Plugin.Events;
 using FENRARA.XBond.Plugin.ViewModel;
 using System;
 using System.Collections;

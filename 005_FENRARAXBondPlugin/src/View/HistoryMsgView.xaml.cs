@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Threading;
 using System.Windows.Threading;
 using CefSharp.Wpf;
-using FENRARA.XBond.Plugin.Common.Utils;
 
 namespace FENRARA.XBond.Plugin.View
 {

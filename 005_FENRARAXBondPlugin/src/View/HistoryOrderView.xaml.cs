@@ -8,9 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using CefSharp.Wpf;
 using FENRARA.XBond.Plugin.CustomeUI;
-using FENRARA.XBond.Plugin.TaskUtils;
 using System.Threading;
-using FENRARA.XBond.Plugin.Common.Utils;
 
 namespace FENRARA.XBond.Plugin.View
 {

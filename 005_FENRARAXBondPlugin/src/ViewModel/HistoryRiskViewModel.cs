@@ -1,22 +1,11 @@
 using CefSharp;
 using CefSharp.Wpf;
-using Ceda.FIX.API;//ADD BY ACXJ-3034
-using FENRARA.Common.Comm;
-using FENRARA.Common.Facility;
-using FENRARA.Common.Handler.Order;
-using FENRARA.Common.Handler.Quote;
 using FENRARA.Common.Handler.Risk;
-using FENRARA.Common.Handler.Sys;
 using FENRARA.Common.Model.Export;
-using FENRARA.Common.Model.Order;
-using FENRARA.Common.Model.Quote;
-using FENRARA.Common.Model.Ref;
 using FENRARA.Common.Model.Risk;
 using FENRARA.Common.Utils;
-using FENRARA.Frame.Report;
 using FENRARA.Frame.UI;
 using FENRARA.Frame.Utils;
-using FENRARA.XBond.Plugin.CEFViewModel;
 using FENRARA.XBond.Plugin.CustomeUI;
 using FENRARA.XBond.Plugin.CustomUI;
 using FENRARA.XBond.Plugin.View;
@@ -36,7 +25,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
-using static Ceda.FIX.API.VenueUsers;
 using MessageBox = System.Windows.MessageBox;
 
 namespace FENRARA.XBond.Plugin.ViewModel

@@ -2,10 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using FENRARA.Frame.Managers;
-using FENRARA.ModuleBase;
 using FENRARA.XBond.Plugin.Utils;
-using FENRARA.XBond.Plugin.ViewModel.Bond;
 using System.Windows.Threading;
 using System.ComponentModel;
 using FENRARA.XBond.Plugin.ViewModel.HomePage;

@@ -2,7 +2,6 @@ using FENRARA.Common.Model.Admin;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Utils;
-using FENRARA.Frame.Config;
 using FENRARA.Frame.Utils;
 using FENRARA.XBond.Plugin.Utils;
 using System;

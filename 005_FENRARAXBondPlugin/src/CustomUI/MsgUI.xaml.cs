@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using FENRARA.Common.Handler.Admin;
+using FENRARA.Common.Model.Admin;
+
+namespace FENRARA.XBond.Plugin.CustomUI
+{
+    /// <summary>
+    /// The message centre: the system messages of type "1" (notices) and "2" (agency) in two
+    /// MsgDetailUI lists, fed by AdminHandler's system-message subscription. As the floating
+    /// window (Init(_, true)) it starts folded to its "消息" button, raises OnSiseChange when it
+    /// unfolds or folds, and shows the messages not yet popped in the MsgFloatView popup beside it.
+    /// </summary>
+    public partial class MsgUI : UserControl
+    {
+        public event Action<object> OnDragMove;
+        public event Action<double, double> OnSiseChange;
+        public event Action<bool> OnEventClose;
+
+        private const double FoldedWidth = 65;
+        private const double FoldedHeight = 65;
+        private const double ExpandedWidth = 360;
+        private const double ExpandedHeight = 500;
+
+        private bool _isFloat;
+        private bool _isExpand = true;
+
+        public MsgUI()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// isSubscribe: listen to the system messages; isFloat: the floating window form.
+        /// </summary>
+        public void Init(bool isSubscribe, bool isFloat)
+        {
+            _isFloat = isFloat;
+            uiNotice.SetCurrentType("1");
+            uiAgency.SetCurrentType("2");
+            if (isFloat)
+            {
+                btnClose.Visibility = Visibility.Collapsed;
+                btnExpand.Visibility = Visibility.Visible;
+                SetExpand(false, false);
+                popFloat.IsOpen = true;
+            }
+            if (isSubscribe)
+            {
+                AdminHandler.Instance.Init(OnAdminMsg);
+            }
+        }
+
+        private void OnAdminMsg(List<TTbookSystemMessage> sysMsg)
+        {
+            if (sysMsg == null)
+            {
+                return;
+            }
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                uiNotice.OnMsg(sysMsg, !_isFloat);
+                uiAgency.OnMsg(sysMsg, false);
+                if (_isFloat)
+                {
+                    foreach (var msgPo in uiNotice.GetRealNotShowData())
+                    {
+                        msgPo.IsPopShow = true;
+                        uiFloat.OnMsg(msgPo);
+                    }
+                }
+            }));
+        }
+
+        public void HiddenClose()
+        {
+            btnClose.Visibility = Visibility.Collapsed;
+        }
+
+        /// <summary>
+        /// The float popup is placed in screen coordinates: nudging its offset makes it follow the
+        /// window after a move.
+        /// </summary>
+        public void RefreshPopupPostion()
+        {
+            if (popFloat.IsOpen)
+            {
+                popFloat.HorizontalOffset += 1;
+                popFloat.HorizontalOffset -= 1;
+            }
+        }
+
+        private void SetExpand(bool isExpand, bool notify)
+        {
+            _isExpand = isExpand;
+            tabMsg.Visibility = isExpand ? Visibility.Visible : Visibility.Collapsed;
+            tbTitle.Visibility = tabMsg.Visibility;
+            btnExpand.Content = isExpand ? "›" : "消息";
+            if (notify)
+            {
+                OnSiseChange?.Invoke(isExpand ? ExpandedWidth : FoldedWidth, isExpand ? ExpandedHeight : FoldedHeight);
+            }
+        }
+
+        private void titleBar_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            OnDragMove?.Invoke(this);
+        }
+
+        private void btnExpand_Click(object sender, RoutedEventArgs e)
+        {
+            SetExpand(!_isExpand, true);
+            RefreshPopupPostion();
+        }
+
+        private void btnClose_Click(object sender, RoutedEventArgs e)
+        {
+            AdminHandler.Instance.UnSubscribeOrder(OnAdminMsg);
+            popFloat.IsOpen = false;
+            OnEventClose?.Invoke(false);
+        }
+    }
+}
