@@ -30,7 +30,8 @@ namespace FENRARA.Tests
 			server = new MQServer.MQServer(dataDir);
 			server.Users["trader"] = "secret";
 			server.Start();
-			MQIIIManager.DefaultAppName = "CommonTests";
+			// A name of its own: handlers registered under an earlier name stay bound to that name's old client.
+			MQIIIManager.DefaultAppName = "CommonTests-" + Guid.NewGuid().ToString("N");
 		}
 
 		public void Dispose()
