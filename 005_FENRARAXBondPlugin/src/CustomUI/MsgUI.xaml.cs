@@ -12,7 +12,8 @@ namespace FENRARA.XBond.Plugin.CustomUI
     /// The message centre: the system messages of type "1" (notices) and "2" (agency) in two
     /// MsgDetailUI lists, fed by AdminHandler's system-message subscription. As the floating
     /// window (Init(_, true)) it starts folded to its "消息" button, raises OnSiseChange when it
-    /// unfolds or folds, and shows the messages not yet popped in the MsgFloatView popup beside it.
+    /// unfolds or folds, and shows the messages not yet popped in the MsgFloatView popup beside it
+    /// (MsgFloatView closes that popup when its list empties).
     /// </summary>
     public partial class MsgUI : UserControl
     {
@@ -46,7 +47,6 @@ namespace FENRARA.XBond.Plugin.CustomUI
                 btnClose.Visibility = Visibility.Collapsed;
                 btnExpand.Visibility = Visibility.Visible;
                 SetExpand(false, false);
-                popFloat.IsOpen = true;
             }
             if (isSubscribe)
             {
@@ -70,6 +70,7 @@ namespace FENRARA.XBond.Plugin.CustomUI
                     {
                         msgPo.IsPopShow = true;
                         uiFloat.OnMsg(msgPo);
+                        popFloat.IsOpen = true;
                     }
                 }
             }));
