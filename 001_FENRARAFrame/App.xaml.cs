@@ -1,4 +1,5 @@
 using System.Threading;
+using Brivalin.MQIII;
 using System.Windows;
 using FENRARA.Frame.UI;
 using FENRARA.Frame.Utils;
@@ -26,6 +27,8 @@ namespace FENRARA.Frame
                 return;
             }
             LocalEnv.Load();
+            // The MQ client keys its one link by this name; nothing else sets it.
+            MQIIIManager.DefaultAppName = LocalEnv.ServerInfo.AppName;
             LogHandler.InitLog(LocalEnv.LogInfo.LogPath, LocalEnv.LogInfo.LogLevel);
             new LoginGUI().Show();
         }

@@ -29,6 +29,9 @@ namespace FENRARA.Frame.Handler
 
         public event Action<DisplayModel> DesignNotify;
 
+        /// <summary>The settings item of the menu: the setting plug-in opens the user settings.</summary>
+        public event Action ShowDesign;
+
         private DesignHandler()
         {
         }
@@ -43,6 +46,9 @@ namespace FENRARA.Frame.Handler
             AddItem(menu, "一列", DisplayModel.OneCol);
             AddItem(menu, "两列", DisplayModel.TwoCol);
             AddItem(menu, "四列", DisplayModel.FourCol);
+            MenuItem setting = new MenuItem { Header = "设置" };
+            setting.Click += (s, e) => ShowDesign?.Invoke();
+            menu.Items.Add(setting);
             menu.IsOpen = true;
         }
 

@@ -482,16 +482,15 @@ namespace com.dalreTia.net.base_Renamed
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void start()
         {
-            // Only one loop thread is ever created. start sets the run flag after starting the
-            // thread, so the first connect runs even if the flag is still false at that point.
+            // Only one loop thread is ever created. The run flag is set before the thread starts,
+            // so the loop that reads the login reply is running once the first connect is done.
+            this.m_bHasRun = true;
             if (m_thrListener == null)
             {
                 m_thrListener = new Thread(new ThreadStart(run));
                 m_thrListener.IsBackground = true;
                 m_thrListener.Start();
             }
-
-            this.m_bHasRun = true;
         }
 
         ////////////////////////////
