@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Model.Admin;
+using FENRARA.Frame.Utils;
 
 namespace FENRARA.XBond.Plugin.CustomUI
 {
     /// <summary>
-    /// The message centre: the system messages of type "1" (notices) and "2" (agency) in two
-    /// MsgDetailUI lists, fed by AdminHandler's system-message subscription. As the floating
+    /// The message centre: the system messages of type "1" (notices) and "2" (to-do) in two
+    /// MsgDetailUI lists, fed by AdminHandler's system-message subscription; the subscribing one
+    /// also loads the first page of each type, and the next page when a list is scrolled to its
+    /// end (OnScrollChanged, pages from 0 as the other SearchSysMsg callers count). As the floating
     /// window (Init(_, true)) it starts folded to its "消息" button, raises OnSiseChange when it
     /// unfolds or folds, and shows the messages not yet popped in the MsgFloatView popup beside it
     /// (MsgFloatView closes that popup when its list empties).
@@ -51,7 +55,36 @@ namespace FENRARA.XBond.Plugin.CustomUI
             if (isSubscribe)
             {
                 AdminHandler.Instance.Init(OnAdminMsg);
+                uiNotice.OnScrollChanged += (type, updateTime, pageNum) => LoadPage(uiNotice, type, pageNum);
+                uiAgency.OnScrollChanged += (type, updateTime, pageNum) => LoadPage(uiAgency, type, pageNum);
+                LoadPage(uiNotice, "1", 0);
+                LoadPage(uiAgency, "2", 0);
             }
+        }
+
+        private void LoadPage(MsgDetailUI ui, string type, int pageNo)
+        {
+            ThreadPool.QueueUserWorkItem(o =>
+            {
+                TQueryMessage reply = null;
+                try
+                {
+                    var request = new SystemMessageReq { username = LocalEnv.UserInfo.UserName, type = type, pageSize = 1000, pageNo = pageNo, sort = "1" };
+                    reply = AdminHandler.Instance.SearchSysMsg(request);
+                }
+                catch (Exception ex)
+                {
+                    LogHandler.Error(ex);
+                }
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (reply != null && reply.Datas != null)
+                    {
+                        ui.OnMsg(reply.Datas, false);
+                    }
+                    ui.IsLoad = false;
+                }));
+            });
         }
 
         private void OnAdminMsg(List<TTbookSystemMessage> sysMsg)
