@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Ats.Foundation.Message;
+using Brivalin.MQIII;
+using com.dalreTia.message;
+using FENRARA.Common.Api;
+using FENRARA.Common.Model.Fix.Message;
+using FENRARA.Common.Utils;
+using FENRARA.XBond.Plugin.Utils;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using LoginResult = FENRARA.Common.Model.Login.LoginResult;
+using OrderCancelRequest = FENRARA.Common.Model.TBook.OrderCancelRequest;
+
+namespace FENRARA.Tests
+{
+	/// <summary>X-Bond plug-in (005) part 1: the work queue, order modify through OrdersHandler, settle and time rules.
+	/// PriceHandler's best-price walk is not tested: it calls CommonUtils, whose ImageSource cache needs PresentationCore.</summary>
+	public class XBondTests : IDisposable
+	{
+		private readonly string dataDir = Path.Combine(Path.GetTempPath(), "xbondtests-" + Guid.NewGuid().ToString("N"));
+		private readonly MQServer.MQServer server;
+
+		public XBondTests()
+		{
+			Directory.CreateDirectory(dataDir);
+			server = new MQServer.MQServer(dataDir);
+			server.Users["trader"] = "secret";
+			server.Start();
+			MQIIIManager.DefaultAppName = "XBondTests";
+		}
+
+		public void Dispose()
+		{
+			MQIIIManager.Instance.StopDefaultServer();
+			server.Stop();
+			Directory.Delete(dataDir, true);
+		}
+
+		private class LoginListener : BaseListener
+		{
+			public override void onMessage(Message msg)
+			{
+				if (msg.Destination == "SYS.ATS.LOGIN")
+				{
+					LoginResult result = MsgHelper.Deserialize<LoginResult>(msg.MessageBody.getString(3));
+					ClientApi.Instance.Sid = result.sid;
+					LoginHandler.Instance.MsgCache["login"] = result;
+				}
+			}
+		}
+
+		private void LogIn(string withdrawReply, string placeReply)
+		{
+			File.WriteAllText(Path.Combine(dataDir, "sor.order.withdraw.json"), withdrawReply);
+			File.WriteAllText(Path.Combine(dataDir, "garriza.tbook.o.n.json"), placeReply);
+			LoginHandler.Instance.Login("trader", "secret", false, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener());
+		}
+
+		private static bool WaitFor(Func<bool> done)
+		{
+			DateTime end = DateTime.Now.AddSeconds(10);
+			while (!done() && DateTime.Now < end)
+			{
+				Thread.Sleep(20);
+			}
+			return done();
+		}
+
+		private JObject Sent(string destination)
+		{
+			return server.Requests.Where(r => r.Destination == destination).Select(r => JObject.Parse(r.Body)).LastOrDefault();
+		}
+
+		private static ExecutionReport Report(string orderId, string execType)
+		{
+			return new ExecutionReport { OrderID = orderId, ExecType = execType };
+		}
+
+		/// <summary>Modify: cancel with action M, then on the cancel report the stored replacement is placed.</summary>
+		private List<ModifyOrdersReply> Modify(string orderId)
+		{
+			var replies = new List<ModifyOrdersReply>();
+			var replacement = new NewOrderSingle { SecurityID = "200001", Price = "2.35", StrategyOrderId = "BATCH-1", AlgoName = "MANUAL" };
+			var cancelPos = new OrderCancelRequest { AlgoName = "MANUAL", ClOrdID = "C-" + orderId, Venues = "CFETS" };
+			OrdersHandler.Instance.ModifyOrders(replacement, orderId, r => { lock (replies) replies.Add(r); }, cancelPos);
+			return replies;
+		}
+
+		[Fact]
+		public void ThreadQueueKeepsOrderAndClearDropsWhatWaits()
+		{
+			var seen = new List<int>();
+			var started = new ManualResetEventSlim();
+			var gate = new ManualResetEventSlim();
+			var queue = new ThreadQueue<int>(i =>
+			{
+				if (i == 0) { started.Set(); gate.Wait(); }
+				lock (seen) seen.Add(i);
+			});
+			queue.Enqueue(0);
+			queue.Enqueue(1);
+			queue.Enqueue(2);
+			Assert.True(started.Wait(5000));
+			queue.Clear();
+			queue.Enqueue(3);
+			queue.Enqueue(4);
+			gate.Set();
+
+			Assert.True(WaitFor(() => { lock (seen) return seen.Count == 3; }));
+			Assert.Equal(new[] { 0, 3, 4 }, seen);
+			queue.Dispose();
+		}
+
+		[Fact]
+		public void ModifySendsTheCancelThenPlacesTheReplacement()
+		{
+			LogIn("{\"Code\":\"0000\"}", "{\"Code\":\"0000\"}");
+
+			List<ModifyOrdersReply> replies = Modify("O-1");
+			JObject cancel = Sent("sor.order.withdraw");
+			OrdersHandler.Instance.TestOnOrder(Report("O-1", "4"));
+
+			Assert.Equal("M", (string)cancel["action"]);
+			Assert.Equal("O-1", (string)cancel["OrderID"]);
+			Assert.Equal("C-O-1", (string)cancel["ClOrdID"]);
+			Assert.Equal("CFETS", (string)cancel["Venues"]);
+			Assert.Equal("2.35", (string)cancel["OrderSingleExtn"]["Price"]);
+			Assert.True(WaitFor(() => Sent("garriza.tbook.o.n") != null && replies.Count == 2));
+			JObject place = Sent("garriza.tbook.o.n");
+			Assert.Equal("200001", (string)place["SecurityID"]);
+			Assert.Equal("", (string)place["StrategyOrderId"]);
+			Assert.NotNull((string)place["MacID"]);
+			Assert.Equal(new[] { "0000", "0000" }, replies.Select(r => r.Code));
+		}
+
+		[Fact]
+		public void FailedCancelRepliesAndDropsTheReplacement()
+		{
+			LogIn("{\"Code\":\"0009\"}", "{\"Code\":\"0000\"}");
+
+			List<ModifyOrdersReply> replies = Modify("O-2");
+			OrdersHandler.Instance.TestOnOrder(Report("O-2", "4"));
+			Thread.Sleep(300);
+
+			Assert.Equal("0001", replies.Single().Code);
+			Assert.Equal("撤单失败", replies.Single().Msg);
+			Assert.Null(Sent("garriza.tbook.o.n"));
+		}
+
+		[Fact]
+		public void FilledOrderCannotBeModified()
+		{
+			LogIn("{\"Code\":\"0000\"}", "{\"Code\":\"0000\"}");
+
+			List<ModifyOrdersReply> replies = Modify("O-3");
+			OrdersHandler.Instance.TestOnOrder(Report("O-3", "2"));
+
+			Assert.True(WaitFor(() => replies.Count == 2));
+			Assert.Equal("0003", replies[1].Code);
+			Assert.Equal("订单状态为完全成交，无法修改订单", replies[1].Msg);
+			Assert.Null(Sent("garriza.tbook.o.n"));
+		}
+
+		[Fact]
+		public void SpotIsTodayOrTomorrowOnSettleZero()
+		{
+			DateTime today = DateTime.Now;
+
+			Assert.True(SettleParseHelper.IsSpotSettle(today, 1));
+			Assert.True(SettleParseHelper.IsSpotSettle(today.AddDays(1), 0));
+			Assert.False(SettleParseHelper.IsSpotSettle(today.AddDays(1), 1));
+			Assert.False(SettleParseHelper.IsSpotSettle(null, 0));
+		}
+
+		[Fact]
+		public void TomorrowIsNextDayOnZeroOrTodayOnOne()
+		{
+			DateTime today = DateTime.Now;
+
+			Assert.True(SettleParseHelper.IsTomorrow(today.AddDays(1), 0));
+			Assert.True(SettleParseHelper.IsTomorrow(today, 1));
+			Assert.False(SettleParseHelper.IsTomorrow(today, 0));
+		}
+
+		[Fact]
+		public void ForwardIsLaterThanNow()
+		{
+			Assert.True(SettleParseHelper.IsFwdSettle(DateTime.Now.AddDays(3), 0));
+			Assert.False(SettleParseHelper.IsFwdSettle(DateTime.Now.AddDays(-1), 0));
+		}
+
+		[Fact]
+		public void RangeLongerThanSixMonthsIsRefused()
+		{
+			var begin = new DateTime(2024, 1, 31);
+
+			Assert.False(TimeUtils.Instance.TimeLengthMoreThanMonth(begin, new DateTime(2024, 7, 31)));
+			Assert.True(TimeUtils.Instance.TimeLengthMoreThanMonth(begin, new DateTime(2024, 8, 1)));
+			Assert.Equal("", TimeUtils.Instance.ToTime(null));
+			Assert.Equal("09:30:05", TimeUtils.Instance.ToTime("2024-01-31 09:30:05"));
+		}
+	}
+}
