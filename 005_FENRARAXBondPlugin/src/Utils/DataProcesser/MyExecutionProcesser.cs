@@ -19,11 +19,12 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
         public const string KEY_FIELD = "Key";
         public const string EXECID_FIELD = "ExecID";
         public const string ORDERID_FIELD = "OrderID";
-        public const string STRATEGYORDERID_FIELD = "StrategyOrderId";
+        public const string STRATEGYORDERID_FIELD = "StrategyOrderID";
         public const string SIDE_FIELD = "Side";
         public const string SECURITYID_FIELD = "SecurityID";
         public const string SYMBOL_FIELD = "Symbol";
         public const string LASTPX_FIELD = "LastPx";
+        public const string LASTPX_DISPLAY_FIELD = "LastPx_Display";
         public const string NETPRICE_FIELD = "NetPrice";
         public const string LASTQTY_FIELD = "LastQty";
         public const string SETTLTYPE_FIELD = "SettlType";
@@ -78,6 +79,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                         _MyExecutionsDT.Columns.Add(SECURITYID_FIELD, typeof(string));
                         _MyExecutionsDT.Columns.Add(SYMBOL_FIELD, typeof(string));
                         _MyExecutionsDT.Columns.Add(LASTPX_FIELD, typeof(decimal));
+                        _MyExecutionsDT.Columns.Add(LASTPX_DISPLAY_FIELD, typeof(string));
                         _MyExecutionsDT.Columns.Add(NETPRICE_FIELD, typeof(decimal));
                         _MyExecutionsDT.Columns.Add(LASTQTY_FIELD, typeof(long));
                         _MyExecutionsDT.Columns.Add(SETTLTYPE_FIELD, typeof(string));
@@ -184,6 +186,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                     dr.SetValue(SECURITYID_FIELD, obj.SecurityID);
                     dr.SetValue(SYMBOL_FIELD, obj.Symbol);
                     dr.SetValue(LASTPX_FIELD, obj.LastPx);
+                    dr.SetValue(LASTPX_DISPLAY_FIELD, CommonUtils.FormatPrice(obj.LastPx));
                     dr.SetValue(NETPRICE_FIELD, obj.NetPrice);
                     dr.SetValue(LASTQTY_FIELD, obj.LastQty);
                     dr.SetValue(SETTLTYPE_FIELD, obj.SettlType);
