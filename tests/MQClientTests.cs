@@ -122,8 +122,9 @@ namespace FENRARA.Tests
 		{
 			Start("trader", "guess");
 
-			Assert.True(WaitFor(() => login.Results.Count == 1 && events.Contains(MQIIIEventStatus.CONNECTION_CLOSED)));
-			Assert.Equal("0002", (string)login.Results.Single()["Code"]);
+			// The client retries a refused login on its own, so more than one refusal may come.
+			Assert.True(WaitFor(() => login.Results.Count >= 1 && events.Contains(MQIIIEventStatus.CONNECTION_CLOSED)));
+			Assert.All(login.Results, r => Assert.Equal("0002", (string)r["Code"]));
 			Assert.Equal(0, LoginSuccesses);
 			Assert.False(MQIIIManager.Instance.RequestEnabled("BaseSvr"));
 		}
