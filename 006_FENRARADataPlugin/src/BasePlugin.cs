@@ -1,4 +1,3 @@
-using Ats.Foundation.Message.Handler;
 using FENRARA.Frame.Plugin;
 using FENRARA.Frame.Utils;
 using FENRARA.Frame;
@@ -7,13 +6,9 @@ using FENRARA.Frame.Common;
 using FENRARA.Common.Utils;
 using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Model.Base;
-using FENRARA.Common.MDL;
 using FENRARA.Common.Model;
 using System;
-using FENRARA.Frame.ATS;
-using FENRARA.Common.Control;
 using FENRARA.Data.Plugin.Utils;
-using FENRARA.Frame.Control;
 
 namespace FENRARA.Data.Plugin
 {

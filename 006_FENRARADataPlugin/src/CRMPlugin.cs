@@ -1,16 +1,11 @@
-using Ats.Foundation.Message.Handler;
 using FENRARA.Frame.Plugin;
 using FENRARA.Frame.Utils;
 using FENRARA.Frame;
 using FENRARA.Frame.Common;
 using FENRARA.Common.Utils;
 using FENRARA.Common.Model.Base;
-using FENRARA.Common.MDL;
 using FENRARA.Common.Model;
-using FENRARA.Frame.ATS;
-using FENRARA.Common.Control;
 using FENRARA.Data.Plugin.Utils;
-using FENRARA.Frame.Control;
 using System.Collections.Concurrent;
 
 namespace FENRARA.Data.Plugin

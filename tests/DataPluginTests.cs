@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Threading;
+using Brivalin.MQIII;
+using FENRARA.Common.Api;
+using FENRARA.Common.Model.Base;
+using FENRARA.Common.Model.HcIty;
+using FENRARA.Common.Model.Login;
+using FENRARA.Data.Plugin.Handler;
+using FENRARA.Data.Plugin.Sqlite;
+using FENRARA.Frame.Plugin;
+using FENRARA.Frame.Plugin.WindowsPlugin;
+using FENRARA.Common.Utils;
+using Ats.Foundation.Message;
+using com.dalreTia.message;
+using Microsoft.Data.Sqlite;
+using Xunit;
+
+namespace FENRARA.Tests
+{
+	/// <summary>Logs in once to the stand-in back end, which answers the bond search from tests/data.</summary>
+	public class DataServerFixture : IDisposable
+	{
+		public readonly MQServer.MQServer Server = new MQServer.MQServer(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../data")));
+
+		[DllImport("libdl.so.2")]
+		private static extern IntPtr dlopen(string file, int mode);
+
+		public DataServerFixture()
+		{
+			// The runner's shadow copies sit away from libe_sqlite3.so: load it from the test folder
+			// by its full path, so that SQLite's own load by name finds it loaded.
+			dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libe_sqlite3.so"), 2 | 0x100);
+			Server.Users["trader"] = "secret";
+			Server.Start();
+			MQIIIManager.DefaultAppName = "DataPluginTests";
+			ClientApi.Instance.Login("trader", "secret", false, "127.0.0.1", Server.Port.ToString(), "TCP", new LoginListener());
+		}
+
+		/// <summary>The frame's LoginMsgListener without LocalEnv, whose WPF-typed fields Mono cannot load.</summary>
+		private class LoginListener : BaseListener
+		{
+			public override void onMessage(Message msg)
+			{
+				if (msg.Destination == "SYS.ATS.LOGIN")
+				{
+					LoginResult result = MsgHelper.Deserialize<LoginResult>(msg.MessageBody.getString(3));
+					ClientApi.Instance.Sid = result.sid;
+					LoginHandler.Instance.MsgCache["login"] = result;
+				}
+			}
+		}
+
+		public void Dispose()
+		{
+			MQIIIManager.Instance.StopDefaultServer();
+			Server.Stop();
+		}
+	}
+
+	/// <summary>The data plug-in's bond store: the daily pull, the same-day start and the favourites match.</summary>
+	public class DataPluginTests : IClassFixture<DataServerFixture>
+	{
+		private static readonly string today = DateTime.Now.ToString("yyyyMMdd");
+		private readonly MQServer.MQServer server;
+
+		public DataPluginTests(DataServerFixture fixture)
+		{
+			server = fixture.Server;
+		}
+
+		/// <summary>A fresh handler, as a new start of the program has.</summary>
+		private static DataHandler NewHandler()
+		{
+			return (DataHandler)Activator.CreateInstance(typeof(DataHandler), true);
+		}
+
+		private int Searches
+		{
+			get { return server.Requests.Count(r => r.Destination == "garriza.base.search"); }
+		}
+
+		private static bool WaitFor(Func<bool> done)
+		{
+			for (int i = 0; i < 200 && !done(); i++)
+			{
+				Thread.Sleep(50);
+			}
+			return done();
+		}
+
+		private static BondsInfoPo Bond(string id, string type)
+		{
+			return new BondsInfoPo { Bond_ID = id, Short_Name = "N" + id, Maturity_Date = 20300101, BondType = type };
+		}
+
+		[Fact]
+		public void FirstStartOfTheDayPullsEveryBondIntoStoreAndDictionary()
+		{
+			SqliteManager.Instance.DeleteBond();
+			using (SqliteConnection conn = new SqliteConnection("Data Source=" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "bond.db")))
+			{
+				conn.Open();
+				SqliteCommand cmd = conn.CreateCommand();
+				cmd.CommandText = "DELETE FROM TradeDate";
+				cmd.ExecuteNonQuery();
+			}
+			int before = Searches;
+			DataHandler handler = NewHandler();
+			handler.Start();
+
+			Assert.True(WaitFor(() => today == SqliteManager.Instance.GetTradeDate()));
+			string[] codes = { "102380123.IB", "2228042.IB", "230015.IB" };
+			Assert.Equal(codes, SqliteManager.Instance.GetAllBonds().Select(b => b.Bond_ID));
+			Assert.Equal(codes, handler.GetAllBondCodeDic().Keys.OrderBy(k => k));
+			// One request of a single row for the total, then one page of 1000.
+			Assert.Equal(2, Searches - before);
+			Assert.True(handler.GetEndOfLoadFromDB()[0]);
+		}
+
+		[Fact]
+		public void SecondStartOnTheSameDayReadsTheStoreWithoutAskingTheServer()
+		{
+			SqliteManager.Instance.DeleteBond();
+			SqliteManager.Instance.Insert(new List<BondsInfoPo> { Bond("A.IB", "01"), Bond("B.IB", "06") });
+			SqliteManager.Instance.InsertTradeDate(today);
+			int before = Searches;
+			DataHandler handler = NewHandler();
+			handler.Start();
+
+			Assert.True(WaitFor(() => handler.GetEndOfLoadFromDB()[0]));
+			Thread.Sleep(300);
+			Assert.Equal(new[] { "A.IB", "B.IB" }, handler.GetAllBondCodeDic().Keys.OrderBy(k => k));
+			Assert.Equal(before, Searches);
+		}
+
+		[Fact]
+		public void MatchBondByFavoritesKeepsTheFavouritesOrderAndAppliesTheFilter()
+		{
+			SqliteManager.Instance.DeleteBond();
+			SqliteManager.Instance.Insert(new List<BondsInfoPo> { Bond("A.IB", "01"), Bond("B.IB", "06"), Bond("C.IB", "06") });
+
+			List<BondsInfoPo> byCode = SqliteManager.Instance.MatchBondByFavorites(new BondDiscernParam(), new List<string> { "C.IB", "A.IB", "X.IB" });
+			Assert.Equal(new[] { "C.IB", "A.IB" }, byCode.Select(b => b.Bond_ID));
+			Assert.Equal("NC.IB", byCode[0].Short_Name);
+			Assert.Equal(20300101m, byCode[0].Maturity_Date);
+
+			BondDiscernParam param = new BondDiscernParam { BondType = new List<string> { "06" } };
+			List<BondsInfoPo> filtered = SqliteManager.Instance.MatchBondByFavorites(param, new List<string> { "A.IB", "B.IB" });
+			Assert.Equal(new[] { "B.IB" }, filtered.Select(b => b.Bond_ID));
+		}
+	}
+
+	public class DataPluginFileTests
+	{
+		[Fact]
+		public void TheFrameFindsTheBaseDataAndCrmPluginsInTheDataPluginDll()
+		{
+			PluginHelper.PluginSign1 = "FENRARA.Data.Plugin.dll,";
+			PluginManagers manager = new PluginManagers();
+			manager.Init();
+			Assert.Equal("FENRARA.Data.Plugin.BasePlugin", manager.GetPlugin(2).GetType().FullName);
+			Assert.Equal("FENRARA.Data.Plugin.CRMPlugin", manager.GetPlugin(1).GetType().FullName);
+		}
+	}
+}
