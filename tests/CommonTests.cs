@@ -152,6 +152,8 @@ namespace FENRARA.Tests
 			finally
 			{
 				QuartzUtils.Instance.ClearJobTrigger();
+				// The scheduler's thread would keep the test domain from unloading.
+				new Quartz.Impl.StdSchedulerFactory().GetScheduler().Result.Shutdown().Wait();
 			}
 
 			MQServer.ReceivedRequest sent = server.Requests.Single(r => r.Destination == "garriza.record");
