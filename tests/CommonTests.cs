@@ -1,11 +1,7 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Ats.Foundation.Message;
 using Brivalin.MQIII;
-using com.dalreTia.message;
 using FENRARA.Common.Api;
 using FENRARA.Common.Handler.OperationRecord;
 using FENRARA.Common.Model.Base;
@@ -19,62 +15,10 @@ using LoginResult = FENRARA.Common.Model.Login.LoginResult;
 namespace FENRARA.Tests
 {
 	/// <summary>FENRARA.Common (004): login, ClientApi requests and pushes, operation records, against the stand-in back end.</summary>
-	public class CommonTests : IDisposable
+	public class CommonTests : ServerTests
 	{
-		private readonly string dataDir = Path.Combine(Path.GetTempPath(), "commontests-" + Guid.NewGuid().ToString("N"));
-		private readonly MQServer.MQServer server;
-
-		public CommonTests()
+		public CommonTests() : base(false)
 		{
-			Directory.CreateDirectory(dataDir);
-			server = new MQServer.MQServer(dataDir);
-			server.Users["trader"] = "secret";
-			server.Start();
-			// A name of its own: handlers registered under an earlier name stay bound to that name's old client.
-			MQIIIManager.DefaultAppName = "CommonTests-" + Guid.NewGuid().ToString("N");
-		}
-
-		public void Dispose()
-		{
-			ClientApi.Instance.TimeOut = 30000;
-			MQIIIManager.Instance.StopDefaultServer();
-			server.Stop();
-			Directory.Delete(dataDir, true);
-		}
-
-		/// <summary>Keeps the pushed LoginResult where LoginHandler waits for it, as the frame's LoginMsgListener does.</summary>
-		private class LoginListener : BaseListener
-		{
-			public override void onMessage(Message msg)
-			{
-				if (msg.Destination == "SYS.ATS.LOGIN")
-				{
-					LoginResult result = MsgHelper.Deserialize<LoginResult>(msg.MessageBody.getString(3));
-					ClientApi.Instance.Sid = result.sid;
-					ClientApi.Instance.UserName = result.userName;
-					LoginHandler.Instance.MsgCache["login"] = result;
-				}
-			}
-		}
-
-		private LoginResult LogIn(string password)
-		{
-			return LoginHandler.Instance.Login("trader", password, false, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener());
-		}
-
-		private void Reply(string destination, string json)
-		{
-			File.WriteAllText(Path.Combine(dataDir, destination + ".json"), json);
-		}
-
-		private static bool WaitFor(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done() && DateTime.Now < end)
-			{
-				Thread.Sleep(50);
-			}
-			return done();
 		}
 
 		[Fact]

@@ -4,60 +4,30 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
-using Brivalin.MQIII;
-using FENRARA.Common.Api;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.HcIty;
-using FENRARA.Common.Model.Login;
 using FENRARA.Data.Plugin.Handler;
 using FENRARA.Data.Plugin.Sqlite;
 using FENRARA.Frame.Plugin;
 using FENRARA.Frame.Plugin.WindowsPlugin;
-using FENRARA.Common.Utils;
-using Ats.Foundation.Message;
-using com.dalreTia.message;
 using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace FENRARA.Tests
 {
 	/// <summary>Logs in once to the stand-in back end, which answers the bond search from tests/data.</summary>
-	public class DataServerFixture : IDisposable
+	public class DataServerFixture : ServerTests
 	{
-		public readonly MQServer.MQServer Server = new MQServer.MQServer(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../data")));
+		public MQServer.MQServer Server { get { return server; } }
 
 		[DllImport("libdl.so.2")]
 		private static extern IntPtr dlopen(string file, int mode);
 
-		public DataServerFixture()
+		public DataServerFixture() : base(true, Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../data")))
 		{
 			// The runner's shadow copies sit away from libe_sqlite3.so: load it from the test folder
 			// by its full path, so that SQLite's own load by name finds it loaded.
 			dlopen(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libe_sqlite3.so"), 2 | 0x100);
-			Server.Users["trader"] = "secret";
-			Server.Start();
-			MQIIIManager.DefaultAppName = "DataPluginTests";
-			ClientApi.Instance.Login("trader", "secret", false, "127.0.0.1", Server.Port.ToString(), "TCP", new LoginListener());
-		}
-
-		/// <summary>The frame's LoginMsgListener without LocalEnv, whose WPF-typed fields Mono cannot load.</summary>
-		private class LoginListener : BaseListener
-		{
-			public override void onMessage(Message msg)
-			{
-				if (msg.Destination == "SYS.ATS.LOGIN")
-				{
-					LoginResult result = MsgHelper.Deserialize<LoginResult>(msg.MessageBody.getString(3));
-					ClientApi.Instance.Sid = result.sid;
-					LoginHandler.Instance.MsgCache["login"] = result;
-				}
-			}
-		}
-
-		public void Dispose()
-		{
-			MQIIIManager.Instance.StopDefaultServer();
-			Server.Stop();
 		}
 	}
 
@@ -83,15 +53,6 @@ namespace FENRARA.Tests
 			get { return server.Requests.Count(r => r.Destination == "garriza.base.search"); }
 		}
 
-		private static bool WaitFor(Func<bool> done)
-		{
-			for (int i = 0; i < 200 && !done(); i++)
-			{
-				Thread.Sleep(50);
-			}
-			return done();
-		}
-
 		private static BondsInfoPo Bond(string id, string type)
 		{
 			return new BondsInfoPo { Bond_ID = id, Short_Name = "N" + id, Maturity_Date = 20300101, BondType = type };
@@ -112,7 +73,7 @@ namespace FENRARA.Tests
 			DataHandler handler = NewHandler();
 			handler.Start();
 
-			Assert.True(WaitFor(() => today == SqliteManager.Instance.GetTradeDate()));
+			Assert.True(ServerTests.WaitFor(() => today == SqliteManager.Instance.GetTradeDate()));
 			string[] codes = { "102380123.IB", "2228042.IB", "230015.IB" };
 			Assert.Equal(codes, SqliteManager.Instance.GetAllBonds().Select(b => b.Bond_ID));
 			Assert.Equal(codes, handler.GetAllBondCodeDic().Keys.OrderBy(k => k));
@@ -131,7 +92,7 @@ namespace FENRARA.Tests
 			DataHandler handler = NewHandler();
 			handler.Start();
 
-			Assert.True(WaitFor(() => handler.GetEndOfLoadFromDB()[0]));
+			Assert.True(ServerTests.WaitFor(() => handler.GetEndOfLoadFromDB()[0]));
 			Thread.Sleep(300);
 			Assert.Equal(new[] { "A.IB", "B.IB" }, handler.GetAllBondCodeDic().Keys.OrderBy(k => k));
 			Assert.Equal(before, Searches);

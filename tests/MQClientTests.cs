@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using Brivalin.MQIII;
@@ -14,31 +13,22 @@ using Xunit;
 namespace FENRARA.Tests
 {
 	/// <summary>The MQ client through MQIIIManager against the stand-in back end.</summary>
-	public class MQClientTests : IDisposable
+	public class MQClientTests : ServerTests
 	{
-		private readonly string dataDir = Path.Combine(Path.GetTempPath(), "mqtests-" + Guid.NewGuid().ToString("N"));
-		private readonly MQServer.MQServer server;
 		private readonly ConcurrentQueue<MQIIIEventStatus> events = new ConcurrentQueue<MQIIIEventStatus>();
 		private readonly LoginListener login = new LoginListener();
 		private readonly ConcurrentQueue<string> pushes = new ConcurrentQueue<string>();
 		private ClientInfo info;
 
-		public MQClientTests()
+		public MQClientTests() : base(false)
 		{
-			Directory.CreateDirectory(dataDir);
-			server = new MQServer.MQServer(dataDir);
-			server.Users["trader"] = "secret";
-			server.Start();
-			MQIIIManager.DefaultAppName = "MQClientTests";
 			MQIIIManager.Instance.MQConnectionEvent += OnEvent;
 		}
 
-		public void Dispose()
+		public override void Dispose()
 		{
 			MQIIIManager.Instance.MQConnectionEvent -= OnEvent;
-			MQIIIManager.Instance.StopDefaultServer();
-			server.Stop();
-			Directory.Delete(dataDir, true);
+			base.Dispose();
 		}
 
 		private void OnEvent(string appName, MQIIIEventStatus status)
@@ -62,20 +52,6 @@ namespace FENRARA.Tests
 		private int LoginSuccesses
 		{
 			get { return events.Count(e => e == MQIIIEventStatus.CONNECTION_LOGIN_SUCCESS); }
-		}
-
-		private static bool WaitFor(Func<bool> done, int ms = 10000)
-		{
-			DateTime end = DateTime.Now.AddMilliseconds(ms);
-			while (!done())
-			{
-				if (DateTime.Now > end)
-				{
-					return false;
-				}
-				Thread.Sleep(50);
-			}
-			return true;
 		}
 
 		/// <summary>Starts the client the way LoginHandler does: the login JSON rides in field 3 of LoginMessage.</summary>
@@ -132,7 +108,7 @@ namespace FENRARA.Tests
 		[Fact]
 		public void RequestGetsItsReplyOnTheReplyTo()
 		{
-			File.WriteAllText(Path.Combine(dataDir, "garriza.base.search.json"), "{\"bonds\":[\"190210\"]}");
+			Reply("garriza.base.search", "{\"bonds\":[\"190210\"]}");
 			LogIn();
 			Message request = new Message();
 			request.Destination = "garriza.base.search";

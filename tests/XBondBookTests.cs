@@ -12,7 +12,7 @@ using Xunit;
 namespace FENRARA.Tests
 {
 	/// <summary>Trade books (BookManagementPlugin): BookHandler, the list's query, delete and resend, the editor's update.</summary>
-	public class XBondBookTests : XBondServerTests
+	public class XBondBookTests : ServerTests
 	{
 		[Fact]
 		public void PushedBookReachesListsAndIsReplayedToLaterOnes()

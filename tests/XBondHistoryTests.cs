@@ -13,7 +13,7 @@ namespace FENRARA.Tests
 	/// the query is the request HistoryOrderViewModel builds (filter from ProcessOrdersFilterCondition,
 	/// page from the pager) sent through its handler call; the export is ExcelHelper with ExportPo rows.
 	/// </summary>
-	public class XBondHistoryTests : XBondServerTests
+	public class XBondHistoryTests : ServerTests
 	{
 		[Fact]
 		public void OrderHistoryPageGoesOutWithItsFilterAndItsRowsComeBack()

@@ -12,7 +12,7 @@ namespace FENRARA.Tests
 	/// list it holds. AddGroup itself reads LocalEnv (WPF-typed fields), so the add goes through the
 	/// update call it makes.
 	/// </summary>
-	public class XBondHomeTests : XBondServerTests
+	public class XBondHomeTests : ServerTests
 	{
 		private const string Groups = "{\"Code\":\"0000\",\"Datas\":{"
 			+ "\"g2\":{\"id\":\"g2\",\"groupname\":\"利率\",\"ordersn\":2,\"securityids\":[{\"id\":\"s1\",\"securityid\":\"200001\"}]},"

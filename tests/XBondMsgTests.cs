@@ -10,7 +10,7 @@ namespace FENRARA.Tests
 	/// cannot load, so the confirmed fill is the request ExecuteReplyViewModel.OKClick builds (order,
 	/// price, and the valet rows' fields joined by commas) sent through the call it makes.
 	/// </summary>
-	public class XBondMsgTests : XBondServerTests
+	public class XBondMsgTests : ServerTests
 	{
 		[Fact]
 		public void ConfirmedFillGoesOutAsUpdateExecOrderWithTheValetFields()

@@ -1,78 +1,30 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading;
-using Ats.Foundation.Message;
-using Brivalin.MQIII;
-using com.dalreTia.message;
 using FENRARA.Common.Api;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Utils;
 using FENRARA.XBond.Plugin.Utils;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using LoginResult = FENRARA.Common.Model.Login.LoginResult;
 using OrderCancelRequest = FENRARA.Common.Model.TBook.OrderCancelRequest;
 
 namespace FENRARA.Tests
 {
 	/// <summary>X-Bond plug-in (005) part 1: the work queue, order modify through OrdersHandler, settle and time rules.
 	/// PriceHandler's best-price walk is not tested: it calls CommonUtils, whose ImageSource cache needs PresentationCore.</summary>
-	public class XBondTests : IDisposable
+	public class XBondTests : ServerTests
 	{
-		private readonly string dataDir = Path.Combine(Path.GetTempPath(), "xbondtests-" + Guid.NewGuid().ToString("N"));
-		private readonly MQServer.MQServer server;
-
-		public XBondTests()
+		public XBondTests() : base(false)
 		{
-			Directory.CreateDirectory(dataDir);
-			server = new MQServer.MQServer(dataDir);
-			server.Users["trader"] = "secret";
-			server.Start();
-			MQIIIManager.DefaultAppName = "XBondTests";
-		}
-
-		public void Dispose()
-		{
-			MQIIIManager.Instance.StopDefaultServer();
-			server.Stop();
-			Directory.Delete(dataDir, true);
-		}
-
-		private class LoginListener : BaseListener
-		{
-			public override void onMessage(Message msg)
-			{
-				if (msg.Destination == "SYS.ATS.LOGIN")
-				{
-					LoginResult result = MsgHelper.Deserialize<LoginResult>(msg.MessageBody.getString(3));
-					ClientApi.Instance.Sid = result.sid;
-					LoginHandler.Instance.MsgCache["login"] = result;
-				}
-			}
 		}
 
 		private void LogIn(string withdrawReply, string placeReply)
 		{
-			File.WriteAllText(Path.Combine(dataDir, "sor.order.withdraw.json"), withdrawReply);
-			File.WriteAllText(Path.Combine(dataDir, "garriza.tbook.o.n.json"), placeReply);
-			LoginHandler.Instance.Login("trader", "secret", false, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener());
-		}
-
-		private static bool WaitFor(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done() && DateTime.Now < end)
-			{
-				Thread.Sleep(20);
-			}
-			return done();
-		}
-
-		private JObject Sent(string destination)
-		{
-			return server.Requests.Where(r => r.Destination == destination).Select(r => JObject.Parse(r.Body)).LastOrDefault();
+			Reply("sor.order.withdraw", withdrawReply);
+			Reply("garriza.tbook.o.n", placeReply);
+			LogIn("secret");
 		}
 
 		private static ExecutionReport Report(string orderId, string execType)

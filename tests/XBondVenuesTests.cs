@@ -1,11 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using Ats.Foundation.Message;
-using Brivalin.MQIII;
-using com.dalreTia.message;
-using FENRARA.Common.Api;
 using FENRARA.Common.Handler.Inner;
 using FENRARA.Common.Handler.SystemParam;
 using FENRARA.Common.Model.Inner;
@@ -13,72 +6,11 @@ using FENRARA.Common.Model.TBook;
 using FENRARA.Common.Utils;
 using Newtonsoft.Json.Linq;
 using Xunit;
-using LoginResult = FENRARA.Common.Model.Login.LoginResult;
 
 namespace FENRARA.Tests
 {
-	/// <summary>A logged-in client against the stand-in back end, for the X-Bond area tests.</summary>
-	public abstract class XBondServerTests : IDisposable
-	{
-		protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "xbondtests-" + Guid.NewGuid().ToString("N"));
-		protected readonly MQServer.MQServer server;
-
-		protected XBondServerTests()
-		{
-			Directory.CreateDirectory(dataDir);
-			server = new MQServer.MQServer(dataDir);
-			server.Users["trader"] = "secret";
-			server.Start();
-			// A name of its own per test: MQIIIManager keeps message handlers per name, bound to the link of their time.
-			MQIIIManager.DefaultAppName = GetType().Name + Guid.NewGuid().ToString("N");
-			LoginHandler.Instance.Login("trader", "secret", false, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener());
-			// The LoginResult push can come before the link counts as logged in.
-			Assert.True(WaitFor(() => MQIIIManager.Instance.RequestEnabled("RMQSvr")));
-		}
-
-		public void Dispose()
-		{
-			MQIIIManager.Instance.StopDefaultServer();
-			server.Stop();
-			Directory.Delete(dataDir, true);
-		}
-
-		private class LoginListener : BaseListener
-		{
-			public override void onMessage(Message msg)
-			{
-				if (msg.Destination == "SYS.ATS.LOGIN")
-				{
-					LoginResult result = MsgHelper.Deserialize<LoginResult>(msg.MessageBody.getString(3));
-					ClientApi.Instance.Sid = result.sid;
-					LoginHandler.Instance.MsgCache["login"] = result;
-				}
-			}
-		}
-
-		protected void Reply(string destination, string json)
-		{
-			File.WriteAllText(Path.Combine(dataDir, destination + ".json"), json);
-		}
-
-		protected JObject Sent(string destination)
-		{
-			return JObject.Parse(server.Requests.Last(r => r.Destination == destination).Body);
-		}
-
-		protected static bool WaitFor(Func<bool> done)
-		{
-			DateTime end = DateTime.Now.AddSeconds(10);
-			while (!done() && DateTime.Now < end)
-			{
-				Thread.Sleep(50);
-			}
-			return done();
-		}
-	}
-
 	/// <summary>Venue execution (VenuesExecutionViewModel / VenuesExecutionEntryViewModel) and the user settings (UserSettingModel).</summary>
-	public class XBondVenuesTests : XBondServerTests
+	public class XBondVenuesTests : ServerTests
 	{
 		/// <summary>The order as GetInnerOrder fills it from the selected row.</summary>
 		private static InnerOrderReq Order(string status)
