@@ -1,14 +1,18 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ats.Foundation.Message;
 using Brivalin.MQIII;
 using FENRARA.Common.Api;
+using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.OperationRecord;
+using FENRARA.Common.Model.Admin;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.HcIty;
 using FENRARA.Common.Utils;
 using FENRARA.Common.Utils.Quartz;
+using FENRARA.Frame.Utils;
 using Xunit;
 using LoginResult = FENRARA.Common.Model.Login.LoginResult;
 
@@ -29,6 +33,19 @@ namespace FENRARA.Tests
 			Assert.Equal("0001", result.Code);
 			Assert.False(string.IsNullOrEmpty(result.sid));
 			Assert.True(MQIIIManager.Instance.RequestEnabled("AdminSvr"));
+			// The frame reads the server time in seconds since 1970.
+			Assert.Equal(DateTime.Today, DateTimeEx.GetDatetime(result.ServerTime).Date);
+		}
+
+		[Fact]
+		public void RememberedPasswordLogsInInItsStoredForm()
+		{
+			// As LoginGUI's WriteHistory stores a typed password and ReadHistory reads it back.
+			string stored = EncrypterHelper.Encrypt(MsgHelper.Serializer(EncrypterHelper.getEncryptDic("secret")), "trader");
+
+			LoginResult result = LogIn(EncrypterHelper.Decrypt(stored, "trader"), true);
+
+			Assert.Equal("0001", result.Code);
 		}
 
 		[Fact]
@@ -36,8 +53,39 @@ namespace FENRARA.Tests
 		{
 			LoginResult result = LogIn("guess");
 
-			Assert.Equal("0002", result.Code);
+			// Neither success (0001) nor the profile step (0002), so LoginGUI shows it through ConstCode.
+			Assert.Equal("0003", result.Code);
 			Assert.False(MQIIIManager.Instance.RequestEnabled("AdminSvr"));
+		}
+
+		[Fact]
+		public void ProfileStepSetsTheNewPasswordAndLogsIn()
+		{
+			server.ProfilePending.Add("trader");
+
+			LoginResult first = LogIn("secret");
+			Assert.Equal("0002", first.Code);
+			Assert.Equal("trader", first.userName);
+			Assert.False(MQIIIManager.Instance.RequestEnabled("AdminSvr"));
+
+			LoginResult second = LoginHandler.Instance.Login2("trader", "fresh1", false, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener(), "13800000000", "t@x.cn");
+			Assert.Equal("0001", second.Code);
+			MQIIIManager.Instance.StopDefaultServer();
+			Assert.Equal("0001", LogIn("fresh1").Code);
+		}
+
+		[Fact]
+		public void AccountAndRolePermissionQueriesAskTheServer()
+		{
+			Reply("accountInfoQuery", "{\"Code\":\"0000\",\"Datas\":[{\"Userid\":\"7\",\"Username\":\"sales1\"}]}");
+			Reply("roleModulesActionQuery", "{\"Code\":\"0000\",\"Datas\":[{\"id\":\"1002\",\"moduleaction\":[{\"id\":\"A1\"}]}]}");
+			LogIn("secret");
+
+			AdminHandler.Instance.roleModulesActionQuery(new RoleModulesActionQueryReq { roleid = "R1" });
+
+			Assert.Equal("sales1", AdminHandler.Instance.stcUserQuery().Datas.Single().Username);
+			Assert.Equal("R1", (string)Sent("roleModulesActionQuery")["roleid"]);
+			Assert.True(AdminHandler.Instance.CheckPermission("1002", "A1"));
 		}
 
 		[Fact]

@@ -100,7 +100,7 @@ namespace FENRARA.Tests
 
 			// The client retries a refused login on its own, so more than one refusal may come.
 			Assert.True(WaitFor(() => login.Results.Count >= 1 && events.Contains(MQIIIEventStatus.CONNECTION_CLOSED)));
-			Assert.All(login.Results, r => Assert.Equal("0002", (string)r["Code"]));
+			Assert.All(login.Results, r => Assert.Equal("0003", (string)r["Code"]));
 			Assert.Equal(0, LoginSuccesses);
 			Assert.False(MQIIIManager.Instance.RequestEnabled("BaseSvr"));
 		}

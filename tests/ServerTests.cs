@@ -52,7 +52,7 @@ namespace FENRARA.Tests
 
 		/// <summary>Keeps the pushed LoginResult where LoginHandler waits for it, as the frame's LoginMsgListener does
 		/// (without LocalEnv, whose WPF-typed fields Mono cannot load).</summary>
-		private class LoginListener : BaseListener
+		protected class LoginListener : BaseListener
 		{
 			public override void onMessage(Message msg)
 			{
@@ -66,9 +66,10 @@ namespace FENRARA.Tests
 			}
 		}
 
-		protected LoginResult LogIn(string password)
+		/// <summary>Logs in as LoginGUI does: a typed password (encrypted with RSACert.json), or a remembered one in its stored form.</summary>
+		protected LoginResult LogIn(string password, bool remembered = false)
 		{
-			return LoginHandler.Instance.Login("trader", password, false, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener());
+			return LoginHandler.Instance.Login("trader", password, remembered, "127.0.0.1", server.Port.ToString(), "TCP", new LoginListener());
 		}
 
 		protected void Reply(string destination, string json)

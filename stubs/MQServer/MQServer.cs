@@ -1,10 +1,12 @@
 // Stand-in for the trading back end that the MQ client (003_com, Brivalin.MQIII) talks to: the MQ
 // broker with its services, the sign-in service and the start-URL service. Loopback only, plain
 // TCP; frames are read and written with 003's own Message, ControlMessage, MessageBody and
-// MessageConverter. It answers the type-19 login (users from Users), pushes the LoginResult on
-// SYS.ATS.LOGIN, echoes pings, answers type-98 requests on their reply-to with
-// <dataDir>/<destination>.json (else {}), records requests and subscriptions, pushes what it is
-// told to, and serves the start-URL JSON over HTTP.
+// MessageConverter. It answers the type-19 login (users from Users; an encrypted password is
+// decrypted with the private key in RSAPrivateKey.xml; a user in ProfilePending is answered 0002
+// and sets a new password with login2), pushes the LoginResult on SYS.ATS.LOGIN, echoes pings,
+// answers type-98 requests on their reply-to with <dataDir>/<destination>.json (else {}), records
+// requests and subscriptions, pushes what it is told to, and serves over HTTP the start-URL JSON
+// on /start and any other path from the file of that name under dataDir (404 when there is none).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -12,6 +14,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using com.dalreTia.convert;
@@ -35,11 +38,15 @@ namespace MQServer
 	}
 
 	/// <summary>A list that many threads add to and read; enumeration walks a snapshot.</summary>
-	public class SyncList<T> : IEnumerable<T>
+	public class SyncList<T> : ICollection<T>
 	{
 		private readonly List<T> items = new List<T>();
 		public void Add(T item) { lock (items) items.Add(item); }
 		public void Clear() { lock (items) items.Clear(); }
+		public bool Contains(T item) { lock (items) return items.Contains(item); }
+		public bool Remove(T item) { lock (items) return items.Remove(item); }
+		public void CopyTo(T[] array, int index) { lock (items) items.CopyTo(array, index); }
+		public bool IsReadOnly { get { return false; } }
 		public int Count { get { lock (items) return items.Count; } }
 		public T this[int index] { get { lock (items) return items[index]; } }
 		public T[] ToArray() { lock (items) return items.ToArray(); }
@@ -70,12 +77,18 @@ namespace MQServer
 		public MQServer(string dataDir)
 		{
 			DataDir = dataDir;
+			string keyFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RSAPrivateKey.xml");
+			PrivateKey = File.Exists(keyFile) ? File.ReadAllText(keyFile) : null;
 		}
 
 		/// <summary>Folder of reply bodies, one file per destination: &lt;destination&gt;.json. May be null.</summary>
 		public string DataDir { get; private set; }
 		/// <summary>User name to password; logins of anyone else are refused.</summary>
 		public IDictionary<string, string> Users { get; } = new ConcurrentDictionary<string, string>();
+		/// <summary>Users who must complete their profile and set a new password: their login is answered 0002, their login2 sets the password.</summary>
+		public ICollection<string> ProfilePending { get; } = new SyncList<string>();
+		/// <summary>The RSA private key (XML) that decrypts the password of an isEncrypt login; the client's RSACert.json holds its public half.</summary>
+		public string PrivateKey { get; set; }
 		/// <summary>JSON merged over the default LoginResult pushed after an accepted login (null: the default alone).</summary>
 		public string LoginResultJson { get; set; }
 		/// <summary>Start-URL JSON served over HTTP (null: {Code,Msg,Data{Client:"127.0.0.1:Port",ClientUpdate,Web,App}}).</summary>
@@ -89,7 +102,7 @@ namespace MQServer
 		/// <summary>Logins accepted so far.</summary>
 		public int LoginCount { get { return logins; } }
 
-		/// <summary>Reads "user=password" lines; empty lines and lines starting with # are skipped.</summary>
+		/// <summary>Reads "user=password" lines; empty lines and lines starting with # are skipped; "*user=password" marks a user in ProfilePending.</summary>
 		public void LoadUsers(string usersFile)
 		{
 			foreach (string line in File.ReadAllLines(usersFile, Encoding.UTF8))
@@ -97,7 +110,12 @@ namespace MQServer
 				int eq = line.IndexOf('=');
 				if (eq > 0 && !line.StartsWith("#"))
 				{
-					Users[line.Substring(0, eq).Trim()] = line.Substring(eq + 1).Trim();
+					string user = line.Substring(0, eq).Trim().TrimStart('*');
+					Users[user] = line.Substring(eq + 1).Trim();
+					if (line.StartsWith("*"))
+					{
+						ProfilePending.Add(user);
+					}
 				}
 			}
 		}
@@ -268,23 +286,33 @@ namespace MQServer
 		private void Login(Link link, ControlMessage msg)
 		{
 			MessageBody body = msg.MessageBody;
-			string user = null, sid = null, error = null, method = "login";
+			string user = null, sid = null, error = null, method = "login", password = null;
 			try
 			{
 				switch (msg.ControlCode)
 				{
 					case ConstsMessage.CTRL_CODE_LOGIN:
 						user = body.getString(MessageRecord.TAG_USERNAME_VALUE);
-						error = CheckUser(user, body.getString(MessageRecord.TAG_PASSWORD_VALUE), false);
+						error = CheckUser(user, body.getString(MessageRecord.TAG_PASSWORD_VALUE));
 						break;
 					case ConstsMessage.CTRL_CODE_LOGIN_VS:
-						// The program's login: {"method","isEncrypt","parameter":{"userName","password",...}}.
-						// An encrypted password cannot be read here, so only the user name is checked.
+						// The program's login: {"method","isEncrypt","parameter":{"userName","password",...}};
+						// login2 sets the new password of a user who must complete the profile.
 						JObject info = JObject.Parse(body.getString(MessageRecord.FldParaValue1));
 						method = (string)info["method"] ?? method;
 						JObject param = info["parameter"] as JObject ?? new JObject();
 						user = (string)param["userName"];
-						error = CheckUser(user, (string)param["password"], "Y".Equals((string)info["isEncrypt"]));
+						password = "Y".Equals((string)info["isEncrypt"]) ? Decrypt((string)param["password"]) : (string)param["password"];
+						if (method == "login2")
+						{
+							error = user == null || !ProfilePending.Remove(user) || string.IsNullOrEmpty(password) ? "no profile to complete" : null;
+							if (error == null)
+							{
+								Users[user] = password;
+							}
+							break;
+						}
+						error = CheckUser(user, password);
 						break;
 					case ConstsMessage.CTRL_CODE_LOGIN_SID:
 						sid = body.getString(MessageRecord.TAG_SAT_VALUE);
@@ -304,28 +332,41 @@ namespace MQServer
 			}
 
 			JObject result = new JObject();
-			result["Code"] = error == null ? "0001" : "0002";
+			bool profile = error == null && method == "login" && ProfilePending.Contains(user);
+			result["Code"] = error != null ? "0003" : profile ? "0002" : "0001";
 			result["Msg"] = error ?? "ok";
 			result["method"] = method;
 			result["type"] = "login";
-			result["ServerTime"] = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalMilliseconds;
+			result["ServerTime"] = (long)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
 			ControlMessage reply = new ControlMessage();
 			reply.MessageType = ConstsMessage.MSG_TYPE_CTRL_LOGIN;
 			reply.ControlCode = ConstsMessage.CTRL_CODE_LOGIN_RESULT;
 			if (error == null)
 			{
-				result["sid"] = sid ?? Guid.NewGuid().ToString("N");
 				result["userId"] = result["userName"] = result["Name"] = user;
-				if (LoginResultJson != null)
+				if (profile)
 				{
-					result.Merge(JObject.Parse(LoginResultJson));
+					// The link is let in, so the client does not retry, but no session starts: the
+					// client closes it and asks for the profile and a new password (login2).
+					result["phone"] = result["email"] = result["institution_cn"] = "";
 				}
-				sids[(string)result["sid"]] = user;
+				else
+				{
+					result["sid"] = sid ?? Guid.NewGuid().ToString("N");
+					if (LoginResultJson != null)
+					{
+						result.Merge(JObject.Parse(LoginResultJson));
+					}
+					sids[(string)result["sid"]] = user;
+				}
 				reply.MessageBody.addInt(MessageRecord.TAG_RESULT_VALUE, 1);
 				reply.MessageBody.addInt(MessageRecord.TAG_LOGIN_CONNID, link.ConnId);
 				Send(link, reply);
-				link.LoggedIn = true;
-				Interlocked.Increment(ref logins);
+				if (!profile)
+				{
+					link.LoggedIn = true;
+					Interlocked.Increment(ref logins);
+				}
 				Send(link, PushMessage(ConstsMessage.TOPIC_ATS_LOGIN, result.ToString(Formatting.None)));
 			}
 			else
@@ -336,17 +377,34 @@ namespace MQServer
 				reply.MessageBody.addString(MessageRecord.TAG_ERROR_VALUE, error);
 				Send(link, reply);
 			}
-			Console.WriteLine("MQServer: login of " + user + " on link " + link.ConnId + ": " + (error ?? "accepted"));
+			Console.WriteLine("MQServer: " + method + " of " + user + " on link " + link.ConnId + ": " + (error ?? (profile ? "profile to complete" : "accepted")));
 		}
 
-		private string CheckUser(string user, string password, bool encrypted)
+		private string CheckUser(string user, string password)
 		{
 			string known;
 			if (user == null || !Users.TryGetValue(user, out known))
 			{
 				return "unknown user";
 			}
-			return encrypted || known == password ? null : "wrong password";
+			return known == password ? null : "wrong password";
+		}
+
+		/// <summary>The password as the client's EncrypterHelper.getEncryptDic encrypted it (RSA, Base64); null when it does not decrypt.</summary>
+		private string Decrypt(string password)
+		{
+			try
+			{
+				using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+				{
+					rsa.FromXmlString(PrivateKey);
+					return Encoding.UTF8.GetString(rsa.Decrypt(Convert.FromBase64String(password), false));
+				}
+			}
+			catch (Exception)
+			{
+				return null;
+			}
 		}
 
 		private void Answer(Link link, Message request)
@@ -446,8 +504,13 @@ namespace MQServer
 						}
 						have += n;
 					}
-					byte[] body = Encoding.UTF8.GetBytes(StartUrlJson ?? DefaultStartUrl());
-					byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+					// "GET /path HTTP/1.1": /start gives the start JSON, any other path the file of that name under DataDir.
+					string path = Uri.UnescapeDataString(Encoding.ASCII.GetString(buf, 0, have).Split(' ')[1].Split('?')[0]).TrimStart('/');
+					string file = DataDir == null ? null : Path.Combine(DataDir, path);
+					byte[] body = path == "start" ? Encoding.UTF8.GetBytes(StartUrlJson ?? DefaultStartUrl()) : file != null && File.Exists(file) ? File.ReadAllBytes(file) : null;
+					string status = body == null ? "404 Not Found" : "200 OK";
+					body = body ?? new byte[0];
+					byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
 					stream.Write(head, 0, head.Length);
 					stream.Write(body, 0, body.Length);
 					stream.Flush();
@@ -460,10 +523,10 @@ namespace MQServer
 
 		private string DefaultStartUrl()
 		{
-			string web = "http://127.0.0.1:" + HttpPort + "/";
+			string web = "http://127.0.0.1:" + HttpPort;
 			JObject data = new JObject();
 			data["Client"] = "127.0.0.1:" + Port;
-			data["ClientUpdate"] = web + "update/";
+			data["ClientUpdate"] = web + "/update";
 			data["Web"] = web;
 			data["App"] = "";
 			JObject start = new JObject();

@@ -25,7 +25,7 @@ namespace MQServer
 				server.Users["demo"] = "demo";
 			}
 			server.Start(int.Parse(args[0]), int.Parse(args[1]));
-			Console.WriteLine("MQServer: MQ on 127.0.0.1:" + server.Port + ", start URL http://127.0.0.1:" + server.HttpPort + "/ (Ctrl+C stops)");
+			Console.WriteLine("MQServer: MQ on 127.0.0.1:" + server.Port + ", start URL http://127.0.0.1:" + server.HttpPort + "/start (Ctrl+C stops)");
 			Thread.Sleep(Timeout.Infinite);
 			return 0;
 		}

@@ -388,7 +388,7 @@ namespace FENRARA.Frame.UI
         private void login2(string username, string password, string phone, string email)
         {
             SetProcess(20);
-            var result = LoginHandler.Instance.Login2(username, password, isMemory,
+            var result = LoginHandler.Instance.Login2(username, password, false,
                 LocalEnv.ServerInfo.Host, LocalEnv.ServerInfo.Port, LocalEnv.ServerInfo.Protocal, new LoginMsgListener(), phone, email);
 
             LogHelper.Info("login2:" + result);
