@@ -703,11 +703,14 @@ namespace FENRARA.Common.Api
 
         #endregion
         #region 查询模块权限
-        /// <summary>
-        /// Always returns null without sending a request.
-        /// </summary>
         public TRoleModulesActionQuery roleModulesActionQuery(RoleModulesActionQueryReq request)
         {
+            string data = MsgHelper.Serializer(request);
+            AtsMsg<TRoleModulesActionQuery> msg = this.RequestMessage<TRoleModulesActionQuery>("AdminSvr", "roleModulesActionQuery", data, "JSON", this.Sid);
+            if (msg != null && msg.Body != null)
+            {
+                return msg.Body;
+            }
             return null;
         }
         #endregion 
@@ -726,11 +729,14 @@ namespace FENRARA.Common.Api
         #endregion  
 
         #region STC查询账户
-        /// <summary>
-        /// Always returns null without sending a request.
-        /// </summary>
         public STCUserReplyPo stcUserQuery()
         {
+            string data = "{}";
+            AtsMsg<STCUserReplyPo> msg = this.RequestMessage<STCUserReplyPo>("AdminSvr", "accountInfoQuery", data, "JSON", this.Sid);
+            if (msg != null && msg.Body != null)
+            {
+                return msg.Body;
+            }
             return null;
         }
         #endregion
