@@ -123,6 +123,8 @@ public partial class Window1 : Window, IForm, IApplication
 		base.Loaded += new RoutedEventHandler(Window1_Loaded);
 		MQIIIManager.Instance.MQConnectionEvent += Instance_MQConnectionEvent;
 		Closed += new EventHandler(Window1_Closed);
+		// RestoreBounds is Empty once the window is closed, so the placement is saved while it closes.
+		Closing += (sender, e) => SaveLocation();
 		base.Icon = LocalEnv.ServerInfo.AppImage;
 		base.Title = LocalEnv.ServerInfo.AppName;
 		SourceInitialized += new EventHandler(win_SourceInitialized);
@@ -316,7 +318,6 @@ public partial class Window1 : Window, IForm, IApplication
 		// Closing the window runs the same exit path as the close button, then flushes operation
 		// records and logs out.
 		WriteHistory();
-		SaveLocation();
 		closeBox_Click(null, null);
 		OperationRecordHandler.Instance.SendRecord();
 		ClientApi.Instance.Logout();
@@ -880,8 +881,13 @@ public partial class Window1 : Window, IForm, IApplication
 		try
 		{
 			TabItem tabItem = FindParent<TabItem>(sender as System.Windows.Controls.Button);
-			// The tab is removed before its plugin is disabled. Any failure is logged and
-			// swallowed.
+			if (notifyCloseTabItem == null)
+			{
+				notifyCloseTabItem = EventHub.GetEvent<NotifyCloseTabItem>();
+			}
+			// The close is published while the tab is still there, as OnTabItemClose does. The tab
+			// is removed before its plugin is disabled. Any failure is logged and swallowed.
+			notifyCloseTabItem.Publish(tabItem.GetHashCode());
 			tcPlugin.Items.Remove(tabItem);
 			int num = (int)tabItem.Tag;
 			// Only positive tags map to plugins.
