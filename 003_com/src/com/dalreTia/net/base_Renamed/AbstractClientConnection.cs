@@ -456,8 +456,8 @@ namespace com.dalreTia.net.base_Renamed
             {
             }
 
-            // The loop reads while connected and reconnects otherwise. A failed connect is retried
-            // straight away with no wait between tries.
+            // The loop reads while connected and reconnects otherwise, waiting the retry interval
+            // after a failed connect.
             while (m_bHasRun)
             {
                 try
@@ -469,6 +469,10 @@ namespace com.dalreTia.net.base_Renamed
                     else
                     {
                         connect();
+                        if (!m_bConnected)
+                        {
+                            sleepTime();
+                        }
                     }
                 }
                 catch (System.Exception e)
