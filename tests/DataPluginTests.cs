@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Threading;
+using FENRARA.Common.Handler.Base;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.HcIty;
 using FENRARA.Data.Plugin.Handler;
@@ -70,10 +70,14 @@ namespace FENRARA.Tests
 				cmd.ExecuteNonQuery();
 			}
 			int before = Searches;
+			bool loaded = false;
+			BaseHandler.Instance.SubscribeLoadDataStatus(v => loaded = v);
 			DataHandler handler = NewHandler();
 			handler.Start();
 
-			Assert.True(ServerTests.WaitFor(() => today == SqliteManager.Instance.GetTradeDate()));
+			// The trade books fill their bond once the load is raised.
+			Assert.True(ServerTests.WaitFor(() => loaded));
+			Assert.Equal(today, SqliteManager.Instance.GetTradeDate());
 			string[] codes = { "102380123.IB", "2228042.IB", "230015.IB" };
 			Assert.Equal(codes, SqliteManager.Instance.GetAllBonds().Select(b => b.Bond_ID));
 			Assert.Equal(codes, handler.GetAllBondCodeDic().Keys.OrderBy(k => k));
@@ -89,13 +93,31 @@ namespace FENRARA.Tests
 			SqliteManager.Instance.Insert(new List<BondsInfoPo> { Bond("A.IB", "01"), Bond("B.IB", "06") });
 			SqliteManager.Instance.InsertTradeDate(today);
 			int before = Searches;
+			bool loaded = false;
+			BaseHandler.Instance.SubscribeLoadDataStatus(v => loaded = v);
 			DataHandler handler = NewHandler();
 			handler.Start();
 
-			Assert.True(ServerTests.WaitFor(() => handler.GetEndOfLoadFromDB()[0]));
-			Thread.Sleep(300);
+			Assert.True(ServerTests.WaitFor(() => loaded));
 			Assert.Equal(new[] { "A.IB", "B.IB" }, handler.GetAllBondCodeDic().Keys.OrderBy(k => k));
 			Assert.Equal(before, Searches);
+		}
+
+		[Fact]
+		public void ResyncReplacesTheBondsThatTheCodeLookupGives()
+		{
+			SqliteManager.Instance.DeleteBond();
+			SqliteManager.Instance.Insert(new List<BondsInfoPo> { Bond("230015.IB", "01") });
+			SqliteManager.Instance.InsertTradeDate(today);
+			DataHandler handler = NewHandler();
+			handler.Start();
+			Assert.True(ServerTests.WaitFor(() => handler.GetEndOfLoadFromDB()[0]));
+
+			// The server holds 3 bonds, the store 1: the store and the dictionaries are pulled again.
+			handler.SyncBond();
+
+			Assert.Equal("23附息国债15", handler.GetAllBondCodeDic()["230015.IB"].Short_Name);
+			Assert.Equal(3, handler.GetAllBondCodeDic().Count);
 		}
 
 		[Fact]

@@ -87,6 +87,7 @@ namespace FENRARA.Data.Plugin.Handler
                         SqliteManager.Instance.InsertTradeDate(tradeDate);
                         LoadConfig.LoadBondDB = false;
                     }
+                    BaseHandler.Instance.SetLoadDataStatus(true);
                 }
                 catch (Exception ex)
                 {
@@ -245,6 +246,7 @@ namespace FENRARA.Data.Plugin.Handler
         private void ClearDic()
         {
             bondDic.Clear();
+            bondCodeDic.Clear();
         }
 
         public void SyncBond()
