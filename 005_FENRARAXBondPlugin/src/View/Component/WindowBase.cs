@@ -5,6 +5,9 @@ using System.Windows.Input;
 using System.Windows.Shell;
 using System.Windows.Media;
 
+// The WindowBase and WatermarkTextBox styles are in Themes/Generic.xaml.
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]
+
 namespace FENRARA.XBond.Plugin.View.Component
 {
     public class WindowBase : Window
