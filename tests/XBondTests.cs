@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using FENRARA.Common.Api;
+using FENRARA.Common.Handler.MarketExec;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Utils;
 using FENRARA.XBond.Plugin.Utils;
+using FENRARA.XBond.Plugin.Utils.DataProcesser;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using OrderCancelRequest = FENRARA.Common.Model.TBook.OrderCancelRequest;
@@ -115,6 +118,27 @@ namespace FENRARA.Tests
 			Assert.Equal("0003", replies[1].Code);
 			Assert.Equal("订单状态为完全成交，无法修改订单", replies[1].Msg);
 			Assert.Null(Sent("garriza.tbook.o.n"));
+		}
+
+		/// <summary>Cross orders: Init subscribes the all-users EMS feed with the processer's handler, Clear takes it off.
+		/// No report is pushed through: the handler reads LocalEnv, whose WPF-typed fields Mono cannot load.</summary>
+		[Fact]
+		public void CrossOrdersTakeTheEmsFeedFromInitUntilClear()
+		{
+			LogIn("secret");
+
+			CrossOrdersProcesser.Processer.Init();
+			Assert.True(WaitFor(() => server.Subscriptions.Contains("garriza.ems.v.**")));
+			Assert.Contains(EmsOrderListeners(), d => d.Target == CrossOrdersProcesser.Processer && d.Method.Name == "Instance_OnEmsOrders");
+			CrossOrdersProcesser.Processer.Clear();
+			Assert.DoesNotContain(EmsOrderListeners(), d => d.Target == CrossOrdersProcesser.Processer);
+		}
+
+		/// <summary>The listeners of MarketExecHandler's all-users EMS feed (its private OnOrder event).</summary>
+		private static Delegate[] EmsOrderListeners()
+		{
+			var listeners = (Delegate)typeof(MarketExecHandler).GetField("OnOrder", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MarketExecHandler.Instance);
+			return listeners == null ? new Delegate[0] : listeners.GetInvocationList();
 		}
 
 		[Fact]

@@ -81,8 +81,8 @@ namespace FENRARA.XBond.Plugin
         }
 
         /// <summary>
-        /// The caches are initialised first and the handlers last, after base.load and once
-        /// delayLoad has finished, so handlers start with the caches already in place.
+        /// The caches are initialised first and the handlers last, after base.load, so handlers
+        /// start with the caches already in place.
         /// </summary>
         protected override void load()
         {
@@ -101,17 +101,14 @@ namespace FENRARA.XBond.Plugin
             this.Application.Subscribe("STC_Clear", this);
             base.load();
 
-            delayLoad().ContinueWith(t =>
-            {
-                OrdersHandler.Instance.init();
-                ExecutionsHandler.Instance.init();
-                EmsOrdersHandler.Instance.init();
-            });
+            OrdersHandler.Instance.init();
+            ExecutionsHandler.Instance.init();
+            EmsOrdersHandler.Instance.init();
         }
 
         /// <summary>
         /// Finishes once the home page (plug-in 80) is initialised or not installed, polling every
-        /// 500 ms; load starts the handlers when it finishes.
+        /// 500 ms; load does not call it.
         /// </summary>
         private Task delayLoad()
         {

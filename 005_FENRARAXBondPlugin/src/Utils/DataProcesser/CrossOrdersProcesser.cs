@@ -1,5 +1,6 @@
 using FENRARA.Common.Handler;
 using FENRARA.Common.Handler.Base;
+using FENRARA.Common.Handler.MarketExec;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Frame.Utils;
@@ -227,6 +228,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                 }
 
                 ExecutionsHandler.Instance.OnOwnExecutions += Instance_OnOwnExecutions;
+                MarketExecHandler.Instance.SubscribeOrder(Instance_OnEmsOrders);
                 isInit = true;
             }
         }
@@ -239,6 +241,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             // Unsubscribing first keeps own executions from refilling the table while it is being
             // emptied.
             ExecutionsHandler.Instance.OnOwnExecutions -= Instance_OnOwnExecutions;
+            MarketExecHandler.Instance.UnsubscribeOrder(Instance_OnEmsOrders);
             lock (detailDvLockObj)
             {
                 if (_CrossDt != null)
