@@ -38,8 +38,6 @@ namespace FENRARA.Garriza.Plugin
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
         }
 
-        private bool isLoad;
-
         public ChartValues<DateTimePoint> Values1
         {
             get;
@@ -49,29 +47,14 @@ namespace FENRARA.Garriza.Plugin
         public YieldPointChartView()
         {
             InitializeComponent();
+            // Values1 and XFormatter raise no change notification, so they exist before the
+            // bindings read them; InitData fills this same Values1.
+            Values1 = new ChartValues<DateTimePoint>();
+            XFormatter = val => new DateTime((long)val).ToString("yyyy/MM/dd");
             // The control is its own binding source, so the XAML bindings to LineTitle, Values1
             // and XFormatter resolve against this class.
             DataContext = this;
-            this.Loaded += YieldPointChartView_Loaded;
-            Values1 = new ChartValues<DateTimePoint>();
             Labels = new List<DateTime>();
-        }
-
-        /// <summary>
-        /// Loaded can fire more than once, for example when the control is re-added to the visual
-        /// tree; the flag keeps this setup to the first time.
-        /// </summary>
-        private void YieldPointChartView_Loaded(object sender, RoutedEventArgs e)
-        {
-            if (isLoad)
-            {
-                return;
-            }
-            isLoad = true;
-            XFormatter = val => new DateTime((long)val).ToString("yyyy/MM/dd");
-            // Replaces Values1 with five generated points; Values1 and XFormatter raise no change
-            // notification, so the chart only sees values the bindings had not read yet.
-            Values1 = Points.AsChartValues();
         }
 
         /// <summary>

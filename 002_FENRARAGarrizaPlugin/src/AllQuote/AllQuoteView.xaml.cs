@@ -1981,9 +1981,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
                         foreach (var quoteView in dicQuoteView)
                         {
                             // A channel tab shows the bond only if that tab's name contains the
-                            // tab mapped to the bond's last channel; every other tab is told to
-                            // show nothing.
-                            if (quoteView.Key.Contains(dicChannelTab.GetT2(dicSourceData[BondId].Venues)))
+                            // tab mapped to the bond's last channel; every other tab, and every
+                            // tab when that channel has none, is told to show nothing.
+                            if (dicChannelTab.ContainsT1(dicSourceData[BondId].Venues) && quoteView.Key.Contains(dicChannelTab.GetT2(dicSourceData[BondId].Venues)))
                             {
                                 quoteView.Value.FilterDataByBondId(dicSourceData[BondId]);
                             }
