@@ -71,6 +71,7 @@ namespace FENRARA.XBond.Plugin.View
             if (e.Key == Key.Return)
             {
                 pageControl.Page = 1;
+                _viewModel.SearchText = textBox.SearchTermTextBox.Text;
             }
         }
 

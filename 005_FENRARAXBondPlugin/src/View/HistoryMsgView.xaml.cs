@@ -73,6 +73,7 @@ namespace FENRARA.XBond.Plugin.View
             if (e.Key == Key.Return)
             {
                 this.pageControl.Page = 1;
+                this._viewModel.SearchText = textBox.SearchTermTextBox.Text;
             }
         }
 

@@ -200,9 +200,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 ExecVisibility = Visibility.Collapsed;
                 FailVisibility = Visibility.Visible;
                 WinTitle = ORDER_TITLE;
-                // Set through the field, so no change notice is raised for ExecOrder; bindings
-                // only see this object if they are read after Init returns.
-                _execOrder = new ExecOrderPo();
+                ExecOrder = new ExecOrderPo();
                 _execOrder.OrderId = er.OrderID;
                 _execOrder.Settle = CommonMapUtil.FindEnum(er.SettlType, "settletype");
                 // An unmapped settlement type shows its raw code instead of a blank.
