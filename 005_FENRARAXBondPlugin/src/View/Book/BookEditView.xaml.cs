@@ -220,6 +220,31 @@ namespace FENRARA.XBond.Plugin.View.Book
             }
         }
 
+        /// <summary>
+        /// A panel's type, broker or trade-method box hands itself to its command when its choice
+        /// changes. The first choice a new panel's binding makes removes nothing and is passed over.
+        /// </summary>
+        private void EditPanel_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            ComboBox cbc = e.OriginalSource as ComboBox;
+            if (cbc == null || e.RemovedItems.Count == 0)
+            {
+                return;
+            }
+            if (cbc.Name == "panelTypeCbc")
+            {
+                _BookEditViewModel.ChangePanelTypeCommand.Execute(cbc);
+            }
+            else if (cbc.Name == "brokerCbc")
+            {
+                _BookEditViewModel.BrokerChangeCommand.Execute(cbc);
+            }
+            else if (cbc.Name == "comTradeMethod")
+            {
+                (cbc.DataContext as BookEditItemViewModel).MarketTradeMethodChangeCommand.Execute(cbc);
+            }
+        }
+
         private void WindowBase_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             Owner = null;
