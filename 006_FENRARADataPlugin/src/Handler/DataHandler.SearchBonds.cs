@@ -22,21 +22,31 @@ namespace FENRARA.Data.Plugin.Handler
             {
                 maxCount = dataReply.Total;
                 LogHelper.Debug("Bond maxCount:" + maxCount);
-                int num = ((maxCount % PageSize != 0) ? (maxCount / PageSize + 1) : (maxCount / PageSize));
-                for (pageNum = 1; pageNum <= num; pageNum++)
+                InsertPages(todo, maxCount);
+            }
+        }
+
+        /// <summary>
+        /// Fetches the count bonds page by page into the dictionaries and the local store; an
+        /// empty or failed page is skipped.
+        /// </summary>
+        private void InsertPages(BondsSearchRequestPo todo, int count)
+        {
+            // Ceiling division, e.g. 2500 bonds with a page size of 1000 gives 3 pages.
+            int num = ((count % PageSize != 0) ? (count / PageSize + 1) : (count / PageSize));
+            for (int i = 0; i < num; i++)
+            {
+                todo.PageNum = i + 1;
+                todo.PageSize = PageSize;
+                BondsSearchReplyPo re = ClientApi.Instance.SearchBonds(todo);
+                if (re != null && re.datas != null && re.datas.Count > 0)
                 {
-                    todo.PageNum = pageNum;
-                    todo.PageSize = PageSize;
-                    BondsSearchReplyPo re = ClientApi.Instance.SearchBonds(todo);
-                    if (re != null && re.datas != null && re.datas.Count > 0)
+                    foreach (BondsInfoPo item in re.datas)
                     {
-                        foreach (BondsInfoPo item in re.datas)
-                        {
-                            AddBondRow(item);
-                        }
-                        LogHelper.Info("SearchBonds1 Insert BondsInfoPo PageNum:" + todo.PageNum);
-                        SqliteManager.Instance.Insert(re.datas);
+                        AddBondRow(item);
                     }
+                    LogHelper.Info("Insert BondsInfoPo PageNum:" + todo.PageNum);
+                    SqliteManager.Instance.Insert(re.datas);
                 }
             }
         }

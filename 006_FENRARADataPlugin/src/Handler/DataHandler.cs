@@ -268,25 +268,9 @@ namespace FENRARA.Data.Plugin.Handler
                     LogHelper.Debug("Clear Bond db.");
                     SqliteManager.Instance.DeleteBond();
                     LogHelper.Debug("Start sync bond: reply count:" + count + ", db count:" + bondDic.Count);
-                    // Ceiling division, e.g. 2500 bonds with a page size of 1000 gives 3 pages.
-                    int num = ((count % PageSize != 0) ? (count / PageSize + 1) : (count / PageSize));
-                    for (int i = 0; i < num; i++)
-                    {
-                        todo.PageNum = i + 1;
-                        todo.PageSize = PageSize;
-                        BondsSearchReplyPo re = ClientApi.Instance.SearchBonds(todo);
-                        // An empty or failed page is skipped silently, and the trade date is still
-                        // stamped afterwards.
-                        if (re != null && re.datas != null && re.datas.Count > 0)
-                        {
-                            foreach (BondsInfoPo item in re.datas)
-                            {
-                                AddBondRow(item);
-                            }
-                            LogHelper.Info("SyncBond Insert BondsInfoPo PageNum:" + todo.PageNum);
-                            SqliteManager.Instance.Insert(re.datas);
-                        }
-                    }
+                    // An empty or failed page is skipped silently, and the trade date is still
+                    // stamped afterwards.
+                    InsertPages(todo, count);
                     string tradeDate = DateTime.Now.ToString("yyyyMMdd");
                     SqliteManager.Instance.InsertTradeDate(tradeDate);
                 }
