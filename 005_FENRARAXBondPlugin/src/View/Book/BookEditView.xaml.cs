@@ -221,13 +221,14 @@ namespace FENRARA.XBond.Plugin.View.Book
         }
 
         /// <summary>
-        /// A panel's type, broker or trade-method box hands itself to its command when its choice
-        /// changes. The first choice a new panel's binding makes removes nothing and is passed over.
+        /// A panel's type, broker or trade-method box, or a row's trade-method box, hands itself
+        /// to its command when its choice changes. The first choice a new panel's binding makes in
+        /// the type and broker boxes removes nothing and is passed over.
         /// </summary>
         private void EditPanel_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ComboBox cbc = e.OriginalSource as ComboBox;
-            if (cbc == null || e.RemovedItems.Count == 0)
+            if (cbc == null || e.RemovedItems.Count == 0 && (cbc.Name == "panelTypeCbc" || cbc.Name == "brokerCbc"))
             {
                 return;
             }
@@ -242,6 +243,22 @@ namespace FENRARA.XBond.Plugin.View.Book
             else if (cbc.Name == "comTradeMethod")
             {
                 (cbc.DataContext as BookEditItemViewModel).MarketTradeMethodChangeCommand.Execute(cbc);
+            }
+            else if (cbc.Name == "rowTradeMethodCbc")
+            {
+                (CommonUtils.GetParentObject<DataGrid>(cbc).DataContext as BookEditItemViewModel).TradeMethodChangeCommand.Execute(null);
+            }
+        }
+
+        /// <summary>
+        /// A row's counterparty name box hands its change to the leg's CPNTextChangeCommand.
+        /// </summary>
+        private void EditPanel_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            TextBox tb = e.OriginalSource as TextBox;
+            if (tb != null && tb.Name == "cpnTB")
+            {
+                (CommonUtils.GetParentObject<DataGrid>(tb).DataContext as BookEditItemViewModel).CPNTextChangeCommand.Execute(null);
             }
         }
 
