@@ -93,7 +93,7 @@ namespace FENRARA.Frame.CustomUI
             }).ToList();
             // The rows added here are the only ones the grid gets, and Grid puts a child whose row
             // is past the last row into the last row.
-            int remainder = (ss.Count % 3) == 0 ? (ss.Count % 3) : ((ss.Count % 3) + 1);
+            int remainder = (ss.Count % 3) == 0 ? (ss.Count / 3) : ((ss.Count / 3) + 1);
             for (int i = 0; i < remainder; i++)
             {
                 grid.RowDefinitions.Add(new RowDefinition() { });
