@@ -70,11 +70,12 @@ namespace FENRARA.Frame.UI
                 }
 
                 Point curPoint = this.PointToScreen(e.GetPosition(this));
-                // The window moves by the pointer delta, e.g. anchor (100,100) and pointer
-                // (105,98) give Left +5 and Top -2. The anchor is then reset, so the next move
-                // adds only new movement.
-                this.Left += curPoint.X - anchorPoint.X;
-                this.Top += curPoint.Y - anchorPoint.Y;
+                // The window moves by the pointer delta converted to device-independent units,
+                // e.g. at 100 percent scaling anchor (100,100) and pointer (105,98) give Left +5
+                // and Top -2. The anchor is then reset, so the next move adds only new movement.
+                Vector delta = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice.Transform(curPoint - anchorPoint);
+                this.Left += delta.X;
+                this.Top += delta.Y;
                 anchorPoint = curPoint;
                 this.IsLocationChanged = true;
             }
