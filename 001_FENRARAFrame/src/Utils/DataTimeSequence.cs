@@ -61,9 +61,10 @@ namespace FENRARA.Frame.Utils
         {
             DateTime now = DateTime.Now;
             var id = Interlocked.Increment(ref this._count);
-            // Interlocked gives each concurrent call its own count. The suffix is count % 9, so it
-            // is always 0–8. With Number = 2, count 10 gives suffix "01".
-            return string.Format(sequenceFormat+_numberFormat,now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second, now.Millisecond, id % 9);
+            // Interlocked gives each concurrent call its own count. The suffix is count modulo
+            // 10^Number, so it fills the suffix width. With Number = 2, count 110 gives suffix "10".
+            long modulus = (long)Math.Pow(10, _number);
+            return string.Format(sequenceFormat+_numberFormat,now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second, now.Millisecond, id % modulus);
         }
     }
 }
