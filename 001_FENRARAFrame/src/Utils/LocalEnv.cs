@@ -66,6 +66,7 @@ namespace FENRARA.Frame.Utils
             {
                 LogHandler.Info("StartUrl:{0}", startUrl);
                 StartUrl = startUrl;
+                GetStart = true;
                 // The fetch runs on a pool thread, so Load returns before ServerUrl and ServerInfo
                 // are updated. GetStart signals that the fetch is still running.
                 ThreadPool.QueueUserWorkItem(x=> 
@@ -168,7 +169,7 @@ namespace FENRARA.Frame.Utils
         public static string key = "YOUR_KEY_HERE";
 
         /// <summary>
-        /// True only while the background start-URL fetch is running.
+        /// True from Load until the background start-URL fetch has finished.
         /// </summary>
         public static bool GetStart = false;
         public static string StartUrl = "";
