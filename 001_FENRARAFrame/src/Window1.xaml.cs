@@ -764,9 +764,9 @@ public partial class Window1 : Window, IForm, IApplication
 			return;
 		}
 		int key = (int)tabItem.Tag;
-		// Re-selecting the same plugin, or a previous key that was not positive, skips logging.
+		// Re-selecting the same plugin skips logging.
 		// The first selection and calls with null args always proceed.
-		if (!_isFirst && e != null && _preFocusPluginKey != -1 && (_preFocusPluginKey <= 0 || _preFocusPluginKey == key))
+		if (!_isFirst && e != null && _preFocusPluginKey != -1 && _preFocusPluginKey == key)
 		{
 			return;
 		}
