@@ -235,9 +235,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         /// <param name="e"></param>
         private void CheckBox_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            // The box is read through the grid's selected row, not the clicked cell's DataContext;
-            // if no row is selected, the click does nothing and the box keeps its new state.
-            var data = this.uiGrid1.SelectedItem as QuoteListPo;
+            // The box is read through the clicked cell's DataContext, not the grid's selected row;
+            // if it carries no row, the click does nothing and the box keeps its new state.
+            var data = sender is FrameworkElement ? ((FrameworkElement)sender).DataContext as QuoteListPo : null;
             if (null != data)
             {
                 var view = new AddFavoritesView() { SecurityID = data.Code, SecurityName = data.ShortName };
