@@ -21,6 +21,8 @@ namespace FENRARA.Garriza.Plugin.AllQuote
     public partial class QuoteListView : UserControl
     {
         private bool isLoad = false;
+        private volatile bool colorLoopActive = true;
+        private volatile int colorLoopId = 0;
         private List<QuoteListPo> listColor = new List<QuoteListPo>();
 
         public delegate void CheckedChange(bool hisCheck);
@@ -46,6 +48,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         {
             uiGrid1.ItemsSource = ListSourceData;
             Loaded += QuoteListView_Loaded;
+            Unloaded += QuoteListView_Unloaded;
 
             //启动刷新列表颜色线程
             Thread sdata = new Thread(RefreshColor);
@@ -65,12 +68,13 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         private void RefreshColor()
         {
             // The thread started in Init only queues this work item and ends. The loop itself runs
-            // on a pool thread for the life of the process. Pool threads are background threads,
+            // on a pool thread until the control is unloaded. Pool threads are background threads,
             // so the loop does not keep the application alive.
+            int loopId = colorLoopId;
             System.Threading.ThreadPool.QueueUserWorkItem(delegate(object o)
             {
               
-                while (true)
+                while (colorLoopActive && loopId == colorLoopId)
                 {
                     lock (listColor)
                     {
@@ -131,10 +135,24 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             });
         }
 
+        private void QuoteListView_Unloaded(object sender, RoutedEventArgs e)
+        {
+            colorLoopActive = false;
+            colorLoopId++;
+        }
+
         private void QuoteListView_Loaded(object sender, RoutedEventArgs e)
         {
+            if (!colorLoopActive)
+            {
+                colorLoopActive = true;
+                Thread sdata = new Thread(RefreshColor);
+                sdata.IsBackground = true;
+                sdata.Start();
+            }
+
             // Loaded can fire again when the control re-enters the visual tree; this flag makes
-            // the handler act only once.
+            // the rest of the handler act only once.
             if (isLoad)
                 return;
 
