@@ -65,8 +65,9 @@ namespace FENRARA.Garriza.Plugin.Framework.Controls.MultiSelectCombobox
                         _listItem.Add(itemEdit);
                     }
 
-                    // List<T> raises no change notifications, so assigning the same instance again
-                    // may not refresh the drop-down.
+                    // List<T> raises no change notifications, so the source is reset before the
+                    // same instance is assigned again, which refreshes the drop-down.
+                    combox.ItemsSource = null;
                     combox.ItemsSource = _listItem;
                 }
             }
