@@ -55,14 +55,21 @@ namespace FENRARA.Garriza.Plugin.Information
                     {
                         var reconnectTask = this.browser.GetBrowser().MainFrame.EvaluateScriptAsync("document.dispatchEvent(new CustomEvent('reconnectionCallback'))");
 
-                        // Blocking inside Dispatcher.Invoke holds both the UI thread and the
-                        // calling thread until the script returns.
-                        reconnectTask.Wait();
-
-                        if (reconnectTask != null && !reconnectTask.Result.Success)
+                        // The script result is handled when it arrives, so the UI thread is not
+                        // held while the page responds.
+                        reconnectTask.ContinueWith(t =>
                         {
-                            this.browser.Reload(true);
-                        }
+                            if (t.Status != System.Threading.Tasks.TaskStatus.RanToCompletion || !t.Result.Success)
+                            {
+                                Dispatcher.InvokeAsync(() =>
+                                {
+                                    if (!this.browser.IsDisposed)
+                                    {
+                                        this.browser.Reload(true);
+                                    }
+                                });
+                            }
+                        });
                     }
                 });
             }
