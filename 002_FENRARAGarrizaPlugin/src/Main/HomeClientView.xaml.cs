@@ -1339,7 +1339,14 @@ namespace FENRARA.Garriza.Plugin.Main
                 {
                     Application.Current.Dispatcher.InvokeAsync(new Action(() =>
                     {
-                        ProcessMQMsg(mdsfr);
+                        try
+                        {
+                            ProcessMQMsg(mdsfr);
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHelper.Error("OnGTPriceMsg Error:" + ex);
+                        }
                     }));
                 }
             }
@@ -1384,9 +1391,8 @@ namespace FENRARA.Garriza.Plugin.Main
                 data.Yeild = bondObj.valuation_yield;
                 if (!string.IsNullOrEmpty(bondObj.closing_Price_Yield))
                 {
-                    // Convert.ToDecimal throws on a non-numeric string. The caller only logs
-                    // exceptions thrown before the dispatch, so a bad close yield here fails
-                    // inside the dispatched action.
+                    // Convert.ToDecimal throws on a non-numeric string. The dispatched action in
+                    // OnGTPriceMsg logs it, and that quote is dropped.
                     data.ClosePriceBid1 = Convert.ToDecimal(bondObj.closing_Price_Yield).ToString("N4");
                 }
             }
@@ -2326,9 +2332,11 @@ namespace FENRARA.Garriza.Plugin.Main
             btnGetPrice.IsEnabled = false;
             foreach (RadioButton btn in listBtnSecurity)
             {
+                btn.Tag = "0";
                 btn.IsChecked = false;
             }
             ckSecurityAll.IsChecked = true;
+            checkNames = "全部";
             List<GarrizaPriceInfoReq> infoReqs = GetBondPriceReqs();
             string queueCode = string.Format(LocalEnv.UserInfo.UserName + "." + strBondCode.Replace(".", "") + "");
             TGarrizaHandler.Instance.SubscribeBondPriceMsg(queueCode, OnBondPriceMsg);
@@ -2353,9 +2361,6 @@ namespace FENRARA.Garriza.Plugin.Main
                 catch (Exception ex)
                 {
                     LogHelper.Error(ex);
-                }
-                finally
-                {
                     Dispatcher.BeginInvoke(new Action(() =>
                     {
                         this.InitGridNullData();
@@ -2871,6 +2876,10 @@ namespace FENRARA.Garriza.Plugin.Main
             }
             GarrizaPriceInfo datagrid = new GarrizaPriceInfo();
             datagrid = uiGridPriceBid.SelectedItem as GarrizaPriceInfo;
+            if (datagrid == null)
+            {
+                return;
+            }
             if (datagrid.Firmflag.Equals("0"))
             {
                 ShowMessage("请联系" + datagrid.BidName + "，电话：1****");
@@ -2935,6 +2944,10 @@ namespace FENRARA.Garriza.Plugin.Main
             }
             GarrizaPriceInfo datagrid = new GarrizaPriceInfo();
             datagrid = uiGridPriceOfr.SelectedItem as GarrizaPriceInfo;
+            if (datagrid == null)
+            {
+                return;
+            }
             if (datagrid.Firmflag.Equals("0"))
             {
                 ShowMessage("请联系" + datagrid.OfrName + "，电话：1****");
@@ -3001,6 +3014,7 @@ namespace FENRARA.Garriza.Plugin.Main
             {
                 foreach (RadioButton btn2 in listBtnSecurity)
                 {
+                    btn2.Tag = "0";
                     btn2.IsChecked = false;
                 }
             }
@@ -3367,6 +3381,7 @@ namespace FENRARA.Garriza.Plugin.Main
                 {
                     HomePageDataHandler.RequestGroups(true);
                     uiMainTab.Items.Remove(tabItem);
+                    dicBondView.Remove(tagId);
                 }
                 CalculateScrollViewerWidth();
             }
@@ -3973,8 +3988,7 @@ namespace FENRARA.Garriza.Plugin.Main
 
         /// <summary>
         /// Applies quotes held back while a row was selected, the same way ProcessMQMsg does.
-        /// ListGarrizaKerbAllNew is not cleared here, so those rows are applied again on the next
-        /// click.
+        /// ListGarrizaKerbAllNew is cleared afterwards, so each held row is applied only once.
         /// </summary>
         private void uiNewMsg_MouseDown(object sender, MouseButtonEventArgs e)
         {
@@ -4000,6 +4014,7 @@ namespace FENRARA.Garriza.Plugin.Main
                     }
                 }
             }
+            ListGarrizaKerbAllNew.Clear();
             GridDataFirstOne();
         }
 
