@@ -90,7 +90,14 @@ namespace FENRARA.Garriza.Plugin.Main
                         // SQLite match below.
                         Dispatcher.InvokeAsync(() =>
                         {
-                            InitGarrizaBondInfo(listInfo);
+                            try
+                            {
+                                InitGarrizaBondInfo(listInfo);
+                            }
+                            catch (Exception ex)
+                            {
+                                LogHandler.Error(ex);
+                            }
                         });
                         // Blocks this pool thread for as long as the flag stays set; the SQLite
                         // query below never runs before that.
@@ -102,7 +109,14 @@ namespace FENRARA.Garriza.Plugin.Main
                     List<BondsInfoPo> list = SqliteManager.Instance.MatchBondByFavorites(param, listCode);
                     Dispatcher.InvokeAsync(() =>
                     {
-                        InitGarrizaBondInfo(list);
+                        try
+                        {
+                            InitGarrizaBondInfo(list);
+                        }
+                        catch (Exception ex)
+                        {
+                            LogHandler.Error(ex);
+                        }
                     });
                 }
                 catch (Exception ex)
@@ -136,7 +150,6 @@ namespace FENRARA.Garriza.Plugin.Main
             if (listBondInfo != null)
             {
                 int index = 0;
-                ListGarrizaKerbExchange.Clear();
                 List<GarrizaKerbExchange> listGarriza = new List<GarrizaKerbExchange>();
                 foreach (var vBond in listBondInfo)
                 {
@@ -180,6 +193,7 @@ namespace FENRARA.Garriza.Plugin.Main
                 {
                     return x.Code.CompareTo(y.Code);
                 });
+                ListGarrizaKerbExchange.Clear();
                 foreach (var garriza in listGarriza)
                 {
                     ListGarrizaKerbExchange.Add(garriza);
