@@ -82,6 +82,7 @@ namespace FENRARA.Garriza.Plugin.Web {
 			/// <param name="sender"></param>
 			/// <param name="e"></param>
 			public void OnFrameLoadEnd(object sender, FrameLoadEndEventArgs e) {
+				ChromiumWebBrowser chromiumWebBrowser = sender as ChromiumWebBrowser;
 				// Sub-frames are skipped, and so is a browser that is already disposed.
 				if (e.Frame.IsMain && chromiumWebBrowser != null && !chromiumWebBrowser.IsDisposed) {
 					// Dev tools open only for the user name "devtester".
