@@ -67,9 +67,8 @@ namespace GroupAssembly
                     pool.SegmentCount = segmentCount;
                     pool.TotalSize = totalSize;
                     pool.FieldID = fieldID;
-                    // Dictionary.Add throws if a pool for this name is still pending, so a new
-                    // part 0 is not allowed to replace an unfinished group.
-                    m_pools.Add(groupName, pool);
+                    // A new part 0 replaces any unfinished pool still pending for this name.
+                    m_pools[groupName] = pool;
                 }
                 else
                 {
