@@ -85,7 +85,8 @@ namespace com.dalreTia.convert{
 			byte[] msgout = new byte[btBodyBuf.size()];
 			// The second copy overwrites these two bytes, so the output is exactly the buffer
 			// contents.
-			Array.Copy(TypeConverter.short2byte((short) index), 0, msgout, 0, 2);
+			if (msgout.Length >= 2)
+				Array.Copy(TypeConverter.short2byte((short) index), 0, msgout, 0, 2);
 			Array.Copy(btBodyBuf.convertBytes(), 0, msgout, 0, btBodyBuf.size());
 			return msgout;
 		}
