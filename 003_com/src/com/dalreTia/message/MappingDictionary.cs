@@ -305,7 +305,7 @@ namespace com.dalreTia.message
                 szExtension = buf.ToString();
                 curSection = MAPPING_SECTION_SPACE;
             }
-            else
+            else if (buf.Length > 0)
             {
                 return null;
             }
