@@ -36,8 +36,8 @@ namespace com.dalreTia.message
 			//Add Header Fields
 			sb.Append("\t\t<destination type=\"" );
 			// The destination's ToString() text is written as the value of the type attribute.
-			sb.Append( msg.Destination.ToString());
-			sb.Append( "\">\n");
+			sb.Append( System.Security.SecurityElement.Escape(msg.Destination.ToString()));
+			sb.Append( "\"/>\n");
 			sb.Append( "\t\t<messageid>\n");
 			sb.Append( msg.MessageID );
 			sb.Append( "\t\t</messageid>\n");
@@ -45,8 +45,8 @@ namespace com.dalreTia.message
 			if( !string.IsNullOrEmpty(msg.ReplyTo) )
 			{
 				sb.Append("\t\t<replyto type=\"" );
-				sb.Append( msg.ReplyTo.ToString() );
-				sb.Append( "\">\n");
+				sb.Append( System.Security.SecurityElement.Escape(msg.ReplyTo.ToString()) );
+				sb.Append( "\"/>\n");
 			}
 
 			sb.Append("\t</header>\n");
@@ -90,7 +90,7 @@ namespace com.dalreTia.message
 						sb.Append( formatDouble(value) );
 						break;
 					case DataTypes.DTPE_STRING_MSG_FIELD:
-						sb.Append( (string)x.oField );
+						sb.Append( System.Security.SecurityElement.Escape((string)x.oField) );
 						break;
 					case DataTypes.DTPE_BYTES_MSG_FIELD:
 						// Only the first iLen bytes are written. An iLen larger than the array
