@@ -34,8 +34,8 @@ namespace com.dalreTia.messagemgr
 		private Dictionary<string, List<ServiceInfo>> m_mapServices;
 		
 		/// <summary>
-		/// Scratch list refilled by each procSvrData call and handed to the listener afterwards, so
-		/// a listener that keeps the reference sees it cleared on the next message.
+		/// Scratch list refilled by each procSvrData call; the listener is handed a copy of it
+		/// taken under the lock.
 		/// </summary>
 		private List<ServiceInfo> m_tempSrvList;
 		
@@ -137,6 +137,7 @@ namespace com.dalreTia.messagemgr
 				return ;
 			}
 			string sname = tmpSnameArr[0];
+			List<ServiceInfo> changed;
 			lock (m_serviceInfo)
 			{
 				List<ServiceInfo> sInfo = null;
@@ -177,17 +178,18 @@ namespace com.dalreTia.messagemgr
 						procSingleSvrData(Command, sname, tmpArr[i], sInfo);
 					}
 				}
+				changed = new List<ServiceInfo>(this.m_tempSrvList);
 			}
 			//如果是服务撤销命令则通知ServicesListener
 			if (Command == 3)
 			{
-				// Listener calls run outside the lock, so they can race with another thread
-				// refilling m_tempSrvList. Command 1 notifies nothing here.
-				m_serviceListener.onServerClose(this.m_tempSrvList);
+				// Listener calls run outside the lock on a copy taken under it, so another
+				// thread refilling m_tempSrvList does not affect them. Command 1 notifies nothing here.
+				m_serviceListener.onServerClose(changed);
 			}
 			else if (Command == 2)
 			{
-				m_serviceListener.onServerAdd(this.m_tempSrvList);
+				m_serviceListener.onServerAdd(changed);
 			}
 		}
 		
