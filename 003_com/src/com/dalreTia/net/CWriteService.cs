@@ -51,7 +51,7 @@ m_oBuffer.clear();
 m_oBuffer.putByte(com.dalreTia.utils.ConstsMessage.WEBSOCKET_BIN);
 
 // 计算字节类型
-int bytemark = (btOutput.Length < 126)?1:2;
+int bytemark = (btOutput.Length < 126)?1:((btOutput.Length < 65536)?2:3);
 
 
 byte[] bytesend;
