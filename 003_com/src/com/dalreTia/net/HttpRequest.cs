@@ -35,7 +35,7 @@ namespace com.dalreTia.net
             {
                 // Each get appends these headers and the blank line again, so Content is meant to
                 // be read once per request.
-                addKeyValue("Content-Length", "0");
+                addKeyValue("Content-Length", (mBody == null ? 0 : mBody.Length).ToString());
                 addKeyValue("Content-Type", "application/x-www-form-urlencoded");
                 addKeyValue("Accept-Language", "zh-cn");
                 addKeyValue("Accept", "text/html, application/vnd.ms-excel, application/vnd.ms-powerpoint, application/msword, application/x-shockwave-flash, */*");
@@ -45,7 +45,13 @@ namespace com.dalreTia.net
 
 
                 var smytest = mBuffer.ToString();
-                return SupportClass.ToByteArray(smytest);
+                byte[] head = SupportClass.ToByteArray(smytest);
+                if (mBody == null || mBody.Length == 0)
+                    return head;
+                byte[] all = new byte[head.Length + mBody.Length];
+                Array.Copy(head, 0, all, 0, head.Length);
+                Array.Copy(mBody, 0, all, head.Length, mBody.Length);
+                return all;
             }
         }
         private System.Text.StringBuilder mBuffer = null;
