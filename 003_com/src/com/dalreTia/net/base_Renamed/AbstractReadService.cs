@@ -81,8 +81,8 @@ namespace com.dalreTia.net.base_Renamed
 			{
 				m_iInputLen = bis.Read(m_lsInputBuffer, 0, 65535);
 
-				// A read returning 0 or 1 bytes is treated as end of stream, not as data.
-				if (m_iInputLen > 1)
+				// A read returning 0 bytes is treated as end of stream, not as data.
+				if (m_iInputLen > 0)
 				{
 					// The chunk is copied because the input buffer is reused on the next read.
 					byte[] data = new byte[m_iInputLen];
