@@ -168,6 +168,7 @@ namespace com.dalreTia.net.base_Renamed
 
                     if (this.m_bPing == true)
                     {
+                        pingNTime = m_interval + 10;
                         // The timeout is checked before the ping, so a connection that timed out
                         // is reset and not pinged again.
                         if (m_nPingCount > pingNTime)
