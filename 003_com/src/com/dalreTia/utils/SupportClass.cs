@@ -94,7 +94,15 @@ namespace com.dalreTia.utils
             [MethodImpl(MethodImplOptions.NoInlining)]
             public static void SetRequestProperty(HttpWebRequest connection, System.String key, System.String keyValue)
             {
-                connection.Headers.Add(key, keyValue);
+                switch (key.ToLowerInvariant())
+                {
+                    case "content-type": connection.ContentType = keyValue; break;
+                    case "user-agent": connection.UserAgent = keyValue; break;
+                    case "accept": connection.Accept = keyValue; break;
+                    case "referer": connection.Referer = keyValue; break;
+                    case "content-length": connection.ContentLength = long.Parse(keyValue); break;
+                    default: connection.Headers[key] = keyValue; break;
+                }
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             public static System.String GetRequestProperty(HttpWebRequest connection, System.String key)
