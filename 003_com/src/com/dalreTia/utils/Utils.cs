@@ -223,9 +223,8 @@ namespace com.dalreTia.utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool isWildcard(string topic)
 		{
-			// Only '*' counts as a wildcard, so a pattern that holds only '>' among other tokens
-			// is not matched through the loop below.
-			if (topic.IndexOf("*") == - 1)
+			// Both '*' and '>' count as wildcards, so either sends the pattern through the loop below.
+			if (topic.IndexOf("*") == - 1 && topic.IndexOf(">") == - 1)
 			{
 				return false;
 			}
