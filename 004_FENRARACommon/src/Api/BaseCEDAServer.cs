@@ -100,9 +100,9 @@ namespace FENRARA.Common.Api
                     flag = true;
                 }
             }
-            // The handler is added to the list and has its event wired before the null check
-            // below. A null handler would therefore be stored and then dereferenced here.
-            if (!flag)
+            // The handler is added to the list and has its event wired before the subscribe
+            // below. A null handler is neither stored nor wired here.
+            if (!flag && handler != null)
             {
                 al.Add(handler);
                 handler.MQMessage += new MessageHandler.OnMQMessageDelegate(handler_MQMessage);
@@ -166,7 +166,7 @@ namespace FENRARA.Common.Api
                     flag = true;
                 }
             }
-            if (!flag)
+            if (!flag && handler != null)
             {
                 al.Add(handler);
                 handler.MQMessage += new Brivalin.MQIII.MessageHandler.OnMQMessageDelegate(handler_MQMessage);
