@@ -305,7 +305,7 @@ namespace FENRARA.Common.Api
         {
             // Sends exactly the topics remembered by the last subscribeForTranc call. If that
             // method was never called, the array is empty.
-            this.UnSubScribe("SorSvr", this.TrancTopic.ToArray());
+            this.UnSubScribe("CDHSvr", this.TrancTopic.ToArray());
         }
         private event Action<List<Bond>> OnBond;
         public void subscribeBondForTBook(Action<List<Bond>> onBondCallback)
@@ -1135,6 +1135,14 @@ namespace FENRARA.Common.Api
                         {
                             atmsg.Body = Ats.Foundation.Message.MsgHelper.Deserialize<TransactionRecordReq>(s, Serializer.MsgSerializerType.JSON);
                         }
+                        else if (msg.Destination.StartsWith("garriza.bond.retail.info"))
+                        {
+                            atmsg.Body = Ats.Foundation.Message.MsgHelper.Deserialize<BondRetailInfo>(s, Serializer.MsgSerializerType.JSON);
+                        }
+                        else if (msg.Destination.StartsWith("garriza.bond.retail.detail"))
+                        {
+                            atmsg.Body = Ats.Foundation.Message.MsgHelper.Deserialize<BondRetailDetail>(s, Serializer.MsgSerializerType.JSON);
+                        }
                     }
                 }
                 // High-volume market-data and execution topics are skipped by default to keep the
@@ -1271,6 +1279,14 @@ namespace FENRARA.Common.Api
                 else if (msg.Destination.StartsWith("garriza.cdh.d.") || msg.Destination.StartsWith("garriza.cdh.wd."))
                 {
                     OnTBookTranc?.Invoke(atmsg.Body as TransactionRecordReq);
+                }
+                else if (msg.Destination.StartsWith("garriza.bond.retail.info"))
+                {
+                    OnRetail?.Invoke(atmsg.Body as BondRetailInfo);
+                }
+                else if (msg.Destination.StartsWith("garriza.bond.retail.detail"))
+                {
+                    OnDetail?.Invoke(atmsg.Body as BondRetailDetail);
                 }
                 #endregion
             }
