@@ -29,6 +29,7 @@ namespace FENRARA.Common.Handler.Admin
 
         private STCUserReplyPo _Cache_STCUserReplyPo = null;
         private HomeGroupSecurityidsReplyPo _Cache_HomeGroupSecurityidsReplyPo = null;
+        private readonly List<StcTbookUsers> _swappedStcTbookUsers = new List<StcTbookUsers>();
 
         private event Action<List<TTbookSystemMessage>> OnAdminMsg;
 
@@ -64,6 +65,7 @@ namespace FENRARA.Common.Handler.Admin
         public STCUserReplyPo stcUserAndGroupsQuery()
         {
             _currentStcUser = ClientApi.Instance.stcUserAndGroupsQuery();
+            _swappedStcTbookUsers.Clear();
             return _currentStcUser;
         }
 
@@ -93,13 +95,15 @@ namespace FENRARA.Common.Handler.Admin
             {
                 foreach (var stcTbookUsers in tempCurrentStcUser)
                 {
-                    // This swaps Name and Username in place on the cached objects. A second call
-                    // for an overlapping user swaps them back, so results depend on call history.
-                    if (!string.IsNullOrEmpty(stcTbookUsers.IsUsers))
+                    // This swaps Name and Username in place on the cached objects, once per
+                    // object, so later calls for an overlapping user see the same values.
+                    if (!string.IsNullOrEmpty(stcTbookUsers.IsUsers)
+                        && !_swappedStcTbookUsers.Any(s => ReferenceEquals(s, stcTbookUsers)))
                     {
                         string strUserName = stcTbookUsers.Name;
                         stcTbookUsers.Name = stcTbookUsers.Username;
                         stcTbookUsers.Username = strUserName;
+                        _swappedStcTbookUsers.Add(stcTbookUsers);
                     }
                 }
             }
