@@ -16,6 +16,7 @@ namespace FENRARA.Common.Handler.OperationRecord
         private static IOperationRecordHandler server = new OperationRecordHandler();
         private static List<OperationRecordPo> operationRecordPos = new List<OperationRecordPo>();
         private static bool flag = false;
+        private static readonly object recordLock = new object();
 
         private OperationRecordHandler() { }
 
@@ -31,15 +32,22 @@ namespace FENRARA.Common.Handler.OperationRecord
         {
             if (operationRecordPos != null && operationRecordPos.Count > 0)
             {
-                var rst = sendRecord(); 
+                List<OperationRecordPo> batch;
+                lock (recordLock)
+                {
+                    batch = new List<OperationRecordPo>(operationRecordPos);
+                }
+                var rst = sendRecord(batch); 
                 // Only the reply code "0000" counts as success. On any other reply, or no reply,
                 // the records are kept and resent on the next run.
                 if (rst != null&&rst.Code== "0000")
                 {
-                    LogHelper.Info("send record success record count:{0}", operationRecordPos.Count);
-                    // Clears the whole list, so records added between the send and this line are
-                    // dropped without being sent. The list is not locked.
-                    operationRecordPos.Clear();
+                    LogHelper.Info("send record success record count:{0}", batch.Count);
+                    // Removes only the records that were sent; records added meanwhile stay for the next run.
+                    lock (recordLock)
+                    {
+                        operationRecordPos.RemoveAll(batch.Contains);
+                    }
                 }
                 else
                 {
@@ -51,11 +59,11 @@ namespace FENRARA.Common.Handler.OperationRecord
             }
           
         }
-        private BaseReplyPo sendRecord()
+        private BaseReplyPo sendRecord(List<OperationRecordPo> batch)
         {
             OperationRecordReq req = new OperationRecordReq(); 
             req.action = "insert";
-            req.data = operationRecordPos;
+            req.data = batch;
             return ClientApi.Instance.sendRecord(req); 
         }
 
@@ -68,7 +76,10 @@ namespace FENRARA.Common.Handler.OperationRecord
                 Init();
                 flag = true;
             }
-            operationRecordPos.Add(po);
+            lock (recordLock)
+            {
+                operationRecordPos.Add(po);
+            }
         }
 
         public void Init() {
