@@ -99,26 +99,25 @@ namespace FENRARA.Common.Handler.Price
         }
         
         /// <summary>
-        /// Adds the listener only when at least one best-price listener already exists. When the
-        /// event is empty, nothing is added.
+        /// Adds the listener when it is not null. A null callback adds nothing.
         /// </summary>
         public void SubscribeBest(Action<MarketDataSnapshotFullRefresh> onMDBestPriceCallback)
         {
-            if (OnMDBestPrice != null)
+            if (onMDBestPriceCallback != null)
             {
                 OnMDBestPrice += onMDBestPriceCallback;
             }
         }
          
         /// <summary>
-        /// Does nothing unless the CT event already has a listener. Otherwise it attaches the
+        /// Does nothing when the callback is null. Otherwise it attaches the
         /// callback and subscribes both topics for the symbol through Init.
         /// </summary>
         public void SubscribeFull(string symbol,Action<MarketDataSnapshotFullRefresh> onMDPriceCallback)
         {
-            if (OnMDCTPrice != null)
+            if (onMDPriceCallback != null)
             {
-                if (!OnMDCTPrice.GetInvocationList().Contains(onMDPriceCallback))
+                if (OnMDCTPrice == null || !OnMDCTPrice.GetInvocationList().Contains(onMDPriceCallback))
                 {
                     OnMDCTPrice += onMDPriceCallback;
                 } 
