@@ -126,11 +126,14 @@ namespace FENRARA.Common.Handler.TBook
         /// <param name="onOrderCallBack"></param>
         public void UnSubscribeTranc(Action<TransactionRecordReq> onOrderCallBack)
         {
-            //解除订阅成交
-            ClientApi.Instance.unSubscribeForTranc();
             if (onOrderCallBack != null && OnTranc != null && OnTranc.GetInvocationList().Contains(onOrderCallBack))
             {
                 OnTranc -= onOrderCallBack;
+            }
+            //解除订阅成交
+            if (OnTranc == null)
+            {
+                ClientApi.Instance.unSubscribeForTranc();
             }
         }
         /// <summary>
