@@ -14,7 +14,7 @@ namespace FENRARA.Common.Model
         /// </summary>
         public Boolean IsSuccess()
         {
-            return Code.Equals("0000");
+            return "0000".Equals(Code);
         }
 
     }
