@@ -676,7 +676,8 @@ namespace FENRARA.Common.Model.Fix.Message
                 Info5 = Info5,
                 SalesID = SalesID,
                 SalesName = SalesName,
-                FolderName = FolderName
+                FolderName = FolderName,
+                PartyOrderSource = PartyOrderSource
 
             };
         }
