@@ -34,7 +34,7 @@ namespace FENRARA.Common.Model.Garriza
             {
                 isCheck = value;
                 // The name passed here is the one a binding must listen for to see the change.
-                OnPropertyChanged("isCheck");
+                OnPropertyChanged("IsCheck");
             }
         }
 
