@@ -47,7 +47,7 @@ namespace FENRARA.Common.Model.Garriza
 			{
 				isCheck = value;
 				// Bindings must listen for exactly this name to see the change.
-				OnPropertyChanged("isCheck");
+				OnPropertyChanged("IsCheck");
 			}
 		}
 
@@ -307,7 +307,7 @@ namespace FENRARA.Common.Model.Garriza
             {
                 bidColor = value;
                 // The notified name must match what the view listens for.
-                OnPropertyChanged("bidColor");
+                OnPropertyChanged("BidColor");
             }
         }
 
@@ -317,7 +317,7 @@ namespace FENRARA.Common.Model.Garriza
             set
             {
                 ofrColor = value;
-                OnPropertyChanged("ofrColor");
+                OnPropertyChanged("OfrColor");
             }
         }
 
