@@ -124,7 +124,7 @@ namespace FENRARA.Common.Model.HcIty
             set
             {
                 spread = value;
-                NotifyPropertyChanged("spread");
+                NotifyPropertyChanged("Spread");
                 // The 10000.00m divisor keeps the arithmetic in decimal. A plain int division
                 // would truncate any spread below 10000 to 0.
                 var s = spread / 10000.00m;
@@ -140,7 +140,7 @@ namespace FENRARA.Common.Model.HcIty
             set
             {
                 price2 = value;
-                NotifyPropertyChanged("price2");
+                NotifyPropertyChanged("Price2");
             }
         }
 
@@ -174,7 +174,7 @@ namespace FENRARA.Common.Model.HcIty
             set
             {
                 isCheck = value;
-                NotifyPropertyChanged("isCheck");
+                NotifyPropertyChanged("IsCheck");
             }
         }
 
@@ -184,7 +184,7 @@ namespace FENRARA.Common.Model.HcIty
             set
             {
                 volumeStr = value;
-                NotifyPropertyChanged("volumeStr");
+                NotifyPropertyChanged("VolumeStr");
             }
         }
 
@@ -194,7 +194,7 @@ namespace FENRARA.Common.Model.HcIty
             set
             {
                 priceStr = value;
-                NotifyPropertyChanged("priceStr");
+                NotifyPropertyChanged("PriceStr");
             }
         }
 
@@ -204,7 +204,7 @@ namespace FENRARA.Common.Model.HcIty
             set
             {
                 isEnable = value;
-                NotifyPropertyChanged("isEnable");
+                NotifyPropertyChanged("IsEnable");
             }
         }
 
