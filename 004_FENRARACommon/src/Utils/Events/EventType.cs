@@ -40,7 +40,7 @@ namespace FENRARA.Common.Utils.Events
         public void Publish(T obj)
         {
             if (eventActions.ContainsKey(TypeName))
-                foreach (var action in eventActions[TypeName])
+                foreach (var action in eventActions[TypeName].ToArray())
                     action?.Invoke(obj);                    
         }
     }
