@@ -192,11 +192,14 @@ namespace FENRARA.XBond.Plugin.CustomUI
         {
             ServerStatusUI ssu = null;
             Grid grid = null;
-            // Any session other than TRADE is looked up among the price servers, so INNER updates
-            // never reach gridInner.
+            // TRADE and INNER sessions are looked up in their own grids; any other session is
+            // looked up among the price servers.
             if (sessionStatus.TargetSessionId.ToUpper().Equals("TRADE".ToUpper()))
             {
                 grid = gridTrader;
+            }else if (sessionStatus.TargetSessionId.ToUpper().Equals("INNER".ToUpper()))
+            {
+                grid = gridInner;
             }else
             {
                 grid = gridPrice;
@@ -269,6 +272,18 @@ namespace FENRARA.XBond.Plugin.CustomUI
                             }
 
                             foreach (var ui in gridPrice.Children)
+                            {
+                                var serverUI = ui as ServerStatusUI;
+                                if (serverUI != null)
+                                {
+                                    if (serverUI.CheckStatus(error))
+                                    {
+                                        errorCount++;
+                                    }
+                                }
+                            }
+
+                            foreach (var ui in gridInner.Children)
                             {
                                 var serverUI = ui as ServerStatusUI;
                                 if (serverUI != null)
