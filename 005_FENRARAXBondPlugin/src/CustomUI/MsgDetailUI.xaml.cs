@@ -384,14 +384,16 @@ namespace FENRARA.XBond.Plugin.CustomUI
         }
 
         /// <summary>
-        /// Replacing showData detaches it from _filteredMsgView, which still views the previous
-        /// collection.
+        /// Replacing showData re-attaches the new collection to _filteredMsgView, so the grid
+        /// views it.
         /// </summary>
         public void RefreshData()
         {
             var tmp = showData.ToList();
             tmp.Sort(new MsgSort());
             showData = new ObservableCollection<MsgPo>(tmp);
+            _filteredMsgView.Source = showData;
+            dgMsg.ItemsSource = FilteredMsgView.View;
             dgMsg.DataContext = null;
             dgMsg.DataContext = showData;
         }
@@ -538,6 +540,10 @@ namespace FENRARA.XBond.Plugin.CustomUI
                     // The flag is cleared even on failure; otherwise selection would stay
                     // suppressed.
                     isClickClear = false;
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        btnbatchClear.IsEnabled = true;
+                    });
                 }
             });
         }
