@@ -389,6 +389,14 @@ namespace FENRARA.XBond.Plugin.CustomUI
                     msgPo.UpdateTime = sysMsg.updatetime; ;
                 }
                 msgPo.createtime = sysMsg.createtime;
+                if ("1".Equals(messageContent.status))
+                {
+                    msgPo.Status = "正常";
+                }
+                else if ("2".Equals(messageContent.status))
+                {
+                    msgPo.Status = "已过期";
+                }
                 //是过期的消息不显示状态
                 if (string.IsNullOrEmpty(msgPo.Status) || (messageContent.status ?? "").Equals("2"))
                 {
