@@ -58,6 +58,8 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         public ExecuteReplyView(MsgPo msgPo)
         {
             InitializeComponent();
+            this.Unloaded += ExecuteReplyView_Unloaded;
+            this.Closed += ExecuteReplyView_Closed;
             Icon = LocalEnv.ServerInfo.AppImage;
             this._executeReplyViewModel = new ExecuteReplyViewModel();
             this.DataContext = _executeReplyViewModel;
@@ -77,6 +79,8 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         public ExecuteReplyView(MsgPo msgPo,bool isLook)
         {
             InitializeComponent();
+            this.Unloaded += ExecuteReplyView_Unloaded;
+            this.Closed += ExecuteReplyView_Closed;
             Icon = LocalEnv.ServerInfo.AppImage;
             this._executeReplyViewModel = new ExecuteReplyViewModel();
             this.DataContext = _executeReplyViewModel;
@@ -95,6 +99,8 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         public ExecuteReplyView(ExecutionReport er)
         {
             InitializeComponent();
+            this.Unloaded += ExecuteReplyView_Unloaded;
+            this.Closed += ExecuteReplyView_Closed;
             Icon = LocalEnv.ServerInfo.AppImage;
             this._executeReplyViewModel = new ExecuteReplyViewModel();
             this.DataContext = _executeReplyViewModel;
