@@ -293,6 +293,11 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     return;
                 }
             }
+            else
+            {
+                CustomMessageBox.Error(string.Format("量必须是1000的整数倍，当前输入值：{0}", Amount));
+                return;
+            }
             // The request runs on a thread-pool thread so the UI does not block. An exception is
             // only logged, and the window then stays open.
             System.Threading.ThreadPool.QueueUserWorkItem(delegate (object o) 
