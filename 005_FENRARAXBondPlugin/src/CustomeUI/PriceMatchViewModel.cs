@@ -516,6 +516,12 @@ namespace FENRARA.XBond.Plugin.CustomeUI
             // Deserializes the message detail again here instead of reusing _priceMatchDetail, so
             // it always matches _currentMsg.
             PriceMatchDetail priceMatchDetail = Ats.Foundation.Message.MsgHelper.Deserialize<PriceMatchDetail>(_currentMsg.Detail);
+            // A detail without an order has nothing to resend or price, so the window only closes.
+            if (priceMatchDetail == null || priceMatchDetail.order == null)
+            {
+                CancelClick();
+                return;
+            }
             if (_isFirm)
             {
                 UpdateOrder(priceMatchDetail);
@@ -537,8 +543,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
             PriceMatchParam priceMatchParam = new PriceMatchParam();
             priceMatchParam.CustomFirmAmount = CustomAmount;
             priceMatchParam.IsFirm = _isFirm;
-            // These lines read priceMatchDetail.order without a null check, so a null order throws
-            // before the Info3 check further down is reached.
+            // OKClick calls this only when priceMatchDetail.order is present.
             priceMatchParam.OrderId = priceMatchDetail.order.OrderId;
             priceMatchParam.Side = priceMatchDetail.order.Side;
             priceMatchParam.Symbol = priceMatchDetail.order.Symbol;
@@ -710,7 +715,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         {
             _currentMsg = msg;
             int count = 0;
-            // Stays null when the detail is empty; the firm branch then loops over it and throws.
+            // Stays null when the detail is empty.
             List<PriceValue> priceValues = null;
             PriceMatchDetail priceMatchDetail = null;
             if (msg != null)
@@ -757,6 +762,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     FirmBorder = Visibility.Collapsed;
                     NonFirmBorder = Visibility.Visible;
                     FirmType = NONFIRM;
+                    _isFirm = false;
                     ContentEnd = String.Format(NONFIRM_END_TXT, count);
                     ContentEndVisibility = Visibility.Visible;
                     // Text before the first "nonfirm" becomes ContentStart. The split is
@@ -770,8 +776,8 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     ContentEnd = FIRM_END_TXT;
                     ContentEndVisibility = Visibility.Collapsed;
                     FirmType = FIRM;
-                    // Once set, _isFirm is never reset to false, so a later nonfirm refresh still
-                    // takes the firm path.
+                    // _isFirm is reset to false by the nonfirm branch, so a later nonfirm refresh
+                    // takes the nonfirm path.
                     _isFirm = true;
                     contents = msg.Content.Split(new string[] { FIRM }, StringSplitOptions.RemoveEmptyEntries);
                     int outChannelNum = 0;
@@ -779,7 +785,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     // Counts the distinct outside channels: not INNER, known to the enum source,
                     // and not forbidden. It is a substring test against the names already seen, so
                     // a name that is part of an earlier one is not counted again.
-                    foreach (PriceValue pv in priceValues)
+                    foreach (PriceValue pv in priceValues ?? new List<PriceValue>())
                     {
                         string tmpVenus = outVenue.ToString();
                         string venus = ComboSourceUtil.Instance.FindEnum(pv.Venue, "venues");
@@ -798,7 +804,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     // and to empty when there are none.
                     RandomNum = outChannelNum > 0 ? "1" : string.Empty;
                     //外部渠道
-                    string securityType = SetGoodsShortname(priceMatchDetail.order.Symbol);//债券类型 
+                    string securityType = priceMatchDetail != null && priceMatchDetail.order != null ? SetGoodsShortname(priceMatchDetail.order.Symbol) : string.Empty;//债券类型 
                     string selfVenues = string.Empty;
                     List<FENRARA.Common.Model.TBook.Venue> venues = SystemParamHandler.Instance.GetListVenueByCondition(securityType, "1");//外部渠道
                     if (venues != null && venues.Count > 0)
