@@ -336,9 +336,13 @@ namespace FENRARA.XBond.Plugin.Utils
             List<StcTbookUsers> _list = null;
             if (isSale)
             {
+                if (userInfo == null)
+                {
+                    return false;
+                }
                 // The sales check uses the cached server reply directly, not SalesList, so a
                 // public account with Saleflag "1" can still match here. A null cached reply
-                // throws here.
+                // returns false.
                 _list = userInfo.Datas.Where(tbookUser => {
                     if ("1".Equals(tbookUser.Saleflag))
                     {
