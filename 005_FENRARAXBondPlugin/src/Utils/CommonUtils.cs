@@ -60,9 +60,9 @@ namespace FENRARA.XBond.Plugin.Utils
             {
                 return bondsInfoWithSecurityIDDic[securityID];
             }
-            // Unlike the search methods, there is no null check here: if the bond list is not yet
-            // registered, lock throws on a null reference.
+            // Like the search methods, a bond list that is not yet registered gives null.
             var allbonds = AppUtils.Application.GetObject(BondKey) as SortedDictionary<string, BondsInfoPo>;
+            if (allbonds == null) return null;
             lock (allbonds)
             {
                 var pairs = allbonds.Where(item => item.Key.Contains(securityID));
@@ -90,8 +90,8 @@ namespace FENRARA.XBond.Plugin.Utils
             if (IsEndOfLoadFromDBKey == null) return false;
             var flag = AppUtils.Application.GetObject(IsEndOfLoadFromDBKey) as List<Boolean>;
             // Returns true only when the first element of the stored flag list is true; a missing
-            // list or an empty one throws rather than returning false.
-            if (flag[0]) return true;
+            // list or an empty one returns false.
+            if (flag != null && flag.Count > 0 && flag[0]) return true;
             else return false;
         }
 
