@@ -42,13 +42,13 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                 }
 
                 // A new subscriber is replayed every known batch id on a pool thread, so it can
-                // catch up on warning states set before it subscribed. Every current subscriber,
-                // not only the new one, gets these calls.
+                // catch up on warning states set before it subscribed. Only the new subscriber
+                // gets these calls.
                 ThreadPool.QueueUserWorkItem(o =>
                 {
                     foreach (var item in warningStatusDic)
                     {
-                        _OnWarningOrders?.Invoke(item.Key);
+                        value?.Invoke(item.Key);
                     }
                 });
             }
@@ -393,6 +393,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             // as "Collapsed".
             dr[DISPLAYBTN_FIELD] = Visibility.Collapsed;
             dr[CLORDID_FIELD] = obj.ClOrdID;
+            dr[TRANSACTTIME_FIELD] = obj.TransactTime;
         }
 
         /// <summary>
@@ -646,6 +647,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                 || status == "8"
                 || status == "4"
                 || status == "异常"
+                || status == "撤销中"
                 || status == "已撤销"
                 || status == "已拒绝")
             {
