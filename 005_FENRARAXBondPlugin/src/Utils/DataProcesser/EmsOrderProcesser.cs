@@ -93,6 +93,9 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
         /// </summary>
         private ConcurrentDictionary<string, int> _MyPartyCountDic = new ConcurrentDictionary<string, int>();
 
+        //已计数订单：OrderID -> (价格键, 债券代码, 方向, 交易员)，在 detailDvLockObj 下访问
+        private Dictionary<string, Tuple<string, string, string, string>> _CountedOrders = new Dictionary<string, Tuple<string, string, string, string>>();
+
         //是否已初始化
         private volatile bool isInit = false;
 
@@ -182,6 +185,14 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
         {
             if (!isInit)
             {
+                if (_MyPartyCountDic == null)
+                {
+                    _MyPartyCountDic = new ConcurrentDictionary<string, int>();
+                }
+                if (_MyPartyCountDicBySecurityID == null)
+                {
+                    _MyPartyCountDicBySecurityID = new ConcurrentDictionary<string, List<int>>();
+                }
                 if (_ProcessMarketExecutioinsThreadQueue == null)
                 {
                     _ProcessMarketExecutioinsThreadQueue = new ThreadQueue<ExecutionReport>(UpdateEmsOrders);
@@ -202,6 +213,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                 {
                     _DetailDT.Rows.Clear();
                 }
+                _CountedOrders.Clear();
             }
 
             if (_MyPartyCountDic != null)
@@ -244,8 +256,8 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             if (_MyPartyCountDic != null)
             {
                 _MyPartyCountDic.Clear();
-                // After Dispose these fields are null, and later updates or queries throw
-                // NullReferenceException.
+                // After Dispose these fields are null until Init creates them again; updates or
+                // queries in between throw NullReferenceException.
                 _MyPartyCountDic = null;
             }
 
@@ -323,10 +335,19 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             DataRow dr = DetailDT.Rows.Find(obj.OrderID);
 
             // A known order leaving status 0 or 1 is taken out of both counts and its row is
-            // removed. The key is built from the current report, so a changed price or venue
-            // decrements a different key from the one that was incremented.
+            // removed. The key and slot are those recorded when the order was counted.
             if (dr != null && obj.OrdStatus != "0" && obj.OrdStatus != "1")
             {
+                string secId = obj.SecurityID, side = obj.Side, userName = obj.UserName;
+                Tuple<string, string, string, string> counted;
+                if (_CountedOrders.TryGetValue(obj.OrderID, out counted))
+                {
+                    key = counted.Item1;
+                    secId = counted.Item2;
+                    side = counted.Item3;
+                    userName = counted.Item4;
+                    _CountedOrders.Remove(obj.OrderID);
+                }
                 if (_MyPartyCountDic.ContainsKey(key))
                 {
                     _MyPartyCountDic[key]--;
@@ -338,43 +359,42 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                     }
                 }
 
-                // The current report's UserName decides which slot is decremented, which assumes
-                // it matches the report that created the row.
-                if (_MyPartyCountDicBySecurityID.ContainsKey(obj.SecurityID))
+                // The UserName recorded when the order was counted decides which slot is decremented.
+                if (_MyPartyCountDicBySecurityID.ContainsKey(secId))
                 {
-                    if (obj.Side == "1")
+                    if (side == "1")
                     {
-                        if (obj.UserName == LocalEnv.UserInfo.UserName)
+                        if (userName == LocalEnv.UserInfo.UserName)
                         {
-                            _MyPartyCountDicBySecurityID[obj.SecurityID][0]--;
+                            _MyPartyCountDicBySecurityID[secId][0]--;
                         }
                         else
                         {
-                            _MyPartyCountDicBySecurityID[obj.SecurityID][1]--;
+                            _MyPartyCountDicBySecurityID[secId][1]--;
                         }
                     }
-                    else if (obj.Side == "2")
+                    else if (side == "2")
                     {
-                        if (obj.UserName == LocalEnv.UserInfo.UserName)
+                        if (userName == LocalEnv.UserInfo.UserName)
                         {
-                            _MyPartyCountDicBySecurityID[obj.SecurityID][2]--;
+                            _MyPartyCountDicBySecurityID[secId][2]--;
                         }
                         else
                         {
-                            _MyPartyCountDicBySecurityID[obj.SecurityID][3]--;
+                            _MyPartyCountDicBySecurityID[secId][3]--;
                         }
                     }
 
                     // The bond entry is dropped only when all four counts are 0. Side values other
                     // than 1 and 2 are never counted.
-                    if (_MyPartyCountDicBySecurityID[obj.SecurityID][0] == 0
-                        && _MyPartyCountDicBySecurityID[obj.SecurityID][1] == 0
-                        && _MyPartyCountDicBySecurityID[obj.SecurityID][2] == 0
-                        && _MyPartyCountDicBySecurityID[obj.SecurityID][3] == 0
+                    if (_MyPartyCountDicBySecurityID[secId][0] == 0
+                        && _MyPartyCountDicBySecurityID[secId][1] == 0
+                        && _MyPartyCountDicBySecurityID[secId][2] == 0
+                        && _MyPartyCountDicBySecurityID[secId][3] == 0
                         )
                     {
                         List<int> removeValue = null;
-                        _MyPartyCountDicBySecurityID.TryRemove(obj.SecurityID, out removeValue);
+                        _MyPartyCountDicBySecurityID.TryRemove(secId, out removeValue);
                     }
                 }
 
@@ -425,6 +445,8 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                             _MyPartyCountDicBySecurityID[obj.SecurityID][3]++;
                         }
                     }
+
+                    _CountedOrders[obj.OrderID] = Tuple.Create(key, obj.SecurityID, obj.Side, obj.UserName);
 
                     dr = DetailDT.NewRow();
                     dr[KEY_FIELD] = obj.OrderID;
