@@ -92,9 +92,23 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                     if (securityID != "xxxxxx")
                     {
                         _lastMarketExes[securityID] = new System.Collections.ObjectModel.ObservableCollection<MarketExecutionsItem>();
+                        EnableListSynchronization(_lastMarketExes[securityID]);
                     }
                 }
                 return _lastMarketExes[securityID];
+            }
+        }
+
+        private void EnableListSynchronization(System.Collections.ObjectModel.ObservableCollection<MarketExecutionsItem> list)
+        {
+            var dispatcher = Application.Current?.Dispatcher;
+            if (dispatcher == null || dispatcher.CheckAccess())
+            {
+                System.Windows.Data.BindingOperations.EnableCollectionSynchronization(list, lockObj);
+            }
+            else
+            {
+                dispatcher.BeginInvoke(new Action(() => System.Windows.Data.BindingOperations.EnableCollectionSynchronization(list, lockObj)));
             }
         }
 
@@ -107,7 +121,17 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                 return;
             }
             // Lets WPF bindings be updated from the queue thread as long as writers hold lockObj.
-            System.Windows.Data.BindingOperations.EnableCollectionSynchronization(_lastMarketExes, lockObj);
+            lock (lockObj)
+            {
+                if (_lastMarketExes == null)
+                {
+                    _lastMarketExes = new Dictionary<string, System.Collections.ObjectModel.ObservableCollection<MarketExecutionsItem>>();
+                }
+                foreach (var list in _lastMarketExes.Values)
+                {
+                    EnableListSynchronization(list);
+                }
+            }
             // The queue survives Clear, so re-initialising after a clear reuses the same worker
             // instead of creating a second one.
             if (_ProcessLastExecutioinsThreadQueue == null)
@@ -189,8 +213,8 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
         }
 
         /// <summary>
-        /// After this the dictionary and queue are null, so GetDatasBySecurityID and any later Init
-        /// will fail; the finalizer also calls this.
+        /// After this the dictionary and queue are null, so GetDatasBySecurityID fails until Init
+        /// creates them again; the finalizer also calls this.
         /// </summary>
         public void Dispose()
         {
@@ -459,7 +483,8 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                 // Runs even after the early returns and after an exception, so the
                 // latest-execution cache sees every report; item is null when no row was created
                 // or matched.
-                CacheLastExes(item, obj.OrdStatus, obj.SecurityID, obj.ExecID);
+                CacheLastExes(item, obj.OrdStatus, obj.SecurityID,
+                    string.Equals(obj.VenueTypeGW, "CDH", StringComparison.OrdinalIgnoreCase) ? obj.ExecID : obj.OrderID);
             }
         }
 
