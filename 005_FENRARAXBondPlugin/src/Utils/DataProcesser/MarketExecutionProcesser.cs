@@ -101,6 +101,17 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
         {
             if (!isInit)
             {
+                lock (lockObj)
+                {
+                    if (_myMarketExes == null)
+                    {
+                        _myMarketExes = new ObservableCollection<MarketExecutionsItem>();
+                    }
+                    if (countDic == null)
+                    {
+                        countDic = new ConcurrentDictionary<string, int>();
+                    }
+                }
                 HomePageDataHandler.OnFavoritesChanged += HomePageDataHandler_OnFavoritesChanged;
                 System.Windows.Data.BindingOperations.EnableCollectionSynchronization(_myMarketExes, lockObj);
                 // The queue survives Clear, and only its pending items are dropped. Only Dispose
@@ -355,6 +366,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                     }
                     else
                     {
+                        row[TRANSACTIONTIME_FIELD] = obj.TransactTime;
                         UpdateRecord(obj);
                     }
                 }
