@@ -478,13 +478,13 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
         }
 
         /// <summary>
-        /// The credit map is cleared first and then refilled from a query for the current user's
-        /// institution. Entries whose Chinese full name is null are skipped, so lookups for those
-        /// parties return null. Readers between the clear and the refill see an empty map.
+        /// A new credit map is filled from a query for the current user's institution and then
+        /// replaces the old one. Entries whose Chinese full name is null are skipped, so lookups for those
+        /// parties return null. Readers keep seeing the old map until the new one is complete.
         /// </summary>
         private void BindCredit()
         {
-            dicCredit.Clear();
+            BidirectionalMapping<string, string> newCredit = new BidirectionalMapping<string, string>();
             TCustCreditPos qryCustCreditPos = AdminHandler.Instance.QueryCustCredit(LocalEnv.UserInfo.InstitutionShortname);
             if(qryCustCreditPos!=null && qryCustCreditPos.Datas != null)
             {
@@ -492,10 +492,11 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                 {
                     if (data.FULL_NAME_CN != null)
                     {
-                        dicCredit.Add(data.TakerAccountPARTYID, data.FULL_NAME_CN);
+                        newCredit.Add(data.TakerAccountPARTYID, data.FULL_NAME_CN);
                     }
                 }
             }
+            dicCredit = newCredit;
         }
 
         /// <summary>
@@ -537,7 +538,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             // not in the table are ignored.
             lock (lockObj_MyOrders)
             {
-                DataRow dr = this.MyOrdersDT.Rows.Find(strategyOrderID);
+                DataRow dr = this.MyOrdersDT.Rows.Cast<DataRow>().FirstOrDefault(r => string.Equals(Convert.ToString(r[STCCODE_ORDER_FIELD]), strategyOrderID));
                 if (dr != null)
                 {
                     dr.SetValue(MyOrderProcesser.WARINGSTATUS_FILED, CrossOrdersProcesser.Processer.GetWarningStatusByStrategyOrderID(strategyOrderID));
@@ -670,11 +671,8 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             {
                 lock (lockObj_MyCancelOrders)
                 {
-                    // The lookup uses OrderID, while new rows are keyed by ClOrdID (below). When
-                    // the two differ, no existing row is found and a new row is added each time.
-                    // If that ClOrdID is already present, Rows.Add throws, and the catch below
-                    // logs the exception.
-                    DataRow dr = this.MyCancelOrdersDT.Rows.Find(obj.OrderID);
+                    // The lookup uses ClOrdID, the key that new rows are given (below).
+                    DataRow dr = this.MyCancelOrdersDT.Rows.Find(obj.ClOrdID);
                     if (dr != null)
                     {
                         // This is the same string-based staleness check as in Sub_UpdateMyOrders.
@@ -981,7 +979,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
 
                         // Warning status is read from CrossOrdersProcesser by OrderID.
                         // Processer_OnWarningOrders later looks up rows by the strategy order ID
-                        // as the table key, which is the ClOrdID.
+                        // stored in the STCCode column, which is the OrderID.
                         dr.SetValue(WARINGSTATUS_FILED, CrossOrdersProcesser.Processer.GetWarningStatusByStrategyOrderID(obj.OrderID));
 
                         dr.SetValue(IOCTIMEOUT_FIELD, obj.IocTimeOut);
@@ -1078,7 +1076,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
                         }
 
                         // The visible-order entry is refreshed while lockObj_MyOrders is still
-                        // held, so the view filter and row state are consistent with this update.
+                        // held, so the row state is consistent with this update.
                         UpdateLstOrderDic(obj);
                     }
                     // AcceptChanges leaves every row Unchanged, so the tables never carry pending
@@ -1109,11 +1107,9 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
         /// <param name="obj"></param>
         private void UpdateLstOrderDic(ExecutionReport obj)
         {
-            // The row filter on the shared DefaultView is set before the per-key lock is taken.
-            // Because DefaultView is sorted by UpdateTime desc, element 0 of the filtered view is
-            // the most recently updated own order for this security and side. Changing the filter
-            // also changes what any UI bound to DefaultView shows.
-            MyOrdersDT.DefaultView.RowFilter = "SecurityID = '" + obj.SecurityID + "' and Side = '" + obj.Side + "'";
+            // The shared DefaultView is only read, never filtered, so any UI bound to it is
+            // unaffected. Because DefaultView is sorted by UpdateTime desc, the first matching
+            // row is the most recently updated own order for this security and side.
             // The key joins security and side with '#'. For example, SecurityID "190210" and Side
             // "1" give "190210#1". GetLstOrderBySecurityID must build the key the same way.
             String key = obj.SecurityID + "#" + obj.Side;
@@ -1123,12 +1119,15 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             // shares this lock.
             lock (String.Intern(key))
             {
-                if (MyOrdersDT.DefaultView.Count > 0)
+                DataRowView latest = MyOrdersDT.DefaultView.Cast<DataRowView>().FirstOrDefault(v =>
+                    Convert.ToString(v[SECURITYID_ORDER_FIELD]) == Convert.ToString(obj.SecurityID)
+                    && Convert.ToString(v[SIDE_ORDER_FIELD]) == Convert.ToString(obj.Side));
+                if (latest != null)
                 {
                     // The stored value is a view row, not a copy, so later edits to the underlying
                     // DataRow show through it. Once the row is removed, its RowState becomes
                     // Deleted, and GetLstOrderBySecurityID checks for that.
-                    _LstOrderDic[key] = MyOrdersDT.DefaultView[0];
+                    _LstOrderDic[key] = latest;
                 }
                 else
                 {
