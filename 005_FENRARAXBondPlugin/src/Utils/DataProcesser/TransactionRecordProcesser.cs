@@ -147,6 +147,13 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             if (!isInit)
             {
                 HomePageDataHandler.OnFavoritesChanged += HomePageDataHandler_OnFavoritesChanged;
+                lock (lockObj)
+                {
+                    if (_myMarketExes == null)
+                    {
+                        _myMarketExes = new ObservableCollection<MarketExecutionsItem>();
+                    }
+                }
                 BindingOperations.EnableCollectionSynchronization(_myMarketExes, lockObj);
 
                 if (_ProcessMarketExecutioinsThreadQueue == null)
