@@ -8,6 +8,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading;
 
 namespace FENRARA.XBond.Plugin.Utils
@@ -79,7 +80,12 @@ namespace FENRARA.XBond.Plugin.Utils
                 {
                     foreach (var kv in olddic)
                     {
-                        RegistEMSOrdersBySecurityID(kv.Key, kv.Value);
+                        lock (string.Intern(kv.Key))
+                        {
+                            _UpdateEmsOrderCallbackDic[kv.Key] = kv.Value;
+                            RequestEmsOrders(kv.Key);
+                            MarketExecHandler.Instance.SubscribeOrderBySecurtityIDs(new List<string>() { kv.Key }, Instance_OnEmsOrder);
+                        }
                     }
                 }
                 isInit = false;//用于重新请求逻辑
@@ -97,16 +103,17 @@ namespace FENRARA.XBond.Plugin.Utils
             //只处理相同母订单的BlockNum，且只处理相同的母订单最新的BlockNum,在EMS上，报单的母订单，可以相同，并且BlockNum也可以相同，但显示时需要区分
             //历史数据补偿已经有方法处理类似的结果了，投行EMS上的报单较多，如果这儿在缓存的话，需要考虑缓存溢出问题。
             bool isUpdateBlockNum = false;
-            if (blocknumDic.ContainsKey(obj.SecurityID))
+            int cachedBlockNum;
+            if (blocknumDic.TryGetValue(obj.StrategyOrderId, out cachedBlockNum))
             {
                 // Higher BlockNum than the cached one: the parent's older reports are evicted
                 // below. Lower: the report is discarded. Equal: it is cached alongside.
-                if (blocknumDic[obj.StrategyOrderId].CompareTo(obj.BlockNum) < 0)
+                if (cachedBlockNum.CompareTo(CommonUtils.ConvertToInt(obj.BlockNum)) < 0)
                 {
                     blocknumDic[obj.StrategyOrderId] = CommonUtils.ConvertToInt(obj.BlockNum);
                     isUpdateBlockNum = true;
                 }
-                else if (blocknumDic[obj.StrategyOrderId].CompareTo(obj.BlockNum) > 0)//母订单相同但小于等于缓存的BlockNum的，直接丢弃处理。
+                else if (cachedBlockNum.CompareTo(CommonUtils.ConvertToInt(obj.BlockNum)) > 0)//母订单相同但小于等于缓存的BlockNum的，直接丢弃处理。
                 {
                     return;
                 }
@@ -134,7 +141,11 @@ namespace FENRARA.XBond.Plugin.Utils
 
             // Runs outside the lock, on whatever thread delivered the report (a pool thread during
             // the initial load).
-            _UpdateEmsOrderCallbackDic[obj.SecurityID]?.Invoke(obj);
+            Action<ExecutionReport> callBack;
+            if (_UpdateEmsOrderCallbackDic.TryGetValue(obj.SecurityID, out callBack))
+            {
+                callBack?.Invoke(obj);
+            }
         }
 
         public static EmsOrdersHandler Instance
@@ -211,9 +222,9 @@ namespace FENRARA.XBond.Plugin.Utils
         {
             if (!string.IsNullOrEmpty(securityID) && callBack != null)
             {
-                // Reference-count key: security, the target's ToString text and the method name.
-                // Targets with equal text and method share one count.
-                string regkey = string.Format(@"{0}#{1}#{2}", securityID, callBack.Target, callBack.Method.Name);
+                // Reference-count key: security, the target's ToString text and identity hash, and
+                // the method name.
+                string regkey = string.Format(@"{0}#{1}#{2}#{3}", securityID, callBack.Target, RuntimeHelpers.GetHashCode(callBack.Target), callBack.Method.Name);
                 if (!registerCountDic.ContainsKey(regkey))
                 {
                     registerCountDic[regkey] = 0;
@@ -265,7 +276,7 @@ namespace FENRARA.XBond.Plugin.Utils
         {
             if (!string.IsNullOrEmpty(securtityID) && callBack != null)
             {
-                string regkey = string.Format(@"{0}#{1}#{2}", securtityID, callBack.Target, callBack.Method.Name);
+                string regkey = string.Format(@"{0}#{1}#{2}#{3}", securtityID, callBack.Target, RuntimeHelpers.GetHashCode(callBack.Target), callBack.Method.Name);
                 if (!registerCountDic.ContainsKey(regkey))
                 {//没有注册过，直接跳出
                     return;
