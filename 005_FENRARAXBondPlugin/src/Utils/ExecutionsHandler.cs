@@ -35,14 +35,13 @@ namespace FENRARA.XBond.Plugin.Utils
                         _OnOwnExecutions += value;
                     }
                 }
-                // Replays every cached own execution on a pool thread. This goes to all current
-                // subscribers, not only the one just added, so existing handlers may see the same
-                // reports again.
+                // Replays every cached own execution on a pool thread, only to the handler just
+                // added.
                 ThreadPool.QueueUserWorkItem((o) =>
                 {
                     foreach (var item in _CacheOwnExecutions)
                     {
-                        this._OnOwnExecutions?.Invoke(item.Value);
+                        value?.Invoke(item.Value);
                     }
                 });
             }
@@ -69,7 +68,7 @@ namespace FENRARA.XBond.Plugin.Utils
                 {
                     foreach (var item in _CacheMarketExecutions)
                     {
-                        this._OnMarketExecutions?.Invoke(item.Value);
+                        value?.Invoke(item.Value);
                     }
                 });
             }
@@ -96,7 +95,7 @@ namespace FENRARA.XBond.Plugin.Utils
                 {
                     foreach (var item in _CacheTransactionRecord)
                     {
-                        this._OnTransactionRecord?.Invoke(item.Value);
+                        value?.Invoke(item.Value);
                     }
                 });
             }
@@ -228,9 +227,7 @@ namespace FENRARA.XBond.Plugin.Utils
                        bool stop = true; //是否停止分页
 
 
-                       // Paging ends on a null reply or a short page. A page with null datas
-                       // leaves both the flag and pageNum unchanged, so the same page is requested
-                       // again.
+                       // Paging ends on a null reply, a page with null datas, or a short page.
                        while (stop)
                        {
                            req.pageNum = pageNum;
@@ -285,6 +282,10 @@ namespace FENRARA.XBond.Plugin.Utils
                                    {
                                        pageNum++;
                                    }
+                               }
+                               else
+                               {
+                                   stop = false;
                                }
                            }
 
@@ -368,6 +369,10 @@ namespace FENRARA.XBond.Plugin.Utils
                                 {
                                     pageNum++;
                                 }
+                            }
+                            else
+                            {
+                                stop = false;
                             }
                         }
 
