@@ -75,6 +75,10 @@ namespace FENRARA.XBond.Plugin.Utils
 
         public static DateTime ConvertToDateTime(this object obj)
         {
+            if (obj is DateTime)
+            {
+                return (DateTime)obj;
+            }
             // Unparseable input gives DateTime.MinValue.
             DateTime rst = new DateTime();
             DateTime.TryParse(obj.ConvertToString(), out rst);
