@@ -35,7 +35,7 @@ namespace FENRARA.XBond.Plugin.Utils
                 {
                     foreach (var item in _CacheOwnOrders)
                     {
-                        this._OnOwnOrders?.Invoke(item.Value);
+                        value?.Invoke(item.Value);
                     }
                 });
             }
@@ -81,6 +81,7 @@ namespace FENRARA.XBond.Plugin.Utils
             if (obj != null && "Y".Equals(obj.IsClear))
             {
                 _CacheOwnOrders.Clear();
+                _LstOrderDic.Clear();
                 isInit = false;
                 init();
             }
@@ -149,17 +150,16 @@ namespace FENRARA.XBond.Plugin.Utils
 
                     var placeOrderResult = PlaceOrder(requestOrder);
 
-                    // A null result replies with code 0000 and a message saying the change
-                    // succeeded and the original was cancelled. A result that is present but
-                    // failed replies 0000 with its own message.
+                    // A null result replies with code 0001 and a placement-failed message. A
+                    // result that is present but failed replies with its own code and message.
                     if (null == placeOrderResult || !placeOrderResult.IsSuccess())
                     {
                         //下单失败
                         if (_modifyOrderReplyDic.TryRemove(obj.OrderID, out var callbackAction))
                         {
                             ModifyOrdersReply reply = new ModifyOrdersReply();
-                            reply.Code = "0000";
-                            reply.Msg = null == placeOrderResult ? "修改订单成功， 并且原订单已撤" : placeOrderResult.Msg;
+                            reply.Code = null == placeOrderResult ? "0001" : placeOrderResult.Code;
+                            reply.Msg = null == placeOrderResult ? "下单失败" : placeOrderResult.Msg;
                             reply.OrderID = obj.OrderID;
                             callbackAction?.Invoke(reply);
                         }
@@ -265,7 +265,7 @@ namespace FENRARA.XBond.Plugin.Utils
                     {
                         req.pageNum = pageNum;
                         var obj = TBookHandler.Instance.QueryOrderForTBook(req);
-                        if (obj == null)
+                        if (obj == null || obj.datas == null)
                         {
                             stop = false;
                             break;
