@@ -151,7 +151,7 @@ namespace FENRARA.XBond.Plugin.Utils
                     _UpdateCTCallbackDic[topic] = (Action<MarketDataSnapshotFullRefresh>)Delegate.Remove(_UpdateCTCallbackDic[topic], CTPriceCallBack);
                     LogHelper.Info("PriceHandler _UpdateCTCallbackDic:" + topic);
 
-                    if (_UpdateCTCallbackDic.Count <= 0)
+                    if (_UpdateCTCallbackDic[topic] == null)
                     {
                         LogHelper.Info("MDHandler.Instance.UnsubscribeCT:" + securityID);
                         MDHandler.Instance.UnsubscribeCT(securityID, Instance_OnCTPrice);
@@ -180,7 +180,14 @@ namespace FENRARA.XBond.Plugin.Utils
                             // callback.
                             if (_UpdateH0CallbackDic.ContainsKey(topic) && marketDataSnapshot != null)
                             {
-                                _UpdateH0CallbackDic[topic]?.Invoke(marketDataSnapshot);
+                                try
+                                {
+                                    _UpdateH0CallbackDic[topic]?.Invoke(marketDataSnapshot);
+                                }
+                                catch (Exception ex)
+                                {
+                                    LogHandler.Info("PriceHandler H0 callback error " + topic + ": " + ex);
+                                }
                             }
 
                             // 更新状态
@@ -215,7 +222,14 @@ namespace FENRARA.XBond.Plugin.Utils
                                         LogHelper.Info($"Security:{marketDataSnapshot.SecurityID}, time:{item1.MDEntryTime}, price:{item1.MDEntryPx}");
                                     }
                                 }
-                                _UpdateCTCallbackDic[topic]?.Invoke(marketDataSnapshot);
+                                try
+                                {
+                                    _UpdateCTCallbackDic[topic]?.Invoke(marketDataSnapshot);
+                                }
+                                catch (Exception ex)
+                                {
+                                    LogHandler.Info("PriceHandler CT callback error " + topic + ": " + ex);
+                                }
 
                                 // 更新状态
                                 _UpdateCTPricesDic.AddOrUpdate(topic, false, (key, value) => false);
