@@ -177,6 +177,7 @@ namespace FENRARA.XBond.Plugin.View.Book
                     {
                         itemSource.Remove(stcTbookUser);
                     }
+                    this.idbCbc.Items.Refresh();
                 }
             }
 
