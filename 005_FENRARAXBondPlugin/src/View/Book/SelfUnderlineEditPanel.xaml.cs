@@ -202,7 +202,7 @@ namespace FENRARA.XBond.Plugin.View.Book
 
         /// <summary>
         /// Removes users with IsHistory set from the ItemsSource list itself before the drop-down
-        /// shows. Every holder of that list instance sees the removal.
+        /// shows, then refreshes the items. Every holder of that list instance sees the removal.
         /// </summary>
         private void SelfCbc_DropDownOpened(object sender, EventArgs e)
         {
@@ -216,6 +216,7 @@ namespace FENRARA.XBond.Plugin.View.Book
                     {
                         list.Remove(boos);
                     }
+                    SelfCbc.Items.Refresh();
                 }
 
             }
