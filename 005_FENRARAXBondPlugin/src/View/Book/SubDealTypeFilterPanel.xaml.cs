@@ -12,8 +12,8 @@ namespace FENRARA.XBond.Plugin.View.Book
     public partial class SubDealTypeFilterPanel : UserControl
     {
         /// <summary>
-        /// The default dictionary is created once in the metadata, so every panel that never sets
-        /// FilterDic shares and writes into the same instance.
+        /// The default dictionary is created once in the metadata; each panel gives itself its own
+        /// instance in the constructor, so panels that never set FilterDic do not share one.
         /// </summary>
         public static readonly DependencyProperty FilterDicProperty =
                DependencyProperty.Register(
@@ -47,6 +47,7 @@ namespace FENRARA.XBond.Plugin.View.Book
 
         public SubDealTypeFilterPanel()
         {
+            SetCurrentValue(FilterDicProperty, new Dictionary<string, System.Collections.IList>());
             InitializeComponent();
         }
 
