@@ -703,9 +703,10 @@ namespace FENRARA.XBond.Plugin.View.Component
                 foreach (ListBoxItemData item in this.DirectionItems)
                 {
                     // Matches the name case-insensitively against XBOND. XBond is checked but not
-                    // re-shown, and other venues are hidden without being unchecked.
+                    // re-shown, and other venues are hidden and unchecked.
                     if (!item.Name.ToUpper().Equals(this.XBOND))
                     {
+                        item.Checked = false;
                         item.ItemVisibility = System.Windows.Visibility.Collapsed;
                     }
                     else
