@@ -417,13 +417,13 @@ namespace FENRARA.XBond.Plugin.View.Component
 
             // Moves the window horizontally to the screen holding the main window; only Left is
             // set, so vertical placement is left to the window. For example a 1920-wide work area
-            // gives Left 760.
+            // starting at 0 gives Left 760.
             if (reSetPosition)
             {
                 ResetMainScreen();
                 copyWindow.WindowStartupLocation = System.Windows.WindowStartupLocation.Manual;
                 var point = new System.Windows.Point();
-                point.X = mainScreen.WorkingArea.Width / 2 - 200;
+                point.X = mainScreen.WorkingArea.Left + mainScreen.WorkingArea.Width / 2 - 200;
                 copyWindow.Left = point.X;
             }
 
