@@ -43,6 +43,7 @@ namespace FENRARA.XBond.Plugin.View
         /// </summary>
         public HistoryAgencyFilterPanel()
         {
+            SetCurrentValue(AgencyFilterDicProperty, new Dictionary<string, IList>());
             InitializeComponent();
             dpFrom.Text = DateTime.Now.ToShortDateString();
             dpTo.Text = DateTime.Now.ToShortDateString();
@@ -64,11 +65,16 @@ namespace FENRARA.XBond.Plugin.View
                     }
                 }
             }
-            // Values are "yyyy-MM-dd" strings, and a missing To becomes today.
+            // Values are "yyyy-MM-dd" strings. A missing From falls back to To, or to today; a
+            // missing To becomes today.
             IList tList = new ArrayList();
             if (dpFrom.SelectedDate.HasValue)
             {
                 tList.Add(dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+            }
+            else
+            {
+                tList.Add((dpTo.SelectedDate ?? DateTime.Now).Date.ToString("yyyy-MM-dd"));
             }
             if (dpTo.SelectedDate.HasValue)
             {
