@@ -33,6 +33,7 @@ namespace FENRARA.XBond.Plugin.View
         /// </summary>
         public HistoryDealFilterPanel()
         {
+            SetValue(FilterDicProperty, new Dictionary<string, IList>());
             InitializeComponent();
             dpFrom.Text = DateTime.Now.AddDays(-1).ToShortDateString();
             dpTo.Text = DateTime.Now.ToShortDateString();
@@ -40,8 +41,8 @@ namespace FENRARA.XBond.Plugin.View
 
         /// <summary>
         /// Keeps From &lt;= To by moving To forward. TransactDate always ends with two entries
-        /// [from, to] when From is set, for example ["2024-01-02","2024-01-03"]. A missing To
-        /// becomes today.
+        /// [from, to], for example ["2024-01-02","2024-01-03"]. A missing From falls back to To,
+        /// or to today; a missing To becomes today.
         /// </summary>
         private void dpFrom_SelectedDateChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -57,6 +58,10 @@ namespace FENRARA.XBond.Plugin.View
             if (dpFrom.SelectedDate.HasValue)
             {
                 transactDate.Add(dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+            }
+            else
+            {
+                transactDate.Add((dpTo.SelectedDate ?? DateTime.Now).Date.ToString("yyyy-MM-dd"));
             }
             if (dpTo.SelectedDate.HasValue)
             {
@@ -93,7 +98,7 @@ namespace FENRARA.XBond.Plugin.View
             }
             else
             {
-                transactDate.Add(dpTo.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+                transactDate.Add((dpTo.SelectedDate ?? DateTime.Now).Date.ToString("yyyy-MM-dd"));
             }
             if (dpTo.SelectedDate.HasValue)
             {
