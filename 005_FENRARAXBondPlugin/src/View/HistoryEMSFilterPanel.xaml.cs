@@ -12,8 +12,8 @@ namespace FENRARA.XBond.Plugin.View
     public partial class HistoryEMSFilterPanel : UserControl
     {
         /// <summary>
-        /// This default dictionary is created once in the metadata and shared by every panel that
-        /// never sets FilterDic, so the keys written here reach all those instances.
+        /// This default dictionary is created once in the metadata; each panel gives itself its own
+        /// instance in the constructor, so panels that never set FilterDic do not share one.
         /// </summary>
         public static readonly DependencyProperty FilterDicProperty =
             DependencyProperty.Register("FilterDic", typeof(Dictionary<string, IList>), typeof(HistoryEMSFilterPanel),
@@ -33,6 +33,7 @@ namespace FENRARA.XBond.Plugin.View
 
         public HistoryEMSFilterPanel()
         {
+            SetCurrentValue(FilterDicProperty, new Dictionary<string, IList>());
             InitializeComponent();
             // The range starts as yesterday to today.
             this.dpFrom.Text = DateTime.Now.AddDays(-1).ToShortDateString();
@@ -68,12 +69,16 @@ namespace FENRARA.XBond.Plugin.View
                     this.dpTo.SelectedDate = this.dpFrom.SelectedDate.Value;
                 }
             }
-            // TransactDate always holds [from, to] when From is set; an empty To is replaced by
-            // today's date. If From is empty the list holds only one date.
+            // TransactDate always holds [from, to]; an empty From is replaced by To or today's
+            // date, and an empty To by today's date.
             IList dealedDateList = new ArrayList();
             if (this.dpFrom.SelectedDate.HasValue)
             {
                 dealedDateList.Add(this.dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+            }
+            else
+            {
+                dealedDateList.Add((this.dpTo.SelectedDate ?? DateTime.Now).Date.ToString("yyyy-MM-dd"));
             }
             if (this.dpTo.SelectedDate.HasValue)
             {
@@ -101,15 +106,18 @@ namespace FENRARA.XBond.Plugin.View
                 }
             }
             IList dealedDateList = new ArrayList();
-            // If From is empty, To is used for both ends; if both are empty the else branch reads
-            // To without a value and throws.
+            // If From is empty, To is used for both ends; if both are empty today's date is used.
             if (this.dpFrom.SelectedDate.HasValue)
             {
                 dealedDateList.Add(this.dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
             }
-            else
+            else if (this.dpTo.SelectedDate.HasValue)
             {
                 dealedDateList.Add(this.dpTo.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+            }
+            else
+            {
+                dealedDateList.Add(DateTime.Now.Date.ToString("yyyy-MM-dd"));
             }
             if (this.dpTo.SelectedDate.HasValue)
             {
@@ -306,18 +314,18 @@ namespace FENRARA.XBond.Plugin.View
                     this.IsClick = false;
                     this.VenuesListBox.SelectedIndex = 0;
                 }
-                if (this.FilterDic.ContainsKey("TransactDate"))
+                if (this.FilterDic.ContainsKey("TransactDate") && this.FilterDic["TransactDate"].Count > 1)
                 {
                     var dateFilter = this.FilterDic["TransactDate"];
-                    // Both pickers must have a date and TransactDate must hold two entries, or
-                    // this throws. Entries are compared as "yyyy-MM-dd" strings.
-                    if (this.dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd") != dateFilter[0].ToString())
+                    // Dates are restored only when TransactDate holds two entries; an empty picker
+                    // is always set. Entries are compared as "yyyy-MM-dd" strings.
+                    if (!this.dpFrom.SelectedDate.HasValue || this.dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd") != dateFilter[0].ToString())
                     {
                         this.IsClick = false;
                         this.dpFrom.Text = dateFilter[0].ToString();
                     }
 
-                    if (this.dpTo.SelectedDate.Value.Date.ToString("yyyy-MM-dd") != dateFilter[1].ToString())
+                    if (!this.dpTo.SelectedDate.HasValue || this.dpTo.SelectedDate.Value.Date.ToString("yyyy-MM-dd") != dateFilter[1].ToString())
                     {
                         this.IsClick = false;
                         this.dpTo.Text = dateFilter[1].ToString();
