@@ -53,6 +53,7 @@ namespace FENRARA.XBond.Plugin.View
         /// </summary>
         public HistoryFilterPanel()
         {
+            FilterDic = new Dictionary<string, IList>();
             InitializeComponent();
             dpFrom.Text = DateTime.Now.AddDays(-1).ToShortDateString();
             dpTo.Text = DateTime.Now.ToShortDateString();
@@ -75,12 +76,16 @@ namespace FENRARA.XBond.Plugin.View
                     }
                 }
             }
-            // Dates are stored as "yyyy-MM-dd" strings with the time dropped. A missing To becomes
-            // today.
+            // Dates are stored as "yyyy-MM-dd" strings with the time dropped. A missing From falls
+            // back to To, or to today; a missing To becomes today.
             IList tList = new ArrayList();
             if (dpFrom.SelectedDate.HasValue)
             {
                 tList.Add(dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+            }
+            else
+            {
+                tList.Add((dpTo.SelectedDate ?? DateTime.Now).Date.ToString("yyyy-MM-dd"));
             }
             if (dpTo.SelectedDate.HasValue)
             {
