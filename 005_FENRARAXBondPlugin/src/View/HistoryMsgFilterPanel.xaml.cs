@@ -43,6 +43,7 @@ namespace FENRARA.XBond.Plugin.View
         /// </summary>
         public HistoryMsgFilterPanel()
         {
+            SetCurrentValue(MsgFilterDicProperty, new Dictionary<string, IList>());
             InitializeComponent();
             dpFrom.Text = DateTime.Now.ToShortDateString();
             dpTo.Text = DateTime.Now.ToShortDateString();
@@ -69,6 +70,10 @@ namespace FENRARA.XBond.Plugin.View
             if (dpFrom.SelectedDate.HasValue)
             {
                 tList.Add(dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+            }
+            else
+            {
+                tList.Add((dpTo.SelectedDate ?? DateTime.Now).Date.ToString("yyyy-MM-dd"));
             }
             if (dpTo.SelectedDate.HasValue)
             {
