@@ -32,9 +32,8 @@ namespace FENRARA.XBond.Plugin.View
             }
         }
         /// <summary>
-        /// The default value of the dependency property is one dictionary instance created at
-        /// registration, so every HistoryRiskFilter that never assigns RiskFilterDic shares and
-        /// mutates the same dictionary.
+        /// Each HistoryRiskFilter starts with its own dictionary, set in the constructor, until
+        /// RiskFilterDic is assigned.
         /// </summary>
         public Dictionary<string, IList> RiskFilterDic
         {
@@ -52,6 +51,7 @@ namespace FENRARA.XBond.Plugin.View
         /// </summary>
         public HistoryRiskFilter()
         {
+            this.SetCurrentValue(FilterDicProperty, new Dictionary<string, IList>());
             InitializeComponent();
             Application.Current.Dispatcher.BeginInvoke(new Action(()=> {
                 dpFrom.Text = DateTime.Now.AddDays(-1).ToShortDateString();
@@ -85,12 +85,15 @@ namespace FENRARA.XBond.Plugin.View
             }
 
             // "TransactDate" holds [from, to] as "yyyy-MM-dd" strings, with to defaulting to
-            // today. When dpFrom is cleared, only one element is stored, so readers cannot assume
-            // two entries here.
+            // today. When dpFrom is cleared, from falls back to the to date or today.
             IList list = new ArrayList();
             if (dpFrom.SelectedDate != null)
             {
                 list.Add(dpFrom.SelectedDate.Value.Date.ToString("yyyy-MM-dd"));
+            }
+            else
+            {
+                list.Add((dpTo.SelectedDate ?? DateTime.Now).Date.ToString("yyyy-MM-dd"));
             }
            
             if (dpTo.SelectedDate != null)
@@ -129,7 +132,7 @@ namespace FENRARA.XBond.Plugin.View
             }
 
 
-            // Unlike the dpFrom handler, this always stores two dates. A missing from date falls
+            // Like the dpFrom handler, this always stores two dates. A missing from date falls
             // back to the to date or today, e.g. to = 2 Mar and from cleared gives ["…-03-02",
             // "…-03-02"].
             IList list = new ArrayList();
