@@ -60,10 +60,14 @@ namespace FENRARA.XBond.Plugin.View.HomePage
                 if (DateTimeEx.ServerTime.ToString("yyyyMMdd").CompareTo(obj.Maturity_Date.ToString()) > 0)
 				{
                     symbolTb.Text = obj.Short_Name;
-                    // A matured bond disables OK, and nothing here re-enables it for a later,
-                    // unmatured pick.
+                    // A matured bond disables OK; a later, unmatured pick re-enables it.
                     btnOK.IsEnabled = false;
                     MaturityPanel.Visibility = Visibility.Visible;
+                }
+                else
+                {
+                    btnOK.IsEnabled = true;
+                    MaturityPanel.Visibility = Visibility.Collapsed;
                 }                
                 btnOK.Focus();
             }
