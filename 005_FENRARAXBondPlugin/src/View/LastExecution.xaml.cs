@@ -26,11 +26,17 @@ namespace FENRARA.XBond.Plugin.View
 
         /// <summary>
         /// The view model is set as DataContext on Initialized, so a SecurtityID applied before
-        /// that point finds no view model and is not passed on.
+        /// that point is passed on here.
         /// </summary>
         private void MarketExecution_Initialized(object sender, EventArgs e)
         {
             this.DataContext = _lastExecutionViewModel;
+
+            if (SecurtityID != null
+                && DependencyPropertyHelper.GetValueSource(this, SecurtityIDProperty).BaseValueSource != BaseValueSource.Default)
+            {
+                _lastExecutionViewModel.SetItemSource(SecurtityID);
+            }
         }
 
         private static void OnSecurtityIDPropertyChange(DependencyObject sender, DependencyPropertyChangedEventArgs args)
