@@ -12,8 +12,7 @@ namespace FENRARA.XBond.Plugin.View
     public partial class MyExecutionsFilterPanel : UserControl
     {
         /// <summary>
-        /// The default dictionary is a single instance shared by every panel that does not set its
-        /// own FilterDic.
+        /// Each panel starts with its own dictionary unless FilterDic is set from outside.
         /// </summary>
         public static readonly DependencyProperty FilterDicProperty = DependencyProperty.Register(
             "FilterDic",
@@ -37,6 +36,7 @@ namespace FENRARA.XBond.Plugin.View
 
         public MyExecutionsFilterPanel()
         {
+            SetCurrentValue(FilterDicProperty, new Dictionary<string, System.Collections.IList>());
             InitializeComponent();
         }
 
@@ -54,6 +54,7 @@ namespace FENRARA.XBond.Plugin.View
                 if (box.Items.Count < 9)
                 {
                     FilterDic["Venues"] = box.SelectedItems;
+                    this.RaiseEvent(new System.Windows.RoutedEventArgs() { RoutedEvent = FilterDicChangedEvent });
                     return;
                 }
                 else
