@@ -47,8 +47,8 @@ namespace FENRARA.XBond.Plugin.View
         }
 
         /// <summary>
-        /// This default dictionary is created once, so every panel whose FilterDic is never set
-        /// writes into the same shared instance.
+        /// This default dictionary is created once; each panel replaces it with its own instance
+        /// in the constructor.
         /// </summary>
         public static readonly DependencyProperty FilterDicProperty = DependencyProperty.Register("FilterDic", typeof(Dictionary<String, IList>), typeof(MyOrdersFilterPanel), new PropertyMetadata(new Dictionary<String, IList>()));
         /// <summary>
@@ -72,6 +72,7 @@ namespace FENRARA.XBond.Plugin.View
 
         public MyOrdersFilterPanel()
         {
+            SetCurrentValue(FilterDicProperty, new Dictionary<String, IList>());
             InitializeComponent();
         }
 
@@ -104,6 +105,12 @@ namespace FENRARA.XBond.Plugin.View
                     // The cast relies on the items being ListBoxItem elements declared directly in
                     // the XAML.
                     ListBoxItem all = (ListBoxItem)listBox.Items[0];
+
+                    if (e != null && e.AddedItems.Contains(all) && i != 0 && i != 3)
+                    {
+                        listBox.UnselectAll();
+                        i = 0;
+                    }
 
                     // Three is the number of venue items after "All" in the XAML. When every venue
                     // is picked, or none, "All" is switched on. The individual venues stay
