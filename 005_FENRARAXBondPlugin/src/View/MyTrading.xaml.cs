@@ -33,10 +33,10 @@ namespace FENRARA.XBond.Plugin.View
         public class getWinFormData
         {
             /// <summary>
-            /// Static, so the last browser passed in is the one whose focused frame receives the
-            /// bind script.
+            /// The browser this object was created for; its loaded main frame receives the bind
+            /// script.
             /// </summary>
-            static ChromiumWebBrowser chromiumWebBrowser;
+            ChromiumWebBrowser chromiumWebBrowser;
             public getWinFormData(ChromiumWebBrowser OriginachromiumWebBrowser)
             {
                 chromiumWebBrowser = OriginachromiumWebBrowser;
@@ -48,7 +48,7 @@ namespace FENRARA.XBond.Plugin.View
                 if (e.Frame.IsMain)
                 {
                     var script = "(function(){CefSharp.BindObjectAsync('JsObj');})()";
-                    chromiumWebBrowser.GetFocusedFrame().EvaluateScriptAsync(script);
+                    e.Frame.EvaluateScriptAsync(script);
                 }
             }
             public string getParameter()
@@ -135,7 +135,8 @@ namespace FENRARA.XBond.Plugin.View
         {
             if (placementTargetObject != null)
             {
-                DataRowView drv = placementTargetObject.DataContext as DataRowView;
+                DataGridCell shownCell = CrossPopup.PlacementTarget as DataGridCell;
+                DataRowView drv = shownCell != null ? shownCell.DataContext as DataRowView : null;
                 if (drv != null)
                 {
                     drv.PropertyChanged -= CurrentItem_PropertyChanged;
@@ -322,7 +323,18 @@ namespace FENRARA.XBond.Plugin.View
                     if (CrossPopup.PlacementTarget != placementTargetObject)
                     {
                         needUpdate = true;
+                        DataGridCell oldCell = CrossPopup.PlacementTarget as DataGridCell;
+                        DataRowView oldRow = oldCell != null ? oldCell.DataContext as DataRowView : null;
+                        if (oldRow != null)
+                        {
+                            oldRow.PropertyChanged -= CurrentItem_PropertyChanged;
+                        }
                         CrossPopup.PlacementTarget = placementTargetObject;
+                        DataRowView newRow = placementTargetObject.DataContext as DataRowView;
+                        if (CrossPopup.IsOpen && newRow != null)
+                        {
+                            newRow.PropertyChanged += CurrentItem_PropertyChanged;
+                        }
                         CrossPopup.Placement = PlacementMode.Bottom;
                         CrossPopup.HorizontalOffset = 0;
                     }
