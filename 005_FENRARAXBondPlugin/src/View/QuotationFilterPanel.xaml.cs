@@ -11,6 +11,7 @@ public partial class QuotationFilterPanel : UserControl
     public QuotationFilterPanel()
     {
         this.InitializeComponent();
+        this.SetCurrentValue(FilterDicProperty, new Dictionary<string, IList>());
     }
 
     public static readonly DependencyProperty FilterDicProperty = DependencyProperty.Register("FilterDic",
