@@ -70,12 +70,12 @@ namespace FENRARA.XBond.Plugin.View
         }
 
         /// <summary>
-        /// On every close that is not a double-check, subscribers are told it was cancelled. After
-        /// a successful auto-close they therefore get a second call with isCancel true.
+        /// On every close that is not a double-check or a success, subscribers are told it was
+        /// cancelled. A successful reply has already been reported in window_Loaded.
         /// </summary>
         private void SendPriceWarnView_Closed(object sender, EventArgs e)
         {
-            if (_needDoubleCheck == false)
+            if (_needDoubleCheck == false && _isSuccess == false)
             {
                 OnClose(this, true, false);
                 if (Owner != null)
