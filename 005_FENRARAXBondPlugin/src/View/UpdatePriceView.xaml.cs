@@ -570,8 +570,12 @@ namespace FENRARA.XBond.Plugin.View
         {
             try
             {
-                // The dialog closes after submitting even when OrderCheck stopped the submit.
+                // The dialog stays open when OrderCheck stops the submit.
                 // Exceptions are only logged, and the window then stays open.
+                if (OrderCheck())
+                {
+                    return;
+                }
                 UpdatePrice();
                 this.Close();
             }
