@@ -82,8 +82,12 @@ namespace FENRARA.XBond.Plugin.View
             {
                 re = new Regex("^[0-9]+$");
             }
-            // Only tags 1 through 6 choose a pattern; with any other Tag, including none, the
-            // regex stays null and this call throws.
+            else
+            {
+                re = new Regex("^[0-9.-]+$");
+            }
+            // Tags 1 through 6 choose their own pattern; any other Tag, including none, accepts
+            // digits, "." and "-".
             e.Handled = !re.IsMatch(e.Text);
             if (e.Handled)
             {
