@@ -14,8 +14,8 @@ namespace FENRARA.XBond.Plugin.View {
         }
 
 		/// <summary>
-		/// The default dictionary is created once at registration and is shared by every instance
-		/// that never sets FilterDic, so writes from one filter show up in all of them.
+		/// The default dictionary is created once at registration; each instance replaces it with
+		/// its own dictionary in the constructor unless FilterDic is set.
 		/// </summary>
 		public static readonly DependencyProperty FilterDicProperty =
 			DependencyProperty.Register(
@@ -32,6 +32,7 @@ namespace FENRARA.XBond.Plugin.View {
 
 		
 		public VenuesExecutionFilter() {
+			SetCurrentValue(FilterDicProperty, new Dictionary<string, IList>());
 			InitializeComponent();
 		}
 
@@ -71,8 +72,8 @@ namespace FENRARA.XBond.Plugin.View {
 
         
 		/// <summary>
-		/// Counts eight named statuses but compares against 5 for the "all" case, so selecting all
-		/// eight leaves the first item cleared.
+		/// Counts eight named statuses; the first item is selected when none or all eight are
+		/// picked, and cleared otherwise.
 		/// </summary>
 		private void StatusListBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
 			if (sender != null && sender is ListBox) {
@@ -91,7 +92,7 @@ namespace FENRARA.XBond.Plugin.View {
                 }
                 // Items[0] must be a ListBoxItem; an empty list throws here.
                 ListBoxItem firstItem = lbTemp.Items[0] as ListBoxItem;
-                if (flag == 0 || flag == 5) {
+                if (flag == 0 || flag == 8) {
 					firstItem.IsSelected = true;
 				}
                 else {
