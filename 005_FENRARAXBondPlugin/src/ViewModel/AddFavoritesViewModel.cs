@@ -107,9 +107,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
         private async void LoadGroups()
         {
             isCheck = false;
-            // Groups are appended to the existing list without clearing it, so changing SecurityID
-            // twice leaves both sets of rows.
+            // The existing list is cleared before the groups are appended, so changing SecurityID
+            // again replaces the rows.
             var groups = await HomePageDataHandler.AsyncRequestGroups(true);
+            _groupsList.Clear();
             if (groups != null)
             {
                 foreach (var pair in groups)
