@@ -598,11 +598,19 @@ namespace FENRARA.XBond.Plugin.ViewModel
         }
 
         /// <summary>
-        /// Switch state per security code, captured when all bonds are paused and replayed on
-        /// resume. Because the key is only the code, a code with several rows keeps the value from
-        /// the last row enumerated.
+        /// Switch state per row, captured when all bonds are paused and replayed on resume. The
+        /// key combines code, settlement type, venue and venue source, so each row keeps its own
+        /// value.
         /// </summary>
         Dictionary<string, bool> _cacheBondStatusDic = new Dictionary<string, bool>();
+
+        private static string CacheBondKey(DataRowView row)
+        {
+            return string.Join("|", CommonUtils.ConvertToString(row[SECURITY_ID_FIELD]),
+                CommonUtils.ConvertToString(row[SETTLE_TYPE_FIELD]),
+                CommonUtils.ConvertToString(row[VENUE_FIELD]),
+                CommonUtils.ConvertToString(row[VENUE_TYPEGW_FIELD]));
+        }
 
         /// <summary>
         /// Runs on the feed thread. It only enqueues, and the row changes happen later on the
@@ -1118,7 +1126,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         public void PauseAndPlayBonds(bool isPause)
         {
             // Pausing records every visible switch state and then disables all visible bonds.
-            // Resuming re-sends the recorded states only for visible rows whose code was recorded,
+            // Resuming re-sends the recorded states only for visible rows that were recorded,
             // so bonds that were off before the pause stay off.
             if (isPause)
             {
@@ -1126,7 +1134,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 foreach (DataRowView item in BondView)
                 {
                     //缓存债券状态
-                    _cacheBondStatusDic[CommonUtils.ConvertToString(item[SECURITY_ID_FIELD])] = (bool)item[SWITCH_FIELD];
+                    _cacheBondStatusDic[CacheBondKey(item)] = (bool)item[SWITCH_FIELD];
                 }
                 string message = string.Empty;
                 if (!StartAndStopAll("0", out message))
@@ -1141,10 +1149,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 foreach (DataRowView row in BondView)
                 {
                     string SECURITY_ID = CommonUtils.ConvertToString(row[SECURITY_ID_FIELD]);
-                    if (_cacheBondStatusDic.ContainsKey(SECURITY_ID))
+                    string cacheKey = CacheBondKey(row);
+                    if (_cacheBondStatusDic.ContainsKey(cacheKey))
                     {
                         BondOperationPo bond = new BondOperationPo();
-                        bond.Enable = _cacheBondStatusDic[SECURITY_ID] ? "1" : "0";
+                        bond.Enable = _cacheBondStatusDic[cacheKey] ? "1" : "0";
                         bond.SecurityID = SECURITY_ID;
                         bond.SettlType = CommonUtils.ConvertToString(row[SETTLE_TYPE_FIELD]);
                         bond.Symbol = CommonUtils.ConvertToString(row[SYMBOL_FIELD]);
