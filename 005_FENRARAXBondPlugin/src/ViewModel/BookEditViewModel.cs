@@ -2042,12 +2042,13 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         // row's counterparty columns. On the online screen it comes from the
                         // own-side panel captured in the loop above.
                         report.PartySubID = this.UnderlineVisibility == Visibility.Visible ? rowSubId : subID;
-                        report.PartyName = this.UnderlineVisibility == Visibility.Visible ? rowSubName : institutionName;
-                        report.PartySubName = subName;
+                        report.PartyName = institutionName;
+                        report.PartySubName = this.UnderlineVisibility == Visibility.Visible ? rowSubName : subName;
                         //可转债 对手方是插件中的主记录，机构账户为本方机构账户
                         if (report.ParentFlag == "1" && string.IsNullOrEmpty(report.PartySubID) && this.UnderlineVisibility == Visibility.Visible)
                         {
                             report.PartySubID = subID;
+                            report.PartySubName = subName;
                         }
                         report.CounterPartyID = CommonUtils.ConvertToString(childRow["counterpartyid"]);
                         string counterPartySubId = CommonUtils.ConvertToString(childRow["counterpartysubid"]);
