@@ -485,6 +485,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
         {
             try
             {
+                if (!Application.Current.Dispatcher.CheckAccess())
+                {
+                    Application.Current.Dispatcher.Invoke((Action)(() => UpdateBlocks(objList)));
+                    return;
+                }
                 // Called by the thread queue with each batch that Instance_OnBlocks enqueued, one
                 // batch at a time. A batch with no report flagged ParentFlag "1" is dropped,
                 // because it cannot be tied to a package row.
@@ -1114,6 +1119,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
             SubCurrentPageDV.RowFilter = filter.ToString();
         }
 
+        private int _refreshVersion;
+        private int _subRefreshVersion;
+
         // 刷新
         public async void RefreshDatas()
         {
@@ -1125,6 +1133,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             }
 
             LoadMaskVisiblity = Visibility.Visible;
+            int refreshVersion = ++_refreshVersion;
             MainCurrentPageDV.Table.Rows.Clear();
             await Task.Run(() =>
             {
@@ -1154,6 +1163,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                     Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                     {
+                        if (refreshVersion != _refreshVersion)
+                        {
+                            return;
+                        }
                         CurrentPageNum = PageNum + 1;
                         if (result != null && result.datas != null
                             && result.datas.Count > 0)
@@ -1240,6 +1253,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             {
                                 SelectedItem_MainBooks = MainCurrentPageDV[0];
                                 this.Last_MainBooks = MainCurrentPageDV[0];
+                                _SelectBlockNum = CommonUtils.ConvertToString(MainCurrentPageDV[0]["blocknum"]);
+                                OnPropertyChanged("SelectBlockNum");
                                 this.SelectedItem_MainBooks["IsExpanded"] = true;
                             }
                         }
@@ -1268,6 +1283,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             // selected block number, the list is just left empty.
             SubloadMaskVisiblity = Visibility.Visible;
 
+            int subRefreshVersion = ++_subRefreshVersion;
             SubCurrentPageDV.Table.Rows.Clear();
             string blockNum = string.Empty;
             if (this.SelectedItem_MainBooks != null &&
@@ -1294,6 +1310,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             // 交易信息赋值
                             Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                             {
+                                if (subRefreshVersion != _subRefreshVersion)
+                                {
+                                    return;
+                                }
                                 foreach (var report in result.datas)
                                 {
                                     // Find relies on the fill table being keyed by execution ID,
@@ -1548,6 +1568,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     {
                         pageNum++;
                     }
+                }
+                else
+                {
+                    isNeedExportMore = false;
                 }
             }
         }
