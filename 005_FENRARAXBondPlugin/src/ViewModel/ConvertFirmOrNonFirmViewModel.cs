@@ -359,9 +359,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 }
                 if (para != null)
                 {
-                    // The order of the checks matters: a null CrossVenues throws in Equals before
-                    // the empty check can run.
-                    if (para.CrossVenues.Equals("4"))
+                    // The order of the checks matters: the X-bond-only check runs before the
+                    // empty check.
+                    if ("4".Equals(para.CrossVenues))
                     {
                         error = "撮合渠道不能单选X-bond";
                         break;
