@@ -295,7 +295,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             dr.SetValue(WHOLE_FLAG_FIELD, wholeFlag);
             // The institution, show-trader and trader name columns are written only for IDB
             // sources. For other sources they keep whatever value they held before.
-            if (source.ToUpper() == "IDB")
+            if (source != null && source.ToUpper() == "IDB")
             {
                 dr.SetValue(INSTITUTION_NAME_FIELD, institutionName);
                 dr.SetValue(SHOWTRADER_FIELD, showTrader);
@@ -383,7 +383,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 dr[SETTL_TYPE_FIELD] = strSettlType;
                 dr[SETTL_TYPE_YUAN_FIELD] = strSettlType_yuan;
                 string firmTypes = dr[FIRM_TYPE_FIELD].ToString();
-                if (!firmTypes.Contains(firmFlag) && !string.IsNullOrEmpty(firmFlag))
+                if (!string.IsNullOrEmpty(firmFlag) && !firmTypes.Contains(firmFlag))
                 {
                     if (string.IsNullOrEmpty(firmTypes))
                     {
