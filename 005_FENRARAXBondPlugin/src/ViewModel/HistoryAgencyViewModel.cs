@@ -70,6 +70,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         /// </summary>
         private SystemMessageReq request = new SystemMessageReq();
         private object lockObj = new object();
+        private int requestGeneration = 0;
 
         #region 消息表格列定义
         public const string KEY_FIELD = "Key";
@@ -491,6 +492,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         {
             try
             {
+                int generation = Interlocked.Increment(ref requestGeneration);
                 request.username = LocalEnv.UserInfo.UserName;
                 // Page size is 1000 here and in export; paging visibility below uses the same 1000
                 // limit.
@@ -508,6 +510,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                     Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
+                        if (generation != Volatile.Read(ref requestGeneration))
+                            return;
 
                         TotalCount = reply.totalSize;
                         PageControl.RecordCount = reply.totalSize;
