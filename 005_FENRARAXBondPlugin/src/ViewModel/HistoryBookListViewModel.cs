@@ -276,6 +276,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         }
 
         private object mainCurrentPageLock = new object();
+        private int mainRefreshVersion = 0;
         private DataView _MainCurrentPageDV;
         public DataView MainCurrentPageDV
         {
@@ -297,6 +298,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             }
         }
         private object subCurrentPageLock = new object();
+        private int subRefreshVersion = 0;
         private DataView _SubCurrentPageDV;
         public DataView SubCurrentPageDV
         {
@@ -759,6 +761,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 return;
             }
             this.LoadMaskVisiblity = Visibility.Visible;
+            int version = ++mainRefreshVersion;
             // Rows are cleared on the UI thread before the query starts, so the grid is empty
             // while the query runs. New rows are added back on the dispatcher.
             this.MainCurrentPageDV.Table.Rows.Clear();
@@ -789,6 +792,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     BlockQueryReplyPo psLog = BookMgtHandler.Instance.BlockQuery(request);
                     Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                     {
+                        if (version != mainRefreshVersion)
+                            return;
                         CurrentPageNum = this.PageNum + 1;
                         if (psLog != null && psLog.datas != null && psLog.datas.Count > 0)
                         {
@@ -898,6 +903,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         public async void RefreshSubDatas()
         {
             this.SubloadMaskVisiblity = Visibility.Visible;
+            int version = ++subRefreshVersion;
             // The child grid is cleared first. Without a selected package, or when its block
             // number is empty, the grid stays empty.
             this.SubCurrentPageDV.Table.Rows.Clear();
@@ -925,6 +931,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         {
                             Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                             {
+                                if (version != subRefreshVersion)
+                                    return;
                                 foreach (ExecutionReport item in psLog.datas)
                                 {
                                     // The child table is keyed on execid, so a child trade seen
@@ -1283,6 +1291,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     {
                         curPage++;
                     }
+                }
+                else
+                {
+                    goon = false;
                 }
             }
         }
