@@ -939,7 +939,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                     Console.WriteLine(DateTime.Now.Second);
                     // If Find returns no row, a new row is added with Key set to ClOrdID.
-                    DataRow findingOrderDR = this.EMSOrdersDV.Table.Rows.Find(obj.OrderID);
+                    DataRow findingOrderDR = this.EMSOrdersDV.Table.Rows.Find(obj.ClOrdID);
                     if (findingOrderDR == null)
                     {
                         findingOrderDR = this.EMSOrdersDV.Table.NewRow();
