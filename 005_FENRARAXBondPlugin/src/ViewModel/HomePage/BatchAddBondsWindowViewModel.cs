@@ -251,13 +251,17 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
         private ConcurrentDictionary<HomeGroupSecurityidsUpdateReq, PResult> resultDic = new ConcurrentDictionary<HomeGroupSecurityidsUpdateReq, PResult>();
 
         /// <summary>
-        /// Counted by workers with Interlocked and read by the waiting loop; they are never reset,
-        /// so a second ImportBonds call on this instance starts from the old totals.
+        /// Counted by workers with Interlocked and read by the waiting loop; they are reset at the
+        /// start of each ImportBonds call on this instance.
         /// </summary>
         private int totalCount = 0;
         private int cancleCount = 0;
         public void ImportBonds(List<HomeGroupSecurityidsUpdateReq> reqList)
         {
+            Interlocked.Exchange(ref totalCount, 0);
+            Interlocked.Exchange(ref cancleCount, 0);
+            resultDic.Clear();
+            _isCanceled = false;
             // The outer work item queues one item per request and then polls, so the UI thread
             // never waits on the sends.
             ThreadPool.QueueUserWorkItem(o =>
