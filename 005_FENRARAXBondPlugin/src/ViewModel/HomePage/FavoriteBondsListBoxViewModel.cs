@@ -955,15 +955,23 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                 var bondsInfoPo = CommonUtils.GetBondsInfoPoBySecurityID(item);
                 if (bondsInfoPo != null)
                 {
-                    removeList.Add(bondsInfoPo.Bond_ID);
+                    removeList.Add(item);
                     this.Sub_OnLoadData(bondsInfoPo);
                 }
             }
 
-            foreach (string item in removeList)
+            List<string> keepList = new List<string>();
+            string temp = string.Empty;
+            while (bondWithOutInfoList.TryTake(out temp))
             {
-                string temp = string.Empty;
-                bondWithOutInfoList.TryTake(out temp);
+                if (!removeList.Remove(temp))
+                {
+                    keepList.Add(temp);
+                }
+            }
+            foreach (string item in keepList)
+            {
+                bondWithOutInfoList.Add(item);
             }
         }
         private void Sub_OnLoadData(BondsInfoPo bondsInfoPo)
