@@ -208,9 +208,12 @@ namespace FENRARA.XBond.Plugin.ViewModel
         public void ClearData()
         {
             PriceHandler.Instance.UnregisterCTPrice(SecurityID, Instance_OnCTPrice);
-            if (_datas != null)
+            lock (_datasLock)
             {
-                _datas.Rows.Clear();
+                if (_datas != null)
+                {
+                    _datas.Rows.Clear();
+                }
             }
         }
 
@@ -241,6 +244,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 // This uses the same mark-and-sweep as the quote table. Rows missing from this
                 // snapshot keep isDelete "1" and are removed at the end.
+                long total = 0;
                 foreach (DataRow dr in Datas.Rows)
                 {
                     dr[ISDELETE_FIELD] = "1";
@@ -289,9 +293,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                                     dr[IDBDetailListViewModel.SETTLTYPE_FIELD] = settleType;
                                     dr[IDBDetailListViewModel.JSONINFO_FILED] = MsgHelper.Serializer<MarketDataSnapshotFullRefresh.GNoMDEntries>(md);
                                     dr[ISDELETE_FIELD] = "0";
-                                    // TotalQty counts matching entries, not quantity. It is never
-                                    // reset here, so it keeps growing across snapshots.
-                                    TotalQty = TotalQty + 1;
+                                    // TotalQty is the summed quantity of matching entries in this
+                                    // snapshot.
+                                    total += CommonUtils.ConvertToLong(md.MDEntrySize);
                                 }
                             }
                         }
@@ -303,6 +307,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     Datas.Rows.Remove(dr);
                 }
                 Datas.AcceptChanges();
+                TotalQty = total;
             }
         }
 
