@@ -1079,7 +1079,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         // In quantitative mode, only rows whose venue is QUANT are picked,
                         // whatever their delete button state. Otherwise a row is picked only when
                         // its delete button is visible and enabled.
-                        if (((Visibility)drv["ShowDeleteBtn"] == Visibility.Visible && (bool)drv["EnabledBtn"] && selected != "一键撤量化订单") || (CommonUtils.ConvertToString(drv["Veneues"]) == "QUANT" && selected == "一键撤量化订单"))
+                        if ((drv["ShowDeleteBtn"] != DBNull.Value && (Visibility)drv["ShowDeleteBtn"] == Visibility.Visible && (bool)drv["EnabledBtn"] && selected != "一键撤量化订单") || (CommonUtils.ConvertToString(drv["Veneues"]) == "QUANT" && selected == "一键撤量化订单"))
                         {
                             OrderCancelRequest cancelPo = new OrderCancelRequest();
                             cancelPo.AlgoName = CommonUtils.ConvertToString(drv["AlgoName"]);
@@ -1105,7 +1105,16 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             if (po != null)
                             {
                                 OrderCancelRequest temp = po;
-                                TBookCancelReplyPo reply = OrdersHandler.Instance.CancelOrder(temp);
+                                TBookCancelReplyPo reply = null;
+                                try
+                                {
+                                    reply = OrdersHandler.Instance.CancelOrder(temp);
+                                }
+                                catch (Exception ex)
+                                {
+                                    LogHandler.Error(ex);
+                                    error.AppendLine("订单号" + temp.OrderID + ":" + ex.Message);
+                                }
                                 // Replies are stored by OrderID. The wait below compares the
                                 // number of entries with the number of requests.
                                 dic[temp.OrderID] = reply;
@@ -1191,7 +1200,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     // visible delete button are cancelled.
                     foreach (DataRowView drv in MyOrdersDV)
                     {
-                        if ((bool)drv["IsChecked"] && ((Visibility)drv["ShowDeleteBtn"] == Visibility.Visible) && (bool)drv["EnabledBtn"])
+                        if (drv["IsChecked"] != DBNull.Value && (bool)drv["IsChecked"] && ((Visibility)drv["ShowDeleteBtn"] == Visibility.Visible) && (bool)drv["EnabledBtn"])
                         {
                             OrderCancelRequest cancelPo = new OrderCancelRequest();
                             cancelPo.AlgoName = CommonUtils.ConvertToString(drv["AlgoName"]);
@@ -1220,6 +1229,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             catch (Exception ex)
                             {
                                 LogHandler.Error(ex);
+                                error.AppendLine("订单号" + po.OrderID + ":" + ex.Message);
+                                dic[po.OrderID] = null;
                             }
                         }
                     }));
