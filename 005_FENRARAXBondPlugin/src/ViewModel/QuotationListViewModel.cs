@@ -600,7 +600,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
         /// <summary>
         /// Only a clear message with IsClear "Y" resets the book. The reset runs on the UI thread
-        /// because it touches bound views, and it re-registers the price feed for the current bond.
+        /// because it touches bound views, and it re-registers the price feed and the order handler
+        /// for the current bond.
         /// </summary>
         private void Instance_OnClear(FENRARA.Common.Model.Base.ClearPo obj)
         {
@@ -613,6 +614,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     Init();
                     if (!string.IsNullOrEmpty(SecurityID))
                     {
+                        EmsOrdersHandler.Instance.RegistEMSOrdersBySecurityID(SecurityID, EmsOrderProcesser.Processer.Instance_OnEmsOrders);
                         PriceHandler.Instance.RegisterCTPrice(SecurityID, Instance_OnCTPrice);
                     }
                 }));
@@ -803,6 +805,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
             EmsOrdersHandler.Instance.UnregistEMSOrderBySecurityID(this._SecurityID, EmsOrderProcesser.Processer.Instance_OnEmsOrders);
             LogHelper.Info("QuotationListViewModel ClearData UnregisterCTPrice:" + this._SecurityID);
             PriceHandler.Instance.UnregisterCTPrice(SecurityID, Instance_OnCTPrice);
+            MarketDataSnapshotFullRefresh staleSnapshot;
+            while (_ctPriceQueue.TryDequeue(out staleSnapshot))
+            {
+            }
             _autoResetEvent.Set();
             lock (stackLock)
             {
@@ -1061,9 +1067,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
         {
             if (marketDataSnapshotFullRefresh != null)
             {
-                // This write happens outside baseLockObj. UptPrice performs the same kind of write
-                // inside the lock.
-                UpdateDataToBaseDV(BaseDV, marketDataSnapshotFullRefresh.NoMDEntries);
+                // This write happens inside baseLockObj, as the same kind of write in UptPrice.
+                lock (baseLockObj)
+                {
+                    UpdateDataToBaseDV(BaseDV, marketDataSnapshotFullRefresh.NoMDEntries);
+                }
             }
             _NeedUpdate = false;
 
@@ -1737,7 +1745,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             row[WHOLE_FLAG_FIELD] = wholeFlag;
             // Institution and trader names are copied only for IDB rows. Rows from other sources
             // keep whatever the columns held before.
-            if (source.ToUpper() == "IDB")
+            if (source != null && source.ToUpper() == "IDB")
             {
                 row[INSTITUTION_NAME_FIELD] = institutionName;
                 row[SHOWTRADER_FIELD] = showTrader;
