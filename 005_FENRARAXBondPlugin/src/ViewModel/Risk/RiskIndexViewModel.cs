@@ -868,7 +868,7 @@ namespace FENRARA.XBond.Plugin.ViewModel.Risk
                 // The value is placed proportionally between min and max across the gauge's 180
                 // units. For example, with min -100, max 100 and a value of 50, the offset is (50
                 // - (-100)) / 200 * 180 = 135.
-                decimal left = ((_limit - _min) / (_max - _min)) * _actualHeight;
+                decimal left = _max != _min ? ((_limit - _min) / (_max - _min)) * _actualHeight : 0;
                 if (_limit < _min)
                 {
                     thickness.Left = 0;
