@@ -2171,6 +2171,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 foreach (var item in itemDatas)
                 {
                     item.BgColor = sendPriceItem.BorderBH;
+                    if (operSingleUserVenue != null)
                     foreach (var key in operSingleUserVenue)
                     {
                         // Contains is a substring match, so a code that is part of a longer code
@@ -2482,6 +2483,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
                                     OnCancelClick();
                                 }
                             }
+                            else
+                            {
+                                ShowPlaceOrderError("下单失败");
+                            }
                         }
                         catch (Exception f)
                         {
@@ -2493,8 +2498,21 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 catch (Exception f)
                 {
                     LogHelper.Error(f);
+                    System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+                        ShowPlaceOrderError(f.Message);
+                    }));
                 }
             });
+        }
+
+        private void ShowPlaceOrderError(string msg)
+        {
+            SendPriceEnable = true;
+            MessageBoxGUI message = new MessageBoxGUI();
+            message.setWarnMsg(msg);
+            message.Owner = Application.Current.MainWindow;
+            message.ShowDialog();
         }
         /// <summary>
         /// Confirming closes the window. Cancelling re-enables sending, except while a double check
