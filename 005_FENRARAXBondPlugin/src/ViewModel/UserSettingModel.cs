@@ -527,10 +527,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     // across repeated warnings.
                     _warnBox.Closed += WarnBox_Closed;
                     // ShowDialog blocks until the box closes, and the Closed handler runs before
-                    // the next line. So _isShowWarn is set to true after the handler has already
-                    // cleared it.
-                    _warnBox.ShowDialog();
+                    // the next line. So _isShowWarn is set to true before the box is shown.
                     _isShowWarn = true;
+                    _warnBox.ShowDialog();
                 }
                 return;
             }
@@ -895,9 +894,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     NonFirmCheck = true;
                     NonfirmTime = "20";
                 }
-                // GetUserSetting is read without the null check that GetCommonData makes. If it
-                // returns null, this throws, and the catch below skips the rest of Init.
-                if (!string.IsNullOrEmpty(FENRARA.Common.Handler.SystemParam.SystemParamHandler.Instance.GetUserSetting().userNofirmIOCTimeOut))
+                // If GetUserSetting returns null, the timeout falls back to the default below.
+                if (!string.IsNullOrEmpty(FENRARA.Common.Handler.SystemParam.SystemParamHandler.Instance.GetUserSetting()?.userNofirmIOCTimeOut))
                 {
                     LocTimeOut= FENRARA.Common.Handler.SystemParam.SystemParamHandler.Instance.GetUserSetting().userNofirmIOCTimeOut;
                     LocTimeEnable = true;
