@@ -338,9 +338,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
 		public VenuesExecutionViewModel()
 		{
 			// Reads VenuesExecutionDV, which creates the table and view. Binding collection
-			// changes are synchronized on lockObject. Row updates take LockObj_MyExecutions, which
-			// is a different object.
-			BindingOperations.EnableCollectionSynchronization(VenuesExecutionDV, lockObject);
+			// changes are synchronized on LockObj_MyExecutions, the same lock that row updates
+			// take.
+			BindingOperations.EnableCollectionSynchronization(VenuesExecutionDV, LockObj_MyExecutions);
 		}
 		
 		~VenuesExecutionViewModel()
@@ -637,9 +637,12 @@ namespace FENRARA.XBond.Plugin.ViewModel
 			}
 			// Setting RowFilter reevaluates the view immediately. The counts are recomputed right
 			// after so that they match the newly filtered rows.
-			VenuesExecutionDV.RowFilter = filter.ToString();
+			lock (LockObj_MyExecutions)
+			{
+				VenuesExecutionDV.RowFilter = filter.ToString();
 			
-			ComputeOrderByStatus();
+				ComputeOrderByStatus();
+			}
 		}
 		public CollectionViewSource FilteredMarketExecutions
 		{
@@ -874,10 +877,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
 				DataRow dr = VenuesExecutionDT.NewRow();
 				dr[ID] = GetKey(t);
 				dr[ClORDID] = t.ClOrdID;
-				// Assigning AllocID to the int No column converts the string. A non-numeric
-				// AllocID throws, which escapes to the catch in InitData and stops the remaining
-				// pages.
-				dr[NO_FIELD] = t.AllocID;
+				// Assigning AllocID to the int No column converts the string. An empty AllocID
+				// leaves it DBNull; any other non-numeric AllocID throws, which escapes to the
+				// catch in InitData and stops the remaining pages.
+				dr[NO_FIELD] = string.IsNullOrEmpty(t.AllocID) ? (object)DBNull.Value : t.AllocID;
 				dr[ORDER_ID] = t.OrderID;
 				dr[STATUS_FIELD] = CommonMapUtil.FindEnum(t.ExecType, "venueOrdStatus");
 				dr[VENUES_FIELD] = t.Venues;
@@ -1014,9 +1017,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
 					dr[IOC_TIME_OUT] = order.IocTimeOut;
 					dr[REMIAN_TIME_VISIBILITY] = order.TimeInForce;
 					dr[TIME_IN_FORCE] = order.TimeInForce.Equals("0") ? "报价" : "点价";
-					// An empty AllocID is written as "" into the int No column. This conversion
-					// throws, and the whole report is then lost to the catch below.
-					dr[NO_FIELD] = string.IsNullOrEmpty(order.AllocID) ? string.Empty : order.AllocID;
+					// An empty AllocID leaves the int No column as DBNull.
+					dr[NO_FIELD] = string.IsNullOrEmpty(order.AllocID) ? (object)DBNull.Value : order.AllocID;
 					dr[STATUS_FIELD] = CommonMapUtil.FindEnum(order.ExecType,"venueOrdStatus");
 					dr[VENUES_FIELD] = order.Venues;
 					dr[FIRMFLAG_FIELD] = order.FirmFlag;
@@ -1343,9 +1345,12 @@ namespace FENRARA.XBond.Plugin.ViewModel
 		
 		private void RefuseClick()
 		{
-			// If nothing is selected, GetInnerOrder returns null and setting Rejecterreason throws
-			// on the UI thread.
+			// If nothing is selected, GetInnerOrder returns null and nothing is sent.
 			InnerOrderReq req = GetInnerOrder(this._currentSelectItem,"8");//将状态设置成拒绝
+			if (req == null)
+			{
+				return;
+			}
 			req.Rejecterreason = CommonMapUtil.FindEnum("8", "rejecterreason");
 			ThreadPoolHelper.InvokeThreadPool(IgnoreOrder, req);
 		}
@@ -1361,6 +1366,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
 		private void FailClick()
 		{
 			InnerOrderReq req = GetInnerOrder(this._currentSelectItem,"4");
+			if (req == null)
+			{
+				return;
+			}
 			// Fail sends status 4 like Ignore, but overrides the reason with code 7.
 			req.Rejecterreason = CommonMapUtil.FindEnum("7", "rejecterreason");
 			ThreadPoolHelper.InvokeThreadPool(IgnoreOrder, req);
@@ -1485,8 +1494,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
 		/// </summary>
 		private void OnLookClick()
 		{
-			// There is no null check on the selected item, unlike the other actions.
-			// DataRowToExecutionReport would throw with nothing selected.
+			// Like the other actions, nothing happens when no item is selected.
+			if (this._currentSelectItem == null)
+			{
+				return;
+			}
 			var view = new VenuesLookView(DataRowToExecutionReport(this._currentSelectItem));
 			view.Show();
 		}
