@@ -62,16 +62,23 @@ namespace FENRARA.Garriza.Plugin.Information
                         // document.
                         var task = this.browser.GetBrowser().MainFrame.EvaluateScriptAsync("document.dispatchEvent(new CustomEvent('reconnectionCallback'))");
 
-                        // This blocks the UI thread until the script result comes back, so the
-                        // reload decision below sees the real outcome.
-                        task.Wait();
-
-                        if (task != null && !task.Result.Success)
+                        // The script result is handled when it arrives, so the UI thread is not
+                        // held while the page responds.
+                        task.ContinueWith(t =>
                         {
-                            // The page could not handle the event, so it is reloaded and the cache
-                            // is ignored.
-                            this.browser.Reload(true);
-                        }
+                            if (t.Status != System.Threading.Tasks.TaskStatus.RanToCompletion || !t.Result.Success)
+                            {
+                                // The page could not handle the event, so it is reloaded and the
+                                // cache is ignored.
+                                Dispatcher.InvokeAsync(() =>
+                                {
+                                    if (!this.browser.IsDisposed)
+                                    {
+                                        this.browser.Reload(true);
+                                    }
+                                });
+                            }
+                        });
                     }
                 });
                         
