@@ -652,9 +652,9 @@ namespace Brivalin.MQIII
             foreach (string destination in topics)
             {
                 List<MessageHandler> handlers = null;
-                // Any "*" makes the topic a wildcard pattern, matched against destinations with
+                // Any "*" or ">" makes the topic a wildcard pattern, matched against destinations with
                 // Utils.matchDestination.
-                if (destination.IndexOf("*") > -1)
+                if (Utils.isWildcard(destination))
                 {
                     if (this.m_regxConsumers.ContainsKey(destination))
                     {
@@ -737,7 +737,7 @@ namespace Brivalin.MQIII
             foreach (string destination in topics)
             {
                 List<MessageHandler> handlers = null;
-                if (destination.IndexOf("*") > -1)
+                if (Utils.isWildcard(destination))
                 {
                     if (m_regxConsumers.ContainsKey(destination))
                     {
@@ -838,7 +838,7 @@ namespace Brivalin.MQIII
             foreach (string destination in topics)
             {
                 List<MessageHandler> handlers = null;
-                if (destination.IndexOf("*") > -1)
+                if (Utils.isWildcard(destination))
                 {
                     if (m_regxConsumers.ContainsKey(destination))
                     {
