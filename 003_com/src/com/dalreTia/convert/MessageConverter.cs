@@ -613,10 +613,9 @@ namespace com.dalreTia.convert
 			buffByte.clear();
 			buffByte.putByte(ConstsMessage.WEBSOCKET_BIN);
 			byte[] ret;
-            // Lengths under 126 go in one byte. Anything else uses the 126 marker and a 2-byte
-            // length, so payloads over 65535 bytes get a wrong length. The default branch is never
-            // reached.
-            switch (btOutput.Length < 126 ? 1 : 2)
+            // Lengths under 126 go in one byte and lengths up to 65535 use the 126 marker and a
+            // 2-byte length. Longer payloads take the default branch and are not framed.
+            switch (btOutput.Length < 126 ? 1 : (btOutput.Length < 65536 ? 2 : 3))
             {
 			    case 1:
 			    buffByte.putByte((byte) btOutput.Length);
