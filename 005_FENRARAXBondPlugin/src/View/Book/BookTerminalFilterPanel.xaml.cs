@@ -13,7 +13,8 @@ namespace FENRARA.XBond.Plugin.View.Book
     public partial class BookTerminalFilterPanel : UserControl
     {
         /// <summary>
-        /// The default dictionary is one instance shared by every panel that never sets FilterDic.
+        /// The default dictionary is created once in the metadata; each panel gives itself its own
+        /// instance in the constructor, so panels that never set FilterDic do not share one.
         /// </summary>
         public static readonly DependencyProperty FilterDicProperty = DependencyProperty.Register(
             "FilterDic", typeof(Dictionary<string, IList>), typeof(BookTerminalFilterPanel), new PropertyMetadata(new Dictionary<string, IList>()));
@@ -37,6 +38,7 @@ namespace FENRARA.XBond.Plugin.View.Book
 
         public BookTerminalFilterPanel()
         {
+            SetCurrentValue(FilterDicProperty, new Dictionary<string, IList>());
             InitializeComponent();
         }
 
