@@ -140,6 +140,20 @@ namespace FENRARA.Tests
 		}
 
 		[Fact]
+		public void PushOnATailWildcardSubscriptionReachesOnlyItsHandler()
+		{
+			LogIn();
+			Subscribe("garriza.ems.e.>");
+
+			server.Push("garriza.ems.v.odm.1", "{\"n\":0}");
+			server.Push("garriza.ems.e.odm.1", "{\"n\":1}");
+
+			Assert.True(WaitFor(() => pushes.Count > 0));
+			Thread.Sleep(200);
+			Assert.Equal("garriza.ems.e.odm.1 {\"n\":1}", pushes.Single());
+		}
+
+		[Fact]
 		public void AnsweredPingKeepsTheLink()
 		{
 			LogIn();
