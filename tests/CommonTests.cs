@@ -5,12 +5,14 @@ using Ats.Foundation.Message;
 using Brivalin.MQIII;
 using FENRARA.Common.Api;
 using FENRARA.Common.Handler.Admin;
+using FENRARA.Common.Handler.Distribution.Model;
 using FENRARA.Common.Handler.OperationRecord;
 using FENRARA.Common.Model.Admin;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.Common.Model.HcIty;
 using FENRARA.Common.Utils;
+using FENRARA.Common.Utils.Events;
 using FENRARA.Common.Utils.Quartz;
 using FENRARA.Frame.Utils;
 using Xunit;
@@ -128,6 +130,57 @@ namespace FENRARA.Tests
 
 			Assert.True(WaitFor(() => { lock (reports) return reports.Count == 1; }));
 			Assert.Equal("42", reports[0].OrderID);
+		}
+
+		[Fact]
+		public void RetailDetailPushReachesTheSubscribersCallback()
+		{
+			LogIn("secret");
+			var details = new List<BondRetailDetail>();
+			ClientApi.Instance.subscribeBondDetailInfo(d => { lock (details) details.Add(d); });
+			Assert.True(WaitFor(() => server.Subscriptions.Contains("garriza.bond.retail.detail")));
+
+			server.Push("garriza.bond.retail.detail", "{\"id\":5,\"bondRetailInfoId\":3,\"tenderDealer\":\"d1\"}");
+
+			Assert.True(WaitFor(() => { lock (details) return details.Count == 1; }));
+			Assert.Equal(5, details[0].id);
+			Assert.Equal(3, details[0].bondRetailInfoId);
+			Assert.Equal("d1", details[0].tenderDealer);
+		}
+
+		[Fact]
+		public void ReplyWithoutACodeCountsAsFailure()
+		{
+			Reply("garriza.bond.detail.update", "{\"Msg\":\"x\"}");
+			LogIn("secret");
+
+			Assert.False(ClientApi.Instance.DetailUpdate(new BondRetailDetailRequest()));
+			Assert.NotNull(Sent("garriza.bond.detail.update"));
+		}
+
+		[Fact]
+		public void PublishRunsTheOtherHandlersWhenOneUnsubscribesItself()
+		{
+			// As TradeBookPlugin subscribes and Window1 publishes, each through its own EventHub instance.
+			NotifyCloseTabItem hub = EventHub.GetEvent<NotifyCloseTabItem>();
+			var seen = new List<string>();
+			Action<int> once = null;
+			once = code => { seen.Add("once:" + code); hub.UnSubscribe(once); };
+			Action<int> other = code => seen.Add("other:" + code);
+			hub.Subscribe(once);
+			hub.Subscribe(other);
+			try
+			{
+				EventHub.GetEvent<NotifyCloseTabItem>().Publish(7);
+				EventHub.GetEvent<NotifyCloseTabItem>().Publish(8);
+			}
+			finally
+			{
+				hub.UnSubscribe(once);
+				hub.UnSubscribe(other);
+			}
+
+			Assert.Equal(new[] { "once:7", "other:7", "other:8" }, seen);
 		}
 
 		[Fact]
