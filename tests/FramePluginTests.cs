@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading;
 using FENRARA.Frame.Plugin;
 using FENRARA.Frame.Plugin.WindowsPlugin;
@@ -149,6 +150,27 @@ namespace FENRARA.Tests
 
 			Assert.Equal("STC_Clear:2", early.PluginData);
 			Assert.Null(late.PluginData);
+		}
+
+		[Fact]
+		public void GetId_WithAOneDigitSuffix_GivesTenCallsInARowTenDistinctSuffixes()
+		{
+			// Window1 sets Number = 1; the suffix is what keeps calls within one millisecond apart.
+			int before = DataTimeSequence.Instance.Number;
+			DataTimeSequence.Instance.Number = 1;
+			string[] ids;
+			try
+			{
+				ids = Enumerable.Range(0, 10).Select(_ => DataTimeSequence.Instance.GetId()).ToArray();
+			}
+			finally
+			{
+				DataTimeSequence.Instance.Number = before;
+			}
+
+			Assert.All(ids, id => Assert.Equal(18, id.Length));
+			Assert.Equal(10, ids.Select(id => id.Substring(17)).Distinct().Count());
+			Assert.Equal(10, ids.Distinct().Count());
 		}
 
 		[Fact]
