@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FENRARA.Common.Api;
+using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.BookManagement;
+using FENRARA.Common.Model.Admin;
 using FENRARA.Common.Model.BookManagement;
 using FENRARA.Common.Model.Fix.Message;
 using FENRARA.XBond.Plugin.Utils;
@@ -29,6 +31,15 @@ namespace FENRARA.Tests
 			var later = new List<string>();
 			BookHandler.Instance.OnBlocks += b => { lock (later) later.Add(b[0].BlockNum); };
 			Assert.True(WaitFor(() => { lock (later) return later.Contains("B7"); }));
+		}
+
+		[Fact]
+		public void SalesCheckWithoutAnAccountListIsFalse()
+		{
+			Reply("accountInfoQuery", "null");
+			Assert.Null(AdminHandler.Instance.stcUserQuery());
+
+			Assert.False(BookHandler.Instance.CheckUserIsExit(new StcTbookUsers(), true));
 		}
 
 		[Fact]

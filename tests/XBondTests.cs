@@ -107,6 +107,19 @@ namespace FENRARA.Tests
 		}
 
 		[Fact]
+		public void FailedReplacementRepliesWithItsCodeAndMessage()
+		{
+			LogIn("{\"Code\":\"0000\"}", "{\"Code\":\"0009\",\"Msg\":\"x\"}");
+
+			List<ModifyOrdersReply> replies = Modify("O-4");
+			OrdersHandler.Instance.TestOnOrder(Report("O-4", "4"));
+
+			Assert.True(WaitFor(() => Sent("garriza.tbook.o.n") != null && replies.Count == 2));
+			Assert.Equal("0009", replies[1].Code);
+			Assert.Equal("x", replies[1].Msg);
+		}
+
+		[Fact]
 		public void FilledOrderCannotBeModified()
 		{
 			LogIn("{\"Code\":\"0000\"}", "{\"Code\":\"0000\"}");
