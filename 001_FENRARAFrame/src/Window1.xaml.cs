@@ -159,17 +159,16 @@ public partial class Window1 : Window, IForm, IApplication
 	{
 		if (_scrollViewerOverflow != null)
 		{
-			double num = 0.0;
-			num = (double)tcPlugin.Items.Count * TabItemWidth;
+			double tabsWidth = (double)tcPlugin.Items.Count * TabItemWidth;
 			// Tab strip width is tab count × 120, capped at the control width minus 340 for the
 			// fixed buttons, with a floor of 145. For example, 10 tabs in a 1200-wide control
 			// gives min(860, 1200) = 860, and 1 tab gives 120, which is raised to 145.
-			double num2 = Math.Min(tcPlugin.ActualWidth - 340.0, num);
-			if (num2 <= 145.0)
+			double stripWidth = Math.Min(tcPlugin.ActualWidth - 340.0, tabsWidth);
+			if (stripWidth <= 145.0)
 			{
-				num2 = 145.0;
+				stripWidth = 145.0;
 			}
-			_scrollViewerOverflow.Width = num2;
+			_scrollViewerOverflow.Width = stripWidth;
 			_scrollViewerOverflow.LineDown();
 		}
 	}
@@ -202,7 +201,7 @@ public partial class Window1 : Window, IForm, IApplication
 	{
 		floatNav.IsOpen = false;
 		TabItem tabItem = AppUtils.Application.Panel.SelectedItem as TabItem;
-		bool flag = false;
+		bool found = false;
 		// Looks for an existing tab only when a different tab is currently selected. In every
 		// other case, including no selection, the plugin is enabled below.
 		if (tabItem != null && !tabItem.Header.Equals(header))
@@ -212,23 +211,23 @@ public partial class Window1 : Window, IForm, IApplication
 				if (item.Header.ToString().Equals(header))
 				{
 					AppUtils.Application.Panel.SelectedItem = item;
-					flag = true;
+					found = true;
 					break;
 				}
 			}
 		}
-		if (!flag && AppUtils.Application.PluginManager.GetPlugin(key) != null)
+		if (!found && AppUtils.Application.PluginManager.GetPlugin(key) != null)
 		{
 			AppUtils.Application.PluginManager.EnablePlugin(key);
 			// Enabling the plugin is expected to add its tab, which is then selected by header.
 			if (AppUtils.Application.Panel.Items.Count > 0)
 			{
-				foreach (TabItem item2 in AppUtils.Application.Panel.Items)
+				foreach (TabItem item in AppUtils.Application.Panel.Items)
 				{
-					if (item2.Header.ToString().Equals(header))
+					if (item.Header.ToString().Equals(header))
 					{
-						AppUtils.Application.Panel.SelectedItem = item2;
-						flag = true;
+						AppUtils.Application.Panel.SelectedItem = item;
+						found = true;
 						break;
 					}
 				}
@@ -249,7 +248,6 @@ public partial class Window1 : Window, IForm, IApplication
 	{
 		if (!isAddHook && hook != null)
 		{
-			_ = handle;
 			HwndSource.FromHwnd(handle).AddHook(hook);
 			isAddHook = true;
 		}
@@ -259,7 +257,6 @@ public partial class Window1 : Window, IForm, IApplication
 	{
 		if (hook != null)
 		{
-			_ = handle;
 			HwndSource.FromHwnd(handle).RemoveHook(hook);
 			isAddHook = false;
 		}
@@ -286,7 +283,7 @@ public partial class Window1 : Window, IForm, IApplication
 		}
 	}
 
-	private void LogoInfo_OnMinClick(object arg1, RoutedEventArgs arg2)
+	private void LogoInfo_OnMinClick(object sender, RoutedEventArgs e)
 	{
 		base.WindowState = WindowState.Minimized;
 	}
@@ -308,7 +305,7 @@ public partial class Window1 : Window, IForm, IApplication
 		}
 	}
 
-	private void LogoInfo_OnCloseClick(object arg1, RoutedEventArgs arg2)
+	private void LogoInfo_OnCloseClick(object sender, RoutedEventArgs e)
 	{
 		Close();
 	}
@@ -339,7 +336,7 @@ public partial class Window1 : Window, IForm, IApplication
 		{
 		case MQIIIEventStatus.CONNECTION_LOGIN_SUCCESS:
 			LogHelper.Info("{0}: CONNECTION_LOGIN_SUCCESS", appName);
-			ShowStatus(flag: false);
+			ShowStatus(show: false);
 			BaseHandler.Instance.Reset();
 			WarningCount = 0;
 			break;
@@ -355,7 +352,7 @@ public partial class Window1 : Window, IForm, IApplication
 			else
 			{
 				// Below the limit, a dropped link only shows the warning dialog.
-				ShowStatus(flag: true);
+				ShowStatus(show: true);
 			}
 			break;
 		default:
@@ -369,13 +366,13 @@ public partial class Window1 : Window, IForm, IApplication
 		WarningCount++;
 	}
 
-	private void ShowStatus(bool flag)
+	private void ShowStatus(bool show)
 	{
 		// MQ events may arrive off the UI thread, so showing or hiding the dialog is marshalled to
 		// the dispatcher.
 		base.Dispatcher.Invoke(new Action<bool>(delegate(bool showWarn)
 		{
-			if (flag)
+			if (show)
 			{
 				sysWarnGUI.Show();
 			}
@@ -383,7 +380,7 @@ public partial class Window1 : Window, IForm, IApplication
 			{
 				sysWarnGUI.Hide();
 			}
-		}), flag);
+		}), show);
 	}
 
 	private void Window1_Loaded(object sender, RoutedEventArgs e)
@@ -424,21 +421,21 @@ public partial class Window1 : Window, IForm, IApplication
 	{
 	}
 
-	private void Instance_DesignNotify(DisplayModel obj)
+	private void Instance_DesignNotify(DisplayModel displayModel)
 	{
 		base.Dispatcher.Invoke(delegate
 		{
-			if (obj == DisplayModel.OneCol)
+			if (displayModel == DisplayModel.OneCol)
 			{
 				// OneCol is 1000 narrower than the default, and TwoCol is 500 narrower. FourCol
 				// restores the default.
 				base.Width = defaultWidth - 1000.0;
 			}
-			else if (obj == DisplayModel.TwoCol)
+			else if (displayModel == DisplayModel.TwoCol)
 			{
 				base.Width = defaultWidth - 500.0;
 			}
-			else if (obj == DisplayModel.FourCol)
+			else if (displayModel == DisplayModel.FourCol)
 			{
 				base.Width = defaultWidth;
 			}
@@ -459,26 +456,26 @@ public partial class Window1 : Window, IForm, IApplication
 		StringBuilder stringBuilder = new StringBuilder();
 		// History is stored as "key-header" pairs joined by commas, for example "5-A,7-B". The
 		// trailing comma is trimmed below.
-		foreach (TabItem item in (IEnumerable)Panel.Items)
+		foreach (TabItem item in Panel.Items)
 		{
-			int num = (int)item.Tag;
+			int pluginKey = (int)item.Tag;
 			// Negative tags are stored as plugin key 22.
-			if (num < 0)
+			if (pluginKey < 0)
 			{
-				num = 22;
+				pluginKey = 22;
 			}
-			if (_pluginManager.GetPlugin(num) != null)
+			if (_pluginManager.GetPlugin(pluginKey) != null)
 			{
-				stringBuilder.Append($"{num}-{item.Header},");
+				stringBuilder.Append($"{pluginKey}-{item.Header},");
 			}
 		}
-		string text = stringBuilder.ToString();
-		text = ((text.Length <= 0) ? string.Empty : text.Substring(0, text.Length - 1));
+		string history = stringBuilder.ToString();
+		history = ((history.Length <= 0) ? string.Empty : history.Substring(0, history.Length - 1));
 		if (Panel.SelectedItem is TabItem tabItem)
 		{
 			IniFileHelper.WriteValue(GetCacheKey(), "FocusPlugin", tabItem.Header as string);
 		}
-		IniFileHelper.WriteValue(GetCacheKey(), "Plugin", text);
+		IniFileHelper.WriteValue(GetCacheKey(), "Plugin", history);
 	}
 
 	private string GetCacheKey()
@@ -489,52 +486,51 @@ public partial class Window1 : Window, IForm, IApplication
 
 	private void ReadHistory()
 	{
-		string text = IniFileHelper.ReadValue(GetCacheKey(), "Plugin");
-		string value = IniFileHelper.ReadValue(GetCacheKey(), "FocusPlugin");
-		if (!string.IsNullOrEmpty(text))
+		string history = IniFileHelper.ReadValue(GetCacheKey(), "Plugin");
+		string focusHeader = IniFileHelper.ReadValue(GetCacheKey(), "FocusPlugin");
+		if (!string.IsNullOrEmpty(history))
 		{
-			string[] array = text.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
-			if (array != null && array.Length != 0)
+			string[] entries = history.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
+			if (entries != null && entries.Length != 0)
 			{
-				string[] array2 = array;
-				foreach (string text2 in array2)
+				foreach (string entry in entries)
 				{
 					// The entry is split on "-", so a header containing "-" is truncated to its
 					// first segment. An entry with no header gives empty PluginData.
-					string[] array3 = text2.Split(new string[1] { "-" }, StringSplitOptions.RemoveEmptyEntries);
-					int num = -1;
-					if (array3 != null && array3.Length != 0 && int.TryParse(array3[0], out num))
+					string[] parts = entry.Split(new string[1] { "-" }, StringSplitOptions.RemoveEmptyEntries);
+					int pluginKey = -1;
+					if (parts != null && parts.Length != 0 && int.TryParse(parts[0], out pluginKey))
 					{
-						IPlugin plugin = _pluginManager.GetPlugin(num);
+						IPlugin plugin = _pluginManager.GetPlugin(pluginKey);
 						// A stored key is reopened only if the plugin still exists and
 						// CheckPermission allows it.
-						if (plugin != null && CheckPermission(num))
+						if (plugin != null && CheckPermission(pluginKey))
 						{
-							plugin.PluginData = ((array3.Length > 1) ? array3[1] : string.Empty);
-							_pluginManager.EnablePlugin(num);
+							plugin.PluginData = ((parts.Length > 1) ? parts[1] : string.Empty);
+							_pluginManager.EnablePlugin(pluginKey);
 						}
 					}
 				}
 			}
 		}
-		if (string.IsNullOrEmpty(value) || Panel.Items.Count <= 0)
+		if (string.IsNullOrEmpty(focusHeader) || Panel.Items.Count <= 0)
 		{
 			return;
 		}
-		// num2 ends as the index of the first tab whose header equals the saved focus header.
-		int num2 = 0;
-		foreach (object item in (IEnumerable)Panel.Items)
+		// focusIndex ends as the index of the first tab whose header equals the saved focus header.
+		int focusIndex = 0;
+		foreach (object item in Panel.Items)
 		{
-			string text3 = ((TabItem)item).Header as string;
-			if (!string.IsNullOrEmpty(text3) && value.Equals(text3))
+			string header = ((TabItem)item).Header as string;
+			if (!string.IsNullOrEmpty(header) && focusHeader.Equals(header))
 			{
 				break;
 			}
-			num2++;
+			focusIndex++;
 		}
-		if (Panel.Items.Count >= num2)
+		if (Panel.Items.Count >= focusIndex)
 		{
-			Panel.SelectedIndex = num2;
+			Panel.SelectedIndex = focusIndex;
 		}
 	}
 
@@ -568,14 +564,13 @@ public partial class Window1 : Window, IForm, IApplication
 	{
 		Panel.Items.Clear();
 		List<string> pluginFile = RoleHelper.GetPluginFile(LocalEnv.UserInfo.prods);
-		new List<Type>();
-		string text = "";
+		string pluginSign = "";
 		foreach (string item in pluginFile)
 		{
-			text = text + item + ",";
+			pluginSign = pluginSign + item + ",";
 		}
 		// The plugin file names are joined with a trailing comma, for example "a,b,".
-		PluginHelper.PluginSign1 = text;
+		PluginHelper.PluginSign1 = pluginSign;
 		_pluginUtils = new PluginUtils();
 		_pluginManager = new PluginManagers();
 		// The manager and FrameAdapter must see this window before Init and Loading run.
@@ -589,43 +584,42 @@ public partial class Window1 : Window, IForm, IApplication
 
 	private void CheckHistory()
 	{
-		string text = IniFileHelper.ReadValue(GetCacheKey(), "Plugin");
-		if (string.IsNullOrEmpty(text))
+		string history = IniFileHelper.ReadValue(GetCacheKey(), "Plugin");
+		if (string.IsNullOrEmpty(history))
 		{
 			return;
 		}
-		string[] array = text.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
-		if (array == null || array.Length == 0)
+		string[] entries = history.Split(new string[1] { "," }, StringSplitOptions.RemoveEmptyEntries);
+		if (entries == null || entries.Length == 0)
 		{
 			return;
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(history))
 		{
 			foreach (IPlugin plugin in _pluginManager.PluginList)
 			{
 				// These keys keep their enabled state. All others are disabled before the stored
 				// list is walked.
-				if (plugin.PluginKey != 2 && plugin.PluginKey != 3 && plugin.PluginKey != 60 && plugin.PluginKey != 21 && plugin.PluginKey != 70 && plugin.PluginKey != 250)
+				if (plugin.PluginKey != (int)Plugin_Type.BaseData && plugin.PluginKey != 3 && plugin.PluginKey != 60 && plugin.PluginKey != 21 && plugin.PluginKey != 70 && plugin.PluginKey != 250)
 				{
 					plugin.Enabled = false;
 				}
 			}
 		}
-		string[] array2 = array;
-		foreach (string text2 in array2)
+		foreach (string entry in entries)
 		{
-			string[] array3 = text2.Split(new string[1] { "-" }, StringSplitOptions.RemoveEmptyEntries);
-			int num = -1;
-			if (array3 != null && array3.Length != 0 && int.TryParse(array3[0], out num))
+			string[] parts = entry.Split(new string[1] { "-" }, StringSplitOptions.RemoveEmptyEntries);
+			int pluginKey = -1;
+			if (parts != null && parts.Length != 0 && int.TryParse(parts[0], out pluginKey))
 			{
-				IPlugin plugin2 = _pluginManager.GetPlugin(num);
-				if (plugin2 != null && CheckPermission(num))
+				IPlugin storedPlugin = _pluginManager.GetPlugin(pluginKey);
+				if (storedPlugin != null && CheckPermission(pluginKey))
 				{
-					_pluginManager.DisEnablePlugin(num);
+					_pluginManager.DisEnablePlugin(pluginKey);
 					// Key 22 is also marked disabled after DisEnablePlugin.
-					if (plugin2.PluginKey == 22)
+					if (storedPlugin.PluginKey == 22)
 					{
-						plugin2.Enabled = false;
+						storedPlugin.Enabled = false;
 					}
 				}
 			}
@@ -817,11 +811,11 @@ public partial class Window1 : Window, IForm, IApplication
 			notifyCloseTabItem.Publish(tabItem.GetHashCode());
 			if (tabItem != null)
 			{
-				int num = (int)tabItem.Tag;
+				int pluginKey = (int)tabItem.Tag;
 				// Only positive tags map to plugins, so other tabs are not disabled here.
-				if (num > 0)
+				if (pluginKey > 0)
 				{
-					FrameAdapter.Application.PluginManager.DisEnablePlugin(num);
+					FrameAdapter.Application.PluginManager.DisEnablePlugin(pluginKey);
 				}
 			}
 		}
@@ -889,11 +883,11 @@ public partial class Window1 : Window, IForm, IApplication
 			// is removed before its plugin is disabled. Any failure is logged and swallowed.
 			notifyCloseTabItem.Publish(tabItem.GetHashCode());
 			tcPlugin.Items.Remove(tabItem);
-			int num = (int)tabItem.Tag;
+			int pluginKey = (int)tabItem.Tag;
 			// Only positive tags map to plugins.
-			if (num > 0)
+			if (pluginKey > 0)
 			{
-				PluginManager.DisEnablePlugin(num);
+				PluginManager.DisEnablePlugin(pluginKey);
 			}
 		}
 		catch (Exception ex)

@@ -275,7 +275,7 @@ namespace FENRARA.Frame.CustomUI
                 this.Dispatcher.Invoke(() =>
                 {
                     int errorCount = 0;
-                    bool b = false;
+                    bool anyTileUpdated = false;
                     foreach (var item in sessionStatus)
                     {
                         Brush BG = getShowBG(item.NetStatus);
@@ -284,11 +284,11 @@ namespace FENRARA.Frame.CustomUI
                         if (serverStatusUI != null)
                         {
                             serverStatusUI.SetShowBg(BG, Forground);
-                            b = true;
+                            anyTileUpdated = true;
                         }
                         SetOpenClose(item);
                     }
-                    if (b)
+                    if (anyTileUpdated)
                     {
                         // Broken tiles are found by comparing their background with this resource
                         // brush. The check depends on FindResource returning the same shared

@@ -75,18 +75,18 @@ namespace FENRARA.Frame.UI
                 // With no stored length, the remembered value itself is put in the box.
                 if (!string.IsNullOrEmpty(memoryPwdNum))
                 {
-                    var num = 0;
-                    var text = string.Empty;
+                    var maskLength = 0;
+                    var mask = string.Empty;
                     // A Number that does not parse leaves the mask empty, so the box stays blank
                     // while isMemory is still true.
-                    if (int.TryParse(memoryPwdNum, out num))
+                    if (int.TryParse(memoryPwdNum, out maskLength))
                     {
-                        for (var i = 0; i < num; i++)
+                        for (var i = 0; i < maskLength; i++)
                         {
-                            text += "*";
+                            mask += "*";
                         }
                     }
-                    this.pbPwd.Password = text;
+                    this.pbPwd.Password = mask;
                 }
                 else
                 {
@@ -194,19 +194,19 @@ namespace FENRARA.Frame.UI
                 this.cbRemember.IsChecked = true;
                 memoryPwd = EncrypterHelper.Decrypt(pwd,username);
 
-                var num = 0;
-                var text = string.Empty;
-                if (int.TryParse(memoryPwdNum, out num))
+                var maskLength = 0;
+                var mask = string.Empty;
+                if (int.TryParse(memoryPwdNum, out maskLength))
                 {
-                    for (var i = 0; i < num; i++)
+                    for (var i = 0; i < maskLength; i++)
                     {
-                        text += "*";
+                        mask += "*";
                     }
                 }
                 // The box gets a mask of the stored length, not the password; the decrypted value
                 // stays in memoryPwd and isMemory is set after the fill for the same reason as in
                 // the focus handler.
-                this.pbPwd.Password = text;
+                this.pbPwd.Password = mask;
 
                 isMemory = true;
             }

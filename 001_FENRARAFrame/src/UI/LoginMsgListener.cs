@@ -58,15 +58,16 @@ namespace FENRARA.Frame.UI
 
         public override void onEvent(int nEvent)
         {
-            // Only codes 2 and 7 are logged; all other events are ignored.
+            // Only CONNECTION_CLOSED and CONNECTION_LOGIN_SUCCESS are logged; all other events are
+            // ignored.
             switch (nEvent)
             {
-                case 2:
+                case CONNECTION_CLOSED:
                     {
                         LogHelper.Info("Login: CONNECTION_CLOSED");
                         break;
                     }
-                case 7:
+                case CONNECTION_LOGIN_SUCCESS:
                     {
                         LogHelper.Info("Login: CONNECTION_LOGIN_SUCCESS");
                         break;

@@ -71,7 +71,7 @@ namespace FENRARA.Frame.Utils
                 // are updated. GetStart signals that the fetch is still running.
                 ThreadPool.QueueUserWorkItem(x=> 
                 {
-                    bool isdispose = false;
+                    bool fromCache = false;
                     GetStart = true;
                     string startstr = "";
                     using (HttpWebClient client = new HttpWebClient())
@@ -90,7 +90,7 @@ namespace FENRARA.Frame.Utils
                             startstr = IniFileHelper.ReadValue("Start", "Url");
                             // Marks the content as coming from the cache so it is not written
                             // back.
-                            isdispose = true;
+                            fromCache = true;
                         }
 
                     }
@@ -99,7 +99,7 @@ namespace FENRARA.Frame.Utils
                     {
                         if (!string.IsNullOrEmpty(startstr))
                         {
-                            if (!isdispose)
+                            if (!fromCache)
                             {
                                 // Only a freshly downloaded response refreshes the cache.
                                 IniFileHelper.WriteValue("Start", "Url", startstr);
