@@ -98,8 +98,8 @@ namespace FENRARA.Garriza.Plugin
                 try
                 {
                     var req = new GarrizaChartReq();
-                    var ac = new GarrizaChartItem() { bond_id = code };
-                    req.data = Ats.Foundation.Message.MsgHelper.Serializer(ac);
+                    var chartItem = new GarrizaChartItem() { bond_id = code };
+                    req.data = Ats.Foundation.Message.MsgHelper.Serializer(chartItem);
                     GarrizaChartResp resp = TGarrizaHandler.Instance.SelectChartData(req);
                     // Only code "0000" with a non-empty body counts as success; any other reply
                     // empties the chart.

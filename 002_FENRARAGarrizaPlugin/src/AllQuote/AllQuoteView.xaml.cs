@@ -321,9 +321,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             dicChannel.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("PriceChannel");
 
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                dicChannel.Add(ios.Internalvalue, ios.Itemdisplayname);
+                dicChannel.Add(choice.Internalvalue, choice.Itemdisplayname);
             }
         }
         /// <summary>
@@ -335,16 +335,16 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("TabChannel");
             dicTabChannel.Clear();
             dicChannelTab.Clear();
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                List<string> list = ios.Switchvalue.Split(',').ToList();
-                if (!dicTabChannel.ContainsKey(ios.Internalvalue))
+                List<string> list = choice.Switchvalue.Split(',').ToList();
+                if (!dicTabChannel.ContainsKey(choice.Internalvalue))
                 {
-                    dicTabChannel.Add(ios.Internalvalue, list);
+                    dicTabChannel.Add(choice.Internalvalue, list);
 
                     foreach (string str in list)
                     {
-                        dicChannelTab.Add(str, ios.Internalvalue);
+                        dicChannelTab.Add(str, choice.Internalvalue);
                     }
                 }
             }
@@ -628,18 +628,18 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         /// CalcMDData. Both feeds write the same buffer, so for one bond the later message wins
         /// within a batch.
         /// </summary>
-        private void OnGJPriceMsg(MarketDataSnapshotFullRefresh obj)
+        private void OnGJPriceMsg(MarketDataSnapshotFullRefresh snapshot)
         {
             try
             {
-                if (obj != null && !string.IsNullOrEmpty(obj.SecurityID))
+                if (snapshot != null && !string.IsNullOrEmpty(snapshot.SecurityID))
                 {
                     // The buffer is null after Dispose, so late callbacks are dropped.
                     if (_LastCTPriceDic != null)
                     {
                         lock (_LastCTPriceDic)
                         {
-                            _LastCTPriceDic[obj.SecurityID] = obj;
+                            _LastCTPriceDic[snapshot.SecurityID] = snapshot;
                         }
                     }
                 }
@@ -652,17 +652,17 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         /// <summary>
         /// Same buffering as OnGJPriceMsg, for the other feed.
         /// </summary>
-        private void OnQQPriceMsg(MarketDataSnapshotFullRefresh obj)
+        private void OnQQPriceMsg(MarketDataSnapshotFullRefresh snapshot)
         {
             try
             {
-                if (obj != null && !string.IsNullOrEmpty(obj.SecurityID))
+                if (snapshot != null && !string.IsNullOrEmpty(snapshot.SecurityID))
                 {
                     if (_LastCTPriceDic != null)
                     {
                         lock (_LastCTPriceDic)
                         {
-                            _LastCTPriceDic[obj.SecurityID] = obj;
+                            _LastCTPriceDic[snapshot.SecurityID] = snapshot;
                         }
                     }
                 }
@@ -818,7 +818,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
                         {
                             po.VolBid = noMDEntry.MDEntrySize;
                             po.Bid = noMDEntry.MDEntryPx;
-                            po.BestBid = GetString2(noMDEntry.BestPrice);
+                            po.BestBid = FormatBestPrice(noMDEntry.BestPrice);
                             string mDEntryTime = noMDEntry.MDEntryTime;
 
                             // For the CNEX channel the size shown comes from Text rather than
@@ -852,7 +852,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
                         {
                             po.VolOfr = noMDEntry.MDEntrySize;
                             po.Ofr = noMDEntry.MDEntryPx;
-                            po.BestOfr = GetString2(noMDEntry.BestPrice);
+                            po.BestOfr = FormatBestPrice(noMDEntry.BestPrice);
                             string mDEntryTime = noMDEntry.MDEntryTime;
                             if ("CNEX".Equals(noMDEntry.Venues))
                             {
@@ -1013,27 +1013,27 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         /// Normalises a best price for display and keeps any "*" or "**" mark. Example: "2.5600*"
         /// becomes "2.5600*". Text that is not a number gives "".
         /// </summary>
-        private string GetString2(string number)
+        private string FormatBestPrice(string number)
         {
             if (!string.IsNullOrEmpty(number))
             {
                 try
                 {
-                    string add = "";
+                    string mark = "";
                     if (number.Contains("**"))
                     {
-                        add = "**";
+                        mark = "**";
                         number = number.Replace("**", "");
                     }
                     else if (number.Contains("*"))
                     {
-                        add = "*";
+                        mark = "*";
                         number = number.Replace("*", "");
                     }
-                    decimal n0;
-                    if (decimal.TryParse(number, out n0))
+                    decimal price;
+                    if (decimal.TryParse(number, out price))
                     {
-                        return n0.ToString() + add;
+                        return price.ToString() + mark;
                     }
 
                 }
@@ -1106,14 +1106,14 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             ListSettleSpeed.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("SettlementSpeed");
 
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                if ("明天+0".Equals(ios.Itemdisplayname))
+                if ("明天+0".Equals(choice.Itemdisplayname))
                 {
                     continue;
                 }
-                ListSettleSpeed.Add(ios.Itemdisplayname);
-                dicSettle.Add(ios.Internalvalue, ios.Itemdisplayname);
+                ListSettleSpeed.Add(choice.Itemdisplayname);
+                dicSettle.Add(choice.Internalvalue, choice.Itemdisplayname);
             }
         }
 
@@ -1126,15 +1126,15 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             listBtnTerm.Clear();
             ListTerm.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("MaturityTerm");
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListTerm.Add(ios.Itemdisplayname);
-                dicTerm.Add(ios.Internalvalue, ios.Itemdisplayname);
+                ListTerm.Add(choice.Itemdisplayname);
+                dicTerm.Add(choice.Internalvalue, choice.Itemdisplayname);
                 // Each filter button's GroupName is "<prefix>_<internal value>". check_Click uses
                 // the prefix to find the right "全部" button, and GetSearchCondationByButton uses
                 // the part after "_" as the filter value. A value that contains "_" is cut at its
                 // first "_".
-                RadioButton btn = CreateButton("Term_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                RadioButton btn = CreateButton("Term_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpTerm.Children.Add(btn);
                 listBtnTerm.Add(btn);
             }
@@ -1150,11 +1150,11 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             dicMainPart.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("Municipal");
 
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListMainPart.Add(ios.Itemdisplayname);
-                dicMainPart.Add(ios.Internalvalue, ios.Itemdisplayname);
-                RadioButton btn = CreateButton("Municipal_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                ListMainPart.Add(choice.Itemdisplayname);
+                dicMainPart.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("Municipal_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpMainPart.Children.Add(btn);
                 listBtnMunicipal.Add(btn);
             }
@@ -1172,10 +1172,10 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             ListRegion.Add("珠三角");
             ListRegion.Add("北京");
             uint index = 0;
-            foreach (string ios in ListRegion)
+            foreach (string region in ListRegion)
             {
                 index++;
-                RadioButton btn = CreateButton("Region_" + index, ios, ios);
+                RadioButton btn = CreateButton("Region_" + index, region, region);
                 wpRegion.Children.Add(btn);
                 listBtnRegion.Add(btn);
             }
@@ -1190,12 +1190,12 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             // listBtnBondRating first, so calling it twice would add buttons again.
             ListBondRating.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("IssuerRatingCurrent");
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListBondRating.Add(ios.Itemdisplayname);
-                dicBondRating.Add(ios.Internalvalue, ios.Itemdisplayname);
+                ListBondRating.Add(choice.Itemdisplayname);
+                dicBondRating.Add(choice.Internalvalue, choice.Itemdisplayname);
 
-                RadioButton btn = CreateButton("BondRating_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                RadioButton btn = CreateButton("BondRating_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpBondRating.Children.Add(btn);
                 listBtnBondRating.Add(btn);
             }
@@ -1210,11 +1210,11 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             listBtnBondType.Clear();
             dicBondType.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("BondType");
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListBondType.Add(ios.Itemdisplayname);
-                dicBondType.Add(ios.Internalvalue, ios.Itemdisplayname);
-                RadioButton btn = CreateButton("BondType_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                ListBondType.Add(choice.Itemdisplayname);
+                dicBondType.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("BondType_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpBondType.Children.Add(btn);
                 listBtnBondType.Add(btn);
             }
@@ -1229,13 +1229,13 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             listBtnBondType2.Clear();
             dicBondType2.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("BondSubType1");
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListBondType2.Add(ios.Itemdisplayname);
-                dicBondType2.Add(ios.Internalvalue, ios.Itemdisplayname);
+                ListBondType2.Add(choice.Itemdisplayname);
+                dicBondType2.Add(choice.Internalvalue, choice.Itemdisplayname);
                 // The prefix "2BondType" does not start with "BondType", so check_Click sends
                 // these buttons to the sub-type group and not the main-type group.
-                RadioButton btn = CreateButton("2BondType_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                RadioButton btn = CreateButton("2BondType_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpBondType2.Children.Add(btn);
                 listBtnBondType2.Add(btn);
             }
@@ -1250,11 +1250,11 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             listBtnLocalBond.Clear();
             dicLocalBond.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("LocalBond");
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListLocalBond.Add(ios.Itemdisplayname);
-                dicLocalBond.Add(ios.Internalvalue, ios.Itemdisplayname);
-                RadioButton btn = CreateButton("LocalBond_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                ListLocalBond.Add(choice.Itemdisplayname);
+                dicLocalBond.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("LocalBond_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpLocalBond.Children.Add(btn);
                 listBtnLocalBond.Add(btn);
             }
@@ -1268,11 +1268,11 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             listBtnEnterprise.Clear();
             dicEnterprise.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("Enterprise");
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListEnterprise.Add(ios.Itemdisplayname);
-                dicEnterprise.Add(ios.Internalvalue, ios.Itemdisplayname);
-                RadioButton btn = CreateButton("Enterprise_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                ListEnterprise.Add(choice.Itemdisplayname);
+                dicEnterprise.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("Enterprise_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpEnterprise.Children.Add(btn);
                 listBtnEnterprise.Add(btn);
             }
@@ -1293,12 +1293,12 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             listBtnPublish.Clear();
             dicPublish.Clear();
             List<Adbchoicesvalues> listData = GetIAdbChoicesByName("Register");
-            foreach (Adbchoicesvalues ios in listData)
+            foreach (Adbchoicesvalues choice in listData)
             {
-                ListPublish.Add(ios.Itemdisplayname);
-                dicPublish.Add(ios.Internalvalue, ios.Itemdisplayname);
+                ListPublish.Add(choice.Itemdisplayname);
+                dicPublish.Add(choice.Internalvalue, choice.Itemdisplayname);
 
-                RadioButton btn = CreateButton("Publish_" + ios.Internalvalue, ios.Itemdisplayname, ios.Internalvalue);
+                RadioButton btn = CreateButton("Publish_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpPublish.Children.Add(btn);
                 listBtnPublish.Add(btn);
             }
@@ -1965,14 +1965,14 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         /// null pick clears the bond filter and shows all source data in the "全部" list, with
         /// favourites marked.
         /// </summary>
-        private void uiBondId_AfterSearch(BondsInfoPo obj)
+        private void uiBondId_AfterSearch(BondsInfoPo bond)
         {
-            if (obj != null)
+            if (bond != null)
             {
                 ClearText();
                 ClearBtnHome();
                 ClearButtonAll();
-                BondId = obj.Bond_ID;
+                BondId = bond.Bond_ID;
                 if (!string.IsNullOrEmpty(BondId))
                 {
                     if (dicSourceData.ContainsKey(BondId))

@@ -112,9 +112,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             // twice.
             dicChannel.Clear();
             List<Adbchoicesvalues> values = GetIAdbChoicesByName("PriceChannel");
-            foreach (var i in values)
+            foreach (var choice in values)
             {
-                this.dicChannel.Add(i.Internalvalue, i.Itemdisplayname);
+                this.dicChannel.Add(choice.Internalvalue, choice.Itemdisplayname);
             }
         }
 
@@ -138,66 +138,66 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             ListSourceData.Clear();
             // Datas is read without a null check, so the response must carry a list, even an empty
             // one.
-            foreach (var i in result.Datas)
+            foreach (var snapshot in result.Datas)
             {
-                QuoteListPo a = new QuoteListPo();
-                a.Code = i.SecurityID;
+                QuoteListPo row = new QuoteListPo();
+                row.Code = snapshot.SecurityID;
                 // One shared flag checks all rows or none; there is no per-bond state.
-                a.IsCheck = HisChecked;
+                row.IsCheck = HisChecked;
 
                 //显示简称,期限
-                BondsInfoPo bondsInfoPo = CommonUtils.GetBondsInfoPoBySecurityID(i.SecurityID);
+                BondsInfoPo bondsInfoPo = CommonUtils.GetBondsInfoPoBySecurityID(snapshot.SecurityID);
                 if (null != bondsInfoPo)
                 {
-                    a.ShortName = bondsInfoPo.Short_Name;
-                    a.MaturityTerm = bondsInfoPo.RemaingingTime;
+                    row.ShortName = bondsInfoPo.Short_Name;
+                    row.MaturityTerm = bondsInfoPo.RemaingingTime;
                     if (!string.IsNullOrEmpty(bondsInfoPo.BondType))
                     {
                         // The first mapping is tried before the second; BondType stays empty when
                         // neither maps the code or when no bond info is found.
-                        a.BondType = this.dicBondType.GetT2(bondsInfoPo.BondType);
-                        if (string.IsNullOrEmpty(a.BondType))
+                        row.BondType = this.dicBondType.GetT2(bondsInfoPo.BondType);
+                        if (string.IsNullOrEmpty(row.BondType))
                         {
-                            a.BondType = this.dicBondType2.GetT2(bondsInfoPo.BondType);
+                            row.BondType = this.dicBondType2.GetT2(bondsInfoPo.BondType);
                         }
                     }
                 }
 
                 // Entries are applied in order, so when several share a side the last one wins.
                 // Any non-empty type other than "0" counts as the offer side.
-                foreach (var noMDEntries in i.NoMDEntries)
+                foreach (var entry in snapshot.NoMDEntries)
                 {
-                    if (!string.IsNullOrEmpty(noMDEntries.MDEntryType))
+                    if (!string.IsNullOrEmpty(entry.MDEntryType))
                     {
-                        if ("0".Equals(noMDEntries.MDEntryType))
+                        if ("0".Equals(entry.MDEntryType))
                         {
-                            a.VolBid = noMDEntries.MDEntrySize;
-                            a.Bid = noMDEntries.MDEntryPx;
+                            row.VolBid = entry.MDEntrySize;
+                            row.Bid = entry.MDEntryPx;
 
                             // A venue missing from the PriceChannel choices shows as blank rather
                             // than as its raw code.
-                            if (!string.IsNullOrEmpty(noMDEntries.Venues) && dicChannel.ContainsT1(noMDEntries.Venues))
+                            if (!string.IsNullOrEmpty(entry.Venues) && dicChannel.ContainsT1(entry.Venues))
                             {
-                                a.BidSource = dicChannel.GetT2(noMDEntries.Venues);
+                                row.BidSource = dicChannel.GetT2(entry.Venues);
                             }
                             else
                             {
-                                a.BidSource = "";
+                                row.BidSource = "";
                             }
 
                         }
                         else
                         {
-                            a.VolOfr = noMDEntries.MDEntrySize;
-                            a.Ofr = noMDEntries.MDEntryPx;
+                            row.VolOfr = entry.MDEntrySize;
+                            row.Ofr = entry.MDEntryPx;
 
-                            if (!string.IsNullOrEmpty(noMDEntries.Venues) && dicChannel.ContainsT1(noMDEntries.Venues))
+                            if (!string.IsNullOrEmpty(entry.Venues) && dicChannel.ContainsT1(entry.Venues))
                             {
-                                a.OfrSource = dicChannel.GetT2(noMDEntries.Venues);
+                                row.OfrSource = dicChannel.GetT2(entry.Venues);
                             }
                             else
                             {
-                                a.OfrSource = "";
+                                row.OfrSource = "";
                             }
                         }
                     }
@@ -205,26 +205,26 @@ namespace FENRARA.Garriza.Plugin.AllQuote
                     // These placeholders run after every entry, not once at the end. A later entry
                     // for the same side still overwrites "--", so only a side that ends empty or
                     // "0" shows "--".
-                    if (string.IsNullOrEmpty(a.Bid) || "0".Equals(a.Bid))
+                    if (string.IsNullOrEmpty(row.Bid) || "0".Equals(row.Bid))
                     {
-                        a.Bid = "--";
+                        row.Bid = "--";
                     }
-                    if (string.IsNullOrEmpty(a.Ofr) || "0".Equals(a.Ofr))
+                    if (string.IsNullOrEmpty(row.Ofr) || "0".Equals(row.Ofr))
                     {
-                        a.Ofr = "--";
+                        row.Ofr = "--";
                     }
-                    if (string.IsNullOrEmpty(a.VolBid) || "0".Equals(a.VolBid))
+                    if (string.IsNullOrEmpty(row.VolBid) || "0".Equals(row.VolBid))
                     {
-                        a.VolBid = "--";
+                        row.VolBid = "--";
                     }
-                    if (string.IsNullOrEmpty(a.VolOfr) || "0".Equals(a.VolOfr))
+                    if (string.IsNullOrEmpty(row.VolOfr) || "0".Equals(row.VolOfr))
                     {
-                        a.VolOfr = "--";
+                        row.VolOfr = "--";
                     }
                 }
 
-                a.UpdateTime = i.SendingTime;
-                ListSourceData.Add(a);
+                row.UpdateTime = snapshot.SendingTime;
+                ListSourceData.Add(row);
             }
         }
 

@@ -51,9 +51,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             Unloaded += QuoteListView_Unloaded;
 
             //启动刷新列表颜色线程
-            Thread sdata = new Thread(RefreshColor);
-            sdata.IsBackground = true;
-            sdata.Start();
+            Thread colorThread = new Thread(RefreshColor);
+            colorThread.IsBackground = true;
+            colorThread.Start();
         }
 
         //限制云端异常，数据罕见情况。下拉框报价click事件（清除数据，避免出现BindCode相同的历史疏漏数据）
@@ -146,9 +146,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             if (!colorLoopActive)
             {
                 colorLoopActive = true;
-                Thread sdata = new Thread(RefreshColor);
-                sdata.IsBackground = true;
-                sdata.Start();
+                Thread colorThread = new Thread(RefreshColor);
+                colorThread.IsBackground = true;
+                colorThread.Start();
             }
 
             // Loaded can fire again when the control re-enters the visual tree; this flag makes
@@ -403,7 +403,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         }
 
         //检测该对象是否满足过滤规则
-        public bool CheckQuoteFilterByParam(BondDiscernParam param, QuoteListPo all)
+        public bool CheckQuoteFilterByParam(BondDiscernParam param, QuoteListPo quote)
         {
             bool isContains = true;
 
@@ -411,7 +411,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             {
                 // The "*" is stripped before parsing. Convert.ToDecimal parses with the current
                 // culture and throws FormatException on any other non-numeric text.
-                string temp = (all.Bid == null ? "" : all.Bid.Replace("*", ""));
+                string temp = (quote.Bid == null ? "" : quote.Bid.Replace("*", ""));
                 if (!string.IsNullOrEmpty(temp) && !"--".Equals(temp))
                 {
                     decimal tempV = Convert.ToDecimal(temp);
@@ -432,7 +432,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.OfrLess != null)
             {
-                string temp = (all.Ofr == null ? "" : all.Ofr.Replace("*", ""));
+                string temp = (quote.Ofr == null ? "" : quote.Ofr.Replace("*", ""));
                 if (!string.IsNullOrEmpty(temp) && !"--".Equals(temp))
                 {
                     decimal tempV = Convert.ToDecimal(temp);
@@ -453,9 +453,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.BidBp != null)
             {
-                if (!string.IsNullOrEmpty(all.Bid_Bp) && !"--".Equals(all.Bid_Bp))
+                if (!string.IsNullOrEmpty(quote.Bid_Bp) && !"--".Equals(quote.Bid_Bp))
                 {
-                    decimal tempV = Convert.ToDecimal(all.Bid_Bp);
+                    decimal tempV = Convert.ToDecimal(quote.Bid_Bp);
                     if (tempV <= param.BidBp)
                     {
                     }
@@ -472,9 +472,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.BpOfr != null)
             {
-                if (!string.IsNullOrEmpty(all.Bp_Ofr) && !"--".Equals(all.Bp_Ofr))
+                if (!string.IsNullOrEmpty(quote.Bp_Ofr) && !"--".Equals(quote.Bp_Ofr))
                 {
-                    decimal tempV = Convert.ToDecimal(all.Bp_Ofr);
+                    decimal tempV = Convert.ToDecimal(quote.Bp_Ofr);
                     if (tempV >= param.BpOfr)
                     {
                     }
@@ -493,9 +493,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             // YesBondValuation.
             if (param.Valuation1 != null)
             {
-                if (!string.IsNullOrEmpty(all.YesBondValuation) && !"--".Equals(all.YesBondValuation))
+                if (!string.IsNullOrEmpty(quote.YesBondValuation) && !"--".Equals(quote.YesBondValuation))
                 {
-                    decimal tempV = Convert.ToDecimal(all.YesBondValuation);
+                    decimal tempV = Convert.ToDecimal(quote.YesBondValuation);
                     if (tempV >= param.Valuation1)
                     {
                     }
@@ -512,9 +512,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.Valuation2 != null)
             {
-                if (!string.IsNullOrEmpty(all.YesBondValuation) && !"--".Equals(all.YesBondValuation))
+                if (!string.IsNullOrEmpty(quote.YesBondValuation) && !"--".Equals(quote.YesBondValuation))
                 {
-                    decimal tempV = Convert.ToDecimal(all.YesBondValuation);
+                    decimal tempV = Convert.ToDecimal(quote.YesBondValuation);
                     if (tempV <= param.Valuation2)
                     {
                     }
@@ -531,7 +531,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.MaturityTerm.Count > 0)
             {
-                if (all.MaturityDate != null && CheckMaturityDate(param.MaturityTerm, all.MaturityDate))
+                if (quote.MaturityDate != null && CheckMaturityDate(param.MaturityTerm, quote.MaturityDate))
                 {
                     //包含
                 }
@@ -543,7 +543,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.BondType.Count > 0)
             {
-                if (param.BondType.Contains(all.BondTypeCode))
+                if (param.BondType.Contains(quote.BondTypeCode))
                 {
                     //包含
                 }
@@ -555,7 +555,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.LocalBond.Count > 0)
             {
-                if (param.LocalBond.Contains(all.LocalBond))
+                if (param.LocalBond.Contains(quote.LocalBond))
                 {
                     //包含
                 }
@@ -567,7 +567,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.Municipal.Count > 0)
             {
-                if (param.Municipal.Contains(all.Municipal))
+                if (param.Municipal.Contains(quote.Municipal))
                 {
                     //包含
                 }
@@ -579,7 +579,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.Enterprise.Count > 0)
             {
-                if (param.Enterprise.Contains(all.Enterprise))
+                if (param.Enterprise.Contains(quote.Enterprise))
                 {
                     //包含
                 }
@@ -591,7 +591,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
 
             if (param.Register.Count > 0)
             {
-                if (param.Register.Contains(all.Register))
+                if (param.Register.Contains(quote.Register))
                 {
                     //包含
                 }
@@ -602,7 +602,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             }
             if (param.MainRating.Count > 0)
             {
-                if (param.MainRating.Contains(all.MainRating))
+                if (param.MainRating.Contains(quote.MainRating))
                 {
                     //包含
                 }
@@ -918,29 +918,29 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         }
         private void ShowMessage(string message)
         {
-            MessageBoxGUI2 messageGUI8 = new MessageBoxGUI2();
-            messageGUI8.setWarnMsg(message, true);
-            messageGUI8.ShowDialog();
+            MessageBoxGUI2 messageBox = new MessageBoxGUI2();
+            messageBox.setWarnMsg(message, true);
+            messageBox.ShowDialog();
         }
 
         private void uiNewMsg_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             //新消息处理插入原始数据集方便下拉后的再次排序不错位
-            foreach (var bondId in ListSourceDataNew)
+            foreach (var quote in ListSourceDataNew)
             {                
                 //检测该数据是否存在，不存在则插入，存在则删除后再插入
-                var l = GetQuotePo(bondId);
+                var l = GetQuotePo(quote);
                 if (l != null)
                 {
                     ListSourceData.Remove(l);
                 }
 
-                if (GetQuoteNullPo(bondId) == null)
+                if (GetQuoteNullPo(quote) == null)
                 {
-                    ListSourceData.Insert(0, bondId);
+                    ListSourceData.Insert(0, quote);
                 }
             
-                if (bondId.iSSort)
+                if (quote.iSSort)
                 {
                     var sortedList = new ObservableCollection<QuoteListPo>(ListSourceData.OrderByDescending(item => item.UpdateTime));
 
@@ -973,10 +973,10 @@ namespace FENRARA.Garriza.Plugin.AllQuote
                 Decorator child = VisualTreeHelper.GetChild(uiGrid1, 0) as Decorator;
                 if (child != null)
                 {
-                    ScrollViewer scroll2 = child.Child as ScrollViewer;
-                    if (scroll2 != null)
+                    ScrollViewer scrollViewer = child.Child as ScrollViewer;
+                    if (scrollViewer != null)
                     {
-                        scroll2.ScrollToHome();
+                        scrollViewer.ScrollToHome();
                     }
                 }
             }
@@ -991,16 +991,14 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             ShowMessage("您未和对方开通授信关系，无法查看");
         }
 
-        public void updataValueT(List<string> vis)
+        public void updataValueT(List<string> codes)
         {
            
-            QuoteListPo temp = new QuoteListPo();
             foreach (var v in ListSourceData)
             {
-                if (vis.Contains(v.Code)&&v.IsCheck==false)
+                if (codes.Contains(v.Code)&&v.IsCheck==false)
                 {
                     v.IsCheck = true;
-                    temp = v;
                     // The changed row is moved to the end of the displayed list.
                     ListSourceData.Remove(v);
                     ListSourceData.Add(v);
@@ -1012,16 +1010,14 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             }        
         }
 
-        public void updataValueF(List<string> vis)
+        public void updataValueF(List<string> codes)
         {
 
-            QuoteListPo temp = new QuoteListPo();
             foreach (var v in ListSourceData)
             {
-                if (!vis.Contains(v.Code) && v.IsCheck == true)
+                if (!codes.Contains(v.Code) && v.IsCheck == true)
                 {
                     v.IsCheck = false;
-                    temp = v;
                     ListSourceData.Remove(v);
                     ListSourceData.Add(v);
                     // As in updataValueT, one row per call, and returning right away avoids

@@ -317,7 +317,7 @@ namespace FENRARA.Garriza.Plugin.BastPrice
         private void ShowMessage(string message) { 
             MessageBoxGUI2 msgbox = new MessageBoxGUI2();
             msgbox.setWarnMsg(message, true);
-            ((Window)msgbox).ShowDialog();
+            msgbox.ShowDialog();
         }
 
         bool isRun =true;

@@ -22,7 +22,7 @@ namespace FENRARA.Garriza.Plugin.Framework
 
         public object Data
         {
-            get { return (object)GetValue(DataProperty); }
+            get { return GetValue(DataProperty); }
             set { SetValue(DataProperty, value); }
         }
 

@@ -47,7 +47,7 @@ namespace FENRARA.Garriza.Plugin.Framework
 
         public static Object GetWatermarkForeground(DependencyObject d)
         {
-            return (Object)d.GetValue(WatermarkForegroundProperty);
+            return d.GetValue(WatermarkForegroundProperty);
         }
 
         public static void SetWatermarkForeground(DependencyObject d, Object value)

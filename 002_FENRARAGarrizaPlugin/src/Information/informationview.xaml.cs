@@ -218,16 +218,16 @@ namespace FENRARA.Garriza.Plugin.Information
 
             // When InformationHtml is not configured, the address stays empty and no page is
             // loaded.
-            string Url2 = "";
+            string address = "";
             var localHtml = LocalEnv.ConfInfo.InformationHtml;
             if (!string.IsNullOrEmpty(localHtml))
             {
-                Url2 = string.Format("{0}/{1}", localHtml, Url);
+                address = string.Format("{0}/{1}", localHtml, Url);
             }
             
             
-            LogHandler.Info("Open Web Url:" + Url2);
-            this.browser.Address = Url2;
+            LogHandler.Info("Open Web Url:" + address);
+            this.browser.Address = address;
             //添加监听操作
             this.browser.JavascriptObjectRepository.Register("JsObj", new getWinFormData(browser, this), false);
 

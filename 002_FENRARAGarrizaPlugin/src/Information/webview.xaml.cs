@@ -217,11 +217,11 @@ namespace FENRARA.Garriza.Plugin.Information
 
             private ChromiumWebBrowser chromiumWebBrowser;
 
-            private WebView informationView;
+            private WebView webView;
 
             public getWinFormData(ChromiumWebBrowser OriginachromiumWebBrowser, WebView view)
             {
-                informationView = view;
+                webView = view;
                 chromiumWebBrowser = OriginachromiumWebBrowser;
                 chromiumWebBrowser.FrameLoadEnd += OnFrameLoadEnd;
             }
@@ -243,8 +243,8 @@ namespace FENRARA.Garriza.Plugin.Information
                 // Binds JsObj in the page before marking the view as loaded.
                 chromiumWebBrowser.GetFocusedFrame().EvaluateScriptAsync("(function(){CefSharp.BindObjectAsync('JsObj');})()");
 
-                informationView.isLoad = true;
-                informationView.isLoad2 = true;
+                webView.isLoad = true;
+                webView.isLoad2 = true;
             }
 
 

@@ -21,14 +21,14 @@ namespace FENRARA.Garriza.Plugin.Main {
 		/// Settlement codes "2", "3" and "5" become display text. Any other value is shown as
 		/// passed.
 		/// </summary>
-		public void OrderSigle(NewOrderSingle sendPricePo, string text, string firmToNonTime) {
+		public void OrderSigle(NewOrderSingle sendPricePo, string settlement, string firmToNonTime) {
 
-            if (text == "2") {
-                text = "T+1";
-            } else if (text == "3") {
-                text = "明+0";
-            } else if (text == "5") {
-                text = "远";
+            if (settlement == "2") {
+                settlement = "T+1";
+            } else if (settlement == "3") {
+                settlement = "明+0";
+            } else if (settlement == "5") {
+                settlement = "远";
             }
 
             // For TimeInForce "3" the bp figure comes from the order itself. Otherwise it comes
@@ -40,7 +40,7 @@ namespace FENRARA.Garriza.Plugin.Main {
 				lab4.Content = sendPricePo.Price;
 				lab5.Content = sendPricePo.FirmToNonTime + "bp";
 				lab6.Content = sendPricePo.OrderQty + "万";
-				lab7.Content = text;
+				lab7.Content = settlement;
 				lab8.Content = sendPricePo.CounterPartyName;
 				return;
 			}
@@ -50,7 +50,7 @@ namespace FENRARA.Garriza.Plugin.Main {
 			lab4.Content = sendPricePo.Price;
 			lab5.Content = firmToNonTime + "bp";
 			lab6.Content = sendPricePo.OrderQty + "万";
-			lab7.Content = text;
+			lab7.Content = settlement;
 			lab8.Content = sendPricePo.CounterPartyName;
 		}
 

@@ -71,18 +71,18 @@ namespace FENRARA.Garriza.Plugin.Main {
 		}
 
 		//获取债券选择
-		private void bond_txt_AfterSearch(BondsInfoPo obj) {
+		private void bond_txt_AfterSearch(BondsInfoPo bond) {
 			// A null result leaves the earlier bond and button state as they were.
-			if (obj != null) {
-				this.symbol = obj.Short_Name;
-				this.securityID = obj.Bond_ID;
-				this.remainingTime = obj.RemaingingTime;
+			if (bond != null) {
+				this.symbol = bond.Short_Name;
+				this.securityID = bond.Bond_ID;
+				this.remainingTime = bond.RemaingingTime;
 				//添加判断债券到期日添加隐藏显示
 				DateTime bondServiceTime = DateTimeEx.ServerTime;
 				// Compares yyyyMMdd strings against server time. This orders correctly only if
 				// Maturity_Date also prints as eight digits. A bond past maturity disables OK.
-				if(bondServiceTime.ToString("yyyyMMdd").CompareTo(obj.Maturity_Date.ToString()) > 0) {
-					this.symbolTb.Text = obj.Short_Name;
+				if(bondServiceTime.ToString("yyyyMMdd").CompareTo(bond.Maturity_Date.ToString()) > 0) {
+					this.symbolTb.Text = bond.Short_Name;
 					this.btnOK.IsEnabled = false;
 					this.MaturityPanel.Visibility = Visibility.Visible;
 				} else {

@@ -419,7 +419,7 @@ namespace FENRARA.Garriza.Plugin.Main
         private string TurnHeader = "";
 
         private TabItem tabItemSelected = null;
-        private ListBondView lsdfsd = null;
+        private ListBondView selectedBondView = null;
 
         private bool uiBondId2Select = false;
 
@@ -661,9 +661,9 @@ namespace FENRARA.Garriza.Plugin.Main
         {
             dicPriceChannel.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("PriceChannel");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                dicPriceChannel.Add(daa.Internalvalue, daa.Itemdisplayname);
+                dicPriceChannel.Add(choice.Internalvalue, choice.Itemdisplayname);
             }
         }
 
@@ -911,12 +911,12 @@ namespace FENRARA.Garriza.Plugin.Main
             // Child 0 is the fixed "全部" button from the XAML. Only the generated buttons after it
             // are removed.
             uiSecuritySP.Children.RemoveRange(1, uiSecuritySP.Children.Count - 1);
-            foreach (string daa in ListSecurity)
+            foreach (string makerName in ListSecurity)
             {
                 index++;
                 // The GroupName becomes "Security_" plus the maker id. The filter code reads the
                 // id back by splitting on '_', so the id must not hold an underscore.
-                var btn = CreateButton("Security_" + dicSecurity.GetT1(daa), daa, null, 64);
+                var btn = CreateButton("Security_" + dicSecurity.GetT1(makerName), makerName, null, 64);
 
                 btn.Width = ckTemp.Width;
                 btn.Padding = new Thickness(5, 0, 5, 0);
@@ -949,11 +949,11 @@ namespace FENRARA.Garriza.Plugin.Main
             listBtnTerm.Clear();
             ListTerm.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("MaturityTerm");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                ListTerm.Add(daa.Itemdisplayname);
-                dicTerm.Add(daa.Internalvalue, daa.Itemdisplayname);
-                RadioButton btn = CreateButton("Term_" + daa.Internalvalue, daa.Itemdisplayname, daa.Internalvalue);
+                ListTerm.Add(choice.Itemdisplayname);
+                dicTerm.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("Term_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpTerm.Children.Add(btn);
                 listBtnTerm.Add(btn);
             }
@@ -964,11 +964,11 @@ namespace FENRARA.Garriza.Plugin.Main
             listBtnMainPart.Clear();
             dicMainPart.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("Municipal");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                ListMainPart.Add(daa.Itemdisplayname);
-                dicMainPart.Add(daa.Internalvalue, daa.Itemdisplayname);
-                RadioButton btn = CreateButton("Municipal_" + daa.Internalvalue, daa.Itemdisplayname, daa.Internalvalue);
+                ListMainPart.Add(choice.Itemdisplayname);
+                dicMainPart.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("Municipal_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpMainPart.Children.Add(btn);
                 listBtnMainPart.Add(btn);
             }
@@ -984,10 +984,10 @@ namespace FENRARA.Garriza.Plugin.Main
             // Region buttons use a running index in their GroupName, not a code.
             // GetRegionCondation matches on the button text instead.
             int index = 0;
-            foreach (string daa in ListRegion)
+            foreach (string region in ListRegion)
             {
                 index++;
-                RadioButton btn = CreateButton("Region_" + index.ToString(), daa, daa);
+                RadioButton btn = CreateButton("Region_" + index.ToString(), region, region);
                 wpRegion.Children.Add(btn);
                 listBtnRegion.Add(btn);
             }
@@ -1017,11 +1017,11 @@ namespace FENRARA.Garriza.Plugin.Main
         {
             ListBondRating.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("IssuerRatingCurrent");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                ListBondRating.Add(daa.Itemdisplayname);
-                dicBondRating.Add(daa.Internalvalue, daa.Itemdisplayname);
-                RadioButton btn = CreateButton("BondRating_" + daa.Internalvalue, daa.Itemdisplayname, daa.Internalvalue);
+                ListBondRating.Add(choice.Itemdisplayname);
+                dicBondRating.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("BondRating_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpBondRating.Children.Add(btn);
                 listBtnBondRating.Add(btn);
             }
@@ -1033,11 +1033,11 @@ namespace FENRARA.Garriza.Plugin.Main
             listBtnBondType.Clear();
             dicBondType.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("BondType");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                ListBondType.Add(daa.Itemdisplayname);
-                dicBondType.Add(daa.Internalvalue, daa.Itemdisplayname);
-                RadioButton btn = CreateButton("BondType_" + daa.Internalvalue, daa.Itemdisplayname, daa.Internalvalue);
+                ListBondType.Add(choice.Itemdisplayname);
+                dicBondType.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("BondType_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpBondType.Children.Add(btn);
                 listBtnBondType.Add(btn);
             }
@@ -1047,9 +1047,9 @@ namespace FENRARA.Garriza.Plugin.Main
         {
             dicBondType2.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("BondSubType1");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                dicBondType2.Add(daa.Internalvalue, daa.Itemdisplayname);
+                dicBondType2.Add(choice.Internalvalue, choice.Itemdisplayname);
             }
         }
 
@@ -1059,11 +1059,11 @@ namespace FENRARA.Garriza.Plugin.Main
             listBtnLocalBond.Clear();
             dicLocalBond.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("LocalBond");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                ListLocalBond.Add(daa.Itemdisplayname);
-                dicLocalBond.Add(daa.Internalvalue, daa.Itemdisplayname);
-                RadioButton btn = CreateButton("LocalBond_" + daa.Internalvalue, daa.Itemdisplayname, daa.Internalvalue);
+                ListLocalBond.Add(choice.Itemdisplayname);
+                dicLocalBond.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("LocalBond_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpLocalBond.Children.Add(btn);
                 listBtnLocalBond.Add(btn);
             }
@@ -1075,11 +1075,11 @@ namespace FENRARA.Garriza.Plugin.Main
             listBtnEnterprise.Clear();
             dicEnterprise.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("Enterprise");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                ListEnterprise.Add(daa.Itemdisplayname);
-                dicEnterprise.Add(daa.Internalvalue, daa.Itemdisplayname);
-                RadioButton btn = CreateButton("Enterprise_" + daa.Internalvalue, daa.Itemdisplayname, daa.Internalvalue);
+                ListEnterprise.Add(choice.Itemdisplayname);
+                dicEnterprise.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("Enterprise_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpEnterprise.Children.Add(btn);
                 listBtnEnterprise.Add(btn);
             }
@@ -1091,11 +1091,11 @@ namespace FENRARA.Garriza.Plugin.Main
             listBtnPublish.Clear();
             dicPublish.Clear();
             List<Adbchoicesvalues> list = GetIAdbChoicesByName("Register");
-            foreach (Adbchoicesvalues daa in list)
+            foreach (Adbchoicesvalues choice in list)
             {
-                ListPublish.Add(daa.Itemdisplayname);
-                dicPublish.Add(daa.Internalvalue, daa.Itemdisplayname);
-                RadioButton btn = CreateButton("Publish_" + daa.Internalvalue, daa.Itemdisplayname, daa.Internalvalue);
+                ListPublish.Add(choice.Itemdisplayname);
+                dicPublish.Add(choice.Internalvalue, choice.Itemdisplayname);
+                RadioButton btn = CreateButton("Publish_" + choice.Internalvalue, choice.Itemdisplayname, choice.Internalvalue);
                 wpPublish.Children.Add(btn);
                 listBtnPublish.Add(btn);
             }
@@ -1914,18 +1914,18 @@ namespace FENRARA.Garriza.Plugin.Main
         /// after provider filtering, redraws the ladder from what is already held and turns the
         /// request button back on.
         /// </summary>
-        private void ProcessGarrizaBondRstMsg(MarketDataSnapshotFullRefresh list)
+        private void ProcessGarrizaBondRstMsg(MarketDataSnapshotFullRefresh snapshot)
         {
             bool isLoadNull = false;
-            if (list.Count == 0 || list.NoMDEntries.Count == 0)
+            if (snapshot.Count == 0 || snapshot.NoMDEntries.Count == 0)
             {
                 isLoadNull = true;
             }
-            if (list.SecurityID != strBondCode)
+            if (snapshot.SecurityID != strBondCode)
             {
                 isLoadNull = true;
             }
-            List<MarketDataSnapshotFullRefresh.GNoMDEntries> vPrices = SerializeBondPriceRstMsg(list);
+            List<MarketDataSnapshotFullRefresh.GNoMDEntries> vPrices = SerializeBondPriceRstMsg(snapshot);
             if (vPrices.Count < 1)
             {
                 isLoadNull = true;
@@ -1952,7 +1952,7 @@ namespace FENRARA.Garriza.Plugin.Main
                 {
                     po.PriceLevel = "1";
                 }
-                po.BondCode = list.SecurityID;
+                po.BondCode = snapshot.SecurityID;
             }
             InitGridData("全");
         }
@@ -2194,32 +2194,32 @@ namespace FENRARA.Garriza.Plugin.Main
                     po.OfrAmount = "- -";
                     po.OfrTimeTf = "1";
                     po.OfrSettle = "- -";
-                    bool hx = true;
-                    bool hy = true;
+                    bool ofrMissing = true;
+                    bool bidMissing = true;
                     foreach (var po2 in ListGarrizaPriceOfr)
                     {
                         if (po2.OfrName.Equals(name))
                         {
-                            hx = false;
+                            ofrMissing = false;
                         }
                     }
                     foreach (var po2 in ListGarrizaPriceBid)
                     {
                         if (po2.BidName.Equals(name))
                         {
-                            hy = false;
+                            bidMissing = false;
                         }
                     }
-                    if (hx)
+                    if (ofrMissing)
                     {
                         ListGarrizaPriceOfr.Add(po);
 
                     }
-                    if (hy)
+                    if (bidMissing)
                     {
                         ListGarrizaPriceBid.Add(po);
                     }
-                    if (hx == hy)
+                    if (ofrMissing == bidMissing)
                     {
                         index++;
                     }
@@ -2245,7 +2245,7 @@ namespace FENRARA.Garriza.Plugin.Main
         /// their earlier entries, and others keep their cached ones. This lets a partial update
         /// refresh one provider without wiping the rest.
         /// </summary>
-        private List<MarketDataSnapshotFullRefresh.GNoMDEntries> SerializeBondPriceRstMsg(MarketDataSnapshotFullRefresh list)
+        private List<MarketDataSnapshotFullRefresh.GNoMDEntries> SerializeBondPriceRstMsg(MarketDataSnapshotFullRefresh snapshot)
         {
             List<MarketDataSnapshotFullRefresh.GNoMDEntries> marketPrices = new List<MarketDataSnapshotFullRefresh.GNoMDEntries>();
             List<string> results = GetSearchCondationByButton(listBtnSecurity);
@@ -2254,11 +2254,11 @@ namespace FENRARA.Garriza.Plugin.Main
                 results.AddRange(dicSecurity.GetAllT1());
             }
             //数据更新
-            List<MarketDataSnapshotFullRefresh.GNoMDEntries> marketPrices2 = list.NoMDEntries;
+            List<MarketDataSnapshotFullRefresh.GNoMDEntries> messageEntries = snapshot.NoMDEntries;
             List<string> groups = new List<string>();
-            for (int i = 0; i < marketPrices2.Count; i++)
+            for (int i = 0; i < messageEntries.Count; i++)
             {
-                MarketDataSnapshotFullRefresh.GNoMDEntries mdEntry = marketPrices2[i];
+                MarketDataSnapshotFullRefresh.GNoMDEntries mdEntry = messageEntries[i];
                 if (results.Contains(mdEntry.Venues))
                 {
                     if (!groups.Contains(mdEntry.Venues))
@@ -2270,7 +2270,7 @@ namespace FENRARA.Garriza.Plugin.Main
                 {
                     // Entries are removed from the message's own list in place, and i steps back
                     // so the next item is not skipped.
-                    marketPrices2.Remove(mdEntry);
+                    messageEntries.Remove(mdEntry);
                     i--;
                 }
             }
@@ -2278,7 +2278,7 @@ namespace FENRARA.Garriza.Plugin.Main
             if (CacheBondPrices.Count > 0)
             {
                 CacheBondPrices = CacheBondPrices.Where(t => !groups.Contains(t.Venues)).ToList();
-                foreach (var temp in marketPrices2)
+                foreach (var temp in messageEntries)
                 {
                     CacheBondPrices.Add(temp);
                 }
@@ -2287,8 +2287,8 @@ namespace FENRARA.Garriza.Plugin.Main
             else
             {
                 // On the first message the cache is the message's list itself, not a copy.
-                CacheBondPrices = marketPrices2;
-                marketPrices = marketPrices2;
+                CacheBondPrices = messageEntries;
+                marketPrices = messageEntries;
             }
             return marketPrices;
         }
@@ -2707,11 +2707,11 @@ namespace FENRARA.Garriza.Plugin.Main
             // the UI thread.
             if (replyPoNew?.Datas != null)
             {
-                foreach (CustCreditQueryReq obj in replyPoNew.Datas)
+                foreach (CustCreditQueryReq party in replyPoNew.Datas)
                 {
-                    if (obj.SHORTNAME.Equals(LocalEnv.UserInfo.InstitutionShortname))
+                    if (party.SHORTNAME.Equals(LocalEnv.UserInfo.InstitutionShortname))
                     {
-                        data.Info4 = obj.SHORTNAME + "|" + obj.SHORTNAME_CN + "|" + obj.FULLNAME_CN;
+                        data.Info4 = party.SHORTNAME + "|" + party.SHORTNAME_CN + "|" + party.FULLNAME_CN;
                     }
                 }
             }
@@ -2720,11 +2720,11 @@ namespace FENRARA.Garriza.Plugin.Main
                 replyPoNew = AdminHandler.Instance.QueryAllPartyInfo(LocalEnv.UserInfo.InstitutionShortname);
                 if (replyPoNew?.Datas != null)
                 {
-                    foreach (CustCreditQueryReq obj in replyPoNew.Datas)
+                    foreach (CustCreditQueryReq party in replyPoNew.Datas)
                     {
-                        if (obj.SHORTNAME.Equals(LocalEnv.UserInfo.InstitutionShortname))
+                        if (party.SHORTNAME.Equals(LocalEnv.UserInfo.InstitutionShortname))
                         {
-                            data.Info4 = obj.SHORTNAME + "|" + obj.SHORTNAME_CN + "|" + obj.FULLNAME_CN;
+                            data.Info4 = party.SHORTNAME + "|" + party.SHORTNAME_CN + "|" + party.FULLNAME_CN;
                         }
                     }
                 }
@@ -2874,23 +2874,22 @@ namespace FENRARA.Garriza.Plugin.Main
             {
                 return;
             }
-            GarrizaPriceInfo datagrid = new GarrizaPriceInfo();
-            datagrid = uiGridPriceBid.SelectedItem as GarrizaPriceInfo;
-            if (datagrid == null)
+            GarrizaPriceInfo priceRow = uiGridPriceBid.SelectedItem as GarrizaPriceInfo;
+            if (priceRow == null)
             {
                 return;
             }
-            if (datagrid.Firmflag.Equals("0"))
+            if (priceRow.Firmflag.Equals("0"))
             {
-                ShowMessage("请联系" + datagrid.BidName + "，电话：1****");
+                ShowMessage("请联系" + priceRow.BidName + "，电话：1****");
                 return;
             }
             OfrBtn_PreviewMouseUp(null, null);
-            NewLabel3.Content = cmTrade.Text = datagrid.BidName;
+            NewLabel3.Content = cmTrade.Text = priceRow.BidName;
             NewLabel3.Content = "对手：" + NewLabel3.Content?.ToString();
-            if (CommonUtils.ConvertToDecimal(datagrid.BidPrice.ToString()) > decimal.Zero)
+            if (CommonUtils.ConvertToDecimal(priceRow.BidPrice.ToString()) > decimal.Zero)
             {
-                NewLabel2.Content = PriceTxt.Text = CommonUtils.ConvertToDecimal(datagrid.BidPrice.ToString()).ToString("N4");
+                NewLabel2.Content = PriceTxt.Text = CommonUtils.ConvertToDecimal(priceRow.BidPrice.ToString()).ToString("N4");
             }
             else
             {
@@ -2900,9 +2899,9 @@ namespace FENRARA.Garriza.Plugin.Main
             LetterIntent.Content = "询价意向单";
             ckLimit.IsChecked = true;
             ckLimit_Checked(null, null);
-            if (CommonUtils.ConvertToDecimal(datagrid.BidAmount.ToString()) > decimal.Zero)
+            if (CommonUtils.ConvertToDecimal(priceRow.BidAmount.ToString()) > decimal.Zero)
             {
-                AmountTxt.Text = datagrid.BidAmount.ToString();
+                AmountTxt.Text = priceRow.BidAmount.ToString();
             }
             else
             {
@@ -2910,14 +2909,14 @@ namespace FENRARA.Garriza.Plugin.Main
             }
             // Settle labels map back to the limit radios: "+0" to T2 and "+1" to T1. A far or
             // unknown label selects far.
-            if (datagrid.BidSettle != "- -")
+            if (priceRow.BidSettle != "- -")
             {
-                cmSettle.Text = datagrid.BidSettle;
-                if (datagrid.BidSettle.Equals("+0"))
+                cmSettle.Text = priceRow.BidSettle;
+                if (priceRow.BidSettle.Equals("+0"))
                 {
                     ckSpeedT2.IsChecked = true;
                 }
-                else if (datagrid.BidSettle.Equals("+1"))
+                else if (priceRow.BidSettle.Equals("+1"))
                 {
                     ckSpeedT1.IsChecked = true;
                 }
@@ -2942,23 +2941,22 @@ namespace FENRARA.Garriza.Plugin.Main
             {
                 return;
             }
-            GarrizaPriceInfo datagrid = new GarrizaPriceInfo();
-            datagrid = uiGridPriceOfr.SelectedItem as GarrizaPriceInfo;
-            if (datagrid == null)
+            GarrizaPriceInfo priceRow = uiGridPriceOfr.SelectedItem as GarrizaPriceInfo;
+            if (priceRow == null)
             {
                 return;
             }
-            if (datagrid.Firmflag.Equals("0"))
+            if (priceRow.Firmflag.Equals("0"))
             {
-                ShowMessage("请联系" + datagrid.OfrName + "，电话：1****");
+                ShowMessage("请联系" + priceRow.OfrName + "，电话：1****");
                 return;
             }
             BidBtn_PreviewMouseUp(null, null);
-            NewLabel3.Content = cmTrade.Text = datagrid.OfrName;
+            NewLabel3.Content = cmTrade.Text = priceRow.OfrName;
             NewLabel3.Content = "对手：" + NewLabel3.Content?.ToString();
-            if (CommonUtils.ConvertToDecimal(datagrid.OfrPrice.ToString()) > decimal.Zero)
+            if (CommonUtils.ConvertToDecimal(priceRow.OfrPrice.ToString()) > decimal.Zero)
             {
-                NewLabel2.Content = PriceTxt.Text = CommonUtils.ConvertToDecimal(datagrid.OfrPrice.ToString()).ToString("N4");
+                NewLabel2.Content = PriceTxt.Text = CommonUtils.ConvertToDecimal(priceRow.OfrPrice.ToString()).ToString("N4");
             }
             else
             {
@@ -2968,22 +2966,22 @@ namespace FENRARA.Garriza.Plugin.Main
             LetterIntent.Content = "询价意向单";
             ckLimit.IsChecked = true;
             ckLimit_Checked(null, null);
-            if (CommonUtils.ConvertToDecimal(datagrid.OfrAmount.ToString()) > decimal.Zero)
+            if (CommonUtils.ConvertToDecimal(priceRow.OfrAmount.ToString()) > decimal.Zero)
             {
-                AmountTxt.Text = datagrid.OfrAmount.ToString();
+                AmountTxt.Text = priceRow.OfrAmount.ToString();
             }
             else
             {
                 AmountTxt.Text = "";
             }
-            if (datagrid.OfrSettle != "- -")
+            if (priceRow.OfrSettle != "- -")
             {
-                cmSettle.Text = datagrid.OfrSettle;
-                if (datagrid.OfrSettle.Equals("+0"))
+                cmSettle.Text = priceRow.OfrSettle;
+                if (priceRow.OfrSettle.Equals("+0"))
                 {
                     ckSpeedT2.IsChecked = true;
                 }
-                else if (datagrid.OfrSettle.Equals("+1"))
+                else if (priceRow.OfrSettle.Equals("+1"))
                 {
                     ckSpeedT1.IsChecked = true;
                 }
@@ -3334,11 +3332,11 @@ namespace FENRARA.Garriza.Plugin.Main
                     }
                     else
                     {
-                        lsdfsd = tabItemSelected.Content as ListBondView;
-                        lsdfsd.uiGrid1.SelectedIndex = -1;
+                        selectedBondView = tabItemSelected.Content as ListBondView;
+                        selectedBondView.uiGrid1.SelectedIndex = -1;
                         this.Dispatcher.Invoke(new Action(() =>
                         {
-                            lsdfsd.UpdataListGarrizaKerb(ListGarrizaKerbExchange);
+                            selectedBondView.UpdataListGarrizaKerb(ListGarrizaKerbExchange);
                         }));
                     }
                     TurnHeader = tabItemSelected.Header.ToString();
@@ -3459,24 +3457,24 @@ namespace FENRARA.Garriza.Plugin.Main
         /// Limits the all-bonds grid to the searched bond, using its current rows. New pushes for
         /// that code are appended by ProcessMQMsg. A null result puts the full list back.
         /// </summary>
-        private void uiBondId2_AfterSearch(BondsInfoPo obj)
+        private void uiBondId2_AfterSearch(BondsInfoPo bond)
         {
-            if (obj != null)
+            if (bond != null)
             {
                 ListSourceDataNew.Clear();
                 foreach (GarrizaKerbExchange data in ListGarrizaKerbExchange)
                 {
-                    if (data.Code.Equals(obj.Bond_ID))
+                    if (data.Code.Equals(bond.Bond_ID))
                     {
                         ListSourceDataNew.Add(data);
                     }
                 }
                 uiBondId2Select = true;
                 uiGrid1.DataContext = ListSourceDataNew;
-                TransactionRecordProcesser.Processer.BondChanged(obj.Bond_ID, null);
-                transcBond = obj.Bond_ID;
+                TransactionRecordProcesser.Processer.BondChanged(bond.Bond_ID, null);
+                transcBond = bond.Bond_ID;
                 uiBondId2.Visibility = Visibility.Collapsed;
-                uiBondText2.Text = obj.Bond_ID + obj.Short_Name;
+                uiBondText2.Text = bond.Bond_ID + bond.Short_Name;
                 uiBondText2.Visibility = Visibility.Visible;
             }
             else
@@ -3554,11 +3552,11 @@ namespace FENRARA.Garriza.Plugin.Main
             bond_txt.SelectAll();
         }
 
-        private void bond_txt_AfterSearch(BondsInfoPo obj)
+        private void bond_txt_AfterSearch(BondsInfoPo bond)
         {
-            if (obj != null)
+            if (bond != null)
             {
-                ListView_EventChangedBond(obj.Bond_ID, obj.Short_Name);
+                ListView_EventChangedBond(bond.Bond_ID, bond.Short_Name);
 
                 bond_txt.Visibility = Visibility.Collapsed;
                 uiBondText.Visibility = Visibility.Visible;
@@ -3880,18 +3878,16 @@ namespace FENRARA.Garriza.Plugin.Main
         /// </summary>
         private void btnQuPrice_Click(object sender, RoutedEventArgs e)
         {
-            GarrizaPriceInfo datagridBid = new GarrizaPriceInfo();
-            datagridBid = uiGridPriceBid.SelectedItem as GarrizaPriceInfo;
-            if (datagridBid != null)
+            GarrizaPriceInfo bidRow = uiGridPriceBid.SelectedItem as GarrizaPriceInfo;
+            if (bidRow != null)
             {
-                ShowMessage("请联系" + datagridBid.BidName + "，电话：1****");
+                ShowMessage("请联系" + bidRow.BidName + "，电话：1****");
                 return;
             }
-            GarrizaPriceInfo datagridOfr = new GarrizaPriceInfo();
-            datagridOfr = uiGridPriceOfr.SelectedItem as GarrizaPriceInfo;
-            if (datagridOfr != null)
+            GarrizaPriceInfo ofrRow = uiGridPriceOfr.SelectedItem as GarrizaPriceInfo;
+            if (ofrRow != null)
             {
-                ShowMessage("请联系" + datagridOfr.OfrName + "，电话：1****");
+                ShowMessage("请联系" + ofrRow.OfrName + "，电话：1****");
                 return;
             }
             PluginOpenHelper.OpenOtherUI(12002, "债券供求信息");
@@ -3957,17 +3953,17 @@ namespace FENRARA.Garriza.Plugin.Main
             DateTime rightNow = DateTime.Now;
             if ((rightNow - _lastClickTime).TotalMilliseconds < DoubleClickTime)
             {
-                OpenFile1(newUrl);
+                OpenAgreementFile(newUrl);
             }
             _lastClickTime = rightNow;
         }
 
-        private void OpenFile1(string fileName)
+        private void OpenAgreementFile(string folder)
         {
             try
             {
                 ProcessStartInfo startinfo = new ProcessStartInfo();
-                startinfo.FileName = fileName + "\\SOLTERO-EUA.docx";
+                startinfo.FileName = folder + "\\SOLTERO-EUA.docx";
                 startinfo.Verb = "Open";
                 // 窗口方式
                 startinfo.WindowStyle = ProcessWindowStyle.Normal;

@@ -133,11 +133,11 @@ namespace FENRARA.Garriza.Plugin.Main
         {
             var dic = DataHandler.Instance.GetAllBondCodeDic();
             List<BondsInfoPo> listBondInfo = new List<BondsInfoPo>();
-            foreach (var o in listCode)
+            foreach (var code in listCode)
             {
-                if (dic.ContainsKey(o))
+                if (dic.ContainsKey(code))
                 {
-                    listBondInfo.Add(dic[o]);
+                    listBondInfo.Add(dic[code]);
                 }
             }
             return listBondInfo;

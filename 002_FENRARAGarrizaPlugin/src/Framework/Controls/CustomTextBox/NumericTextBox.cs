@@ -494,10 +494,10 @@ public class NumericTextBox : TextBox
     private void Change(object sender, TextChangedEventArgs e)
     {
 
-        string oldText = this.Text;
+        string newText = this.Text;
 
         // 小数点以外の文字列が渡されたら、直前の値に戻す
-        if (string.IsNullOrEmpty(oldText) || (string.Equals("-", oldText, StringComparison.CurrentCulture) && MinValue < 0))
+        if (string.IsNullOrEmpty(newText) || (string.Equals("-", newText, StringComparison.CurrentCulture) && MinValue < 0))
         {
             this.NumericValue = null;
             this.preText = Text;
@@ -513,7 +513,7 @@ public class NumericTextBox : TextBox
             // DecimalLength is 0, when the fraction has more digits than DecimalLength, or when it
             // contains a '+'. The fraction check is skipped for the Text input type.
             if ((InputNumberTypeEnum.Text != InputNumberType && str.Length >= 2) && (0 == DecimalLength || DecimalLength < str[1].Length) ||
-                (oldText.IndexOf('+') >= 0))
+                (newText.IndexOf('+') >= 0))
             {
                 // preText holds the last accepted text, so rejected input restores it and puts the
                 // caret at the end.
