@@ -124,7 +124,7 @@ namespace GroupCache
                     }
 
                     m_message.MessageBody.setBlobField(FieldID, buffer);
-                    m_session.tHHWiF48Ze(m_message);
+                    m_session.addInMessage(m_message);
                     result = 0;
                 }
                 else

@@ -25,13 +25,13 @@ namespace GroupDispatch
         {
             byte msgType = message.MessageType;
             // Only types above 97 can be split. Lower types are always delivered as they are.
-            if (msgType > 97)
+            if (msgType > ConstsMessage.MSG_TYPE_DATA_PUB)
             {
                 MessageBody body = message.MessageBody;
                 // A body without field 0 is not a split message and is delivered unchanged.
                 if (body.haseField(0) == 0)
                 {
-                    m_session.tHHWiF48Ze(message);
+                    m_session.addInMessage(message);
                 }
                 else
                 {
@@ -55,7 +55,7 @@ namespace GroupDispatch
             }
             else
             {
-                m_session.tHHWiF48Ze(message);
+                m_session.addInMessage(message);
             }
         }
     };

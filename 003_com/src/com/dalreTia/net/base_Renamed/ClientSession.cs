@@ -122,7 +122,7 @@ namespace com.dalreTia.net.base_Renamed
 			if (nevent == EVENT_CONNECTED)
 			{
 				isConnected = true;
-				reSubscribe connectedTask = new reSubscribe();
+				SessionTask connectedTask = new SessionTask();
 				connectedTask.taskType = TASK_CONNECTED;
 				taskQueue.Enqueue(connectedTask);
 				taskEvent.Set();
@@ -136,7 +136,7 @@ namespace com.dalreTia.net.base_Renamed
 					// never set.
 					if (!isPassiveReconnect)
 					{
-						reSubscribe resetTask = new reSubscribe();
+						SessionTask resetTask = new SessionTask();
 						resetTask.taskType = TASK_RESET_LISTENERS;
 						taskQueue.Enqueue(resetTask);
 						taskEvent.Set();
@@ -156,7 +156,7 @@ namespace com.dalreTia.net.base_Renamed
 		}
 
 		/// <summary>Hands an inbound message to the session's processor.</summary>
-		internal void tHHWiF48Ze(Message message)
+		internal void addInMessage(Message message)
 		{
 			messageProcessor.addInMessage(message);
 		}
@@ -168,37 +168,37 @@ namespace com.dalreTia.net.base_Renamed
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal void addCriticalMessage(IMessage b)
+		internal void addCriticalMessage(IMessage message)
 		{
-			reSubscribe objParams = new reSubscribe();
+			SessionTask task = new SessionTask();
 			// The send-message task code is reused to mark inbound critical messages; processTask
 			// hands them to the processor's inbound side.
-			objParams.taskType = sendMsgType;
-			objParams.data = b;
-			taskQueue.Enqueue(objParams);
+			task.taskType = sendMsgType;
+			task.data = message;
+			taskQueue.Enqueue(task);
 			taskEvent.Set();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void processTask(reSubscribe b)
+		private void processTask(SessionTask task)
 		{
-			if (b.taskType == sendMsgType)
+			if (task.taskType == sendMsgType)
 			{
-				IMessage message = (IMessage)b.data;
+				IMessage message = (IMessage)task.data;
 				messageProcessor.addInMessage(message);
 			}
-			else if (b.taskType == sendRequestType)
+			else if (task.taskType == sendRequestType)
 			{ //add request
 				// The request is recorded before it is sent, so its reply can be matched to the
 				// requestor.
-				requestHandler.addRequest((Message)b.data, (MessageRequestor)b.requestor);
-				messageProcessor.sendMessage((Message)b.data);
+				requestHandler.addRequest((Message)task.data, (MessageRequestor)task.requestor);
+				messageProcessor.sendMessage((Message)task.data);
 			}
-			else if (b.taskType == TASK_CONNECTED)
+			else if (task.taskType == TASK_CONNECTED)
 			{
 				return;
 			}
-			else if (b.taskType == TASK_RESET_LISTENERS)
+			else if (task.taskType == TASK_RESET_LISTENERS)
 			{
 				processorIn.clearListener();
 			}
@@ -206,10 +206,10 @@ namespace com.dalreTia.net.base_Renamed
 			{
 				// Every remaining task type must carry a cSubParameter in data, or the cast throws
 				// and the loop logs the error.
-				cSubParameter subParam = (cSubParameter)b.data;
-				if (b.taskType == TASK_SUBSCRIBE) //subscribe
+				cSubParameter subParam = (cSubParameter)task.data;
+				if (task.taskType == TASK_SUBSCRIBE) //subscribe
 				{
-					if (b.subType == SUB_BASIC)
+					if (task.subType == SUB_BASIC)
 					{
 						// Listeners are registered before the subscription is sent, so a push
 						// that follows it at once finds them.
@@ -219,7 +219,7 @@ namespace com.dalreTia.net.base_Renamed
 						}
 						messageProcessor.subscribe(subParam.destinations);
 					}
-					else if (b.subType == SUB_SIGNAL)
+					else if (task.subType == SUB_SIGNAL)
 					{
 						// Listeners are registered before the signal request is sent, so the
 						// pushed updates built from its reply find them.
@@ -231,7 +231,7 @@ namespace com.dalreTia.net.base_Renamed
 						sendSignalRequest(subParam);
 					}
 				}
-				else if (b.taskType == TASK_UNSUBSCRIBE)
+				else if (task.taskType == TASK_UNSUBSCRIBE)
 				{ //unsubscribe
 					foreach (string str in subParam.destinations)
 					{
@@ -254,10 +254,10 @@ namespace com.dalreTia.net.base_Renamed
 			// waits again.
 			while (true)
 			{
-				reSubscribe task = null;
+				SessionTask task = null;
 				if (taskQueue.Count > 0)
 				{
-					task = (reSubscribe)taskQueue.Dequeue();
+					task = (SessionTask)taskQueue.Dequeue();
 				}
 				else
 				{
@@ -280,7 +280,7 @@ namespace com.dalreTia.net.base_Renamed
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void sendSignalRequest(cSubParameter b)
+		private void sendSignalRequest(cSubParameter subParam)
 		{
 			Message message = new Message();
 			message.Destination = QnftJHN7BIX2q9WyoE.RrwYCds4Rd(4406);
@@ -288,17 +288,17 @@ namespace com.dalreTia.net.base_Renamed
 			// CSubscribeImageHandler.
 			string topic = createTemporaryDestination(QnftJHN7BIX2q9WyoE.RrwYCds4Rd(4406));
 			message.ReplyTo = topic;
-			message.SvrID = b.serverId;
-			message.SignalID = b.signalId;
+			message.SvrID = subParam.serverId;
+			message.SignalID = subParam.signalId;
 			message.p2pType = P2P_TYPE_P2P;
 			message.MessageType = MSG_TYPE_REQUEST_SIGNAL;
 
 			StringBuilder destBuffer = new StringBuilder(QnftJHN7BIX2q9WyoE.RrwYCds4Rd(4442));
-			int destCount = b.destinations.Count;
+			int destCount = subParam.destinations.Count;
 			int count = 0;
 			// Destinations are joined with one separator between items and a different one after
 			// the last, then wrapped in a fixed prefix and suffix.
-			foreach (string des in b.destinations)
+			foreach (string des in subParam.destinations)
 			{
 				count++;
 				destBuffer.Append(des);
@@ -317,7 +317,7 @@ namespace com.dalreTia.net.base_Renamed
 			message.MessageBody.addInt(BODY_T_INT, ACK_SIGNAL);
 			message.MessageBody.addString(BODY_T_STRING, destsStr);
 			// The pending entry is registered before sending so an early reply still finds it.
-			subscribeImageHandler.addRequestTopic(b.destinations, topic, b.listener);
+			subscribeImageHandler.addRequestTopic(subParam.destinations, topic, subParam.listener);
 			send(message);
 		}
 
@@ -364,7 +364,7 @@ namespace com.dalreTia.net.base_Renamed
 				return;
 			}
 
-			reSubscribe task = new reSubscribe();
+			SessionTask task = new SessionTask();
 			task.taskType = TASK_UNSUBSCRIBE;
 			task.subType = SUB_REMOVE;
 			cSubParameter param = new cSubParameter();
@@ -390,7 +390,7 @@ namespace com.dalreTia.net.base_Renamed
 				return;
 			}
 
-			reSubscribe task = new reSubscribe();
+			SessionTask task = new SessionTask();
 			task.taskType = TASK_SUBSCRIBE;
 			task.subType = SUB_BASIC;
 			cSubParameter param = new cSubParameter();
@@ -417,7 +417,7 @@ namespace com.dalreTia.net.base_Renamed
 				return 0;
 			}
 
-			reSubscribe task = new reSubscribe();
+			SessionTask task = new SessionTask();
 			task.taskType = TASK_SUBSCRIBE;
 			task.subType = SUB_SIGNAL;
 			cSubParameter param = new cSubParameter();
@@ -463,16 +463,16 @@ namespace com.dalreTia.net.base_Renamed
 				CLog.printError(LOG_PAGE_PROCESSING, LOG_LEVEL_ERROR, QnftJHN7BIX2q9WyoE.RrwYCds4Rd(4830));
 				return -1;
 			}
-			reSubscribe objParams = new reSubscribe();
-			objParams.taskType = sendRequestType;
-			objParams.data = msg;
-			objParams.requestor = request;
-			taskQueue.Enqueue(objParams);
+			SessionTask task = new SessionTask();
+			task.taskType = sendRequestType;
+			task.data = msg;
+			task.requestor = request;
+			taskQueue.Enqueue(task);
 			taskEvent.Set();
 
 			return 0;
 		}
-		private class reSubscribe
+		private class SessionTask
 		{
 			public short subType;
 			public short taskType;
@@ -539,8 +539,8 @@ namespace com.dalreTia.net.base_Renamed
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void onMessage(Message msg, string stopic)
 		{
-			CReqData obj = (CReqData)pendingRequests[stopic];
-			if (obj == null)
+			CReqData reqData = (CReqData)pendingRequests[stopic];
+			if (reqData == null)
 			{
 				CLog.printError(LOG_PAGE_PROCESSING, LOG_LEVEL_ERROR, QnftJHN7BIX2q9WyoE.RrwYCds4Rd(5004) + stopic);
 				return;
@@ -579,15 +579,15 @@ namespace com.dalreTia.net.base_Renamed
 					Message ms = new Message();
 					ms.Destination = kvp.Key;
 					ms.MessageBody.addInt(BODY_T_INT, 0);
-					object obj2 = kvp.Value;
+					object value = kvp.Value;
 					string tS;
 					if (diff)
 					{
-						tS = MsgHelper.Serializer<object>(obj2);
+						tS = MsgHelper.Serializer<object>(value);
 					}
 					else
 					{
-						tS = (string)obj2;
+						tS = (string)value;
 					}
 					ms.MessageBody.addString(BODY_T_STRING, tS);
 
