@@ -50,7 +50,7 @@ namespace GroupAssembly
             GroupCache.MessageCachePool pool = null;
             string groupName = message.Destination.ToString();
             // For message type 101, parts are keyed by ReplyTo instead of Destination.
-            if (message.MessageType == 101)
+            if (message.MessageType == ConstsMessage.MSG_TYPE_DATA_PUB_GROUP)
             {
                 groupName = message.ReplyTo.ToString();
             }

@@ -124,17 +124,17 @@ namespace Brivalin.MQIII
         /// Process the data from request queue.
         /// This method must running in thread.
         /// </summary>
-        /// <param name="b"></param>
-        private void MsgProcessing(InternalMsg b)
+        /// <param name="item"></param>
+        private void MsgProcessing(InternalMsg item)
         {
             // Type codes: 0 is an incoming message, 1 subscribe, 2 unsubscribe, 3 resend pending
             // subscriptions, 4 subscribe tagged with a server and signal ID.
-            switch (b.Type)
+            switch (item.Type)
             {
                 case 0:
                     {
                         m_subscibeHandlers.Clear();
-                        string destination = (string)b.Param2;
+                        string destination = (string)item.Param2;
                         // A message without a destination is dropped, because no handler can be
                         // looked up for it.
                         if (destination == null)
@@ -186,7 +186,7 @@ namespace Brivalin.MQIII
                                 }
                             }
                         }
-                        Message msg = (Message)b.Param1;
+                        Message msg = (Message)item.Param1;
                         foreach (MessageHandler hander in m_subscibeHandlers)
                         {
                             hander.onMessage(destination, msg);
@@ -195,25 +195,25 @@ namespace Brivalin.MQIII
                     break;
                 case 1:
                     {
-                        string[] topics = (string[])b.Param1;
-                        MessageHandler hander = (MessageHandler)b.Param2;
+                        string[] topics = (string[])item.Param1;
+                        MessageHandler hander = (MessageHandler)item.Param2;
                         SubscribeDestinations(topics, hander);
                     }
                     break;
                 case 4:
                     {
-                        string[] topics = (string[])b.Param1;
-                        MessageHandler hander = (MessageHandler)b.Param2;
-                        string svrID = (string)b.Param3;
-                        string signalID = (string)b.Param4;
+                        string[] topics = (string[])item.Param1;
+                        MessageHandler hander = (MessageHandler)item.Param2;
+                        string svrID = (string)item.Param3;
+                        string signalID = (string)item.Param4;
 
                         SubscribeNotifyWithSignal(topics, hander, svrID, signalID);
                     }
                     break;
                 case 2:
                     {
-                        string[] topics = (string[])b.Param1;
-                        MessageHandler hander = (MessageHandler)b.Param2;
+                        string[] topics = (string[])item.Param1;
+                        MessageHandler hander = (MessageHandler)item.Param2;
                         UnSubscribeDestinations(topics, hander);
                     }
                     break;
@@ -233,17 +233,17 @@ namespace Brivalin.MQIII
             // the process alive.
             while (true)
             {
-                InternalMsg b = null;
+                InternalMsg item = null;
 
                 try
                 {
-                    // Either take one item or block until EnqueueMsg signals. After a wake-up b is
+                    // Either take one item or block until EnqueueMsg signals. After a wake-up item is
                     // still null, so nothing is processed and the loop checks the queue again.
                     // Each Set wakes one wait, and pending items are drained one per pass.
                     if (m_msgQueue.Count > 0)
                     {
                         
-                        b = (InternalMsg)m_msgQueue.Dequeue();
+                        item = (InternalMsg)m_msgQueue.Dequeue();
                     }
                     else
                     {
@@ -251,9 +251,9 @@ namespace Brivalin.MQIII
                     }
                     // Items dequeued while the client is not running are discarded, not kept for
                     // later.
-                    if (m_running && b!=null)
+                    if (m_running && item!=null)
                     {
-                        MsgProcessing(b);
+                        MsgProcessing(item);
                     }
                 }
                 catch (Exception ex)
@@ -266,7 +266,7 @@ namespace Brivalin.MQIII
                         CLog.printError(261, 1, "ThreadFunc() Failed:" + ex.ToString());
                     }
                 }
-                b = null;
+                item = null;
             }
         }
         #endregion
@@ -891,11 +891,11 @@ namespace Brivalin.MQIII
         /// </summary>
         void IMessageListener.onMessage(Message msg)
         {
-            InternalMsg b = new InternalMsg();
-            b.Type = 0;
-            b.Param1 = msg;
-            b.Param2 = msg.Destination;
-            EnqueueMsg(b);
+            InternalMsg item = new InternalMsg();
+            item.Type = 0;
+            item.Param1 = msg;
+            item.Param2 = msg.Destination;
+            EnqueueMsg(item);
         }
         #endregion
         #region Internal Message

@@ -126,13 +126,13 @@ namespace com.dalreTia.client
 			{
 				CLog.printError(100, 0, "not exist username or password ");
 			}
-			else if(username.Length >= 128)
+			else if(username.Length >= Consts.MAX_USERNAME_LEN)
 			{
-				CLog.printError(101, 0, "user name length is "+128);
+				CLog.printError(101, 0, "user name length is "+Consts.MAX_USERNAME_LEN);
 			}
-			else if(password.Length >= 128)
+			else if(password.Length >= Consts.MAX_PASSWORD_LEN)
 			{
-				CLog.printError(102, 0, "user password length is "+128);
+				CLog.printError(102, 0, "user password length is "+Consts.MAX_PASSWORD_LEN);
 			}
 			else
 			{

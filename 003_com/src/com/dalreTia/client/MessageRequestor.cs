@@ -3,6 +3,7 @@ using com.dalreTia.message;
 using com.dalreTia.event_c;
 using System.Threading;
 using com.dalreTia.client;
+using com.dalreTia.utils;
 
 namespace com.dalreTia.client
 {
@@ -35,13 +36,13 @@ namespace com.dalreTia.client
 
 			mTempTopic = mSession.createTemporaryDestination(sTempDestName);
 			msg.ReplyTo = mTempTopic;
-			msg.MessageType = 98;
-			msg.DataType = 1;
+			msg.MessageType = ConstsMessage.MSG_TYPE_DATA_REQ;
+			msg.DataType = Message.DATA_P2P;
 			if((msg.SvrID == null) || (msg.SvrID.Length < 1))
 			{
 				msg.SvrID = "mq2D";
 			}
-			msg.p2pType = 1;
+			msg.p2pType = Message.P2P_TYPE_REQUEST;
 			mReplyMsg = null;
 			// The event is created before sending, so a reply that arrives quickly still finds an
 			// event to set.

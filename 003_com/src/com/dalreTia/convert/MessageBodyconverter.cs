@@ -3,6 +3,7 @@ using BufferByte = com.dalreTia.utils.BufferByte;
 using TypeConverter = com.dalreTia.utils.TypeConverter;
 using MessageBody = com.dalreTia.message.MessageBody;
 using MessageRecord = com.dalreTia.message.MessageRecord;
+using Consts = com.dalreTia.utils.Consts;
 namespace com.dalreTia.convert{
 	/// <summary>
 	/// MessageBody转换器
@@ -31,7 +32,7 @@ namespace com.dalreTia.convert{
 				MessageRecord.CField field = (MessageRecord.CField) iter.Current;
 				// The size is checked before each field is written, so the last field can push the
 				// body past the limit.
-				if (messageLength - 4 >= 65000)
+				if (messageLength - 4 >= Consts.MAX_MESSAGE_BODY_LENGTH)
 				{
 					throw new MessageConvertException("The messagebody's length is longer than 65000 limits,be currently "+messageLength+" bytes . ");
 				}
@@ -42,27 +43,27 @@ namespace com.dalreTia.convert{
 				messageLength += 2;
 				switch (field.nFieldType)
 				{
-					case 1: 
+					case MessageRecord.INT: 
 						btBodyBuf.putInt((int) (field.oField));
 						break;
 					
-					case 2: 
+					case MessageRecord.LONG: 
 						btBodyBuf.putLong((long) (field.oField));
 						break;
 					
-					case 3: 
+					case MessageRecord.SHORT: 
 						btBodyBuf.putShort((short) (field.oField));
 						break;
 					
-					case 4: 
+					case MessageRecord.FLOAT: 
 						btBodyBuf.putFloat((float) (field.oField));
 						break;
 					
-					case 5: 
+					case MessageRecord.DOUBLE: 
 						btBodyBuf.putDouble((double) (field.oField));
 						break;
 					
-					case 6: 
+					case MessageRecord.STRING: 
 						// Strings and byte arrays get a 2-byte length prefix, and the cast to
 						// short wraps when the length is over 32767.
 						byte[] temp = dalreTia.utils.SupportClass.ToByteArray((string)field.oField);
@@ -71,7 +72,7 @@ namespace com.dalreTia.convert{
 						btBodyBuf.put(temp);
 						break;
 					
-					case 7: 
+					case MessageRecord.BYTES: 
 						btBodyBuf.putShort((short) (((byte[]) field.oField).Length));
 						messageLength += 2;
 						btBodyBuf.put((byte[]) field.oField);
@@ -121,32 +122,32 @@ namespace com.dalreTia.convert{
 				switch ((byte) ((flag >> 1) & 0x07))
 				{
 					
-					case 1: 
+					case MessageRecord.INT: 
 						record.addInt(nPosition, btBodyBuf.Int);
 						index += 4;
 						break;
 					
-					case 2: 
+					case MessageRecord.LONG: 
 						record.addLong(nPosition, btBodyBuf.Long);
 						index += 8;
 						break;
 					
-					case 3: 
+					case MessageRecord.SHORT: 
 						record.addShort(nPosition, btBodyBuf.Short);
 						index += 2;
 						break;
 					
-					case 4: 
+					case MessageRecord.FLOAT: 
 						record.addFloat(nPosition, btBodyBuf.Float);
 						index += 4;
 						break;
 					
-					case 5: 
+					case MessageRecord.DOUBLE: 
 						record.addDouble(nPosition, btBodyBuf.Double);
 						index += 8;
 						break;
 					
-					case 6: 
+					case MessageRecord.STRING: 
 						// Length is read unsigned to match the writer's 2-byte prefix, and
 						// anything over 65000 is rejected.
 						tlen = btBodyBuf.UShort;
@@ -157,27 +158,26 @@ namespace com.dalreTia.convert{
 						// back as absent rather than empty.
 						if (tlen > 0)
 						{
-							byte[] chars = new byte[tlen];
-							string temp = null;
-							btBodyBuf.get_Renamed(chars);
-							temp = com.dalreTia.utils.SupportClass.ToString(chars);
+							byte[] bytes = new byte[tlen];
+							btBodyBuf.get_Renamed(bytes);
+							string temp = com.dalreTia.utils.SupportClass.ToString(bytes);
 							record.addString(nPosition, temp);
-							chars = null;
+							bytes = null;
 						}
 						index += tlen;
 						break;
 					
-					case 7: 
+					case MessageRecord.BYTES: 
 						tlen = btBodyBuf.UShort;
 						index += 2;
 						if (tlen > 65000)
 							throw new MessageConvertException("The data is too long (the length is " + tlen + ",it should less than " + 65000);
 						if (tlen > 0)
 						{
-							byte[] chars = new byte[tlen];
+							byte[] bytes = new byte[tlen];
 							
-							btBodyBuf.get_Renamed(chars);
-							record.addBytes(nPosition, chars);
+							btBodyBuf.get_Renamed(bytes);
+							record.addBytes(nPosition, bytes);
 						}
 						index += tlen;
 						break;

@@ -151,9 +151,8 @@ namespace com.dalreTia.convert
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static int wsByte2Int(byte[] bBytes)
 		{
-			int nBytes = 0;
 			// Reads two bytes big-endian, giving 0 to 65535. For example, 0x01 0x2C gives 300.
-			nBytes = ((bBytes[0] << 8) & 0xFF00) | (bBytes[1] & 0xFF);
+			int nBytes = ((bBytes[0] << 8) & 0xFF00) | (bBytes[1] & 0xFF);
 			return nBytes;
 		}
 
@@ -206,14 +205,14 @@ namespace com.dalreTia.convert
 			}
 			btMsgBuf.putByte(msgCode);
 			// Counts bytes written. It is only tracked and never returned.
-			length = (Int16) 1;
+			length = 1;
 			switch (msgCode)
 			{
-				case (byte) Message.SVC_ID_HELLO:
-				case 17:
-				case 18:
-				case (byte) Message.APP_MSG_ID_CONTROL:
-				case 20:
+				case Message.SVC_ID_HELLO:
+				case ConstsMessage.MSG_TYPE_CTRL_SUB:
+				case ConstsMessage.MSG_TYPE_CTRL_UNSUB:
+				case Message.APP_MSG_ID_CONTROL:
+				case ConstsMessage.MSG_TYPE_CTRL_LOGOUT:
 				controlMsg = (ControlMessage) msg;
 				// A hello message is only its type byte, with no control code or body.
 				if (msgCode == Message.SVC_ID_HELLO)
@@ -224,8 +223,7 @@ namespace com.dalreTia.convert
 				{
 					btMsgBuf.putByte(controlMsg.ControlCode);
 					length++;
-					byte[] childBuf = null;
-					childBuf = MessageBodyConverter.Msg2Byte(btBodyBuf, controlMsg.MessageBody);
+					byte[] childBuf = MessageBodyConverter.Msg2Byte(btBodyBuf, controlMsg.MessageBody);
 					if (childBuf != null)
 					{
 						btMsgBuf.put(childBuf);
@@ -235,7 +233,7 @@ namespace com.dalreTia.convert
 				}
 	
 				break;
-				case (byte) Message.APP_MSG_ID_P2P:
+				case Message.APP_MSG_ID_P2P:
                     oMessage = (Message)msg;
                     String szDestination0 = oMessage.Destination;
                     if (String.IsNullOrEmpty(szDestination0))
@@ -249,8 +247,7 @@ namespace com.dalreTia.convert
                     length++;
                     btMsgBuf.put(SupportClass.ToByteArray(szDestination0));
                     length += numTopic0;
-                    byte[] childBuf0 = null;
-                    childBuf0 = MessageBodyConverter.Msg2Byte(btBodyBuf, oMessage.MessageBody);
+                    byte[] childBuf0 = MessageBodyConverter.Msg2Byte(btBodyBuf, oMessage.MessageBody);
                     if (childBuf0 != null)
                     {
                         btMsgBuf.put(childBuf0);
@@ -258,10 +255,10 @@ namespace com.dalreTia.convert
                     btOutput = btMsgBuf.convertBytes();
                     break;
 
-				case (byte) Message.APP_MSG_ID_MULTICAST_P2P:
-				case 99:
-				case 100:
-				case (byte) Message.SVC_ID_MULTICAST_P2P_REQUEST:
+				case Message.APP_MSG_ID_MULTICAST_P2P:
+				case ConstsMessage.MSG_TYPE_DATA_REPLY:
+				case ConstsMessage.MSG_TYPE_DATA_P2P:
+				case Message.SVC_ID_MULTICAST_P2P_REQUEST:
                 oMessage = (Message) msg;
 				String szDestination = oMessage.Destination;
                 if (String.IsNullOrEmpty(szDestination))
@@ -300,8 +297,7 @@ namespace com.dalreTia.convert
 					btMsgBuf.put(SupportClass.ToByteArray(szReplyTo));
 					length += numTopicMP2P;
 				}
-				byte[] childBuf1 = null;
-				childBuf1 = MessageBodyConverter.Msg2Byte(btBodyBuf, oMessage.MessageBody);
+				byte[] childBuf1 = MessageBodyConverter.Msg2Byte(btBodyBuf, oMessage.MessageBody);
 				if (childBuf1 != null)
 				{
 					btMsgBuf.put(childBuf1);
@@ -349,31 +345,30 @@ namespace com.dalreTia.convert
 			// whole frame read.
 			while (iInputLen - iCurrPos > 2)
 			{
-				byte tempByte = btMsgBuf.getByte();
+				byte frameMarker = btMsgBuf.getByte();
 
-				int length1;
-				if (tempByte != ConstsMessage.WEBSOCKET_BIN)
+				int payloadLength;
+				if (frameMarker != ConstsMessage.WEBSOCKET_BIN)
 				{
-					int tempInt = tempByte;
-					throw new MessageConvertException("Convert Websocket Stream Error." + tempInt);
+					throw new MessageConvertException("Convert Websocket Stream Error." + frameMarker);
 				}
 
 				length++;
 				byte lengthslot = btMsgBuf.getByte();
 				length++;
 
-				length1 = 0;
+				payloadLength = 0;
 				// Short lengths sit in the slot byte itself. Slot 126 means a 2-byte big-endian
 				// length follows. Larger lengths are rejected.
 				if (lengthslot < ConstsMessage.BYTE126)
 				{
-					length1 = lengthslot;
+					payloadLength = lengthslot;
 				}
 				else if (lengthslot == ConstsMessage.BYTE126)
 				{
 					byte[] bLenBytes = new byte[2];
 					btMsgBuf.get_Renamed(bLenBytes);
-					length1 = wsByte2Int(bLenBytes);
+					payloadLength = wsByte2Int(bLenBytes);
 					length += 2;
 				}
 				else
@@ -383,23 +378,23 @@ namespace com.dalreTia.convert
 
 				// A frame that runs past the input marks the input as incomplete, and the
 				// remainder is left for a later call.
-				if ((length + length1) > iInputLen)
+				if ((length + payloadLength) > iInputLen)
 				{
 					isencom = true;
 					break;
 				}
 				// nOffsetPos is the absolute end of this frame; each field is checked against it.
-				int nOffsetPos = length + length1;
+				int nOffsetPos = length + payloadLength;
 
 				msgCode = btMsgBuf.getByte();
 				length++;
 				switch (msgCode)
 				{
-					case (byte) Message.SVC_ID_HELLO:
-					case 17:
-					case 18:
-					case (byte) Message.APP_MSG_ID_CONTROL:
-					case 20:
+					case Message.SVC_ID_HELLO:
+					case ConstsMessage.MSG_TYPE_CTRL_SUB:
+					case ConstsMessage.MSG_TYPE_CTRL_UNSUB:
+					case Message.APP_MSG_ID_CONTROL:
+					case ConstsMessage.MSG_TYPE_CTRL_LOGOUT:
 					if (oIMsg == null)
 					{
 						oIMsg = new ControlMessage();
@@ -413,7 +408,7 @@ namespace com.dalreTia.convert
 					pMsg.MessageType = msgCode;
 					// Hello and type 20 have no payload. `continue` skips the iMessageNumber++ at
 					// the end of the loop, so the count here is raised only once.
-					if (msgCode == Message.SVC_ID_HELLO || msgCode == 20)
+					if (msgCode == Message.SVC_ID_HELLO || msgCode == ConstsMessage.MSG_TYPE_CTRL_LOGOUT)
 					{
 
 						iCurrPos = length;
@@ -447,7 +442,7 @@ namespace com.dalreTia.convert
 
 					break;
 
-					case (byte) Message.APP_MSG_ID_P2P:
+					case Message.APP_MSG_ID_P2P:
 					if (iInputLen - length < 8)
 					{
 						isencom = true;
@@ -476,11 +471,11 @@ namespace com.dalreTia.convert
 					byte nDisLen = btMsgBuf.getByte();
 					length++;
 					checkFieldLength(length, nDisLen, nOffsetPos);
-					byte[] tempbyte1 = new byte[nDisLen];
-					btMsgBuf.get_Renamed(tempbyte1);
-					o_p2p.Destination = SupportClass.ToString(tempbyte1);
+					byte[] p2pDestBytes = new byte[nDisLen];
+					btMsgBuf.get_Renamed(p2pDestBytes);
+					o_p2p.Destination = SupportClass.ToString(p2pDestBytes);
 					length += nDisLen;
-					tempbyte1 = null;
+					p2pDestBytes = null;
 
 					int bodyLen0 = nOffsetPos - length;
 					if (iInputLen < (bodyLen0 + length))
@@ -491,10 +486,10 @@ namespace com.dalreTia.convert
 					iCurrPos = nOffsetPos;
 					break;
 
-					case (byte) Message.APP_MSG_ID_MULTICAST_P2P:
-					case 99:
-					case 100:
-					case (byte) Message.SVC_ID_MULTICAST_P2P_REQUEST:
+					case Message.APP_MSG_ID_MULTICAST_P2P:
+					case ConstsMessage.MSG_TYPE_DATA_REPLY:
+					case ConstsMessage.MSG_TYPE_DATA_P2P:
+					case Message.SVC_ID_MULTICAST_P2P_REQUEST:
 					if (iInputLen - length < 16)
 					{
 						isencom = true;
@@ -524,22 +519,22 @@ namespace com.dalreTia.convert
 					// a field check throws, the exception carries the error and no partial result
 					// is returned.
 					iCurrPos = nOffsetPos;
-					o_dm.DataType = 1;
+					o_dm.DataType = Message.DATA_P2P;
 					byte nDestLen = btMsgBuf.getByte();
 					length++;
 					checkFieldLength(length, nDestLen, nOffsetPos);
-					byte[] tempbyte = new byte[nDestLen];
-					btMsgBuf.get_Renamed(tempbyte);
+					byte[] destBytes = new byte[nDestLen];
+					btMsgBuf.get_Renamed(destBytes);
 					length += nDestLen;
-					o_dm.Destination = SupportClass.ToString(tempbyte);
-					tempbyte = null;
+					o_dm.Destination = SupportClass.ToString(destBytes);
+					destBytes = null;
 					checkFieldLength(length, 3, nOffsetPos);
-					byte[] tempByte1 = new byte[3];
-					btMsgBuf.get_Renamed(tempByte1);
-					int nConnID = Utils.byteToInt(tempByte1,3);
+					byte[] connIdBytes = new byte[3];
+					btMsgBuf.get_Renamed(connIdBytes);
+					int nConnID = Utils.byteToInt(connIdBytes,3);
 					o_dm.ConnectionID = nConnID;
 					length += 3;
-					tempByte1 = null;
+					connIdBytes = null;
 					byte nPortIDLenRe = btMsgBuf.getByte();
 					length++;
 					checkFieldLength(length, nPortIDLenRe, nOffsetPos);
@@ -558,7 +553,7 @@ namespace com.dalreTia.convert
 					szSequenceIdBytes = null;
 					if (msgCode == Message.APP_MSG_ID_MULTICAST_P2P || msgCode == Message.SVC_ID_MULTICAST_P2P_REQUEST)
 					{
-						o_dm.p2pType = 1;
+						o_dm.p2pType = Message.P2P_TYPE_REQUEST;
 						byte nArrayTopicLen = btMsgBuf.getByte();
 
 						length++;
@@ -571,7 +566,7 @@ namespace com.dalreTia.convert
 					}
 					else
 					{
-						o_dm.p2pType = 2;
+						o_dm.p2pType = Message.P2P_TYPE_REPLY;
 					}
 
 					int bodyLen = nOffsetPos - length;
@@ -626,7 +621,7 @@ namespace com.dalreTia.convert
 			    buffByte.put(wsHeadLen);
 			    break;
 			    default:
-			    CLog.printError((int) CLog.LOG_DALVEVEX_PARAM_API1000, 0, "Too long message? MessageType=" + btOutput.Length);
+			    CLog.printError(CLog.LOG_DALVEVEX_PARAM_API1000, 0, "Too long message? MessageType=" + btOutput.Length);
 			    return null;
             }
 			buffByte.put(btOutput);

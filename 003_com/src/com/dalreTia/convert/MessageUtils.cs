@@ -16,7 +16,7 @@ namespace com.dalreTia.convert
 		{
 			if (szSID == null)
 			{
-				CLog.printError((int) CLog.LOG_DALVEVEX_PARAM, CLog.LOG_F, "satuLogin is null.");
+				CLog.printError(CLog.LOG_DALVEVEX_PARAM, CLog.LOG_F, "satuLogin is null.");
 				return null;
 			}
 			ControlMessage msg = new ControlMessage();
@@ -63,7 +63,7 @@ namespace com.dalreTia.convert
 		{
 			if (szUsername == null || szPassword == null || szClientID == null)
 			{
-				CLog.printError((int) CLog.LOG_DALVEVEX_PARAM, CLog.LOG_F, "satuLogin is null.");
+				CLog.printError(CLog.LOG_DALVEVEX_PARAM, CLog.LOG_F, "satuLogin is null.");
 				return null;
 			}
 			ControlMessage msg = new ControlMessage();
@@ -79,7 +79,7 @@ namespace com.dalreTia.convert
 			}
             catch (Exception)
 			{
-				CLog.printError((int) CLog.LOG_DALVEVEX_PARAM, CLog.LOG_F, "satuLogin is null.");
+				CLog.printError(CLog.LOG_DALVEVEX_PARAM, CLog.LOG_F, "satuLogin is null.");
 				return null;
 			}
 	
@@ -119,7 +119,7 @@ namespace com.dalreTia.convert
 			// A null list throws here instead of returning null.
 			if (destinationList.Count < 1)
 			{
-				CLog.printError((int) CLog.LOG_DALVEVEX_PARAM_API, CLog.LOG_F, "destination len<1");
+				CLog.printError(CLog.LOG_DALVEVEX_PARAM_API, CLog.LOG_F, "destination len<1");
 				return null;
 			}
 	
@@ -143,7 +143,7 @@ namespace com.dalreTia.convert
 			byte[] szData = SupportClass.ToByteArray(szTemp + ";\n");
 			msg.MessageType = msgCode;
 			msg.ControlCode = nControlCode;
-			msg.MessageBody.addString((int) MessageRecord.TAG_NAME_VALUE, szTemp);
+			msg.MessageBody.addString(MessageRecord.TAG_NAME_VALUE, szTemp);
 	
 			return msg;
 		}
@@ -153,7 +153,7 @@ namespace com.dalreTia.convert
 		{
 			if (body == null)
 			{
-				CLog.printError((int) CLog.LOG_DALVEVEX_PARAM_API4, CLog.LOG_F, "MessageBody param is null.");
+				CLog.printError(CLog.LOG_DALVEVEX_PARAM_API4, CLog.LOG_F, "MessageBody param is null.");
 				return null;
 			}
 	

@@ -63,9 +63,9 @@ namespace com.dalreTia.message
                 return;
             }
 
-            if (szName.Length >= 255)
+            if (szName.Length >= Consts.MAX_DESTINATION_LENGTH)
             {
-                CLog.printError(151, 0, "Setting destination name(" + szName + ") too long, limit to " + 255);
+                CLog.printError(151, 0, "Setting destination name(" + szName + ") too long, limit to " + Consts.MAX_DESTINATION_LENGTH);
                 return;
             }
 

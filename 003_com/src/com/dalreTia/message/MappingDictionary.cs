@@ -20,14 +20,14 @@ namespace com.dalreTia.message
             internal string m_Flag;
             internal string m_Extension;
 
-            public MappingItem(MappingDictionary b)
+            public MappingItem(MappingDictionary owner)
             {
-                setOuter(b);
+                setOuter(owner);
             }
 
-            void setOuter(MappingDictionary b)
+            void setOuter(MappingDictionary owner)
             {
-                outer = b;
+                outer = owner;
             }
 
             public MappingDictionary getOuter()

@@ -5,7 +5,7 @@ namespace com.dalreTia.message
 	public sealed partial class Message:IMessage
 	{
 		private int __MessageID__ = 0;
-		private byte __UpdateType__ = (byte) 0;
+		private byte __UpdateType__ = 0;
 		
 		private string __Destination__ = "";
 		private string __ReplyTo__ = "";
@@ -37,7 +37,7 @@ namespace com.dalreTia.message
 		{
 			// MessageType is set here but declared in another part of this partial class; 97 is
 			// the plain-message value that createReplyMessage compares against 98.
-			MessageType = 97;
+			MessageType = ConstsMessage.MSG_TYPE_DATA_PUB;
 			SignalID = "";
 		}
 	    
@@ -228,12 +228,12 @@ namespace com.dalreTia.message
 			
 			// Only a type-98 message carries its server and connection into the reply, which
 			// becomes type 99 and, through those setters, DATA_P2P.
-			if (MessageType == 98)
+			if (MessageType == ConstsMessage.MSG_TYPE_DATA_REQ)
 			{
 				replyMsg.ConnectionID = ConnectionID;
 				replyMsg.SvrID = SvrID; 
 				
-				replyMsg.MessageType = 99;
+				replyMsg.MessageType = ConstsMessage.MSG_TYPE_DATA_REPLY;
 			}
 			
 			return replyMsg;

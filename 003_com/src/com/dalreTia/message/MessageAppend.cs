@@ -64,7 +64,7 @@ namespace com.dalreTia.message
 		/// </summary>
 		public MessageAppend()
         {
-            __AppendType__ = (byte)0x00;
+            __AppendType__ = 0x00;
             __BlobData__ = null;
         }
         

@@ -148,9 +148,8 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				cField = doPhase01(nPosition, STRING);
-				// doPhase01 throws on a bad position, a missing field or a type mismatch; the
+				CField cField = getCheckedField(nPosition, STRING);
+				// getCheckedField throws on a bad position, a missing field or a type mismatch; the
 				// catch only rethrows.
 				return (System.String) cField.oField;
 			}
@@ -168,10 +167,8 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				System.String outStr = null;
-				cField = doPhase01(nPosition, BYTES);
-				outStr = Utils.ungzipByte((byte[]) cField.oField);
+				CField cField = getCheckedField(nPosition, BYTES);
+				System.String outStr = Utils.ungzipByte((byte[]) cField.oField);
 				return outStr;
 			}
 			catch (MessageBodyException e)
@@ -184,8 +181,7 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				cField = doPhase01(nPosition, INT);
+				CField cField = getCheckedField(nPosition, INT);
 				return (System.Int32) cField.oField;
 			}
 			catch (MessageBodyException e)
@@ -198,8 +194,7 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				cField = doPhase01(nPosition, LONG);
+				CField cField = getCheckedField(nPosition, LONG);
 				return (System.Int64) cField.oField;
 			}
 			catch (MessageBodyException e)
@@ -212,8 +207,7 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				cField = doPhase01(nPosition, SHORT);
+				CField cField = getCheckedField(nPosition, SHORT);
 				return (System.Int16) cField.oField;
 			}
 			catch (MessageBodyException e)
@@ -226,8 +220,7 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				cField = doPhase01(nPosition, FLOAT);
+				CField cField = getCheckedField(nPosition, FLOAT);
 				// The unboxing casts must match the types boxed by the add methods exactly, or
 				// they throw InvalidCastException.
 				return (float) cField.oField;
@@ -242,8 +235,7 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				cField = doPhase01(nPosition, DOUBLE);
+				CField cField = getCheckedField(nPosition, DOUBLE);
 				return (System.Double) cField.oField;
 			}
 			catch (MessageBodyException e)
@@ -256,8 +248,7 @@ namespace com.dalreTia.message
 		{
 			try
 			{
-				CField cField = null;
-				cField = doPhase01(nPosition, BYTES);
+				CField cField = getCheckedField(nPosition, BYTES);
 				return (System.Byte[]) cField.oField;
 			}
 			catch (MessageBodyException e)
@@ -275,7 +266,7 @@ namespace com.dalreTia.message
 			// iLen counts the bytes produced by SupportClass.ToByteArray, not the characters.
 			cField.iLen = SupportClass.ToByteArray(strField).Length;
 			
-			cField.oField = (System.String) strField;
+			cField.oField = strField;
 			
 			this.addField(nPosition, cField);
 			
@@ -295,7 +286,7 @@ namespace com.dalreTia.message
 			if (gzTmp != null)
 			{
                 cField.iLen = gzTmp.Length;
-				cField.oField = (byte[])gzTmp;
+				cField.oField = gzTmp;
 			}
 			else
 			{
@@ -314,7 +305,7 @@ namespace com.dalreTia.message
 			cField.nFieldType = INT;
 			cField.nPosition = nPosition;
 			cField.iLen = 4;
-			cField.oField = (int) iField;
+			cField.oField = iField;
 			
 			this.addField(nPosition, cField);
 			
@@ -328,7 +319,7 @@ namespace com.dalreTia.message
 			cField.nFieldType = LONG;
 			cField.nPosition = nPosition;
 			cField.iLen = 8;
-			cField.oField = (long) lField;
+			cField.oField = lField;
 			
 			this.addField(nPosition, cField);
 			
@@ -342,7 +333,7 @@ namespace com.dalreTia.message
 			cField.nFieldType = SHORT;
 			cField.nPosition = nPosition;
 			cField.iLen = 2;
-			cField.oField = (short) sField;
+			cField.oField = sField;
 			
 			this.addField(nPosition, cField);
 			
@@ -355,7 +346,7 @@ namespace com.dalreTia.message
 			
 			cField.nFieldType = FLOAT;
 			cField.nPosition = nPosition;
-			cField.oField = (float) fField;
+			cField.oField = fField;
 			cField.iLen = 4;
 			
 			this.addField(nPosition, cField);
@@ -370,7 +361,7 @@ namespace com.dalreTia.message
 			cField.nFieldType = DOUBLE;
 			cField.nPosition = nPosition;
 			cField.iLen = 8;
-			cField.oField = (double) dField;
+			cField.oField = dField;
 			
 			this.addField(nPosition, cField);
 			
@@ -384,7 +375,7 @@ namespace com.dalreTia.message
 			cField.nFieldType = BYTES;
 			cField.nPosition = nPosition;
 			cField.iLen = btField.Length;
-			cField.oField = (byte[]) btField;
+			cField.oField = btField;
 			
 			this.addField(nPosition, cField);
 			
@@ -429,26 +420,25 @@ namespace com.dalreTia.message
 		/// </summary>
 		public  void  addField(short nPosition, CField oField)
 		{
-			if (nPosition < 4095)
+			if (nPosition < Consts.MAX_RECORD_FIELD)
 			{
 				FieldTable[nPosition] = oField;
 			}
 			else
 			{
-                throw new MessageBodyException(Lang.Get(0262) + nPosition + Lang.Get(0263) + 4095);
+                throw new MessageBodyException(Lang.Get(0262) + nPosition + Lang.Get(0263) + Consts.MAX_RECORD_FIELD);
 			}
 		}
 		
-		private CField doPhase01(short nPosition, byte nFieldType)
+		private CField getCheckedField(short nPosition, byte nFieldType)
 		{
 			// Same upper bound as addField, so reads and writes accept the same range.
-			if (nPosition >= 4095)
+			if (nPosition >= Consts.MAX_RECORD_FIELD)
 			{
-				throw new MessageBodyException(Lang.Get(0262) + nPosition + Lang.Get(0263) + 4095);
+				throw new MessageBodyException(Lang.Get(0262) + nPosition + Lang.Get(0263) + Consts.MAX_RECORD_FIELD);
 			}
 			
-			CField fld = null;
-			fld = (CField) FieldTable[nPosition];
+			CField fld = (CField) FieldTable[nPosition];
 			
 			if (fld == null)
 			{

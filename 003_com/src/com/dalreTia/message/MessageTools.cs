@@ -241,44 +241,44 @@ namespace com.dalreTia.message
 
 		//***************************************
 		//Get Data Type from String Representation
-		private static byte getTypeFromName(string b) {
-			if (b.Equals("null")) {
+		private static byte getTypeFromName(string typeName) {
+			if (typeName.Equals("null")) {
 				return 0;
 			}
-			if (b.Equals("byte")) {
+			if (typeName.Equals("byte")) {
 				return 1;
 			}
-			if (b.Equals("short")) {
+			if (typeName.Equals("short")) {
 				return 2;
 			}
-			if (b.Equals("int")) {
+			if (typeName.Equals("int")) {
 				return 3;
 			}
-			if (b.Equals("long")) {
+			if (typeName.Equals("long")) {
 				return 4;
 			}
-			if (b.Equals("float")) {
+			if (typeName.Equals("float")) {
 				return 5;
 			}
-			if (b.Equals("double")) {
+			if (typeName.Equals("double")) {
 				return 6;
 			}
-			if (b.Equals("char")) {
+			if (typeName.Equals("char")) {
 				return 7;
 			}
 			// An unknown name gives 255. A null name throws NullReferenceException from Equals.
 			return 255;
 		}
 
-		private static string formatDouble(double b) {
+		private static string formatDouble(double value) {
 			// The "0.0" format rounds to one decimal and always shows that digit, for example 1.25
 			// becomes "1.3" and 7 becomes "7.0".
-			return b.ToString("0.0");
+			return value.ToString("0.0");
 		}
 
-		private static short parseShort(string b) {
+		private static short parseShort(string text) {
 			// Int16.Parse throws on text that is not a number or is outside -32768 to 32767.
-			return (short)Int16.Parse(b);
+			return Int16.Parse(text);
 		}
 	}//End of class
 

@@ -19,7 +19,7 @@ namespace com.dalreTia.message
 			// "T3.7.12".
 			setName(str + iConnID + "." + sessionID + "." + tmpID);
 			// Marks this destination as temporary with type code 2.
-			Type = 2;
+			Type = TEMP;
 		}// C O N S T R U C T O R #######################################
 	}//E N D O F  C L A S S ###########################################
 }//E N D O F  N A M E S P A C E ######################################

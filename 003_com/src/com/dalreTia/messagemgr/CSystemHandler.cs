@@ -42,7 +42,7 @@ namespace com.dalreTia.messagemgr
 		/// <summary>
 		/// Lock object guarding m_mapServices and m_tempSrvList.
 		/// </summary>
-		private System.Object m_serviceInfo;
+		private System.Object m_serviceLock;
 		
 		
 		/// <param name="msgProcess">
@@ -53,7 +53,7 @@ namespace com.dalreTia.messagemgr
 			m_serviceListener = null;
 			m_mapServices = null;
 			m_tempSrvList = null;
-			m_serviceInfo = new System.Object();
+			m_serviceLock = new System.Object();
 			
 			m_messageProcess = msgProcess;
 			
@@ -138,7 +138,7 @@ namespace com.dalreTia.messagemgr
 			}
 			string sname = tmpSnameArr[0];
 			List<ServiceInfo> changed;
-			lock (m_serviceInfo)
+			lock (m_serviceLock)
 			{
 				List<ServiceInfo> sInfo = null;
 				if (m_mapServices.ContainsKey(sname))
@@ -239,7 +239,7 @@ namespace com.dalreTia.messagemgr
 		public ServiceInfo[] getServices(string sname)
 		{
 			ServiceInfo[] srvInfo;
-			lock (m_serviceInfo)
+			lock (m_serviceLock)
 			{
 				// Throws KeyNotFoundException for a service name that has never been seen.
 				srvInfo = new ServiceInfo[m_mapServices[sname].Count];

@@ -7,7 +7,7 @@ namespace com.dalreTia.messagemgr
 	{
 		//***************************************
 		//Cache List to store published messages
-		private System.Collections.Hashtable crt;
+		private System.Collections.Hashtable cachedMessages;
 
 
 		//*************************************************
@@ -16,10 +16,10 @@ namespace com.dalreTia.messagemgr
 		//********************************************************
 		public MessageCacheList()
 		{
-			crt=null;
+			cachedMessages=null;
 			// The table is a synchronized wrapper. The methods below also lock its SyncRoot, so a
 			// lookup followed by an insert happens as one step.
-			crt = (System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable()));
+			cachedMessages = (System.Collections.Hashtable.Synchronized(new System.Collections.Hashtable()));
 		}// C O N S T R U C T O R ##########################################
 		private void extractMessage(com.dalreTia.message.Message source, com.dalreTia.message.Message target) {
 			if (source == null || target == null)
@@ -64,8 +64,7 @@ namespace com.dalreTia.messagemgr
 							targetBody.addString(nPosition, sourceBody.getString(nPosition));
 							break;
 						case com.dalreTia.message.DataTypes.DTPE_BYTES_MSG_FIELD:
-							byte[] btTmpField = null;
-								btTmpField = sourceBody.getBytes(nPosition);
+							byte[] btTmpField = sourceBody.getBytes(nPosition);
 							targetBody.addBytes(nPosition, btTmpField);
 							break;
 					}
@@ -100,7 +99,7 @@ namespace com.dalreTia.messagemgr
 
 			//***************************************
 			//Lock
-			object syncRoot = this.crt.SyncRoot;
+			object syncRoot = this.cachedMessages.SyncRoot;
 			System.Threading.Monitor.Enter(syncRoot);
 			try
 			{
@@ -110,7 +109,7 @@ namespace com.dalreTia.messagemgr
 				oldMsg = null;
 				// The key must be built the same way as in getMessage and destoryMessageList:
 				// Destination.ToString().
-				oldMsg = (com.dalreTia.message.Message)crt[msg.Destination.ToString()];
+				oldMsg = (com.dalreTia.message.Message)cachedMessages[msg.Destination.ToString()];
 
 				if (oldMsg == null)//Is the first time added
 				{
@@ -119,7 +118,7 @@ namespace com.dalreTia.messagemgr
 					//Refresh message
 					extractMessage(msg, oldMsg);
 					//Insert the 1st Message
-					crt[msg.Destination.ToString()] = oldMsg;
+					cachedMessages[msg.Destination.ToString()] = oldMsg;
 					com.dalreTia.utils.CLog.printDebug(2, "MessageCachList.addPublishMessage: The first time add cache msg: " + msg.Destination.ToString()+".");
 				}
 				else
@@ -146,12 +145,12 @@ namespace com.dalreTia.messagemgr
 		public com.dalreTia.message.Message getMessage(com.dalreTia.message.BaseDestination desc)
 		{
 			com.dalreTia.message.Message msg = null;
-			object syncRoot = this.crt.SyncRoot;
+			object syncRoot = this.cachedMessages.SyncRoot;
 			System.Threading.Monitor.Enter(syncRoot);
 			try
 			{
 				// Returns null when nothing is cached for this destination.
-				msg = (com.dalreTia.message.Message)crt[desc.ToString()];
+				msg = (com.dalreTia.message.Message)cachedMessages[desc.ToString()];
 			}
 			finally
 			{
@@ -166,14 +165,13 @@ namespace com.dalreTia.messagemgr
 		//********************************************************
 		public void destoryMessageList(com.dalreTia.message.BaseDestination desc)
 		{
-			object syncRoot = this.crt.SyncRoot;
+			object syncRoot = this.cachedMessages.SyncRoot;
 			System.Threading.Monitor.Enter(syncRoot);
 			try
 			{
-				object objValue = null;
-				objValue = crt[desc.ToString()];
+				object objValue = cachedMessages[desc.ToString()];
 				// Removing a key that is not present does nothing.
-				crt.Remove(desc.ToString());
+				cachedMessages.Remove(desc.ToString());
 				System.Collections.ArrayList oldList = objValue as System.Collections.ArrayList;
 				if (oldList != null)
 					oldList.Clear();

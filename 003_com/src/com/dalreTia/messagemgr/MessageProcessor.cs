@@ -176,7 +176,7 @@ namespace com.dalreTia.messagemgr
 				
 				// Code 2 closes the writer and clears the login flag before the event reaches the
 				// connection, so its listeners already see the session as logged out.
-				case 2: 
+				case Connection.DISCONNECTED: 
 					mWriter.close();
 					mIsLogon = false;
 					break;
@@ -194,24 +194,24 @@ namespace com.dalreTia.messagemgr
 		/// Returns -1 when SvrID or Destination is missing, or when data type 98 has no ReplyTo.
 		/// Otherwise it fills in defaults on the message itself and returns 0.
 		/// </summary>
-		internal int checkSend(Message b)
+		internal int checkSend(Message message)
 		{
-			bool flag = true;
-			if (b.SvrID == null || b.Destination == null)
+			bool valid = true;
+			if (message.SvrID == null || message.Destination == null)
 			{
-				flag = false;
+				valid = false;
 			}
-			if (flag)
+			if (valid)
 			{
-				if (b.DataType == 98)
+				if (message.DataType == 98)
 				{
-					if (b.ReplyTo == null)
+					if (message.ReplyTo == null)
 					{
-						flag = false;
+						valid = false;
 					}
 				}
 			}
-			if (!flag)
+			if (!valid)
 			{
 				CLog.printError(290, 1, "Send message failed,message is invalid.");
 				return - 1;
@@ -219,12 +219,12 @@ namespace com.dalreTia.messagemgr
 			
 			CLog.printDebug(2, "message prepare start.");
 			// A ConnectionID of -1 means unset and is replaced by the login connection id.
-			if (b.ConnectionID == - 1)
+			if (message.ConnectionID == - 1)
 			{
-				b.ConnectionID = mClientInfo.LoginConnID;
+				message.ConnectionID = mClientInfo.LoginConnID;
 			}
-			if (b.MessageType == 97)
-				b.MessageType = 100;
+			if (message.MessageType == ConstsMessage.MSG_TYPE_DATA_PUB)
+				message.MessageType = ConstsMessage.MSG_TYPE_DATA_P2P;
 			
 			return 0;
 		}
@@ -242,10 +242,10 @@ namespace com.dalreTia.messagemgr
 			// checkSend. Every other message is queued unchecked.
 			if (msg.MessageType > 90)
 			{
-				Message b = (Message) msg;
-				if (b.DataType == 1)
+				Message message = (Message) msg;
+				if (message.DataType == Message.DATA_P2P)
 				{
-					if (checkSend(b) == - 1)
+					if (checkSend(message) == - 1)
 						return - 1;
 				}
 			}
@@ -260,25 +260,25 @@ namespace com.dalreTia.messagemgr
 			CLog.printDebug(2, "message readd to awaiting and resent,type=" + msg.MessageType);
 		}
 		
-		internal void  prepareLoginData(ClientInfo b, System.String c)
+		internal void  prepareLoginData(ClientInfo info, System.String clientId)
 		{
 			ControlMessage ctrlMsg = null;
-			System.String sid = b.SID;
+			System.String sid = info.SID;
             // A SID longer than two characters wins over a stored login message, which wins over
             // username and password.
             if (sid != null && sid.Length > 2)
             {
-                ctrlMsg = MessageUtils.getSIDLoginInfo(sid, b.LoginConnID);
+                ctrlMsg = MessageUtils.getSIDLoginInfo(sid, info.LoginConnID);
 				mWriter.addMessage(ctrlMsg);
 			}
-			else if (b.LoginMessage != null)
+			else if (info.LoginMessage != null)
 			{
-                Message msg = b.LoginMessage;
+                Message msg = info.LoginMessage;
 				mWriter.addMessage(MessageUtils.getVsLogin(msg));
 			}
 			else
 			{
-				ctrlMsg = MessageUtils.getUserInfo(b.Username, b.Password, c, b.LoginConnID);
+				ctrlMsg = MessageUtils.getUserInfo(info.Username, info.Password, clientId, info.LoginConnID);
 				mWriter.addMessage(ctrlMsg);
 			}
 			// Applied after the login message is queued, whichever of the three login forms was
@@ -287,17 +287,17 @@ namespace com.dalreTia.messagemgr
 			CLog.printDebug(2, "send login message.");
 		}
 		
-		internal void  doLoginResult(MessageBody b)
+		internal void  doLoginResult(MessageBody body)
 		{
 			CLog.printDebug(2, "received loginResult message.");
 			
-			MessageUtils.LoginResult result = MessageUtils.parseLoginResult(b);
+			MessageUtils.LoginResult result = MessageUtils.parseLoginResult(body);
 			if (result.nCode == 1)
 			{
 				mClientInfo.LoginID = result.nConnID;
 				mConnection.ConnectionID = result.nConnID;
 				mIsLogon = true;
-				sendEvent(7);
+				sendEvent(IEventListener.CONNECTION_LOGIN_SUCCESS);
 				// The connection id and logon flag are set before event 7 fires and the writer is
 				// acknowledged, so handlers can send immediately.
 				mWriter.loginAck(true);
@@ -322,7 +322,7 @@ namespace com.dalreTia.messagemgr
 					}
 				}
 				// A failed login always ends in event 2, which closes the writer.
-				sendEvent(2);
+				sendEvent(Connection.DISCONNECTED);
 			}
 		}
 		
@@ -354,12 +354,12 @@ namespace com.dalreTia.messagemgr
 		{
 			if (!mIsLogon)
 			{
-				sendEvent(63);
+				sendEvent(IEventListener.ERR_SUBSCRIB_LOGIN);
 				throw new ConnectionException("connection not loged.");
 			}
 			List<string> destination = new List<string>();
 			destination.Add(desc);
-			ControlMessage msg = MessageUtils.getBatchDestination(destination, 17, 13);
+			ControlMessage msg = MessageUtils.getBatchDestination(destination, ConstsMessage.MSG_TYPE_CTRL_SUB, ConstsMessage.CTRL_CODE_SUB_BATCH);
 			CLog.printDebug(2, "send sbscription message.");
 			sendControl(msg);
 		}
@@ -371,7 +371,7 @@ namespace com.dalreTia.messagemgr
                 sendEvent(71);
                 throw new ConnectionException("connection not loged.");
             }
-            ControlMessage msg = MessageUtils.getBatchDestination(destinationList, 17, 13);
+            ControlMessage msg = MessageUtils.getBatchDestination(destinationList, ConstsMessage.MSG_TYPE_CTRL_SUB, ConstsMessage.CTRL_CODE_SUB_BATCH);
             CLog.printDebug(2, "send sbscription message.");
             sendControl(msg);
         }
@@ -385,7 +385,7 @@ namespace com.dalreTia.messagemgr
             }
             // Unsubscribe queues directly and skips sendControl's second logon check, while
             // subscribe goes through it.
-            ControlMessage msg = MessageUtils.getBatchDestination(destinationList, 18, 14);
+            ControlMessage msg = MessageUtils.getBatchDestination(destinationList, ConstsMessage.MSG_TYPE_CTRL_UNSUB, ConstsMessage.CTRL_CODE_UNSUB_BATCH);
             CLog.printDebug(2, "send unsubcribe message.");
             mWriter.addMessage(msg);
         }
@@ -394,7 +394,7 @@ namespace com.dalreTia.messagemgr
 		{
 		}
 		
-		internal void  processResponse(byte[] b)
+		internal void  processResponse(byte[] data)
 		{
 			CLog.printDebug(2, "response packet.");
 		}
@@ -404,7 +404,7 @@ namespace com.dalreTia.messagemgr
             // This overload has no logon check and queues even when not logged in.
             List<string> destination = new List<string>();
             destination.Add(desc);
-            ControlMessage msg = MessageUtils.getBatchDestination(destination, 18, 14);
+            ControlMessage msg = MessageUtils.getBatchDestination(destination, ConstsMessage.MSG_TYPE_CTRL_UNSUB, ConstsMessage.CTRL_CODE_UNSUB_BATCH);
             CLog.printDebug(2, "send unsubcribe message.");
             mWriter.addMessage(msg);
 		}

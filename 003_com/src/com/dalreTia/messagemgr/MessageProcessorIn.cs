@@ -85,22 +85,22 @@ namespace com.dalreTia.messagemgr
 			}
 		}
 		
-		private void  reportControlMessage(IMessage b)
+		private void  reportControlMessage(IMessage message)
 		{
-			ControlMessage msg = (ControlMessage) b;
+			ControlMessage msg = (ControlMessage) message;
 			byte type = msg.MessageType;
 			switch (type)
 			{
 				
-				case 1: 
+				case ConstsMessage.MSG_TYPE_CTRL_HB: 
 					break;
 				
-				case 19:
+				case ConstsMessage.MSG_TYPE_CTRL_LOGIN:
                     //Login control message from server, for login control. 
                     mProcessor.doLoginResult(msg.MessageBody);
 					break;
 				
-				case 20: 
+				case ConstsMessage.MSG_TYPE_CTRL_LOGOUT: 
 					CLog.printInfo("Received logout message.");
 					mProcessor.logout();
 					break;
@@ -115,7 +115,7 @@ namespace com.dalreTia.messagemgr
 		public void addMessage(IMessage msg)
 		{
 			byte type = msg.MessageType;
-			if (type < 97)
+			if (type < ConstsMessage.MSG_TYPE_DATA_PUB)
 			{
 				reportControlMessage(msg);
 				return ;
@@ -133,7 +133,7 @@ namespace com.dalreTia.messagemgr
 				}
 				return ;
 			}
-			if (message.MessageType == 99)
+			if (message.MessageType == ConstsMessage.MSG_TYPE_DATA_REPLY)
 			{
                 if (dest.IndexOf(Constants.SNAPSHOT_DESTINATION_PREFIX) > -1
                     || dest.IndexOf(Constants.FULLQUOTE_DESTINATION_PREFIX) > -1)
@@ -169,13 +169,13 @@ namespace com.dalreTia.messagemgr
 				{
 					if (Utils.matchDestination(key, dest))
 					{
-						wildCardDestList.Add((System.Object) key);
+						wildCardDestList.Add(key);
 					}
 				}
 				// An empty match list is cached too, so a destination with no wildcard match is
 				// not rescanned.
 				if (mWildcardListenerTable != null)
-					mLookupTable[dest] = (System.Object) wildCardDestList;
+					mLookupTable[dest] = wildCardDestList;
 			}
 			
 			foreach (System.String wildCardDest in wildCardDestList)
@@ -195,14 +195,14 @@ namespace com.dalreTia.messagemgr
 		{
 			// A listener that throws is swallowed so the rest still receive the message. It is
 			// still marked as delivered.
-			foreach (Object obj in listeners)
+			foreach (Object listener in listeners)
 			{
 				try
 				{
-					if (!mDestList.Contains(obj))
+					if (!mDestList.Contains(listener))
 					{
-						mDestList.Add(obj);
-						((IMessageListener) obj).onMessage(message);
+						mDestList.Add(listener);
+						((IMessageListener) listener).onMessage(message);
 					}
 				}
 				catch (System.Exception)

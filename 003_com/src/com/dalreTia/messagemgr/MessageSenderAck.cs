@@ -74,10 +74,10 @@ namespace com.dalreTia.messagemgr
 				}
 			}
 
-			public MessageEntry(MessageSenderAck enclosingInstance, Message c)
+			public MessageEntry(MessageSenderAck enclosingInstance, Message msg)
 			{
 				InitBlock(enclosingInstance);
-				message = c;
+				message = msg;
 				// Converts DateTime ticks to milliseconds since 1970-01-01, assuming local time is
 				// UTC. 621355968000000000 ticks is that epoch, and 10000 ticks make 1 ms.
 				lastSentTime = (DateTime.Now.Ticks - 621355968000000000L) / 10000L;

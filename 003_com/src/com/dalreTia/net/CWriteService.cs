@@ -70,8 +70,8 @@ break;
 
 case 2:
 m_oBuffer.putByte((byte)(com.dalreTia.utils.ConstsMessage.BYTE126 | com.dalreTia.utils.ConstsMessage.NEGATIVE_BYTE128));
-byte[] tmpInt = com.dalreTia.convert.MessageConverter.wsInt2Byte(btOutput.Length);
-m_oBuffer.put(tmpInt);
+byte[] lengthBytes = com.dalreTia.convert.MessageConverter.wsInt2Byte(btOutput.Length);
+m_oBuffer.put(lengthBytes);
 break;
 
 default:
@@ -103,8 +103,8 @@ break;
 
 case 2:
 m_oBuffer.putByte(com.dalreTia.utils.ConstsMessage.BYTE126);
-byte[] tmpInt = com.dalreTia.convert.MessageConverter.wsInt2Byte(btOutput.Length);
-m_oBuffer.put(tmpInt);
+byte[] lengthBytes = com.dalreTia.convert.MessageConverter.wsInt2Byte(btOutput.Length);
+m_oBuffer.put(lengthBytes);
 break;
 
 default:

@@ -51,9 +51,9 @@ namespace com.dalreTia.net
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void  Err(int b)
+        private void  Err(int code)
         {
-            if (b == 1)
+            if (code == 1)
             {
                 CLog.printError(221, 1, "bad http http data.");
             }
@@ -124,8 +124,7 @@ namespace com.dalreTia.net
                     }
                 }
 
-                var nEndLen = nEndPos;
-                nTotalLen = nEndLen - nBeginPos;
+                nTotalLen = nEndPos - nBeginPos;
                 vtmp = new byte[nTotalLen];
                 Array.Copy(mInBuf, nBeginPos, vtmp, 0, nTotalLen);
                 s = SupportClass.ToString(vtmp);

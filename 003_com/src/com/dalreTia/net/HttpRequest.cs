@@ -44,8 +44,8 @@ namespace com.dalreTia.net
                 mBuffer.Append("\r\n");
 
 
-                var smytest = mBuffer.ToString();
-                byte[] head = SupportClass.ToByteArray(smytest);
+                var requestText = mBuffer.ToString();
+                byte[] head = SupportClass.ToByteArray(requestText);
                 if (mBody == null || mBody.Length == 0)
                     return head;
                 byte[] all = new byte[head.Length + mBody.Length];
@@ -61,8 +61,8 @@ namespace com.dalreTia.net
         [MethodImpl(MethodImplOptions.NoInlining)]
         private String getText()
         {
-            String smytest = null;
-            return smytest;
+            String requestText = null;
+            return requestText;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal HttpRequest(string location, System.String sAction)
@@ -107,8 +107,8 @@ namespace com.dalreTia.net
             // The blank line ends the headers; no body follows.
             mBuffer.Append(sLineEnd);
 
-            var smytest = mBuffer.ToString();
-            return SupportClass.ToByteArray(smytest);
+            var requestText = mBuffer.ToString();
+            return SupportClass.ToByteArray(requestText);
         }
     }
 }

@@ -8,6 +8,7 @@ using CLog = com.dalreTia.utils.CLog;
 using MethodImplAttribute = System.Runtime.CompilerServices.MethodImplAttribute;
 using MethodImplOptions = System.Runtime.CompilerServices.MethodImplOptions;
 using BufferByte = com.dalreTia.utils.BufferByte;
+using ClientInfo = com.dalreTia.client.ClientInfo;
 
 namespace com.dalreTia.net
 {
@@ -46,11 +47,11 @@ public  bool  ConnectThroughProxy(System.String hostAddress, int nHostPort)
 m_oBuffer.clear();
 // Proxy type 1 selects SOCKS4, 2 SOCKS5 and 3 HTTP CONNECT; any other value fails without opening
 // a socket.
-if (1 == m_oProxyInfo.m_nProxyType)
+if (ClientInfo.ProxySocks4 == m_oProxyInfo.m_nProxyType)
 return ConnectSocks4(hostAddress, nHostPort);
-else if (2 == m_oProxyInfo.m_nProxyType)
+else if (ClientInfo.ProxySocks5 == m_oProxyInfo.m_nProxyType)
 return ConnectSocks5(hostAddress, nHostPort);
-else if (3 == m_oProxyInfo.m_nProxyType)
+else if (ClientInfo.ProxyHttp == m_oProxyInfo.m_nProxyType)
 return ConnectHttp(hostAddress, nHostPort);
 else
 return false;
@@ -75,7 +76,7 @@ CLog.printInfo("Connecting to " + m_oProxyInfo.m_strProxyHost + ":" + m_oProxyIn
 
 try
 {
-m_oSocket = new TcpClient(System.Convert.ToString(m_oProxyInfo.m_strProxyHost), (int) m_oProxyInfo.m_nProxyPort);
+m_oSocket = new TcpClient(System.Convert.ToString(m_oProxyInfo.m_strProxyHost), m_oProxyInfo.m_nProxyPort);
 // Ten minutes in milliseconds; a proxy that never answers blocks the handshake Read for that long
 // before it throws.
 m_oSocket.ReceiveTimeout = 600000;
@@ -178,7 +179,7 @@ CLog.printInfo("Connecting to " + m_oProxyInfo.m_strProxyHost + ":" + m_oProxyIn
 
 try
 {
-m_oSocket = new TcpClient(System.Convert.ToString(m_oProxyInfo.m_strProxyHost), (int) m_oProxyInfo.m_nProxyPort);
+m_oSocket = new TcpClient(System.Convert.ToString(m_oProxyInfo.m_strProxyHost), m_oProxyInfo.m_nProxyPort);
 m_oSocket.ReceiveTimeout = 600000;
 
 System.String proxyCmd;
@@ -190,18 +191,18 @@ proxyCmd = System.String.Format("CONNECT {0}:{1} HTTP/1.1\r\nHost: {2}\r\n\r\n",
 else
 {
 //Authentication Base64
-System.String ff = m_oProxyInfo.m_sProxyUsername + ":" + m_oProxyInfo.m_sProxyPassword;
-byte[] toEncodeAsBytes = System.Text.Encoding.Default.GetBytes(ff);
+System.String credentials = m_oProxyInfo.m_sProxyUsername + ":" + m_oProxyInfo.m_sProxyPassword;
+byte[] toEncodeAsBytes = System.Text.Encoding.Default.GetBytes(credentials);
 // For example, "user:pass" becomes "dXNlcjpwYXNz".
-System.String returnValue = System.Convert.ToBase64String(toEncodeAsBytes);
-proxyCmd = System.String.Format("CONNECT {0}:{1} HTTP/1.1\r\nHost: {2}\r\nProxy-Authorization: Basic {3}\r\n\r\n", new System.Object[]{hostAddress, nHostPort, hostAddress, returnValue});
+System.String encodedCredentials = System.Convert.ToBase64String(toEncodeAsBytes);
+proxyCmd = System.String.Format("CONNECT {0}:{1} HTTP/1.1\r\nHost: {2}\r\nProxy-Authorization: Basic {3}\r\n\r\n", new System.Object[]{hostAddress, nHostPort, hostAddress, encodedCredentials});
 }
 
 
-Stream IStream = m_oSocket.GetStream();
-byte[] m_msg = System.Text.Encoding.Default.GetBytes(proxyCmd);
-IStream.Write(m_msg, 0, m_msg.Length);
-IStream.Flush();
+Stream stream = m_oSocket.GetStream();
+byte[] requestBytes = System.Text.Encoding.Default.GetBytes(proxyCmd);
+stream.Write(requestBytes, 0, requestBytes.Length);
+stream.Flush();
 
 int bytes = m_oSocket.GetStream().Read(m_btReceive, 0, m_btReceive.Length);
 
@@ -236,7 +237,7 @@ private bool  ConnectSocks4(System.String hostAddress, int nHostPort)
 CLog.printInfo("Connecting to " + m_oProxyInfo.m_strProxyHost + ":" + m_oProxyInfo.m_nProxyPort);
 try
 {
-m_oSocket = new TcpClient(System.Convert.ToString(m_oProxyInfo.m_strProxyHost), (int) m_oProxyInfo.m_nProxyPort);
+m_oSocket = new TcpClient(System.Convert.ToString(m_oProxyInfo.m_strProxyHost), m_oProxyInfo.m_nProxyPort);
 m_oSocket.ReceiveTimeout = 600000;
 // SOCKS4 header: version 4, command 1 (CONNECT), then port and IPv4 address.
 m_oBuffer.putByte((byte)4);
@@ -253,9 +254,9 @@ m_oBuffer.put(hostIP.GetAddressBytes());
 byte[] data = m_oBuffer.convertBytes();
 //Add the username 
 byte[] messageBytes = new byte[data.Length + 1];
-System.Array.Copy((System.Array) data, 0, (System.Array) messageBytes, 0, data.Length);
+System.Array.Copy(data, 0, messageBytes, 0, data.Length);
 // The trailing zero ends an empty user id, which SOCKS4 requires even when no user is sent.
-messageBytes[data.Length] = (byte) (0);
+messageBytes[data.Length] = 0;
 
 Stream stream = m_oSocket.GetStream();
 stream.Write(messageBytes, 0, messageBytes.Length);

@@ -56,7 +56,7 @@ public override void  reConnect()
 try
 {
 //客户端会话连接状态为：断线 2
-sendEvent(2);
+sendEvent(Connection.DISCONNECTED);
 
 if (m_oTcpClient != null)
 {
@@ -75,7 +75,7 @@ catch (System.Exception)
 [MethodImpl(MethodImplOptions.NoInlining)]
 public override void  connect()
 {
-sendEvent(0);
+sendEvent(Connection.CONNECTING);
 try
 {
 m_oTcpClient = null;
@@ -94,8 +94,8 @@ if (m_oProxySocket == null)
 m_oProxySocket = new ProxySocket();
 m_oProxySocket.setProxyInfo(m_oClientInfo.Proxy);
 }
-bool bl = m_oProxySocket.ConnectThroughProxy(m_oClientInfo.AddressHost, m_oClientInfo.AddressPort);
-if (bl)
+bool proxyConnected = m_oProxySocket.ConnectThroughProxy(m_oClientInfo.AddressHost, m_oClientInfo.AddressPort);
+if (proxyConnected)
 {
 m_oTcpClient = m_oProxySocket.getSocket();
 }
@@ -127,7 +127,7 @@ m_oWriter.setStream(m_oOutStream);
 m_oReader.work();
 
 //客户端会话连接状态为：成功 1
-sendEvent(1);
+sendEvent(Connection.CONNECTED);
 // Login runs after event 1 and after the read thread has started, so replies to it can be read.
 login();
 }

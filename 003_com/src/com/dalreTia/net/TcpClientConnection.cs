@@ -45,7 +45,7 @@ public override void  reConnect()
 try
 {
 //客户端会话连接状态为：断线 2
-sendEvent(2);
+sendEvent(Connection.DISCONNECTED);
 
 if (m_oTcpClient != null)
 {
@@ -64,7 +64,7 @@ catch (System.Exception)
 [MethodImpl(MethodImplOptions.NoInlining)]
 public override void  connect()
 {
-sendEvent(0);
+sendEvent(Connection.CONNECTING);
 try
 {
 // A direct connection uses the same ten-minute receive timeout as the proxy path.
@@ -81,8 +81,8 @@ if (m_oProxySocket == null)
 m_oProxySocket = new ProxySocket();
 m_oProxySocket.setProxyInfo(m_oClientInfo.Proxy);
 }
-bool bl = m_oProxySocket.ConnectThroughProxy(m_oClientInfo.AddressHost, m_oClientInfo.AddressPort);
-if (bl)
+bool proxyConnected = m_oProxySocket.ConnectThroughProxy(m_oClientInfo.AddressHost, m_oClientInfo.AddressPort);
+if (proxyConnected)
 {
 m_oTcpClient = m_oProxySocket.getSocket();
 }
@@ -109,7 +109,7 @@ m_oWriter.setStream(m_oOutStream);
 m_oReader.work();
 
 //客户端会话连接状态为：成功 1
-sendEvent(1);
+sendEvent(Connection.CONNECTED);
 // Login goes last so that the writer already has its stream.
 login();
 }

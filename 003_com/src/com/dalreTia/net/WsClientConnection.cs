@@ -52,7 +52,7 @@ public override void  reConnect()
 try
 {
 //客户端会话连接状态为：断线 2
-sendEvent(2);
+sendEvent(Connection.DISCONNECTED);
 
 if (m_oTcpClient != null)
 {
@@ -84,7 +84,7 @@ byte[] writedata = request.getWsContent(m_strHost);
 
 // The handshake reply is read once into 512 bytes; a longer reply is cut off.
 byte[] data = new byte[512];
-sendEvent(0);
+sendEvent(Connection.CONNECTING);
 
 try
 {
@@ -102,9 +102,9 @@ if (m_oProxySocket == null)
 m_oProxySocket = new ProxySocket();
 m_oProxySocket.setProxyInfo(m_oClientInfo.Proxy);
 }
-bool bl = m_oProxySocket.ConnectThroughProxy(m_oClientInfo.AddressHost, m_oClientInfo.AddressPort);
+bool proxyConnected = m_oProxySocket.ConnectThroughProxy(m_oClientInfo.AddressHost, m_oClientInfo.AddressPort);
 
-if (bl)
+if (proxyConnected)
 {
 m_oTcpClient = m_oProxySocket.getSocket();
 }
@@ -147,7 +147,7 @@ m_oReader.work();
 m_oWriter.setMask();
 
 // 客户端会话连接状态为：成功 1
-sendEvent(1);
+sendEvent(Connection.CONNECTED);
 login();
 }
 catch (System.Exception error)

@@ -105,11 +105,11 @@ namespace com.dalreTia.utils
 		private byte[] vByte; 
 
         /// <summary>
-        /// A non-positive size keeps the default of 131070, which equals Consts.MAX_RECEIVE_2X_LEN.
+        /// A non-positive size keeps the default of Consts.MAX_RECEIVE_2X_LEN (131070).
         /// </summary>
         public BufferByte(int iIncreaseSize)
         {
-            maxSize = 131070;
+            maxSize = Consts.MAX_RECEIVE_2X_LEN;
             curSize = 0;
             readOffset = 0;
             readPosition = 0;
@@ -131,7 +131,7 @@ namespace com.dalreTia.utils
 		#region Constructor
 		
 		public BufferByte() 
-            : this(131070)
+            : this(Consts.MAX_RECEIVE_2X_LEN)
         {
 		}
 
@@ -139,7 +139,7 @@ namespace com.dalreTia.utils
 		/// <param name="btIn">Input Array
 		/// </param>
 		public BufferByte(byte[] btIn)
-            : this(131070)
+            : this(Consts.MAX_RECEIVE_2X_LEN)
 		{
 			// Null or empty input is only logged, and the buffer stays empty.
 			if (btIn == null || btIn.Length == 0)

@@ -55,7 +55,7 @@ namespace com.dalreTia.utils
             // hasMoreElements to detect the end.
             if (iPointer < dataary.Length)
             {
-                return (System.String) dataary[iPointer++];
+                return dataary[iPointer++];
             }
             else
             {

@@ -166,7 +166,7 @@ namespace com.dalreTia.utils
                 }
                 catch (System.Exception)
                 {
-                    date = (long) 0;
+                    date = 0;
                 }
 
                 return date;
@@ -211,7 +211,7 @@ namespace com.dalreTia.utils
                 }
                 catch (System.Exception)
                 {
-                    date = (long) 0;
+                    date = 0;
                 }
 
                 return date;

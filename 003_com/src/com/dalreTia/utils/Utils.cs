@@ -19,7 +19,7 @@ namespace com.dalreTia.utils
                 buf = new byte[4096];
             }
         }
-        private static System.Object StaticGetArrayByte_object;
+        private static System.Object arrayPoolLock;
 
 		private static List<ArrayByte> arrbyte = new List<ArrayByte>();
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -84,7 +84,7 @@ namespace com.dalreTia.utils
         public static int str2int(string strNumber)
 		{
 			// Null or empty input gives 0; any other text that is not a number throws from Parse.
-			if ((System.Object) strNumber == null || strNumber.Equals(""))
+			if (strNumber == null || strNumber.Equals(""))
 				return 0;
 			else return Int32.Parse(strNumber);
 		}
@@ -92,23 +92,23 @@ namespace com.dalreTia.utils
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static float str2float(string strNumber)
 		{
-			if ((System.Object) strNumber == null || strNumber.Equals(""))
+			if (strNumber == null || strNumber.Equals(""))
 				return 0.0f;
-			else return (float) System.Single.Parse(strNumber);
+			else return System.Single.Parse(strNumber);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static double str2double(string strNumber)
 		{
-			if ((System.Object) strNumber == null || strNumber.Equals(""))
+			if (strNumber == null || strNumber.Equals(""))
 				return 0.0;
-			else return (double) System.Double.Parse(strNumber);
+			else return System.Double.Parse(strNumber);
 		}
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string getString(string strIn)
 		{
-			if ((System.Object) strIn == null)
+			if (strIn == null)
 				return "";
 			else return strIn;
 		}
@@ -149,7 +149,7 @@ namespace com.dalreTia.utils
 			// All callers share one pool, so this lock keeps two threads from claiming the same
 			// free buffer. A buffer is taken from the pool or added to it, and nothing here sets
 			// bUsed back to false.
-			lock (StaticGetArrayByte_object)
+			lock (arrayPoolLock)
 			{
 				if (arrbyte.Count == 0)
 				{
@@ -356,7 +356,7 @@ namespace com.dalreTia.utils
 
         [MethodImpl(MethodImplOptions.NoInlining)]static Utils()
         {
-            StaticGetArrayByte_object = new System.Object();
+            arrayPoolLock = new System.Object();
         }
     }
 }

@@ -126,8 +126,8 @@ namespace com.dalreTia.net.base_Renamed
                 // previous ID is kept.
                 if (value == null)
                     CLog.printError(280, 0, "NULL");
-                else if (value.Length >= 128)
-                    CLog.printError(281, 0, "must < " + 128);
+                else if (value.Length >= Consts.MAX_CLIENT_ID_LEN)
+                    CLog.printError(281, 0, "must < " + Consts.MAX_CLIENT_ID_LEN);
                 else
                     m_strClientID = value;
             }

@@ -50,7 +50,7 @@ namespace com.dalreTia.net.base_Renamed
 		{
 			m_oMsgProcessor = msgProcessor;
 			m_oCacheBuffer = new ClientRecvDataBuffer(session);
-			m_lsInputBuffer = new byte[65535];
+			m_lsInputBuffer = new byte[Consts.MAX_RECEIVE_LEN];
 		}
 		
 		////////////////////////////
@@ -79,7 +79,7 @@ namespace com.dalreTia.net.base_Renamed
 		{
 			try
 			{
-				m_iInputLen = bis.Read(m_lsInputBuffer, 0, 65535);
+				m_iInputLen = bis.Read(m_lsInputBuffer, 0, Consts.MAX_RECEIVE_LEN);
 
 				// A read returning 0 bytes is treated as end of stream, not as data.
 				if (m_iInputLen > 0)

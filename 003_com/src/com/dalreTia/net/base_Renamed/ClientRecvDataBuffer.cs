@@ -17,7 +17,7 @@ namespace com.dalreTia.net.base_Renamed
 	{
 		private const int LOG_PAGE_BUFFER_PARSE = 260;
 		private const int LOG_LEVEL_ERROR = 1;
-		private const int CRITICAL_MESSAGE_TYPE_LIMIT = 97;
+		private const int CRITICAL_MESSAGE_TYPE_LIMIT = ConstsMessage.MSG_TYPE_DATA_PUB;
 
 		[MethodImpl(MethodImplOptions.NoInlining)] static ClientRecvDataBuffer()
 		{
@@ -36,8 +36,8 @@ namespace com.dalreTia.net.base_Renamed
 		{
 			this.session = null;
 			messageDispatcher = null;
-			tailBuffer = new byte[65535];
-			parseBuffer = new byte[131070];
+			tailBuffer = new byte[Consts.MAX_RECEIVE_LEN];
+			parseBuffer = new byte[Consts.MAX_RECEIVE_2X_LEN];
 			this.session = session;
 			messageDispatcher = new GroupDispatch.GroupMessageDispatcher(this.session);
 			bufferByte = new BufferByte();
@@ -54,37 +54,37 @@ namespace com.dalreTia.net.base_Renamed
 		public void addData(byte[] buffer)
 		{
 			MessageConverter.strByte2MsgOutput output = null;
-			int num = buffer.Length;
+			int chunkLength = buffer.Length;
 
 			try
 			{
 				// Under three bytes total, nothing is parsed; the bytes are kept as tail until
 				// more arrive.
-				int num2 = tailLength + num;
-				if (num2 < 3)
+				int totalLength = tailLength + chunkLength;
+				if (totalLength < 3)
 				{
 					// 将Tail数据保留下来, 并返回;
-					Array.Copy(buffer, 0, tailBuffer, tailLength, num);
-					tailLength = num2;
+					Array.Copy(buffer, 0, tailBuffer, tailLength, chunkLength);
+					tailLength = totalLength;
 					return;
 				}
 				// Parsing works on the old tail followed by the new chunk, so a message split
 				// across two reads is rejoined in parseBuffer.
 				if (tailLength > 0) { Array.Copy(tailBuffer, 0, parseBuffer, 0, tailLength); }
-				Array.Copy(buffer, 0, parseBuffer, tailLength, num);
-				output = MessageConverter.Byte2VaildMsg(bufferByte, parseBuffer, num2);
-				int l = output.iVaildByte;
+				Array.Copy(buffer, 0, parseBuffer, tailLength, chunkLength);
+				output = MessageConverter.Byte2VaildMsg(bufferByte, parseBuffer, totalLength);
+				int consumed = output.iVaildByte;
 
 				// Bytes past the last complete message become the new tail; for 100 bytes with 90
 				// consumed, 10 are carried over.
-				tailLength = num2 - l;
+				tailLength = totalLength - consumed;
 				if (tailLength > 0)
 				{ // copy剩余部分作为tail供下次继续解析;
-					Array.Copy(parseBuffer, l, tailBuffer, 0, tailLength);
+					Array.Copy(parseBuffer, consumed, tailBuffer, 0, tailLength);
 				}
 				// No whole message was found, so only the tail update matters and there is nothing
 				// to dispatch.
-				if (l < 1)
+				if (consumed < 1)
 				{
 					return;
 				}
