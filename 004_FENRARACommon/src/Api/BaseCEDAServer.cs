@@ -63,10 +63,10 @@ namespace FENRARA.Common.Api
             // callback. A null result from CEDAToAtsMsg raises no event.
             try
             {
-                AtsMsg<object> obj = CEDAToAtsMsg(msg);
-                if (obj != null)
+                AtsMsg<object> atsMsg = CEDAToAtsMsg(msg);
+                if (atsMsg != null)
                 {
-                    this.onData(obj.Body);
+                    this.onData(atsMsg.Body);
                 }
             }
             catch (Exception ex)
@@ -92,17 +92,17 @@ namespace FENRARA.Common.Api
             
             // The same svrId and guid pair can return the same handler again. The list check keeps
             // handler_MQMessage from being attached twice, which would deliver each message twice.
-            bool flag = false; //释放判断
-            foreach (object obj in al)
+            bool alreadyWired = false; //释放判断
+            foreach (object wiredHandler in al)
             {
-                if (obj == handler)
+                if (wiredHandler == handler)
                 {
-                    flag = true;
+                    alreadyWired = true;
                 }
             }
             // The handler is added to the list and has its event wired before the subscribe
             // below. A null handler is neither stored nor wired here.
-            if (!flag && handler != null)
+            if (!alreadyWired && handler != null)
             {
                 al.Add(handler);
                 handler.MQMessage += new MessageHandler.OnMQMessageDelegate(handler_MQMessage);
@@ -158,15 +158,15 @@ namespace FENRARA.Common.Api
 
             // The same duplicate-wiring guard as in SubScribe. Both methods share the list, so a
             // handler wired by one is not wired again by the other.
-            bool flag = false; //释放判断
-            foreach (object obj in al)
+            bool alreadyWired = false; //释放判断
+            foreach (object wiredHandler in al)
             {
-                if (obj == handler)
+                if (wiredHandler == handler)
                 {
-                    flag = true;
+                    alreadyWired = true;
                 }
             }
-            if (!flag && handler != null)
+            if (!alreadyWired && handler != null)
             {
                 al.Add(handler);
                 handler.MQMessage += new Brivalin.MQIII.MessageHandler.OnMQMessageDelegate(handler_MQMessage);

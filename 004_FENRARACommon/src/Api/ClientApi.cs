@@ -269,13 +269,13 @@ namespace FENRARA.Common.Api
             SubScribeWithImage(topics.ToArray(), "SorSvr");
         }
         private event Action<TransactionRecordReq> OnTBookTranc;
-        public void subscribeForTranc(Action<TransactionRecordReq> OnOrderCallBack, string bondId)
+        public void subscribeForTranc(Action<TransactionRecordReq> onTrancCallBack, string bondId)
         {
-            if (null != OnOrderCallBack)
+            if (null != onTrancCallBack)
             {
-                if (null == OnTBookTranc || OnTBookTranc.GetInvocationList().Contains(OnOrderCallBack) == false)
+                if (null == OnTBookTranc || OnTBookTranc.GetInvocationList().Contains(onTrancCallBack) == false)
                 {
-                    OnTBookTranc += OnOrderCallBack;
+                    OnTBookTranc += onTrancCallBack;
                 }
             }
             // TrancTopic holds only the latest subscription's topics, and unSubscribeForTranc
@@ -996,10 +996,10 @@ namespace FENRARA.Common.Api
 
         #region 消息返回解析方法方法重写
         /// <summary>
-        /// Decodes every pushed message and routes it to the matching event. Field 5 is the zip
-        /// flag (1 means gzip), field 3 is the body text, and field 7 is the send time. Missing
-        /// fields leave the defaults. Body stays null when the text is empty or no prefix matches,
-        /// and callbacks are then invoked with null.
+        /// Decodes every pushed message and routes it to the matching event. FldEncode (5) is the
+        /// zip flag (1 means gzip), FldParaValue1 (3) is the body text, and FldSendTime (7) is the
+        /// send time. Missing fields leave the defaults. Body stays null when the text is empty or
+        /// no prefix matches, and callbacks are then invoked with null.
         /// </summary>
         public override AtsMsg<object> CEDAToAtsMsg(com.dalreTia.message.Message msg)
         {
@@ -1010,19 +1010,19 @@ namespace FENRARA.Common.Api
                 bool isZip = false;
                 // type is fixed to "JSON", so the format check below always passes.
                 string type = "JSON";
-                if (msg.MessageBody.haseField(5) != 0)
+                if (msg.MessageBody.haseField(com.dalreTia.message.MessageRecord.FldEncode) != 0)
                 {
-                    isZip = (msg.MessageBody.getInt(5) == 1);
+                    isZip = (msg.MessageBody.getInt(com.dalreTia.message.MessageRecord.FldEncode) == 1);
                 }
-                if (msg.MessageBody.haseField(3) != 0)
+                if (msg.MessageBody.haseField(com.dalreTia.message.MessageRecord.FldParaValue1) != 0)
                 {
                     if (isZip)
                     {
-                        s = msg.MessageBody.getGZIPString(3);
+                        s = msg.MessageBody.getGZIPString(com.dalreTia.message.MessageRecord.FldParaValue1);
                     }
                     else
                     {
-                        s = msg.MessageBody.getString(3);
+                        s = msg.MessageBody.getString(com.dalreTia.message.MessageRecord.FldParaValue1);
                     }
                 }
                 if (!string.IsNullOrEmpty(s))
@@ -1164,9 +1164,9 @@ namespace FENRARA.Common.Api
                     }
                 }
 
-                if (msg.MessageBody.haseField(7) != 0)
+                if (msg.MessageBody.haseField(com.dalreTia.message.MessageRecord.FldSendTime) != 0)
                 {
-                    atmsg.Header.SendTime = msg.MessageBody.getString(7);
+                    atmsg.Header.SendTime = msg.MessageBody.getString(com.dalreTia.message.MessageRecord.FldSendTime);
                 }
 
                 #region 人工维护-主订阅

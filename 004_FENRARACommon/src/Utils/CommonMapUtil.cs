@@ -322,13 +322,13 @@ namespace FENRARA.Common.Utils
             return decimal.Zero;
         }
         
-        public static string formatString(string obj,int num)
+        public static string formatString(string obj,int decimals)
         {
             try
             {
                 decimal dec = 0;
                 if (decimal.TryParse(obj, out dec))
-                    return dec.ToString("N" + num.ToString());
+                    return dec.ToString("N" + decimals.ToString());
                 return obj;
             }
             catch (Exception)

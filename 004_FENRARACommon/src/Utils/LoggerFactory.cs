@@ -9,23 +9,23 @@ namespace FENRARA.Common.Utils
     {
         private LoggerFactory() { }
         private static object lockObject = new object();
-        private static LoggerFactory _Hander = null;
+        private static LoggerFactory _instance = null;
         /// <summary>
         /// LoggerFactory的实例
         /// </summary>
         public static LoggerFactory Instance()
         {
-            if (_Hander == null)
+            if (_instance == null)
             {
                 lock (lockObject)
                 {
-                    if (_Hander == null)
+                    if (_instance == null)
                     {
-                        _Hander = new LoggerFactory();
+                        _instance = new LoggerFactory();
                     }
                 }
             }
-            return _Hander;
+            return _instance;
         }
         /// <summary>
         /// 使用xml文件配置,设置改变的时候，会自动加载。

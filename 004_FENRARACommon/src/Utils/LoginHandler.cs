@@ -149,7 +149,7 @@ namespace FENRARA.Common.Utils
             loginInfoDic.Add("parameter", param);
 
             string value = MsgHelper.Serializer(loginInfoDic);
-            loginMessage.MessageBody.addString((short)3, value);
+            loginMessage.MessageBody.addString(MessageRecord.FldParaValue1, value);
 
             info = new ClientInfo();
             // int.Parse runs outside the try block, so a non-numeric port throws to the caller
@@ -158,25 +158,25 @@ namespace FENRARA.Common.Utils
             // The real credentials travel in the login message body; ClientInfo gets only a masked
             // placeholder.
             info.setUser(username, "******");
-            // Unrecognised protocol names fall back to 3, the same value as HTTP. Matching is
-            // case-sensitive, so "tcp" also falls back.
-            info.Protocol = 3;
+            // Unrecognised protocol names fall back to HTTP. Matching is case-sensitive, so "tcp"
+            // also falls back.
+            info.Protocol = ClientInfo.PROTOCOL_HTTP;
 
             if (protocal == "TCP" || protocal == "PROTOCOL_TCP")
             {
-                info.Protocol = 1;
+                info.Protocol = ClientInfo.PROTOCOL_TCP;
             }
             else if (protocal == "TCPS" || protocal == "PROTOCOL_TCPS")
             {
-                info.Protocol = 2;
+                info.Protocol = ClientInfo.PROTOCOL_TCPS;
             }
             else if (protocal == "HTTP" || protocal == "PROTOCOL_HTTP")
             {
-                info.Protocol = 3;
+                info.Protocol = ClientInfo.PROTOCOL_HTTP;
             }
             else if (protocal == "HTTPS" || protocal == "PROTOCOL_HTTPS")
             {
-                info.Protocol = 4;
+                info.Protocol = ClientInfo.PROTOCOL_HTTPS;
             }
 
             info.LoginMessage = loginMessage;
@@ -275,28 +275,28 @@ namespace FENRARA.Common.Utils
             loginInfoDic.Add("parameter", param);
 
             string value = MsgHelper.Serializer(loginInfoDic);
-            loginMessage.MessageBody.addString((short)3, value);
+            loginMessage.MessageBody.addString(MessageRecord.FldParaValue1, value);
 
             info = new ClientInfo();
             info.setAddress(host, int.Parse(port));
             info.setUser(username, "******");
-            info.Protocol = 3;
+            info.Protocol = ClientInfo.PROTOCOL_HTTP;
 
             if (protocal == "TCP" || protocal == "PROTOCOL_TCP")
             {
-                info.Protocol = 1;
+                info.Protocol = ClientInfo.PROTOCOL_TCP;
             }
             else if (protocal == "TCPS" || protocal == "PROTOCOL_TCPS")
             {
-                info.Protocol = 2;
+                info.Protocol = ClientInfo.PROTOCOL_TCPS;
             }
             else if (protocal == "HTTP" || protocal == "PROTOCOL_HTTP")
             {
-                info.Protocol = 3;
+                info.Protocol = ClientInfo.PROTOCOL_HTTP;
             }
             else if (protocal == "HTTPS" || protocal == "PROTOCOL_HTTPS")
             {
-                info.Protocol = 4;
+                info.Protocol = ClientInfo.PROTOCOL_HTTPS;
             }
 
             info.LoginMessage = loginMessage;

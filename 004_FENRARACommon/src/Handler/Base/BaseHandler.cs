@@ -68,15 +68,15 @@ namespace FENRARA.Common.Handler.Base
             }
         }
 
-        public void Init(Action<ClearPo> onOrderCallBack)
+        public void Init(Action<ClearPo> onClearCallBack)
         {
-            if (onOrderCallBack != null)
+            if (onClearCallBack != null)
             {
                 // The null check comes first because GetInvocationList throws on a null delegate;
                 // the Contains check prevents duplicate registration.
-                if (this.OnClear == null || !this.OnClear.GetInvocationList().Contains(onOrderCallBack))
+                if (this.OnClear == null || !this.OnClear.GetInvocationList().Contains(onClearCallBack))
                 {
-                    this.OnClear += onOrderCallBack;
+                    this.OnClear += onClearCallBack;
                 }
             }
 

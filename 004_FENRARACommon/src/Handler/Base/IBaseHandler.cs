@@ -12,7 +12,7 @@ namespace FENRARA.Common.Handler.Base
         /// Registers the clear-message callback; UnSubscribe removes the callback only if it is the
         /// same delegate.
         /// </summary>
-        void Init(Action<ClearPo> onOrderCallBack);
+        void Init(Action<ClearPo> onClearCallBack);
 
         /// <summary>
         /// 注销
@@ -23,8 +23,8 @@ namespace FENRARA.Common.Handler.Base
         /// <summary>
         /// 取消注册消息回调
         /// </summary>
-        /// <param name="onOrderCallBack">消息订阅时用的回调方法</param>
-        void UnSubscribe(Action<ClearPo> onOrderCallBack);
+        /// <param name="onClearCallBack">消息订阅时用的回调方法</param>
+        void UnSubscribe(Action<ClearPo> onClearCallBack);
 
         /// <summary>
         /// Resets the handler's state.

@@ -27,7 +27,7 @@ namespace FENRARA.Common.Handler.Distribution
         /// <summary>
         /// Last pushed value, replayed to a late subscriber of an already subscribed topic.
         /// </summary>
-        private BondRetailInfo cacheRisk = new BondRetailInfo();
+        private BondRetailInfo cacheRetail = new BondRetailInfo();
         private BondRetailDetail cacheDetail = new BondRetailDetail();
         event Action<BondRetailInfo> OnRetail;
         event Action<BondRetailDetail> OnDetail;
@@ -149,27 +149,27 @@ namespace FENRARA.Common.Handler.Distribution
 
             if (!_subTopic.Contains(topic))
             {
-                ClientApi.Instance.subscribeBondRetailInfo(Instance_OnRisk);
+                ClientApi.Instance.subscribeBondRetailInfo(Instance_OnRetail);
                 _subTopic.Add(topic);
             }
             else
             {
                 // The replay goes to every registered callback, not only the new one, and before
                 // any push it carries an empty BondRetailInfo.
-                Instance_OnRisk(cacheRisk);
+                Instance_OnRetail(cacheRetail);
             }
         }
 
         /// <summary>
         /// Same pattern as Subscribe, for detail updates.
         /// </summary>
-        public void SubscribeDetail(Action<BondRetailDetail> onRetailCallBack, string topic)
+        public void SubscribeDetail(Action<BondRetailDetail> onDetailCallBack, string topic)
         {
-            if (onRetailCallBack != null)
+            if (onDetailCallBack != null)
             {
-                if (this.OnDetail == null || !this.OnDetail.GetInvocationList().Contains(onRetailCallBack))
+                if (this.OnDetail == null || !this.OnDetail.GetInvocationList().Contains(onDetailCallBack))
                 {
-                    this.OnDetail += onRetailCallBack;
+                    this.OnDetail += onDetailCallBack;
                 }
             }
             if (!_subTopic.Contains(topic))
@@ -188,30 +188,30 @@ namespace FENRARA.Common.Handler.Distribution
         /// Caches and dispatches under the lock so a replay and a live push cannot interleave;
         /// callbacks run while the lock is held.
         /// </summary>
-        private void Instance_OnRisk(BondRetailInfo risk)
+        private void Instance_OnRetail(BondRetailInfo retail)
         {
             lock (_lockObj)
             {
-                cacheRisk = risk;
+                cacheRetail = retail;
                 // Copying the delegate to a local keeps the null check and the call on the same
                 // snapshot.
                 var onRetail = OnRetail;
                 if (onRetail == null) return;
-                onRetail(risk);
+                onRetail(retail);
             }
         }
 
         /// <summary>
         /// Caches the latest detail and dispatches it under the same lock as retail updates.
         /// </summary>
-        private void Instance_OnDetail(BondRetailDetail risk)
+        private void Instance_OnDetail(BondRetailDetail detail)
         {
             lock (_lockObj)
             {
-                cacheDetail = risk;
+                cacheDetail = detail;
                 var onDetail = OnDetail;
                 if (onDetail == null) return;
-                onDetail(risk);
+                onDetail(detail);
             }
         }
     }

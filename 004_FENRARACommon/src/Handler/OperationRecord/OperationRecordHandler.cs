@@ -15,7 +15,7 @@ namespace FENRARA.Common.Handler.OperationRecord
     {
         private static IOperationRecordHandler server = new OperationRecordHandler();
         private static List<OperationRecordPo> operationRecordPos = new List<OperationRecordPo>();
-        private static bool flag = false;
+        private static bool schedulerStarted = false;
         private static readonly object recordLock = new object();
 
         private OperationRecordHandler() { }
@@ -70,11 +70,11 @@ namespace FENRARA.Common.Handler.OperationRecord
         public void AddRecord(OperationRecordPo po)
         {
             // Starts the scheduler lazily on the first record, and only once per process unless
-            // flag is reset.
-            if (!flag)
+            // schedulerStarted is reset.
+            if (!schedulerStarted)
             {
                 Init();
-                flag = true;
+                schedulerStarted = true;
             }
             lock (recordLock)
             {

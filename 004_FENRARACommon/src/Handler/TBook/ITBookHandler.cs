@@ -22,7 +22,7 @@ namespace FENRARA.Common.Handler.TBook
         /// Transaction callback for one bond id; remove it with UnSubscribeTranc and the same
         /// delegate.
         /// </summary>
-        void InitTrans(Action<TransactionRecordReq> onOrderCallBack, string bondId);
+        void InitTrans(Action<TransactionRecordReq> onTrancCallBack, string bondId);
         /// <summary>
         /// 注销
         /// </summary>
@@ -37,7 +37,7 @@ namespace FENRARA.Common.Handler.TBook
         /// <summary>
         /// Removes the delegate that was registered through InitTrans.
         /// </summary>
-        void UnSubscribeTranc(Action<TransactionRecordReq> onOrderCallBack);
+        void UnSubscribeTranc(Action<TransactionRecordReq> onTrancCallBack);
 
         /// <summary>
         /// 取消注册消息回调

@@ -123,12 +123,12 @@ namespace FENRARA.Common.Handler.TBook
         /// <summary>
         /// 解除成交回调函数
         /// </summary>
-        /// <param name="onOrderCallBack"></param>
-        public void UnSubscribeTranc(Action<TransactionRecordReq> onOrderCallBack)
+        /// <param name="onTrancCallBack"></param>
+        public void UnSubscribeTranc(Action<TransactionRecordReq> onTrancCallBack)
         {
-            if (onOrderCallBack != null && OnTranc != null && OnTranc.GetInvocationList().Contains(onOrderCallBack))
+            if (onTrancCallBack != null && OnTranc != null && OnTranc.GetInvocationList().Contains(onTrancCallBack))
             {
-                OnTranc -= onOrderCallBack;
+                OnTranc -= onTrancCallBack;
             }
             //解除订阅成交
             if (OnTranc == null)
@@ -203,15 +203,15 @@ namespace FENRARA.Common.Handler.TBook
         /// <summary>
         /// 初始化客户端动作，连接到服务端，连接以后客户端才可以处理业务。
         /// </summary>
-        /// <param name="onOrderCallBack">成交回调函数</param>
+        /// <param name="onTrancCallBack">成交回调函数</param>
         /// <param name="bondId">债券ID</param>
-        public void InitTrans(Action<TransactionRecordReq> onOrderCallBack, string bondId)
+        public void InitTrans(Action<TransactionRecordReq> onTrancCallBack, string bondId)
         {
-            if (onOrderCallBack != null)
+            if (onTrancCallBack != null)
             {
-                if (OnTranc == null || !OnTranc.GetInvocationList().Contains(onOrderCallBack))
+                if (OnTranc == null || !OnTranc.GetInvocationList().Contains(onTrancCallBack))
                 {
-                    OnTranc += onOrderCallBack;
+                    OnTranc += onTrancCallBack;
                 }
             }
             // Unlike Init, this calls the server on every invocation, once per bondId, and has no

@@ -89,19 +89,19 @@ namespace FENRARA.Common.Model.Garriza
                         // "N4" gives four decimals with group separators in the current culture.
                         // For example, 1234.5 becomes "1,234.5000", which splits into "1,234." and
                         // "5000".
-                        string value1 = closePriceBid.Value.ToString("N4");
+                        string formatted = closePriceBid.Value.ToString("N4");
                         // If the culture's decimal separator is not '.', no split happens. The
                         // whole string goes to ClosePriceBid1, and ClosePriceBid2 keeps its
                         // earlier value.
-                        if (value1.Contains("."))
+                        if (formatted.Contains("."))
                         {
-                            string[] strs = value1.Split('.');
+                            string[] strs = formatted.Split('.');
                             ClosePriceBid1 = strs[0] + ".";
                             ClosePriceBid2 = strs[1];
                         }
                         else
                         {
-                            ClosePriceBid1 = value1;
+                            ClosePriceBid1 = formatted;
                         }
                     }
 
@@ -127,16 +127,16 @@ namespace FENRARA.Common.Model.Garriza
                 if (closePriceOfr != null)
                 {
                     // Same split as the bid side. For example, 99.87m gives "99." and "8700".
-                    string value1 = closePriceOfr.Value.ToString("N4");
-                    if (value1.Contains("."))
+                    string formatted = closePriceOfr.Value.ToString("N4");
+                    if (formatted.Contains("."))
                     {
-                        string[] strs = value1.Split('.');
+                        string[] strs = formatted.Split('.');
                         ClosePriceOfr1 = strs[0] + ".";
                         ClosePriceOfr2 = strs[1];
                     }
                     else
                     {
-                        ClosePriceOfr1 = value1;
+                        ClosePriceOfr1 = formatted;
                     }
                 }
             }

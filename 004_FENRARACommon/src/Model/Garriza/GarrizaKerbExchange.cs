@@ -201,18 +201,18 @@ namespace FENRARA.Common.Model.Garriza
                         // "N4" follows the current culture. For example, 100.5 becomes "100.5000",
                         // which splits into "100." and "5000". Values of 1000 or more include
                         // group separators in the first half.
-                        string value1 = closePriceBid.Value.ToString("N4");
+                        string formatted = closePriceBid.Value.ToString("N4");
                         // When there is no '.', only ClosePriceBid1 is set, and the second half
                         // keeps its earlier value.
-                        if (value1.Contains("."))
+                        if (formatted.Contains("."))
                         {
-                            string[] strs = value1.Split('.');
+                            string[] strs = formatted.Split('.');
                             ClosePriceBid1 = strs[0] + ".";
                             ClosePriceBid2 = strs[1];
                         }
                         else
                         {
-                            ClosePriceBid1 = value1;
+                            ClosePriceBid1 = formatted;
                         }
                     }
 
@@ -233,16 +233,16 @@ namespace FENRARA.Common.Model.Garriza
 				// No zero case on the offer side: 0 is split into "0." and "0000".
 				if (closePriceOfr != null)
 				{
-                    string value1 = closePriceOfr.Value.ToString("N4");
-                    if (value1.Contains("."))
+                    string formatted = closePriceOfr.Value.ToString("N4");
+                    if (formatted.Contains("."))
                     {
-                        string[] strs = value1.Split('.');
+                        string[] strs = formatted.Split('.');
                         ClosePriceOfr1 = strs[0] + ".";
                         ClosePriceOfr2 = strs[1];
                     }
                     else
                     {
-                        ClosePriceOfr1 = value1;
+                        ClosePriceOfr1 = formatted;
                     }
 				}
 			}

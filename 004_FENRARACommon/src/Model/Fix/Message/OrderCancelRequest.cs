@@ -232,7 +232,7 @@ namespace FENRARA.Common.Model.Fix.Message
         /// </summary>
         public OrderCancelRequest Clone()
         {
-            OrderCancelRequest obj = new OrderCancelRequest()
+            OrderCancelRequest clone = new OrderCancelRequest()
             {
                 StandardHeader = this.StandardHeader,
                 StandardTrailer = this.StandardTrailer,
@@ -271,7 +271,7 @@ namespace FENRARA.Common.Model.Fix.Message
                 Info4 = this.Info4,
                 Info5 = this.Info5
             };
-            return obj;
+            return clone;
         }
     }
 }

@@ -83,7 +83,7 @@ namespace FENRARA.Common.Model.Fix.Message
         /// </summary>
         public SessionStatus Clone()
         {
-            SessionStatus obj = new SessionStatus()
+            SessionStatus clone = new SessionStatus()
             {
                 StandardHeader = this.StandardHeader,
                 StandardTrailer = this.StandardTrailer,
@@ -98,7 +98,7 @@ namespace FENRARA.Common.Model.Fix.Message
                 VenueTypeGW = this.VenueTypeGW,
                 Text = this.Text
             };
-            return obj;
+            return clone;
         }
     }
 }
