@@ -19,7 +19,7 @@ namespace FENRARA.Data.Plugin.Handler
     {
         private static BondComparer bondComparer = new BondComparer();
 
-        private static DataHandler brokerHandler = new DataHandler();
+        private static DataHandler instance = new DataHandler();
 
         private bool IsSearching;
 
@@ -59,7 +59,7 @@ namespace FENRARA.Data.Plugin.Handler
         {
         }
 
-        public static DataHandler Instance => brokerHandler;
+        public static DataHandler Instance => instance;
 
         public void Start()
         {
@@ -83,7 +83,7 @@ namespace FENRARA.Data.Plugin.Handler
                         LogHelper.Info("Start synchronizing data:{0}", tradeDate);
                         LogHelper.Debug("Clear Bond db.");
                         SqliteManager.Instance.DeleteBond();
-                        SearchBonds1();
+                        LoadAllBonds();
                         SqliteManager.Instance.InsertTradeDate(tradeDate);
                         LoadConfig.LoadBondDB = false;
                     }
@@ -184,7 +184,7 @@ namespace FENRARA.Data.Plugin.Handler
             return bondCodeDic;
         }
 
-        private bool AddBondRow(BondsInfoPo i)
+        private bool AddBondRow(BondsInfoPo bond)
         {
             bool isAdd = false;
             
@@ -192,17 +192,17 @@ namespace FENRARA.Data.Plugin.Handler
             {
                 // Bonds with an empty tenor are left out of the sorted dictionary but still go
                 // into the code dictionary below.
-                i.RemaingingTime = STCHelper.SetShowTenor(i);
-                if (!string.IsNullOrEmpty(i.RemaingingTime))
+                bond.RemaingingTime = STCHelper.SetShowTenor(bond);
+                if (!string.IsNullOrEmpty(bond.RemaingingTime))
                 {
-                    string key = GetBondKey(i);
+                    string key = GetBondKey(bond);
                     if (bondDic.ContainsKey(key))
                     {
-                        bondDic[key] = i;
+                        bondDic[key] = bond;
                     }
                     else
                     {
-                        bondDic.Add(key, i);
+                        bondDic.Add(key, bond);
                     }
                 }
             }
@@ -210,9 +210,9 @@ namespace FENRARA.Data.Plugin.Handler
             {
                 // The first entry for an id wins here, while the sorted dictionary keeps the last
                 // one.
-                if (!bondCodeDic.ContainsKey(i.Bond_ID))
+                if (!bondCodeDic.ContainsKey(bond.Bond_ID))
                 {
-                    bondCodeDic.Add(i.Bond_ID, i);
+                    bondCodeDic.Add(bond.Bond_ID, bond);
                 }
             }
             return isAdd;
@@ -230,7 +230,7 @@ namespace FENRARA.Data.Plugin.Handler
             IsSearching = true;
             try
             {
-                SearchBonds1();
+                LoadAllBonds();
                 BaseHandler.Instance.SetLoadDataStatus(true);
             }
             catch (Exception error)
@@ -251,10 +251,10 @@ namespace FENRARA.Data.Plugin.Handler
 
         public void SyncBond()
         {
-            BondsSearchRequestPo todo = new BondsSearchRequestPo();
-            todo.PageSize = 1;
-            todo.PageNum = 1;
-            BondsSearchReplyPo dataReply = ClientApi.Instance.SearchBonds(todo);
+            BondsSearchRequestPo request = new BondsSearchRequestPo();
+            request.PageSize = 1;
+            request.PageNum = 1;
+            BondsSearchReplyPo dataReply = ClientApi.Instance.SearchBonds(request);
             if (dataReply != null && "0000".Equals(dataReply.Code))
             {
                 int count = dataReply.Total;
@@ -270,7 +270,7 @@ namespace FENRARA.Data.Plugin.Handler
                     LogHelper.Debug("Start sync bond: reply count:" + count + ", db count:" + bondDic.Count);
                     // An empty or failed page is skipped silently, and the trade date is still
                     // stamped afterwards.
-                    InsertPages(todo, count);
+                    InsertPages(request, count);
                     string tradeDate = DateTime.Now.ToString("yyyyMMdd");
                     SqliteManager.Instance.InsertTradeDate(tradeDate);
                 }

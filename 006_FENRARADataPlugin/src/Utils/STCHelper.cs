@@ -16,9 +16,9 @@ namespace FENRARA.Data.Plugin.Utils
         /// <summary>
         /// Deep copy by serialising and deserialising, so T must be serialisable by MsgHelper.
         /// </summary>
-        public static T Copy<T>(T a)
+        public static T Copy<T>(T source)
         {
-            return MsgHelper.Deserialize<T>(MsgHelper.Serializer(a));
+            return MsgHelper.Deserialize<T>(MsgHelper.Serializer(source));
         }
         /// <summary>
         /// Returns the remaining term from today's server date to date; returns empty when the date
