@@ -176,16 +176,16 @@ namespace FENRARA.XBond.Plugin.CustomUI
         }
         private Brush getShowForground(string status)
         {
-            Brush bg = null;
+            Brush fg = null;
             if (status.Equals("1"))
             {
-                bg = this.FindResource("ColorBrush.While") as Brush;
+                fg = this.FindResource("ColorBrush.While") as Brush;
             }
             else
             {
-                bg = this.FindResource("ColorBrush.Red7") as Brush;
+                fg = this.FindResource("ColorBrush.Red7") as Brush;
             }
-            return bg;
+            return fg;
         }
 
         private ServerStatusUI GetServerStatusUI(SessionStatus sessionStatus)

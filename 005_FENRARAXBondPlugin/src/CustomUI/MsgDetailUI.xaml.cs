@@ -157,7 +157,7 @@ namespace FENRARA.XBond.Plugin.CustomUI
 
         public int GetShowMsgCount(bool filterAll, string warnLevel)
         {
-            var msgList = msgDic.Values.Where(msgPo =>
+            var msgCount = msgDic.Values.Where(msgPo =>
             {
                 if (filterAll)
                 {
@@ -178,7 +178,7 @@ namespace FENRARA.XBond.Plugin.CustomUI
                     return false;
                 }
             }).ToList().Count;
-            return msgList;
+            return msgCount;
         }
 
         private void SetStartTime(string endTime)
@@ -463,8 +463,7 @@ namespace FENRARA.XBond.Plugin.CustomUI
                 // the key for an empty ExecID.
                 if (!WindowManager.Instance.IsExist(WindowKeyHelper.GetExecBackWinKey(executionReport?.ExecID??string.Empty)))
                 {
-                    ExecuteReplyView replyUI = null;
-                    replyUI = new ExecuteReplyView(tmp);
+                    ExecuteReplyView replyUI = new ExecuteReplyView(tmp);
                     WindowManager.Instance.OpenOnlyOneWindow(WindowKeyHelper.GetExecBackWinKey(executionReport?.ExecID ?? string.Empty), replyUI);
                 }
             }

@@ -59,8 +59,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     // does not open a duplicate.
                     if (!WindowManager.Instance.IsExist(WindowKeyHelper.GetExecBackWinKey(er != null ? er.ExecID : string.Empty)))
                     {
-                        ExecuteReplyView view = null;
-                        view = new ExecuteReplyView(msgPo);
+                        ExecuteReplyView view = new ExecuteReplyView(msgPo);
                         WindowManager.Instance.OpenOnlyOneWindow(WindowKeyHelper.GetExecBackWinKey(er != null ? er.ExecID : string.Empty), view, null);
                     }
                 }

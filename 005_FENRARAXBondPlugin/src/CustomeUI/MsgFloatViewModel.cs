@@ -306,19 +306,19 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                             if (priceMatchDetail != null && priceMatchDetail.iocOrder != null)
                             {
                                 DateTime dateTime = CommonUtils.ConvertToDateTime(priceMatchDetail.iocOrder.TransactTime);
-                                TimeSpan dt = DateTimeEx.ServerTime - dateTime;
+                                TimeSpan elapsed = DateTimeEx.ServerTime - dateTime;
 
-                                double temp = 0;
-                                if (double.TryParse(priceMatchDetail.iocOrder.IocTimeOut, out temp))
+                                double timeOutSeconds = 0;
+                                if (double.TryParse(priceMatchDetail.iocOrder.IocTimeOut, out timeOutSeconds))
                                 {
                                     // Remaining seconds equal the IOC timeout minus the time
                                     // elapsed since TransactTime on the server clock. A negative
                                     // elapsed time counts as 0. For example, a timeout of 30 with
                                     // 12 seconds elapsed shows "18". Once this goes below 0 the
                                     // row is flagged TimeOut.
-                                    double time = temp - (dt.TotalSeconds > 0 ? dt.TotalSeconds : 0);
-                                    msgPo.TimeOutTxt = string.Format("{0}", time >= 0 ? time.ToString("N0") : "0");
-                                    if (time < 0)
+                                    double remainingSeconds = timeOutSeconds - (elapsed.TotalSeconds > 0 ? elapsed.TotalSeconds : 0);
+                                    msgPo.TimeOutTxt = string.Format("{0}", remainingSeconds >= 0 ? remainingSeconds.ToString("N0") : "0");
+                                    if (remainingSeconds < 0)
                                     {
                                         Application.Current.Dispatcher.Invoke(() =>
                                         {
@@ -340,14 +340,14 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     // UpdateTime does not parse are never removed by this rule.
                     selectMsg = _showData.Where(msgPo =>
                     {
-                        bool flag = false;
-                        DateTime temp;
-                        if (!msgPo.ContentType.Equals("IT") && DateTime.TryParse(msgPo.UpdateTime, out temp))
+                        bool isStale = false;
+                        DateTime updateTime;
+                        if (!msgPo.ContentType.Equals("IT") && DateTime.TryParse(msgPo.UpdateTime, out updateTime))
                         {
-                            flag = (DateTime.Now - temp).TotalSeconds > 3;
+                            isStale = (DateTime.Now - updateTime).TotalSeconds > 3;
                         }
 
-                        return (msgPo.TimeOut || flag);
+                        return (msgPo.TimeOut || isStale);
                     }).ToList();
                     // Application.Current is checked because it can be null during shutdown, while
                     // this background thread is still running.
@@ -381,11 +381,11 @@ namespace FENRARA.XBond.Plugin.CustomeUI
             {
                 Application.Current.Dispatcher.Invoke(() =>
                 {
-                    Popup pp = _myOwn.Parent as Popup;
-                    if (pp != null && pp.IsOpen == true)
+                    Popup popup = _myOwn.Parent as Popup;
+                    if (popup != null && popup.IsOpen == true)
                     {
-                        pp.IsOpen = false;
-                        pp.StaysOpen = false;
+                        popup.IsOpen = false;
+                        popup.StaysOpen = false;
                     }
                 });
             }
@@ -594,15 +594,15 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 if (priceMatchDetail != null && priceMatchDetail.iocOrder != null)
                 {
                     DateTime dateTime = CommonUtils.ConvertToDateTime(priceMatchDetail.iocOrder.TransactTime);
-                    TimeSpan dt = DateTimeEx.ServerTime - dateTime;
+                    TimeSpan elapsed = DateTimeEx.ServerTime - dateTime;
 
-                    double temp = 0;
-                    if (double.TryParse(priceMatchDetail.iocOrder.IocTimeOut, out temp))
+                    double timeOutSeconds = 0;
+                    if (double.TryParse(priceMatchDetail.iocOrder.IocTimeOut, out timeOutSeconds))
                     {
                         // Unlike RefreshTime, a negative elapsed time is not clamped here. The
                         // displayed value is still floored at "0".
-                        double time = temp - dt.TotalSeconds;
-                        data.TimeOutTxt = string.Format("{0}", time >= 0 ? time.ToString("N0") : "0");
+                        double remainingSeconds = timeOutSeconds - elapsed.TotalSeconds;
+                        data.TimeOutTxt = string.Format("{0}", remainingSeconds >= 0 ? remainingSeconds.ToString("N0") : "0");
                     }
                     ColorAnimation colorAnimation = new ColorAnimation();
                     colorAnimation.Duration = new Duration(TimeSpan.FromSeconds(0.7));

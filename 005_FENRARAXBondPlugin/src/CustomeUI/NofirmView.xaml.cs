@@ -41,8 +41,8 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 return;
 
             //2.修改AmendQty  在[1,Available量]之间
-            int range = (int)_nofirmViewModel.LimitAmount;
-            int mine = 1;
+            int max = (int)_nofirmViewModel.LimitAmount;
+            int min = 1;
 
             string bondText = textBox.Text;
             if ((bondText.Contains(".") && e.Text.Equals(".")) ||
@@ -51,15 +51,15 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 e.Handled = true;
                 return;
             }
-            string tempStr = textBox.SelectedText;
+            string selectedText = textBox.SelectedText;
             decimal amendQty = default(decimal);
             // When the whole text is selected, the typed text replaces it, so only the new
             // characters are checked against the range.
-            if (tempStr.Length == bondText.Length)
+            if (selectedText.Length == bondText.Length)
             {
                 if (decimal.TryParse(e.Text, out amendQty))
                 {
-                    if (amendQty > range || amendQty < mine)
+                    if (amendQty > max || amendQty < min)
                     {
                         e.Handled = true;
                         return;
@@ -67,15 +67,15 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 }
                 return;
             }
-            else if (tempStr.Length > 0)
+            else if (selectedText.Length > 0)
             {
                 // When part of the text is selected, the check runs on the value that would result
                 // once the selection is replaced by the typed text.
                 string beforeOption = bondText.Substring(0, textBox.SelectionStart);
-                string afterOption = bondText.Substring(textBox.SelectionStart + tempStr.Length, bondText.Length - textBox.SelectionStart - tempStr.Length);
+                string afterOption = bondText.Substring(textBox.SelectionStart + selectedText.Length, bondText.Length - textBox.SelectionStart - selectedText.Length);
                 if (decimal.TryParse(beforeOption + e.Text + afterOption, out amendQty))
                 {
-                    if (amendQty > range || amendQty < mine)
+                    if (amendQty > max || amendQty < min)
                     {
                         e.Handled = true;
                         return;
@@ -91,7 +91,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 bondText = bondText.Insert(selectionStart, e.Text);
                 if (decimal.TryParse(bondText, out amendQty))
                 {
-                    if (amendQty > range || amendQty < mine)
+                    if (amendQty > max || amendQty < min)
                     {
                         e.Handled = true;
                         return;

@@ -489,11 +489,11 @@ namespace FENRARA.XBond.Plugin.CustomeUI
             // and ticks do nothing.
             DateTime transferTime = CommonUtils.ConvertToDateTime(iocOrder.TransactTime);
             TimeSpan ts = (DateTimeEx.ServerTime) - (transferTime);
-            double time = 0;
-            if (double.TryParse(iocOrder.IocTimeOut,out time))
+            double timeOutSeconds = 0;
+            if (double.TryParse(iocOrder.IocTimeOut,out timeOutSeconds))
             {
-                double sub = time - ts.TotalSeconds;
-                this._iocTimeOut = sub >= 0 ? sub.ToString("N0") : "0";
+                double remainingSeconds = timeOutSeconds - ts.TotalSeconds;
+                this._iocTimeOut = remainingSeconds >= 0 ? remainingSeconds.ToString("N0") : "0";
             }
             this.OutTime = string.Format("{0}秒", this._iocTimeOut);
             this.firmToNoTimer.Start();
@@ -514,14 +514,14 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         /// <summary>
         /// 发送成功回执为交易 撤销交易
         /// </summary>
-        /// <param name="obj"></param>
-        private void Instance_OnOrder(ExecutionReport obj)
+        /// <param name="report"></param>
+        private void Instance_OnOrder(ExecutionReport report)
         {
             // Closes only when the report is for partyOrder's id and ExecType is "4", which FIX
             // uses for Canceled. Empty ids never match.
-            if (!string.IsNullOrEmpty(obj.OrderID) && !string.IsNullOrEmpty(this._oldStrategyOrderId) && obj.OrderID.Equals(this._oldStrategyOrderId) && obj.ExecType == "4")
+            if (!string.IsNullOrEmpty(report.OrderID) && !string.IsNullOrEmpty(this._oldStrategyOrderId) && report.OrderID.Equals(this._oldStrategyOrderId) && report.ExecType == "4")
             {
-                LogHelper.Info(string.Format("NonfirmView OrderID:{0}, execType:{1}, oldStrategyOrderId:{2}",obj.OrderID,obj.ExecType,this._oldStrategyOrderId));
+                LogHelper.Info(string.Format("NonfirmView OrderID:{0}, execType:{1}, oldStrategyOrderId:{2}",report.OrderID,report.ExecType,this._oldStrategyOrderId));
                 // Invoke is used because the window must be closed on its UI thread.
                 Application.Current.Dispatcher.Invoke(() =>
                 {

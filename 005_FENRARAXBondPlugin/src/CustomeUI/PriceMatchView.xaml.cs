@@ -96,10 +96,10 @@ namespace FENRARA.XBond.Plugin.CustomeUI
             // Fallback upper bound of 20 stays in force when the tag is neither "1" nor "2", or
             // when the channel count is null or not an integer.
             int dmax = 20;
-            int tempth = 0;
-            if (int.TryParse(strInput, out tempth))
+            int parsedMax = 0;
+            if (int.TryParse(strInput, out parsedMax))
             {
-                dmax = tempth;
+                dmax = parsedMax;
             }
             var inputText = tbx.Text;
             if ((inputText.Contains(".") && e.Text.Equals("."))
@@ -149,10 +149,10 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 else
                 {
                     //没有选中
-                    int leng = tbx.SelectionStart;//获取光标位置
+                    int caretIndex = tbx.SelectionStart;//获取光标位置
                     // With nothing selected, the text is inserted at the caret, so typing "5"
                     // after "12" is checked as 125.
-                    inputText = inputText.Insert(leng, e.Text);//新的字符串
+                    inputText = inputText.Insert(caretIndex, e.Text);//新的字符串
                     if (decimal.TryParse(inputText, out result))
                     {
                         if (result > dmax || result < dmin)

@@ -455,9 +455,9 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 {
                     detail = Ats.Foundation.Message.MsgHelper.Deserialize<PriceMatchDetail>(_currentMsg.MessageContent.detail);
                 }
-                catch (Exception ex1)
+                catch (Exception ex)
                 {
-                    LogHelper.Error(ex1);
+                    LogHelper.Error(ex);
                 }
                 // A detail that fails to deserialize or has no order id only logs the error;
                 // nothing is sent.
@@ -636,7 +636,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         /// </summary>
         private bool Check()
         {
-            bool flag = true;
+            bool isValid = true;
             ErrorVisibility = Visibility.Collapsed;
             Decimal customFirmAmount = 0;
             if (!_isFirm)
@@ -650,7 +650,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     {
                         ErrorVisibility = Visibility.Visible;
                         ErrorTxt = ERROR_AMOUNT;
-                        flag = false;
+                        isValid = false;
                     }
                 }
                 // The value parsed here is the custom amount, not the total. Example: 250 fails
@@ -661,7 +661,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     {
                         ErrorVisibility = Visibility.Visible;
                         ErrorTxt = string.Format("量必须是100的整数倍，当前输入值：{0}", _customAmount);
-                        flag = false;
+                        isValid = false;
                     }
                 }
             }
@@ -676,11 +676,11 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     {
                         ErrorVisibility = Visibility.Visible;
                         ErrorTxt = ERROR_CHANNEL;
-                        flag = false;
+                        isValid = false;
                     }
                 }
             }
-            return flag;
+            return isValid;
         }
         /// <summary>
         /// Matches rows by Id. An existing row is updated in place, so bindings and selection stay;
@@ -887,10 +887,10 @@ namespace FENRARA.XBond.Plugin.CustomeUI
         private string SetGoodsShortname(String goodcode)
         {
             string securityType = string.Empty;
-            List<BondsInfoPo> goodsshortname = CommonUtils.GetBondsInfoPo(goodcode, 1);
-            if (goodsshortname != null && goodsshortname.Count > 0)
+            List<BondsInfoPo> bonds = CommonUtils.GetBondsInfoPo(goodcode, 1);
+            if (bonds != null && bonds.Count > 0)
             {
-                securityType = goodsshortname[0].SECURITY_TYPE;
+                securityType = bonds[0].SECURITY_TYPE;
             }
             return securityType;
         }

@@ -166,7 +166,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                         cbSendPriceType.SelectedIndex = -1;
                     }
                 }
-                #region DBP-2731 客户成交单统计交易情况-交易员必填
+                #region 客户成交单统计交易情况-交易员必填
 
                 if (!_isBankCode)
                 {
@@ -361,7 +361,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                     }
                 }
 
-                #region DBP-2731 客户成交单统计交易情况-交易员必填
+                #region 客户成交单统计交易情况-交易员必填
 
                 if (!_isBankCode)
                 {
@@ -423,7 +423,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 {
                     var tagStr = value.Tag as string;
 
-                    #region DBP-2731 客户成交单统计交易情况-交易员必填
+                    #region 客户成交单统计交易情况-交易员必填
 
                     //是互经代的话，不需要填交易员
                     if (!string.IsNullOrEmpty(tagStr) && (tagStr == "4" || tagStr == "50"))
@@ -458,7 +458,7 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 {
                     var tagStr = value.Tag as string;
 
-                    #region DBP-2731 客户成交单统计交易情况-交易员必填
+                    #region 客户成交单统计交易情况-交易员必填
 
                     //是互经代的话，不需要填交易员
                     if (!string.IsNullOrEmpty(tagStr) && (tagStr == "4" || tagStr == "50"))
@@ -628,11 +628,10 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 if (goodsCode.EndsWith("IB"))
                 {
                     _isBankCode = true;
-                    Visibility visibilityMe;
-                    visibilityMe = this.SendPriceTypeVisibility = Visibility.Visible;
-                    visibilityMe = this.IdbSendPriceTypeVisibility = Visibility.Visible;
-                    visibilityMe = this.PositionVisibility = Visibility.Collapsed;
-                    visibilityMe = this.IdbPositionVisibility = Visibility.Collapsed;
+                    this.SendPriceTypeVisibility = Visibility.Visible;
+                    this.IdbSendPriceTypeVisibility = Visibility.Visible;
+                    this.PositionVisibility = Visibility.Collapsed;
+                    this.IdbPositionVisibility = Visibility.Collapsed;
 
                     var cbSendPriceType = _myOwn.FindName("cbSendPriceType") as ComboBox;
                     if (cbSendPriceType != null)
@@ -649,10 +648,9 @@ namespace FENRARA.XBond.Plugin.CustomeUI
                 else
                 {
                     _isBankCode = false;
-                    Visibility visibilityMe;
-                    visibilityMe = this.SendPriceTypeVisibility = Visibility.Collapsed;
-                    visibilityMe = this.PositionVisibility = Visibility.Visible;
-                    visibilityMe = this.IdbPositionVisibility = Visibility.Visible;
+                    this.SendPriceTypeVisibility = Visibility.Collapsed;
+                    this.PositionVisibility = Visibility.Visible;
+                    this.IdbPositionVisibility = Visibility.Visible;
                     this.IdbSendPriceTypeVisibility = Visibility.Collapsed;
                 }
             }

@@ -107,16 +107,16 @@ namespace FENRARA.XBond.Plugin.View
         /// </summary>
         private void btnOK_Click(object sender, RoutedEventArgs e)
         {
-            bool flag = true;
+            bool noGroupChanged = true;
             foreach (var item in viewModel.GroupsList)
             {
                 if (item.isChanged == true)
                 {
-                    flag = false;
+                    noGroupChanged = false;
                     break;
                 }
             }
-            if (flag)
+            if (noGroupChanged)
             {
                 DialogResult2 = false;
                 Close();

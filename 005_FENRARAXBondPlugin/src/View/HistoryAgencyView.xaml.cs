@@ -54,7 +54,7 @@ namespace FENRARA.XBond.Plugin.View
         /// Set by PreviewTextInput and cleared by PreviewTextInputUpdate. TextChanged acts only
         /// while it is true, so programmatic text changes without typed input are skipped.
         /// </summary>
-        private bool Flag;
+        private bool isTypedInput;
 
         private void historyMsgFilter_MsgFilterDicChanged(object sender, RoutedEventArgs e)
         {
@@ -77,7 +77,7 @@ namespace FENRARA.XBond.Plugin.View
 
         private void textBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!Flag)
+            if (!isTypedInput)
             {
                 return;
             }
@@ -92,12 +92,12 @@ namespace FENRARA.XBond.Plugin.View
 
         private void textBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            Flag = true;
+            isTypedInput = true;
         }
 
         private void textBox_PreviewTextInputUpdate(object sender, TextCompositionEventArgs e)
         {
-            Flag = false;
+            isTypedInput = false;
         }
 
         private void Msg_dataGrid_LoadingRow(object sender, DataGridRowEventArgs e)
@@ -132,9 +132,9 @@ namespace FENRARA.XBond.Plugin.View
         /// <summary>
         /// Safe to call from any thread. It blocks until the UI thread has applied the visibility.
         /// </summary>
-        public void ShowMask(bool flag)
+        public void ShowMask(bool show)
         {
-            loadMask.Dispatcher.Invoke(new Action(() => { loadMask.Visibility = flag ? Visibility.Visible : Visibility.Collapsed; }));
+            loadMask.Dispatcher.Invoke(new Action(() => { loadMask.Visibility = show ? Visibility.Visible : Visibility.Collapsed; }));
         }
     }
 }

@@ -18,7 +18,7 @@ namespace FENRARA.XBond.Plugin.View
         /// replacing it.
         /// </summary>
         private HistoryDealsViewModel _viewModel = new HistoryDealsViewModel();
-        private bool Flag = false;
+        private bool isTypedInput = false;
         private bool isLoad = true;
 
         public bool IsLoad { get { return this.isLoad; } set { this.isLoad = value; } }
@@ -110,12 +110,12 @@ namespace FENRARA.XBond.Plugin.View
         }
 
         /// <summary>
-        /// Only edits made by typing, while Flag is true, update the request fields; text set from
-        /// code leaves them as they were. Nothing is sent until Return is pressed.
+        /// Only edits made by typing, while isTypedInput is true, update the request fields; text
+        /// set from code leaves them as they were. Nothing is sent until Return is pressed.
         /// </summary>
         private void textBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (this.Flag == false)
+            if (this.isTypedInput == false)
             {
                 return;
             }
@@ -134,12 +134,12 @@ namespace FENRARA.XBond.Plugin.View
 
         private void textBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            this.Flag = true;
+            this.isTypedInput = true;
         }
 
         private void textBox_PreviewTextInputUpdate(object sender, TextCompositionEventArgs e)
         {
-            this.Flag = false;
+            this.isTypedInput = false;
         }
 
 
@@ -184,11 +184,11 @@ namespace FENRARA.XBond.Plugin.View
         /// Invoke blocks the calling thread until the mask is shown or hidden, so the mask is
         /// visible before the request starts.
         /// </summary>
-        public void ShowMask(bool flag)
+        public void ShowMask(bool show)
         {
             this.loadMask.Dispatcher.Invoke(new Action(() =>
             {
-                this.loadMask.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+                this.loadMask.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
             }));
         }
     }

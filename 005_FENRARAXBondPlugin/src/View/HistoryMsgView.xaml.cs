@@ -19,7 +19,7 @@ namespace FENRARA.XBond.Plugin.View
         /// Set only by PreviewTextInput, so TextChanged reacts to typed text and ignores text set
         /// from code until PreviewTextInputUpdate clears it.
         /// </summary>
-        private bool Flag = false;
+        private bool isTypedInput = false;
 
         private HistoryMsgViewModel _viewModel = new HistoryMsgViewModel();
         private bool isLoad = true;
@@ -79,7 +79,7 @@ namespace FENRARA.XBond.Plugin.View
 
         private void textBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!Flag)
+            if (!isTypedInput)
             {
                 return;
             }
@@ -95,12 +95,12 @@ namespace FENRARA.XBond.Plugin.View
 
         private void textBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            Flag = true;
+            isTypedInput = true;
         }
 
         private void textBox_PreviewTextInputUpdate(object sender, TextCompositionEventArgs e)
         {
-            Flag = false;
+            isTypedInput = false;
         }
 
         private void historyMsgFilter_MsgFilterDicChanged(object sender, RoutedEventArgs e)
@@ -134,13 +134,13 @@ namespace FENRARA.XBond.Plugin.View
             }
         }
 
-        public void ShowMask(bool flag)
+        public void ShowMask(bool show)
         {
             // Invoke blocks the pool thread until the overlay is updated, so the mask is visible
             // before the request starts.
             loadMask.Dispatcher.Invoke(new System.Action(() =>
             {
-                loadMask.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+                loadMask.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
             }));
         }
     }

@@ -424,21 +424,21 @@ namespace FENRARA.XBond.Plugin.View
             return child;
         }
 
-        public void ShowMask(bool flag)
+        public void ShowMask(bool show)
         {
             // Safe to call from any thread; Invoke blocks the caller until the overlay visibility
             // is applied.
             loadMask.Dispatcher.Invoke(new System.Action(() =>
             {
-                loadMask.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+                loadMask.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
             }));
         }
 
-        public void ShowEMSMask(bool flag)
+        public void ShowEMSMask(bool show)
         {
             emsloadMask.Dispatcher.Invoke(new System.Action(() =>
             {
-                emsloadMask.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+                emsloadMask.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
             }));
         }
     }

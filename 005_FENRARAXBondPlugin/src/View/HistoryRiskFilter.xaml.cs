@@ -193,10 +193,10 @@ namespace FENRARA.XBond.Plugin.View
                             }
                             if ("提醒".Equals(listBoxItem.Content) || "2次提醒".Equals(listBoxItem.Content) || "禁止".Equals(listBoxItem.Content))
                             {
-                                ListBoxItem listBoxItem1 = (ListBoxItem)listBox.Items[0];
-                                if (listBoxItem1.IsSelected)
+                                ListBoxItem firstItem = (ListBoxItem)listBox.Items[0];
+                                if (firstItem.IsSelected)
                                 {
-                                    listBoxItem1.IsSelected = false;
+                                    firstItem.IsSelected = false;
                                 }
                             }
 
@@ -258,10 +258,10 @@ namespace FENRARA.XBond.Plugin.View
                             }
                             if ("人工".Equals(listBoxItem.Content) || "销售工作台".Equals(listBoxItem.Content) || "量化".Equals(listBoxItem.Content))
                             {
-                                ListBoxItem listBoxItem1 = (ListBoxItem)listBox.Items[0];
-                                if (listBoxItem1.IsSelected)
+                                ListBoxItem firstItem = (ListBoxItem)listBox.Items[0];
+                                if (firstItem.IsSelected)
                                 {
-                                    listBoxItem1.IsSelected = false;
+                                    firstItem.IsSelected = false;
                                 }
                             }
 
@@ -317,10 +317,10 @@ namespace FENRARA.XBond.Plugin.View
                             }
                             if ("firm".Equals(listBoxItem.Content) || "nonfirm".Equals(listBoxItem.Content))
                             {
-                                ListBoxItem listBoxItem1 = (ListBoxItem)listBox.Items[0];
-                                if (listBoxItem1.IsSelected)
+                                ListBoxItem firstItem = (ListBoxItem)listBox.Items[0];
+                                if (firstItem.IsSelected)
                                 {
-                                    listBoxItem1.IsSelected = false;
+                                    firstItem.IsSelected = false;
                                 }
                             }
 

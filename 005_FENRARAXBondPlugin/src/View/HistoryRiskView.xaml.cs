@@ -135,16 +135,16 @@ namespace FENRARA.XBond.Plugin.View
                 this._viewModel.ProcessMsgsFilterCondition(this.historyFilter.RiskFilterDic);
             }
         }
-        private bool Flag = false;
+        private bool isTypedInput = false;
 
         /// <summary>
-        /// Flag is set by direct text input and cleared while an IME composition updates, so
-        /// partial compositions do not rewrite the request. This only updates the request; Enter or
-        /// the combo box triggers the query.
+        /// isTypedInput is set by direct text input and cleared while an IME composition updates,
+        /// so partial compositions do not rewrite the request. This only updates the request; Enter
+        /// or the combo box triggers the query.
         /// </summary>
         private void textBox_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!Flag)
+            if (!isTypedInput)
                 return;
             string text = this.textBox.Text.Trim();
             if (string.IsNullOrEmpty(text))
@@ -159,12 +159,12 @@ namespace FENRARA.XBond.Plugin.View
 
         private void textBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            this.Flag = true;
+            this.isTypedInput = true;
         }
 
         private void textBox_PreviewTextInputUpdate(object sender, TextCompositionEventArgs e)
         {
-            this.Flag = false;
+            this.isTypedInput = false;
         }
 
         /// <summary>
@@ -216,11 +216,11 @@ namespace FENRARA.XBond.Plugin.View
         /// <summary>
         /// Invoke blocks the calling thread until the mask visibility is applied.
         /// </summary>
-        public void ShowMask(Boolean flag)
+        public void ShowMask(Boolean show)
         {
             this.loadMask.Dispatcher.Invoke(new Action(() =>
             {
-                this.loadMask.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
+                this.loadMask.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
             }), null);
 
         }

@@ -49,9 +49,9 @@ namespace FENRARA.XBond.Plugin.View
             var tabItem = (sender as TabControl).SelectedItem as TabItem;
             if (tabItem != null && tabItem.Tag != null) {
                 int tag = (int)tabItem.Tag;
-                if ((int)tabItem.Tag != this._selectPluginKey)//点击插件
+                if (tag != this._selectPluginKey)//点击插件
                 {
-                    if ((int)tabItem.Tag == 14003)//点击历史订单插件
+                    if (tag == 14003)//点击历史订单插件
                     {
                         this.Load();//执行load方法
                     }

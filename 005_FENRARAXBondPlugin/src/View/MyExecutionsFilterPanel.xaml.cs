@@ -91,13 +91,13 @@ namespace FENRARA.XBond.Plugin.View
                         allDealerItem.IsSelected = false;
                     }
 
-                    int selectCount2 = 0;
+                    int selectedExceptAllCount = 0;
                     int index = 0;
                     foreach (ListBoxItem item in box.Items)
                     {
                         if (index != 0 && item.IsSelected)
                         {
-                            selectCount2++;
+                            selectedExceptAllCount++;
                         }
                         index++;
                     }
@@ -106,8 +106,8 @@ namespace FENRARA.XBond.Plugin.View
                     // all 8 others are, or when items 1, 2 and 3 are all checked.
                     var allItem = (ListBoxItem)box.Items[0];
 
-                    if (selectCount2 == 0
-                        || selectCount2 == 8
+                    if (selectedExceptAllCount == 0
+                        || selectedExceptAllCount == 8
                         || (((ListBoxItem)box.Items[1]).IsSelected
                         && ((ListBoxItem)box.Items[2]).IsSelected
                         && ((ListBoxItem)box.Items[3]).IsSelected))

@@ -88,7 +88,7 @@ namespace FENRARA.XBond.Plugin.View
                 if (sender is ListBox)
                 {
                     ListBox listBox = sender as ListBox;
-                    int i = 0;
+                    int selectedCount = 0;
                     foreach (ListBoxItem item in listBox.Items)
                     {
                         // Index 0 is the "All" entry. It is left out of the count so only real
@@ -97,7 +97,7 @@ namespace FENRARA.XBond.Plugin.View
                         {
                             if (item.IsSelected)
                             {
-                                i++;
+                                selectedCount++;
                             }
                         }
                     }
@@ -106,17 +106,17 @@ namespace FENRARA.XBond.Plugin.View
                     // the XAML.
                     ListBoxItem all = (ListBoxItem)listBox.Items[0];
 
-                    if (e != null && e.AddedItems.Contains(all) && i != 0 && i != 3)
+                    if (e != null && e.AddedItems.Contains(all) && selectedCount != 0 && selectedCount != 3)
                     {
                         listBox.UnselectAll();
-                        i = 0;
+                        selectedCount = 0;
                     }
 
                     // Three is the number of venue items after "All" in the XAML. When every venue
                     // is picked, or none, "All" is switched on. The individual venues stay
                     // selected alongside it. Changing this count without changing the XAML breaks
                     // the sync.
-                    if (i == 0 || i == 3)
+                    if (selectedCount == 0 || selectedCount == 3)
                         all.IsSelected = true;
                     else
                         all.IsSelected = false;
@@ -141,14 +141,14 @@ namespace FENRARA.XBond.Plugin.View
                 if (sender is ListBox)
                 {
                     ListBox listBox = sender as ListBox;
-                    int i = 0;
+                    int selectedCount = 0;
                     foreach (ListBoxItem item in listBox.Items)
                     {
                         if (listBox.Items.IndexOf(item) != 0)
                         {
                             if (item.IsSelected)
                             {
-                                i++;
+                                selectedCount++;
                             }
                         }
                     }
@@ -157,7 +157,7 @@ namespace FENRARA.XBond.Plugin.View
 
                     // Two is the number of firm-flag items after "All". The same all-or-none rule
                     // as the venues applies.
-                    if (i == 0 || i == 2)
+                    if (selectedCount == 0 || selectedCount == 2)
                         all.IsSelected = true;
                     else
                         all.IsSelected = false;

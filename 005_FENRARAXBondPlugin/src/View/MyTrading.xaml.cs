@@ -311,7 +311,7 @@ namespace FENRARA.XBond.Plugin.View
         private static DispatcherTimer Timer4ControlDetailPopup;
         private static DataGridCell placementTargetObject;
         private static Popup CrossPopup;
-        private void ControlPopup(object state, EventArgs e)
+        private void ControlPopup(object sender, EventArgs e)
         {
             try
             {

@@ -228,15 +228,15 @@ public partial class QuotationFilterPanel : UserControl
             }
             if (item.Key == "FirmFlag")
             {
-                int num = 0;
+                int selectedCount = 0;
 
                 // Counts only entries whose IsSelected is true, rather than using the list's
                 // Count.
                 foreach (ListBoxItem f in item.Value)
                 {
-                    if (f.IsSelected) num++;
+                    if (f.IsSelected) selectedCount++;
                 }
-                switch (num)
+                switch (selectedCount)
                 {
                     case 0:
                     case 2:
@@ -252,12 +252,12 @@ public partial class QuotationFilterPanel : UserControl
             }
             if (item.Key == "SettlType")
             {
-                int num = 0;
+                int selectedCount = 0;
                 foreach (ListBoxItem f in item.Value)
                 {
-                    if (f.IsSelected) num++;
+                    if (f.IsSelected) selectedCount++;
                 }
-                switch (num)
+                switch (selectedCount)
                 {
                     case 0:
                     case 3:

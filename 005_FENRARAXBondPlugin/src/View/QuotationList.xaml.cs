@@ -62,7 +62,7 @@ namespace FENRARA.XBond.Plugin.View
         /// its view model and opens it, then closes it and stops the timer once the pointer is over
         /// neither the popup nor its target.
         /// </summary>
-        private void ControlPopup(object state, EventArgs e)
+        private void ControlPopup(object sender, EventArgs e)
         {
             if (placementTargetObject != null)
             {
@@ -294,11 +294,11 @@ namespace FENRARA.XBond.Plugin.View
         /// Hiding the switch also forces the yield view, so a panel without the switch never stays
         /// stuck on net price.
         /// </summary>
-        public void ShowSwitch(bool flag)
+        public void ShowSwitch(bool show)
         {
-            Switch_Yield_Btn.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
-            Switch_NetPrice_Btn.Visibility = flag ? Visibility.Visible : Visibility.Collapsed;
-            if (!flag)
+            Switch_Yield_Btn.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
+            Switch_NetPrice_Btn.Visibility = show ? Visibility.Visible : Visibility.Collapsed;
+            if (!show)
             {
                 // Called with null sender and args; Switch_Yield_Btn_Click uses neither.
                 Switch_Yield_Btn_Click(null, null);
@@ -447,13 +447,13 @@ namespace FENRARA.XBond.Plugin.View
 
         private bool IsFirmFlag(DataRowView drv)
         {
-            bool flag = false;
+            bool isFirm = false;
             if (drv != null)
             {
                 // Only the exact string "1" counts as firm.
-                flag = drv["FirmFlag"].ToString().Equals("1");
+                isFirm = drv["FirmFlag"].ToString().Equals("1");
             }
-            return flag;
+            return isFirm;
         }
 
         private string GetClickPrice(DataRowView drv)
@@ -579,13 +579,13 @@ namespace FENRARA.XBond.Plugin.View
             if (this.FilterPanel.FilterDic != null && this.DataContext != null && this.DataContext is QuotationListViewModel)
             {
                 var vm = (QuotationListViewModel)this.DataContext;
-                bool flag = false;
+                bool showSwitch = false;
                 // Assumes the Venues filter entries are ListBoxItem instances.
                 if (FilterPanel.FilterDic.ContainsKey("Venues") && FilterPanel.FilterDic["Venues"].Count == 1 && ((System.Windows.Controls.ListBoxItem)FilterPanel.FilterDic["Venues"][0]).Content.ToString() == "X-Bond")
                 {
-                    flag = true;
+                    showSwitch = true;
                 }
-                this.ShowSwitch(flag);
+                this.ShowSwitch(showSwitch);
                 vm.FilterData(this.FilterPanel.FilterDic);
             }
         }

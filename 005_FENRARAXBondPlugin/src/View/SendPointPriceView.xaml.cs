@@ -120,7 +120,7 @@ namespace FENRARA.XBond.Plugin.View
             }
 
             string selectText = textBox.SelectedText;
-            decimal num = 0;
+            decimal value = 0;
             // When the whole text is selected, the typed text replaces all of it, so only the
             // typed text is range-checked. For example, typing "0" over a selection with tag "1"
             // is refused because 0 < 1.
@@ -128,9 +128,9 @@ namespace FENRARA.XBond.Plugin.View
             {
                 // Text that does not parse, such as a lone "-" or ".", is let through, so an
                 // out-of-range value can still be built up one character at a time.
-                if (decimal.TryParse(e.Text, out num))
+                if (decimal.TryParse(e.Text, out value))
                 {
-                    if (num > max || num < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                         return;
@@ -142,11 +142,11 @@ namespace FENRARA.XBond.Plugin.View
             {
                 // Builds the text as it will read after the selection is replaced. For example,
                 // with "1234", "23" selected and "9" typed, the candidate is "194".
-                string str0 = text.Substring(0, textBox.SelectionStart);
-                string str1 = text.Substring(textBox.SelectionStart + selectText.Length, text.Length - textBox.SelectionStart - selectText.Length);
-                if (decimal.TryParse($"{str0}{e.Text}{str1}", out num))
+                string textBefore = text.Substring(0, textBox.SelectionStart);
+                string textAfter = text.Substring(textBox.SelectionStart + selectText.Length, text.Length - textBox.SelectionStart - selectText.Length);
+                if (decimal.TryParse($"{textBefore}{e.Text}{textAfter}", out value))
                 {
-                    if (num > max || num < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                         return;
@@ -160,9 +160,9 @@ namespace FENRARA.XBond.Plugin.View
                 text = text.Insert(index, e.Text);
                 // Checks the value as it would be after inserting at the caret. For example,
                 // typing "5" after "100000" with tag "1" gives 1000005, which is refused.
-                if (decimal.TryParse(text, out num))
+                if (decimal.TryParse(text, out value))
                 {
-                    if (num > max || num < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                         return;
@@ -171,13 +171,13 @@ namespace FENRARA.XBond.Plugin.View
             }
             // At most 4 digits are allowed after the dot. For example, with tag "2", "99.12345" is
             // refused. This step is reached only when nothing is selected.
-            string[] temp = text.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-            if (temp != null && temp.Length > 1)
+            string[] parts = text.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts != null && parts.Length > 1)
             {
-                decimal sp;
-                if (decimal.TryParse(temp[1], out sp))
+                decimal fraction;
+                if (decimal.TryParse(parts[1], out fraction))
                 {
-                    if (temp[1].Length > 4)
+                    if (parts[1].Length > 4)
                     {
                         e.Handled = true;
                         return;

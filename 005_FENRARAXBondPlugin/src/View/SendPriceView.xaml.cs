@@ -153,14 +153,14 @@ namespace FENRARA.XBond.Plugin.View
             }
 
             string selectText = textBox.SelectedText;
-            decimal num = 0;
+            decimal value = 0;
             // When the whole text is selected, only the typed text is range-checked, because it
             // replaces everything.
             if (selectText.Length == text.Length)//全选的时候 直接判断范围
             {
-                if (decimal.TryParse(e.Text, out num))
+                if (decimal.TryParse(e.Text, out value))
                 {
-                    if (num > max || num < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                         return;
@@ -172,11 +172,11 @@ namespace FENRARA.XBond.Plugin.View
             {
                 // Builds the text as it will read once the typed text replaces the selection, then
                 // range-checks it.
-                string str0 = text.Substring(0, textBox.SelectionStart);
-                string str1 = text.Substring(textBox.SelectionStart + selectText.Length, text.Length - textBox.SelectionStart - selectText.Length);
-                if (decimal.TryParse($"{str0}{e.Text}{str1}", out num))
+                string textBefore = text.Substring(0, textBox.SelectionStart);
+                string textAfter = text.Substring(textBox.SelectionStart + selectText.Length, text.Length - textBox.SelectionStart - selectText.Length);
+                if (decimal.TryParse($"{textBefore}{e.Text}{textAfter}", out value))
                 {
-                    if (num > max || num < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                         return;
@@ -190,9 +190,9 @@ namespace FENRARA.XBond.Plugin.View
                 // Checks the value as it would be after inserting at the caret. Text that cannot
                 // be parsed yet is allowed.
                 text = text.Insert(index, e.Text);
-                if (decimal.TryParse(text, out num))
+                if (decimal.TryParse(text, out value))
                 {
-                    if (num > max || num < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                         return;
@@ -201,13 +201,13 @@ namespace FENRARA.XBond.Plugin.View
             }
 
             // At most 4 decimal places are allowed, and only when nothing is selected.
-            string[] temp = text.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-            if (temp != null && temp.Length > 1)
+            string[] parts = text.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts != null && parts.Length > 1)
             {
-                decimal sp;
-                if (decimal.TryParse(temp[1], out sp))
+                decimal fraction;
+                if (decimal.TryParse(parts[1], out fraction))
                 {
-                    if (temp[1].Length > 4)
+                    if (parts[1].Length > 4)
                     {
                         e.Handled = true;
                         return;

@@ -61,14 +61,14 @@ namespace FENRARA.XBond.Plugin.View
         /// <summary>
         /// 查询后处理动作
         /// </summary>
-        /// <param name="obj"></param>
-        private void seBond_AfterSearch(FENRARA.Common.Model.Base.BondsInfoPo obj)
+        /// <param name="bond"></param>
+        private void seBond_AfterSearch(FENRARA.Common.Model.Base.BondsInfoPo bond)
         {
             // The label is shown again before switching, so a search that ends in a refusal below
             // still leaves the header in its normal state.
             lbCode.Visibility = Visibility.Visible;
             this.seBond.Visibility = Visibility.Hidden;
-            SwitchBond(obj);
+            SwitchBond(bond);
         }
 
         private void lbCode_MouseEnter(object sender, MouseEventArgs e)
@@ -129,12 +129,12 @@ namespace FENRARA.XBond.Plugin.View
 
                 if (this.DataContext != null && this.DataContext is FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel)
                 {
-                    FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel vmQuotationList1 = (FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel)this.DataContext;
+                    FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel quotationListViewModel = (FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel)this.DataContext;
                     // SecurityID is set before the names, and both names take the short name; no
                     // full name is read from the bond record.
-                    vmQuotationList1.SecurityID = BondInfo.Bond_ID;
-                    vmQuotationList1.Symbol = BondInfo.Short_Name;
-                    vmQuotationList1.FullName = BondInfo.Short_Name;
+                    quotationListViewModel.SecurityID = BondInfo.Bond_ID;
+                    quotationListViewModel.Symbol = BondInfo.Short_Name;
+                    quotationListViewModel.FullName = BondInfo.Short_Name;
                 }
                 /* 市场概况 */
                 this.LastExecutions.SecurtityID = string.IsNullOrEmpty(BondInfo.Bond_ID) ? "xxxxx" : BondInfo.Bond_ID;
@@ -157,13 +157,13 @@ namespace FENRARA.XBond.Plugin.View
         {
             if (this.DataContext != null && this.DataContext is FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel)
             {
-                FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel vmQuotationList1 = (FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel)this.DataContext;
+                FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel quotationListViewModel = (FENRARA.XBond.Plugin.ViewModel.QuotationListViewModel)this.DataContext;
                 // The watch-list dialog opens only when a bond is selected; an empty SecurityID
                 // gets a prompt instead.
-                if (!string.IsNullOrEmpty(vmQuotationList1.SecurityID))
+                if (!string.IsNullOrEmpty(quotationListViewModel.SecurityID))
                 {
                     AddFavoritesView view = new AddFavoritesView();
-                    view.SecurityID = vmQuotationList1.SecurityID;
+                    view.SecurityID = quotationListViewModel.SecurityID;
                     view.ShowDialog();
                 }
                 else

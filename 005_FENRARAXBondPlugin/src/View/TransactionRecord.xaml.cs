@@ -386,10 +386,10 @@ namespace FENRARA.XBond.Plugin.View
 
         #endregion
 
-        private void uiBondId2_AfterSearch(Common.Model.Base.BondsInfoPo obj)
+        private void uiBondId2_AfterSearch(Common.Model.Base.BondsInfoPo bond)
         {
             // A null bond is passed on as a null code.
-            Utils.DataProcesser.TransactionRecordProcesser.Processer.BondChanged(obj?.Bond_ID);
+            Utils.DataProcesser.TransactionRecordProcesser.Processer.BondChanged(bond?.Bond_ID);
         }
 
 
@@ -407,7 +407,7 @@ namespace FENRARA.XBond.Plugin.View
 
         private bool isBootomScrollView(System.Windows.Controls.ScrollViewer view)
         {
-            bool v = false;
+            bool isBottom = false;
             var verticalOffset = view.VerticalOffset;
             var viewportHeight = view.ViewportHeight;
             var extentHeight = view.ExtentHeight;
@@ -419,18 +419,18 @@ namespace FENRARA.XBond.Plugin.View
                 // extent 600 counts as the bottom, but any fractional gap does not.
                 if (verticalOffset + viewportHeight == extentHeight)
                 {
-                    v = true;
+                    isBottom = true;
                 }
                 else
                 {
-                    v = false;
+                    isBottom = false;
                 }
             }
             else
             {
-                v = false;
+                isBottom = false;
             }
-            return v;
+            return isBottom;
         }
     }
 }

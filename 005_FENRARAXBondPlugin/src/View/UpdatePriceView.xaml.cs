@@ -164,10 +164,10 @@ namespace FENRARA.XBond.Plugin.View
             dicSecurity.Clear();
             listBtnSecurity.Clear();
             ListSecurity.Clear();
-            var cc = ListCustCredit.Where(t => t.FULL_NAME_CN == strCreditName && t.flag =="Y").ToList();
-            if (cc != null && cc.Count > 0)
+            var partyCredits = ListCustCredit.Where(t => t.FULL_NAME_CN == strCreditName && t.flag =="Y").ToList();
+            if (partyCredits != null && partyCredits.Count > 0)
             {
-                foreach (var item in cc)
+                foreach (var item in partyCredits)
                 {
                     if (item.MakerPARTYID != null)
                     {
@@ -619,7 +619,7 @@ namespace FENRARA.XBond.Plugin.View
             NewLabel1.Content = Search_TextBox.SearchText + " " + this.AmountTxt.Text;
         }
 
-        private void Search_TextBox_AfterSearch(BondsInfoPo obj)
+        private void Search_TextBox_AfterSearch(BondsInfoPo bond)
         {
             NewLabel1.Content = Search_TextBox.SearchText + " " + this.AmountTxt.Text;
         }
@@ -643,11 +643,11 @@ namespace FENRARA.XBond.Plugin.View
             // checkbox, so a double click leaves it in its original state.
             if ((now - _lastClickTime).TotalMilliseconds < DoubleClickTime)
             {
-                OpenFile1(newUrl);
+                OpenFile(newUrl);
             }
             _lastClickTime = now;
         }
-        private void OpenFile1(string fileName)
+        private void OpenFile(string fileName)
         {
             try
             {

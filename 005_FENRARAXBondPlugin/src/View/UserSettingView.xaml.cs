@@ -68,17 +68,17 @@ namespace FENRARA.XBond.Plugin.View
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             TextBox tb = sender as TextBox;
-            string p = tb.Tag as string;
+            string tag = tb.Tag as string;
             Regex re = null;
-            if (p == "1")
+            if (tag == "1")
             {
                 re = new Regex("^[0-9]+$");
             }
-            else if (p == "2"  || p == "4")
+            else if (tag == "2"  || tag == "4")
             {
                 re = new Regex("^[0-9.-]+$");
             }
-            else if (p == "3" || p == "5" || p == "6")
+            else if (tag == "3" || tag == "5" || tag == "6")
             {
                 re = new Regex("^[0-9]+$");
             }
@@ -98,17 +98,17 @@ namespace FENRARA.XBond.Plugin.View
             // same 1 to 300 range.
             int rangeMax = 1000;
             int rangeMin = -1000;
-            if (p == "1")
+            if (tag == "1")
             {
                 rangeMax = 1000000;
                 rangeMin = 1;
             }
-            else if (p == "3")
+            else if (tag == "3")
             {
                 rangeMax = 120;
                 rangeMin = 1;
             }
-            else if (p == "2")
+            else if (tag == "2")
             {
                 if (_userSettingModel.DefaultSecondItemData != null)
                 {
@@ -122,7 +122,7 @@ namespace FENRARA.XBond.Plugin.View
                 }
                 rangeMin = 0;
             }
-            else if (p == "4")
+            else if (tag == "4")
             {
                 if (_userSettingModel.DefaultSecondItemDataBCO != null)
                 {
@@ -134,12 +134,12 @@ namespace FENRARA.XBond.Plugin.View
                 }
                 rangeMin = 0;
             }
-            else if (p == "5")
+            else if (tag == "5")
             {
                 rangeMax = 300;
                 rangeMin = 1;
             }
-            else if (p == "6")
+            else if (tag == "6")
             {
                 rangeMax = 300;
                 rangeMin = 1;

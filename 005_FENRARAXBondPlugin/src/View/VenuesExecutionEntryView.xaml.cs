@@ -52,10 +52,10 @@ namespace FENRARA.XBond.Plugin.View
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
             TextBox tb = sender as TextBox;
-            string p = tb.Tag as string;
+            string tag = tb.Tag as string;
             // Any tag other than "2" allows digits, ".", and "-".
             Regex re = new Regex("^[0-9.-]+$");
-            if (!string.IsNullOrEmpty(p) && p == "2")
+            if (!string.IsNullOrEmpty(tag) && tag == "2")
             {
                 re = new Regex("^[0-9]+$");
             }
@@ -64,23 +64,22 @@ namespace FENRARA.XBond.Plugin.View
             {
                 return;
             }
-            string Tag = tb.Tag as string;
             int rangeMax = 1000;
-            int No;
+            int tagValue;
             int rangeMin = -1000;
             // A numeric Tag becomes the upper bound, but tags "1" and "2" are overridden just
             // below; other numbers keep a minimum of -1000.
-            if (int.TryParse(Tag, out No))
+            if (int.TryParse(tag, out tagValue))
             {
-                rangeMax = No;
+                rangeMax = tagValue;
             }
-            if(!string.IsNullOrEmpty(p) && p == "1")
+            if(!string.IsNullOrEmpty(tag) && tag == "1")
             {
                 // Tag "1" accepts -100 to 10000; tag "2" accepts whole numbers 0 to 1000000.
                 rangeMax = 10000;
                 rangeMin = -100;
             }
-            else if(!string.IsNullOrEmpty(p) && p == "2")
+            else if(!string.IsNullOrEmpty(tag) && tag == "2")
             {
                 rangeMin = 0;
                 rangeMax = 1000000;

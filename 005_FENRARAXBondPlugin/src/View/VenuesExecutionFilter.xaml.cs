@@ -44,18 +44,18 @@ namespace FENRARA.XBond.Plugin.View {
 		private void VenuesListBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
 			if (sender != null && sender is ListBox) {
 				ListBox lbTemp = sender as ListBox;
-                int flag = 0;
+                int selectedCount = 0;
                 foreach (ListBoxItem item in lbTemp.Items) {
                     if ("国际".Equals(item.Content) || "国利".Equals(item.Content) ||
                         "信唐".Equals(item.Content) || "平安".Equals(item.Content) ||
                         "中诚".Equals(item.Content))
                     {
                         if (item.IsSelected)
-                            flag++;
+                            selectedCount++;
                     }
                 }
                 ListBoxItem firstItem = lbTemp.Items[0] as ListBoxItem;
-                if (flag == 0 || flag == 5) {
+                if (selectedCount == 0 || selectedCount == 5) {
 					firstItem.IsSelected = true;
 				}
                 else {
@@ -78,7 +78,7 @@ namespace FENRARA.XBond.Plugin.View {
 		private void StatusListBox_SelectionChanged(object sender, SelectionChangedEventArgs e) {
 			if (sender != null && sender is ListBox) {
 				ListBox lbTemp = sender as ListBox;
-                int flag = 0;
+                int selectedCount = 0;
 
                 foreach (ListBoxItem item in lbTemp.Items) {
                     if ("待处理".Equals(item.Content) ||  "处理中".Equals(item.Content) ||
@@ -87,12 +87,12 @@ namespace FENRARA.XBond.Plugin.View {
                         "部分成交".Equals(item.Content) || "异常".Equals(item.Content))
                     {
                         if (item.IsSelected)
-                            flag++;
+                            selectedCount++;
                     }
                 }
                 // Items[0] must be a ListBoxItem; an empty list throws here.
                 ListBoxItem firstItem = lbTemp.Items[0] as ListBoxItem;
-                if (flag == 0 || flag == 8) {
+                if (selectedCount == 0 || selectedCount == 8) {
 					firstItem.IsSelected = true;
 				}
                 else {
@@ -112,15 +112,15 @@ namespace FENRARA.XBond.Plugin.View {
         private void IsOCOListBox_SelectionChanged(object sender, SelectionChangedEventArgs e){
 			if (sender != null && sender is ListBox) {
 				ListBox lbTemp = sender as ListBox;
-                int flag = 0;
+                int selectedCount = 0;
                 foreach (ListBoxItem item in lbTemp.Items) {
                     if ("非独家Firm".Equals(item.Content) && item.IsSelected)
                     {
-                            flag++;
+                            selectedCount++;
                     }
                 }
                 ListBoxItem firstItem = lbTemp.Items[0] as ListBoxItem;
-                if (flag == 0 || flag == 1) {
+                if (selectedCount == 0 || selectedCount == 1) {
                     firstItem.IsSelected = false;
 
                 }
@@ -146,17 +146,17 @@ namespace FENRARA.XBond.Plugin.View {
             if (sender != null && sender is ListBox)
             {
                 ListBox lbTemp = sender as ListBox;
-                int flag = 0;
+                int selectedCount = 0;
                 foreach (ListBoxItem item in lbTemp.Items)
                 {
                     if ("我的".Equals(item.Content) || "未指定".Equals(item.Content))
                     {
                         if (item.IsSelected)
-                            flag++;
+                            selectedCount++;
                     }
                 }
                 ListBoxItem firstItem = lbTemp.Items[0] as ListBoxItem;
-                if (flag == 0)
+                if (selectedCount == 0)
                 {
                     firstItem.IsSelected = true;
                 }

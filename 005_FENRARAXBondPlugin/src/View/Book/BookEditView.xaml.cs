@@ -118,13 +118,13 @@ namespace FENRARA.XBond.Plugin.View.Book
                 return;
             }
             string selectedStr = tb.SelectedText;
-            decimal m;
+            decimal value;
             // With all text selected, only the typed chunk is range checked.
             if (selectedStr.Length == str.Length)
             {
-                if (decimal.TryParse(e.Text, out m))
+                if (decimal.TryParse(e.Text, out value))
                 {
-                    if (m > max || m < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                     }
@@ -138,9 +138,9 @@ namespace FENRARA.XBond.Plugin.View.Book
                 string strBefore = str.Substring(0, tb.SelectionStart);
                 string strAfter = str.Substring(tb.SelectionStart + selectedStr.Length, str.Length - tb.SelectionStart - selectedStr.Length);
                 string lead = string.Format("{0}{1}{2}", strBefore, e.Text, strAfter);
-                if (decimal.TryParse(lead, out m))
+                if (decimal.TryParse(lead, out value))
                 {
-                    if (m > max || m < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                     }
@@ -150,20 +150,20 @@ namespace FENRARA.XBond.Plugin.View.Book
             int startIndex = tb.SelectionStart;
             str = str.Insert(startIndex, e.Text);
             // Unparsable partial text such as "-" passes so typing can go on.
-            if (decimal.TryParse(str, out m))
+            if (decimal.TryParse(str, out value))
             {
-                if (m > max || m < min)
+                if (value > max || value < min)
                 {
                     e.Handled = true;
                 }
             }
             //最多允许输入4位小数
-            string[] s = str.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-            if (s != null && s.Length > 1)
+            string[] parts = str.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts != null && parts.Length > 1)
             {
-                if (decimal.TryParse(s[1], out m))
+                if (decimal.TryParse(parts[1], out value))
                 {
-                    if (s[1].Length > 4)
+                    if (parts[1].Length > 4)
                     {
                         e.Handled = true;
                     }
@@ -188,9 +188,9 @@ namespace FENRARA.XBond.Plugin.View.Book
             }
         }
 
-        private void SecurityID_AfterSearch(BondsInfoPo obj)
+        private void SecurityID_AfterSearch(BondsInfoPo bond)
         {
-            SwitchBond(obj);
+            SwitchBond(bond);
         }
 
         /// <summary>

@@ -135,15 +135,15 @@ namespace FENRARA.XBond.Plugin.View.Book
             }
 
             var selectTxt = tb.SelectedText;
-            decimal num;
+            decimal value;
             // When all text is selected, the typed character replaces it, so only that character
             // is range checked.
             if (selectTxt.Length == oldVal.Length)
             {
-                var isNumeric = decimal.TryParse(e.Text, out num);
+                var isNumeric = decimal.TryParse(e.Text, out value);
                 if (isNumeric)
                 {
-                    if (num > maxVal || num < minVal)
+                    if (value > maxVal || value < minVal)
                     {
                         e.Handled = true;
                     }
@@ -158,10 +158,10 @@ namespace FENRARA.XBond.Plugin.View.Book
                     string txtData = oldVal.Substring(0, tb.SelectionStart);
                     txtData += e.Text;
                     txtData += oldVal.Substring(tb.SelectionStart + selectTxt.Length, oldVal.Length - tb.SelectionStart - selectTxt.Length);
-                    var isNumeric = decimal.TryParse(txtData, out num);
+                    var isNumeric = decimal.TryParse(txtData, out value);
                     if (isNumeric)
                     {
-                        if (num > maxVal || num < minVal)
+                        if (value > maxVal || value < minVal)
                         {
                             e.Handled = true;
                         }
@@ -173,10 +173,10 @@ namespace FENRARA.XBond.Plugin.View.Book
                     oldVal = oldVal.Insert(caretIndex, e.Text);
 
                     // Text that does not parse yet, such as a lone "-", is let through.
-                    var isNumeric = decimal.TryParse(oldVal, out num);
+                    var isNumeric = decimal.TryParse(oldVal, out value);
                     if (isNumeric)
                     {
-                        if (num > maxVal || num < minVal)
+                        if (value > maxVal || value < minVal)
                         {
                             e.Handled = true;
                         }
@@ -186,7 +186,7 @@ namespace FENRARA.XBond.Plugin.View.Book
                     var ary = oldVal.Split(new string[] { "." }, System.StringSplitOptions.RemoveEmptyEntries);
                     if (ary != null && ary.Length > 1)
                     {
-                        isNumeric = decimal.TryParse(ary[1], out num);
+                        isNumeric = decimal.TryParse(ary[1], out value);
                         if (isNumeric)
                         {
                             if (ary[1].Length > 4)

@@ -166,10 +166,10 @@ namespace FENRARA.XBond.Plugin.View.Book
             ScrollViewer scrollviewer = CommonUtils.FindVisualChild<ScrollViewer>(this.dg);
             if (CommonUtils.IsVerticalScrollBarAtButtom(scrollviewer) && e.Delta < 0 || scrollviewer.VerticalOffset == 0 && e.Delta > 0 || scrollviewer.ExtentHeight < scrollviewer.ActualHeight)
             {
-                MouseWheelEventArgs e2 = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
-                e2.RoutedEvent = UIElement.MouseWheelEvent;
-                e2.Source = sender;
-                this.dg.RaiseEvent(e2);
+                MouseWheelEventArgs wheelArgs = new MouseWheelEventArgs(e.MouseDevice, e.Timestamp, e.Delta);
+                wheelArgs.RoutedEvent = UIElement.MouseWheelEvent;
+                wheelArgs.Source = sender;
+                this.dg.RaiseEvent(wheelArgs);
             }
         }
 

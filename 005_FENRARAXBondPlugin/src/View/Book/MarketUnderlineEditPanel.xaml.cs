@@ -75,14 +75,14 @@ namespace FENRARA.XBond.Plugin.View.Book
                 return;
             }
             string selectedStr = tb.SelectedText;
-            decimal m;
+            decimal value;
             // With all text selected, the typed chunk replaces it, so only the chunk is range
             // checked. For quantity, typing "0" over everything is refused because 0 < 1.
             if (selectedStr.Length == str.Length)
             {
-                if (decimal.TryParse(e.Text, out m))
+                if (decimal.TryParse(e.Text, out value))
                 {
-                    if (m > max || m < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                     }
@@ -97,9 +97,9 @@ namespace FENRARA.XBond.Plugin.View.Book
                 string strBefore = str.Substring(0, tb.SelectionStart);
                 string strAfter = str.Substring(tb.SelectionStart + selectedStr.Length, str.Length - tb.SelectionStart - selectedStr.Length);
                 string lead = string.Format("{0}{1}{2}", strBefore, e.Text, strAfter);
-                if (decimal.TryParse(lead, out m))
+                if (decimal.TryParse(lead, out value))
                 {
-                    if (m > max || m < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                     }
@@ -110,20 +110,20 @@ namespace FENRARA.XBond.Plugin.View.Book
             str = str.Insert(startIndex, e.Text);
             // Text that does not parse, such as a lone "-" or ".", passes the range check so
             // typing can go on.
-            if (decimal.TryParse(str, out m))
+            if (decimal.TryParse(str, out value))
             {
-                if (m > max || m < min)
+                if (value > max || value < min)
                 {
                     e.Handled = true;
                 }
             }
             //最多允许输入4位小数
-            string[] s = str.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-            if (s != null && s.Length > 1)
+            string[] parts = str.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts != null && parts.Length > 1)
             {
-                if (decimal.TryParse(s[1], out m))
+                if (decimal.TryParse(parts[1], out value))
                 {
-                    if (s[1].Length > 4)
+                    if (parts[1].Length > 4)
                     {
                         e.Handled = true;
                     }
@@ -179,15 +179,15 @@ namespace FENRARA.XBond.Plugin.View.Book
         {
             if (sender is TextBox)
             {
-                TextBox temp = sender as TextBox;
-                if (temp.Name == "QtyTB")
+                TextBox textBox = sender as TextBox;
+                if (textBox.Name == "QtyTB")
                 {
                     if (isKeyInput)
                     {
-                        UpdateQty(temp, _oldQty, temp.Text);
+                        UpdateQty(textBox, _oldQty, textBox.Text);
                     }
                     isKeyInput = false;
-                    _oldQty = temp.Text;
+                    _oldQty = textBox.Text;
                 }
             }
         }

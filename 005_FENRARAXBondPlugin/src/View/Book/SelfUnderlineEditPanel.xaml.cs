@@ -77,13 +77,13 @@ namespace FENRARA.XBond.Plugin.View.Book
                 return;
             }
             string selectedStr = tb.SelectedText;
-            decimal m;
+            decimal value;
             // The whole selection is replaced, so only the typed chunk is range checked.
             if (selectedStr.Length == str.Length)
             {
-                if (decimal.TryParse(e.Text, out m))
+                if (decimal.TryParse(e.Text, out value))
                 {
-                    if (m > max || m < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                     }
@@ -97,9 +97,9 @@ namespace FENRARA.XBond.Plugin.View.Book
                 string strBefore = str.Substring(0, tb.SelectionStart);
                 string strAfter = str.Substring(tb.SelectionStart + selectedStr.Length, str.Length - tb.SelectionStart - selectedStr.Length);
                 string lead = string.Format("{0}{1}{2}", strBefore, e.Text, strAfter);
-                if (decimal.TryParse(lead, out m))
+                if (decimal.TryParse(lead, out value))
                 {
-                    if (m > max || m < min)
+                    if (value > max || value < min)
                     {
                         e.Handled = true;
                     }
@@ -109,20 +109,20 @@ namespace FENRARA.XBond.Plugin.View.Book
             int startIndex = tb.SelectionStart;
             str = str.Insert(startIndex, e.Text);
             // Unparsable partial text such as "-" is let through so typing can go on.
-            if (decimal.TryParse(str, out m))
+            if (decimal.TryParse(str, out value))
             {
-                if (m > max || m < min)
+                if (value > max || value < min)
                 {
                     e.Handled = true;
                 }
             }
             //最多允许输入4位小数
-            string[] s = str.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-            if (s != null && s.Length > 1)
+            string[] parts = str.Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts != null && parts.Length > 1)
             {
-                if (decimal.TryParse(s[1], out m))
+                if (decimal.TryParse(parts[1], out value))
                 {
-                    if (s[1].Length > 4)
+                    if (parts[1].Length > 4)
                     {
                         e.Handled = true;
                     }
@@ -175,15 +175,15 @@ namespace FENRARA.XBond.Plugin.View.Book
         {
             if (sender is TextBox)
             {
-                TextBox temp = sender as TextBox;
-                if (temp.Name == "QtyTB")
+                TextBox textBox = sender as TextBox;
+                if (textBox.Name == "QtyTB")
                 {
                     if (isKeyInput)
                     {
-                        UpdateQty(temp, _oldQty, temp.Text);
+                        UpdateQty(textBox, _oldQty, textBox.Text);
                     }
                     isKeyInput = false;
-                    _oldQty = temp.Text;
+                    _oldQty = textBox.Text;
                 }
             }
         }
@@ -209,12 +209,12 @@ namespace FENRARA.XBond.Plugin.View.Book
             var list = SelfCbc.ItemsSource as List<StcTbookUsers>;
             if (list != null && list.Count > 0)
             {
-                List<StcTbookUsers> boos_list = list.Where(bookUser => bookUser.IsHistory == true).ToList();
-                if (boos_list != null && boos_list.Count > 0)
+                List<StcTbookUsers> historyUsers = list.Where(bookUser => bookUser.IsHistory == true).ToList();
+                if (historyUsers != null && historyUsers.Count > 0)
                 {
-                    foreach (var boos in boos_list)
+                    foreach (var historyUser in historyUsers)
                     {
-                        list.Remove(boos);
+                        list.Remove(historyUser);
                     }
                     SelfCbc.Items.Refresh();
                 }

@@ -238,17 +238,17 @@ namespace FENRARA.XBond.Plugin.View.Component
                 // itself. Throws if ItemsSource is not a DataView.
                 DataView dataViewForCopy = new DataView((dg.ItemsSource as DataView).ToTable());
 
-                StringBuilder aaa = new StringBuilder();
+                StringBuilder rowFilter = new StringBuilder();
                 if (dataVW.Length > 0)
                 {
-                    aaa.Append(string.Format("({0})", dataVW));
+                    rowFilter.Append(string.Format("({0})", dataVW));
                 }
 
                 // dataVW is never empty here, because any text added to clipborText also added an
                 // Id clause, so the leading " and " always follows a bracketed Id list.
-                aaa.Append(" and ");
-                aaa.Append(@"(Status = '处理中' or Status = '撤销中' or Status = '待处理' or  Status = '部分成交')");
-                dataViewForCopy.RowFilter = aaa.ToString();
+                rowFilter.Append(" and ");
+                rowFilter.Append(@"(Status = '处理中' or Status = '撤销中' or Status = '待处理' or  Status = '部分成交')");
+                dataViewForCopy.RowFilter = rowFilter.ToString();
 
                 ClipboardHelper.CopyToClipboard(clipborText.ToString(), clipborText_out.ToString());
 

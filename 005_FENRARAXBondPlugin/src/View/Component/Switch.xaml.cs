@@ -45,9 +45,9 @@ namespace FENRARA.XBond.Plugin.View.Component
         private void OnIsCheckedChanged(DependencyPropertyChangedEventArgs args) {
             eOpen.Visibility = IsChecked ? Visibility.Visible : Visibility.Collapsed;
             eClose.Visibility = IsChecked ? Visibility.Collapsed : Visibility.Visible;
-            SolidColorBrush sy = (SolidColorBrush) FindResource("Close.Background.ColorBrush");
-            SolidColorBrush fr = (SolidColorBrush) FindResource("Open.Background.ColorBrush");
-            checkBoxBorder.Background = IsChecked ? fr : sy;
+            SolidColorBrush closeBrush = (SolidColorBrush) FindResource("Close.Background.ColorBrush");
+            SolidColorBrush openBrush = (SolidColorBrush) FindResource("Open.Background.ColorBrush");
+            checkBoxBorder.Background = IsChecked ? openBrush : closeBrush;
             // A transparent background makes the whole control area hit-testable instead of only
             // the drawn parts.
             this.Background = Brushes.Transparent;

@@ -47,19 +47,19 @@ namespace FENRARA.XBond.Plugin.View.HomePage
 
         }
 
-        private void bond_txt_AfterSearch(BondsInfoPo obj)
+        private void bond_txt_AfterSearch(BondsInfoPo bond)
         {
-            if (obj != null)
+            if (bond != null)
             {
-                symbol = obj.Short_Name;
-                securityID = obj.Bond_ID;
-                remainingTime = obj.RemaingingTime;
+                symbol = bond.Short_Name;
+                securityID = bond.Bond_ID;
+                remainingTime = bond.RemaingingTime;
                 // Compares yyyyMMdd strings, which order the same as the dates, e.g. "20240301" >
                 // "20240229" marks a bond as matured. Maturity_Date must therefore format as
                 // yyyyMMdd too.
-                if (DateTimeEx.ServerTime.ToString("yyyyMMdd").CompareTo(obj.Maturity_Date.ToString()) > 0)
+                if (DateTimeEx.ServerTime.ToString("yyyyMMdd").CompareTo(bond.Maturity_Date.ToString()) > 0)
 				{
-                    symbolTb.Text = obj.Short_Name;
+                    symbolTb.Text = bond.Short_Name;
                     // A matured bond disables OK; a later, unmatured pick re-enables it.
                     btnOK.IsEnabled = false;
                     MaturityPanel.Visibility = Visibility.Visible;

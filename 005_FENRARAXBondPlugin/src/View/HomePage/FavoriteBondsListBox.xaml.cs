@@ -124,17 +124,17 @@ namespace FENRARA.XBond.Plugin.View.HomePage
         /// (426 - 238 = 188, 296 - 108 = 188) to make room for the sort label, separator and combo
         /// box.
         /// </summary>
-        private static Thickness SearchBtn_Thick1 = new Thickness(0, 0, 238, 0);
-        private static Thickness Search_TextBox_Thick1 = new Thickness(0, 0, 108, 0);
+        private static Thickness SearchBtn_ListModeMargin = new Thickness(0, 0, 238, 0);
+        private static Thickness Search_TextBox_ListModeMargin = new Thickness(0, 0, 108, 0);
 
-        private static Thickness SearchBtn_Thick2 = new Thickness(0, 0, 426, 0);
-        private static Thickness Search_TextBox_Thick2 = new Thickness(0, 0, 296, 0);
-        private void ShowSortComboBox(bool flag)
+        private static Thickness SearchBtn_CardModeMargin = new Thickness(0, 0, 426, 0);
+        private static Thickness Search_TextBox_CardModeMargin = new Thickness(0, 0, 296, 0);
+        private void ShowSortComboBox(bool show)
         {
-            if (!flag)
+            if (!show)
             {
-                SearchBtn.Margin = SearchBtn_Thick1;
-                Search_TextBox.Margin = Search_TextBox_Thick1;
+                SearchBtn.Margin = SearchBtn_ListModeMargin;
+                Search_TextBox.Margin = Search_TextBox_ListModeMargin;
                 sep.Visibility = Visibility.Collapsed;
                 sort_CBC.Visibility = Visibility.Collapsed;
                 sort_textblock.Visibility = Visibility.Collapsed;
@@ -142,8 +142,8 @@ namespace FENRARA.XBond.Plugin.View.HomePage
                 return;
             }
 
-            SearchBtn.Margin = SearchBtn_Thick2;
-            Search_TextBox.Margin = Search_TextBox_Thick2;
+            SearchBtn.Margin = SearchBtn_CardModeMargin;
+            Search_TextBox.Margin = Search_TextBox_CardModeMargin;
             sep.Visibility = Visibility.Visible;
             sort_CBC.Visibility = Visibility.Visible;
             sort_textblock.Visibility = Visibility.Visible;
@@ -528,15 +528,15 @@ namespace FENRARA.XBond.Plugin.View.HomePage
 
         private void AdjustShowAll_ToggleButtonCheck()
         {
-            bool tempFlag = true;
+            bool isAllShow = true;
             if (InterestRateDebtListBox.SelectedItems.Count > 0
                 || CreditBondListBox.SelectedItems.Count > 0)
             {
-                tempFlag = false;
+                isAllShow = false;
             }
 
             isNonmanualCheckShowAll = true;
-            ShowAll_ToggleButton.IsChecked = tempFlag;
+            ShowAll_ToggleButton.IsChecked = isAllShow;
             isNonmanualCheckShowAll = false;
         }
 

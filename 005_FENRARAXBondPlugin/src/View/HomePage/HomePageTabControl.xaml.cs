@@ -407,9 +407,7 @@ namespace FENRARA.XBond.Plugin.View.HomePage
         /// </summary>
         private void Sub_AddGroupTabItem(HomeGroupInfo gi, bool isSelected)
         {
-            HomePageTabItemWithClose tabItem;
-
-            tabItem = new HomePageTabItemWithClose();
+            HomePageTabItemWithClose tabItem = new HomePageTabItemWithClose();
             tabItem.TabItemClosedFunc = TabItem_TabItemClosed;
             tabItem.TabItemUpdateAct = UpdateGroups;
             tabItem.TabItemOnHeaderChangeAct = OnHeaderChanged;
@@ -441,9 +439,9 @@ namespace FENRARA.XBond.Plugin.View.HomePage
                     return;
                 }
 
-                var r = await Utils.HomePageDataHandler.AsyncUpdateGroups(new HomeGroupUpdateReq { id = gi.id, groupname = newGroupName, action = "2", ordersn = gi.ordersn.ToString() });
+                var reply = await Utils.HomePageDataHandler.AsyncUpdateGroups(new HomeGroupUpdateReq { id = gi.id, groupname = newGroupName, action = "2", ordersn = gi.ordersn.ToString() });
 
-                if (r != null && r.Code == "0000")
+                if (reply != null && reply.Code == "0000")
                 {
                     gi.action = 2;
                     gi.groupname = newGroupName;
@@ -482,9 +480,9 @@ namespace FENRARA.XBond.Plugin.View.HomePage
                     int i = 0;
                     foreach (var gi in gis)
                     {
-                        var r = await Utils.HomePageDataHandler.AsyncUpdateGroups(new HomeGroupUpdateReq { id = gi.id, groupname = gi.groupname, action = "2", ordersn = i.ToString() });
+                        var reply = await Utils.HomePageDataHandler.AsyncUpdateGroups(new HomeGroupUpdateReq { id = gi.id, groupname = gi.groupname, action = "2", ordersn = i.ToString() });
 
-                        if (r != null && r.Code == "0000")
+                        if (reply != null && reply.Code == "0000")
                         {
                             gi.action = 2;
                             gi.ordersn = i;
@@ -532,9 +530,9 @@ namespace FENRARA.XBond.Plugin.View.HomePage
                     return false;
                 }
 
-                var r = HomePageDataHandler.UpdateGroups(new HomeGroupUpdateReq { id = gi.id, action = "3" });
+                var reply = HomePageDataHandler.UpdateGroups(new HomeGroupUpdateReq { id = gi.id, action = "3" });
 
-                if (r != null && r.Code == "0000")
+                if (reply != null && reply.Code == "0000")
                 {
                     // The group cache is refreshed before DelGroup is raised, so listeners read
                     // data without the deleted group.
