@@ -35,7 +35,7 @@ namespace FENRARA.XBond.Plugin.Utils
             // cannot change it mid-enumeration.
             lock (allbonds)
             {
-                int num = 0;
+                int count = 0;
                 // Keys come from a SortedDictionary, so matches are returned in key order and the
                 // first resultNum matches win. Matching ignores case and a resultNum of zero or
                 // less still returns at most one item, because the count is checked after adding.
@@ -43,10 +43,10 @@ namespace FENRARA.XBond.Plugin.Utils
                 {
                     if (key.IndexOf(condition, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
-                        num++;
+                        count++;
                         infos.Add(allbonds[key]);
                     }
-                    if (num >= resultNum) break;
+                    if (count >= resultNum) break;
                 }
             }
             return infos;
@@ -88,10 +88,10 @@ namespace FENRARA.XBond.Plugin.Utils
         public static bool IsEndofLoadFromDB()
         {
             if (IsEndOfLoadFromDBKey == null) return false;
-            var flag = AppUtils.Application.GetObject(IsEndOfLoadFromDBKey) as List<Boolean>;
+            var flagList = AppUtils.Application.GetObject(IsEndOfLoadFromDBKey) as List<Boolean>;
             // Returns true only when the first element of the stored flag list is true; a missing
             // list or an empty one returns false.
-            if (flag != null && flag.Count > 0 && flag[0]) return true;
+            if (flagList != null && flagList.Count > 0 && flagList[0]) return true;
             else return false;
         }
 
@@ -171,17 +171,17 @@ namespace FENRARA.XBond.Plugin.Utils
             }
         }
 
-        public static String formatString(string obj, int num)
+        public static String formatString(string obj, int decimals)
         {
             try
             {
                 decimal result = 0;
                 if (decimal.TryParse(obj, out result))
                 {
-                    // "N" + num gives grouped digits with num decimals, for example "1234.5" with
-                    // 2 becomes "1,234.50" in an en-US culture; non-numeric text comes back
-                    // unchanged.
-                    return result.ToString("N" + num.ToString());
+                    // "N" + decimals gives grouped digits with that many decimals, for example
+                    // "1234.5" with 2 becomes "1,234.50" in an en-US culture; non-numeric text
+                    // comes back unchanged.
+                    return result.ToString("N" + decimals.ToString());
                 }
                 else {
                     return obj;
@@ -449,16 +449,16 @@ namespace FENRARA.XBond.Plugin.Utils
                 // Both sides are lower-cased with the current culture; a null condition throws
                 // here.
                 var pairs = allbonds.Where(d => d.Key.ToLower().Contains(condition.ToLower()));
-                int num1 = 0;
+                int count = 0;
                 foreach (var pair in pairs)
                 {
                     if ("Y".Equals(pair.Value.flag))
                     {
                         // The limit is checked before adding, so resultNum of zero returns an
                         // empty list; only entries whose flag is "Y" are counted.
-                        if (num1 >= resultNum) break;
+                        if (count >= resultNum) break;
                         infos.Add(pair.Value);
-                        num1++;
+                        count++;
                     }
                 }
             }
@@ -599,7 +599,6 @@ namespace FENRARA.XBond.Plugin.Utils
         {
             if (selectDate != null)
             {
-                var settleDate = selectDate.Value;
                 // Only the calendar dates are compared, so times of day are ignored; codes are "1"
                 // for same day with index 0, "2" for same day with index 1, and "3" for next day
                 // with index 0.
@@ -617,7 +616,6 @@ namespace FENRARA.XBond.Plugin.Utils
             Boolean result = false;
             if (selectDate != null)
             {
-                var settleDate = selectDate.Value;
                 String nowDayAddOne = createTime.AddDays(1).ToString("yyyyMMdd");
                 String settleDateStr = selectDate.Value.ToString("yyyyMMdd");
                 String nowDay = createTime.ToString("yyyyMMdd");
@@ -685,8 +683,7 @@ namespace FENRARA.XBond.Plugin.Utils
                                 // date such as "12.31+1" read early in January lands in the
                                 // current year; an impossible month and day leaves the trade date
                                 // in place.
-                                DateTime temp = new DateTime(DateTimeEx.ServerTime.Year, month, day);
-                                selectDateTime = temp;
+                                selectDateTime = new DateTime(DateTimeEx.ServerTime.Year, month, day);
                             }
                             catch (Exception) { }
                         }
@@ -790,14 +787,14 @@ namespace FENRARA.XBond.Plugin.Utils
             lock (allbonds)
             {
                 var pairs = allbonds.Where(d => d.Key.ToLower().Contains(condition.ToLower()));
-                int num1 = 0;
+                int count = 0;
                 foreach (var pair in pairs)
                 {
                     // Same as the ODM search without the flag filter; the limit is checked before
                     // adding, so resultNum of zero returns nothing.
-                    if (num1 >= resultNum) break;
+                    if (count >= resultNum) break;
                     infos.Add(pair.Value);
-                    num1++;
+                    count++;
                 }
             }
             return infos;

@@ -179,21 +179,21 @@ namespace FENRARA.XBond.Plugin.Utils
                     while (isPage)
                     {
                         qry.pageNum = pageNum;
-                        TBookOrder tobj = MarketExecHandler.Instance.QueryOrderForEMS(qry);
+                        TBookOrder reply = MarketExecHandler.Instance.QueryOrderForEMS(qry);
                         // A null response or null data stops paging without retry.
-                        if (tobj == null)
+                        if (reply == null)
                         {
                             isPage = false;
                         }
                         else
                         {
-                            if (tobj != null && tobj.datas != null)
+                            if (reply != null && reply.datas != null)
                             {
-                                foreach (ExecutionReport item in tobj.datas)
+                                foreach (ExecutionReport item in reply.datas)
                                 {
                                     Instance_OnEmsOrder(item);
                                 }
-                                if (tobj.datas.Count < qry.pageSize)
+                                if (reply.datas.Count < qry.pageSize)
                                 {
                                     isPage = false;
                                 }
@@ -299,8 +299,8 @@ namespace FENRARA.XBond.Plugin.Utils
                 // their parents, and the live subscription.
                 if (_UpdateEmsOrderCallbackDic[securtityID] == null || _UpdateEmsOrderCallbackDic[securtityID].GetInvocationList().Count() == 0)
                 {
-                    Action<ExecutionReport> res1 = null;
-                    _UpdateEmsOrderCallbackDic.TryRemove(securtityID, out res1);
+                    Action<ExecutionReport> removedCallback = null;
+                    _UpdateEmsOrderCallbackDic.TryRemove(securtityID, out removedCallback);
 
                     List<string> strategyids = new List<string>();
                     foreach (KeyValuePair<string, ExecutionReport> item in _CacheEmsOrders.Where(item => item.Value.SecurityID == securtityID))

@@ -224,24 +224,24 @@ namespace FENRARA.XBond.Plugin.Utils
 
                        int pageNum = 0; // 当前页码
                        req.pageSize = 2000; // 数据量
-                       bool stop = true; //是否停止分页
+                       bool hasMorePages = true; //是否继续分页
 
 
                        // Paging ends on a null reply, a page with null datas, or a short page.
-                       while (stop)
+                       while (hasMorePages)
                        {
                            req.pageNum = pageNum;
-                           var obj = MarketExecHandler.Instance.QueryExecOrderForEMS(req);
-                           if (obj == null)
+                           var reply = MarketExecHandler.Instance.QueryExecOrderForEMS(req);
+                           if (reply == null)
                            {
-                               stop = false;
+                               hasMorePages = false;
                                break;
                            }
-                           if (obj != null)
+                           if (reply != null)
                            {
-                               if (obj.datas != null)
+                               if (reply.datas != null)
                                {
-                                   foreach (var item in obj.datas)
+                                   foreach (var item in reply.datas)
                                    {
                                        if (item.VenueTypeGW != null && !item.VenueTypeGW.ToLower().Equals("CDH".ToLower()))
                                        {
@@ -274,9 +274,9 @@ namespace FENRARA.XBond.Plugin.Utils
                                    // A full page (exactly 2000) fetches the next page. If the
                                    // total is an exact multiple of 2000, one extra empty page is
                                    // requested.
-                                   if (obj.datas.Count < req.pageSize)
+                                   if (reply.datas.Count < req.pageSize)
                                    {
-                                       stop = false;
+                                       hasMorePages = false;
                                    }
                                    else
                                    {
@@ -285,7 +285,7 @@ namespace FENRARA.XBond.Plugin.Utils
                                }
                                else
                                {
-                                   stop = false;
+                                   hasMorePages = false;
                                }
                            }
 
@@ -317,23 +317,23 @@ namespace FENRARA.XBond.Plugin.Utils
 
                     int pageNum =0; // 当前页码
                     req.pageSize = 2000; // 数据量
-                    bool stop = true; //是否停止分页
+                    bool hasMorePages = true; //是否继续分页
 
 
-                    while (stop)
+                    while (hasMorePages)
                     {
                         req.pageNum = pageNum;
-                        var obj = MarketExecHandler.Instance.QueryExecOrderForEMS(req);
-                        if (obj == null)
+                        var reply = MarketExecHandler.Instance.QueryExecOrderForEMS(req);
+                        if (reply == null)
                         {
-                            stop = false;
+                            hasMorePages = false;
                             break;
                         }
-                        if (obj != null)
+                        if (reply != null)
                         {
-                            if (obj.datas != null)
+                            if (reply.datas != null)
                             {
-                                foreach (var item in obj.datas)
+                                foreach (var item in reply.datas)
                                 {
                                     if (item.VenueTypeGW != null && !item.VenueTypeGW.ToLower().Equals("CDH".ToLower()))
                                     {
@@ -361,9 +361,9 @@ namespace FENRARA.XBond.Plugin.Utils
 
                                 }
 
-                                if (obj.datas.Count < req.pageSize)
+                                if (reply.datas.Count < req.pageSize)
                                 {
-                                    stop = false;
+                                    hasMorePages = false;
                                 }
                                 else
                                 {
@@ -372,7 +372,7 @@ namespace FENRARA.XBond.Plugin.Utils
                             }
                             else
                             {
-                                stop = false;
+                                hasMorePages = false;
                             }
                         }
 

@@ -231,8 +231,7 @@ namespace FENRARA.XBond.Plugin.Utils
         /// <param name="request"></param>
         public static PResult UpdateGroups(HomeGroupUpdateReq request)
         {
-            var obj = AdminHandler.Instance.homeGroupUpdate(request);
-            return obj;
+            return AdminHandler.Instance.homeGroupUpdate(request);
         }
         public static Task<PResult> AsyncUpdateGroups(HomeGroupUpdateReq request)
         {

@@ -258,23 +258,23 @@ namespace FENRARA.XBond.Plugin.Utils
                     
                     int pageNum =0; // 当前页码
                     req.pageSize = 2000; // 数据量
-                    bool stop = true; //是否停止分页
+                    bool hasMorePages = true; //是否继续分页
 
 
-                    while (stop)
+                    while (hasMorePages)
                     {
                         req.pageNum = pageNum;
-                        var obj = TBookHandler.Instance.QueryOrderForTBook(req);
-                        if (obj == null || obj.datas == null)
+                        var reply = TBookHandler.Instance.QueryOrderForTBook(req);
+                        if (reply == null || reply.datas == null)
                         {
-                            stop = false;
+                            hasMorePages = false;
                             break;
                         }
-                        if (obj != null)
+                        if (reply != null)
                         {
-                            if (obj.datas != null)
+                            if (reply.datas != null)
                             {
-                                foreach (var item in obj.datas)
+                                foreach (var item in reply.datas)
                                 {
                                     lock (String.Intern(item.OrderID))
                                     {
@@ -285,9 +285,9 @@ namespace FENRARA.XBond.Plugin.Utils
                                     this._OnOwnOrders?.Invoke(item);
                                 }
 
-                                if (obj.datas.Count < req.pageSize)
+                                if (reply.datas.Count < req.pageSize)
                                 {
-                                    stop = false;
+                                    hasMorePages = false;
                                 }
                                 else
                                 {

@@ -217,9 +217,9 @@ namespace FENRARA.XBond.Plugin.Utils
                                 if (ClientApi.Instance.EnabledMsgLog == "1")
                                 {
                                     LogHandler.Info($"TBook行情 Callback  " + topic);
-                                    foreach (var item1 in marketDataSnapshot.NoMDEntries)
+                                    foreach (var entry in marketDataSnapshot.NoMDEntries)
                                     {
-                                        LogHelper.Info($"Security:{marketDataSnapshot.SecurityID}, time:{item1.MDEntryTime}, price:{item1.MDEntryPx}");
+                                        LogHelper.Info($"Security:{marketDataSnapshot.SecurityID}, time:{entry.MDEntryTime}, price:{entry.MDEntryPx}");
                                     }
                                 }
                                 try

@@ -425,7 +425,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 lock (LockObj)
                 {
-                    long t1 = DateTime.Now.Ticks;
+                    long startTicks = DateTime.Now.Ticks;
                     // Searches by primary key Key, so a message id that appears again updates its
                     // row instead of adding a second one.
                     DataRow dr = MsgDV.Table.Rows.Find(obj.Id);
@@ -459,24 +459,24 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                     // An empty or null match result or time is shown as "--" so the cell is never
                     // blank.
-                    string p1 = "--";
+                    string presultText = "--";
                     if (obj.Presult != null && !"".Equals(obj.Presult))
-                        p1 = obj.Presult;
-                    string p2 = "--";
+                        presultText = obj.Presult;
+                    string ptimeText = "--";
                     if (obj.Ptime != null && !"".Equals(obj.Ptime))
-                        p2 = obj.Ptime;
-                    dr[PRESULT_FIELD] = p1;
-                    dr[PTIME_FIELD] = p2;
+                        ptimeText = obj.Ptime;
+                    dr[PRESULT_FIELD] = presultText;
+                    dr[PTIME_FIELD] = ptimeText;
 
                     dr.EndEdit();
                     // Commits at once so the next Find and the sort see this row without pending
                     // changes.
                     MsgDV.Table.AcceptChanges();
 
-                    long t11 = DateTime.Now.Ticks;
+                    long endTicks = DateTime.Now.Ticks;
                     // Logs elapsed seconds: ticks are 100 ns, so 10,000,000 ticks = 1 s (for
                     // example 2,500,000 ticks gives 0.25).
-                    Console.WriteLine("UpdateAgency time :" + ((t11 - t1) / 10000000.0).ToString());
+                    Console.WriteLine("UpdateAgency time :" + ((endTicks - startTicks) / 10000000.0).ToString());
                 }
             }
             catch (Exception e)
@@ -569,15 +569,15 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 {
                     // When the date list is not empty it must hold two entries, start then end;
                     // only one entry throws an index error.
-                    DateTime datetime1 = Convert.ToDateTime(transactDate[0].ToString());
-                    DateTime datetime2 = Convert.ToDateTime(transactDate[1].ToString());
-                    TimeSpan ts1 = new TimeSpan(datetime1.Ticks);
-                    TimeSpan ts2 = new TimeSpan(datetime2.Ticks);
+                    DateTime startDate = Convert.ToDateTime(transactDate[0].ToString());
+                    DateTime endDate = Convert.ToDateTime(transactDate[1].ToString());
+                    TimeSpan startSpan = new TimeSpan(startDate.Ticks);
+                    TimeSpan endSpan = new TimeSpan(endDate.Ticks);
 
                     // Duration() ignores order, so a reversed range is also checked. Days > 6
                     // rejects spans of a full week or more: the 1st to the 8th is 7 days and is
                     // refused, the 1st to the 7th is allowed.
-                    if (ts1.Subtract(ts2).Duration().Days > 6)
+                    if (startSpan.Subtract(endSpan).Duration().Days > 6)
                     {
                         showMessage("界面不支持7天以上待办事项筛选，请修改日期区间");
                         return;
@@ -758,12 +758,12 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             // sent pageNo 1.
                             req.pageNo = i;
                             req.pageSize = 1000;
-                            Common.Model.Admin.TQueryMessage reply2 = AdminHandler.Instance.SearchSysMsgmvt(req);
-                            if (reply2 != null && reply2.Datas != null)
+                            Common.Model.Admin.TQueryMessage pageReply = AdminHandler.Instance.SearchSysMsgmvt(req);
+                            if (pageReply != null && pageReply.Datas != null)
                             {
-                                if (reply2.Datas.Count > 0)
+                                if (pageReply.Datas.Count > 0)
                                 {
-                                    foreach (TTbookSystemMessage row in reply2.Datas)
+                                    foreach (TTbookSystemMessage row in pageReply.Datas)
                                     {
 
                                         if (row.content != null && row.type.Equals("2"))

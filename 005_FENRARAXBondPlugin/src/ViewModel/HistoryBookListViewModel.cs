@@ -636,15 +636,15 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 String tmpBlockNum = CommonUtils.ConvertToString(this.SelectedItem_MainBooks["blocknum"]);
                 // The package is deleted only after the user confirms.
-                bool result = CustomMessageBox.Question("确定删除当前交易包" + tmpBlockNum + "?");
-                if (result)
+                bool confirmed = CustomMessageBox.Question("确定删除当前交易包" + tmpBlockNum + "?");
+                if (confirmed)
                 {
                     BlockDeleteReq request = new BlockDeleteReq();
                     request.blocknum = tmpBlockNum;
-                    var result2 = ClientApi.Instance.BlockDelete(request);
-                    if (!result2.IsSuccess())
+                    var reply = ClientApi.Instance.BlockDelete(request);
+                    if (!reply.IsSuccess())
                     {
-                        CustomMessageBox.Warning(result2.Msg);
+                        CustomMessageBox.Warning(reply.Msg);
                     }
                     else
                     {

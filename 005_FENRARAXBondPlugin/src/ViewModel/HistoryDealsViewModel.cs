@@ -193,9 +193,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                 StringBuilder sb = new StringBuilder();
                 sb.Append(LocalEnv.UserInfo.UserName).Append(",");
-                foreach (string i in saleList)
+                foreach (string salesId in saleList)
                 {
-                    sb.Append(i).Append(",");
+                    sb.Append(salesId).Append(",");
                 }
                 request.userName = sb.ToString();
                 // Pages hold 1000 rows. Index is a zero-based page number, and the export loop
@@ -370,7 +370,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 lock (LockObj_Executions)
                 {
-                    long s = System.DateTime.Now.Ticks;
+                    long start = System.DateTime.Now.Ticks;
 
                     // Find relies on the primary key set in the ExecutionsDV getter. Without it,
                     // Find throws.
@@ -412,7 +412,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     itemRow[CLORDID_FIELD] = (obj.execid);
                     itemRow[STRATEGY_ORDER_ID_FIELD] = obj.orderid;
 
-                    string temp = "TradeBook";
                     // Only codes "0" and "3" are mapped. For any other code, an existing row keeps
                     // its earlier value and a new row keeps DBNull.
                     if (obj.timeinforce == "0")
@@ -424,7 +423,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         itemRow[TIMEINFORCE_FIELD] = "市价单";
                     }
 
-                    itemRow[VENUES_SELECT_DISPLAY_FIELD] = temp;
+                    itemRow[VENUES_SELECT_DISPLAY_FIELD] = "TradeBook";
 
 
                     string remark = "";
@@ -443,7 +442,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     ExecutionsDV.Table.AcceptChanges();
                     long end = System.DateTime.Now.Ticks;
 
-                    Console.WriteLine("UpdateExecutions time :" + ("" + (end - s) / 10000000.0));
+                    Console.WriteLine("UpdateExecutions time :" + ("" + (end - start) / 10000000.0));
                 }
             }
             catch (Exception ex)
@@ -640,24 +639,23 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                     StringBuilder sb = new StringBuilder();
                     sb.Append(LocalEnv.UserInfo.UserName).Append(",");
-                    foreach (string i in saleList)
+                    foreach (string salesId in saleList)
                     {
-                        sb.Append(i).Append(",");
+                        sb.Append(salesId).Append(",");
                     }
 
-                    QueryHisOrderReq temp = new QueryHisOrderReq();
-                    temp.userName = sb.ToString();
-                    temp.orderstatus = "1,2";
+                    QueryHisOrderReq exportRequest = new QueryHisOrderReq();
+                    exportRequest.userName = sb.ToString();
+                    exportRequest.orderstatus = "1,2";
                     // This first one-row request only reads totalSize, which gives the number of
                     // pages to fetch.
-                    temp.pageSize = 1;
-                    temp.pageNum = 1;
-                    temp.startDate = Request.startDate;
-                    temp.endDate = Request.endDate;
-                    temp.execId = Request.execId;
-                    temp.counterpartyName = Request.counterpartyName;
-                    TBookHisDeal reply;
-                    reply = MarketExecHandler.Instance.QueryExecHisDeal(temp);
+                    exportRequest.pageSize = 1;
+                    exportRequest.pageNum = 1;
+                    exportRequest.startDate = Request.startDate;
+                    exportRequest.endDate = Request.endDate;
+                    exportRequest.execId = Request.execId;
+                    exportRequest.counterpartyName = Request.counterpartyName;
+                    TBookHisDeal reply = MarketExecHandler.Instance.QueryExecHisDeal(exportRequest);
                     if (reply != null && reply.datas != null)
                     {
                         int maxCount = reply.totalSize;
@@ -677,12 +675,12 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         for (int i = 0; i < totalPage; i++)
                         {
                             // Pages are zero-based here, matching RequestMarketExecutions.
-                            temp.pageNum = i;
-                            temp.pageSize = 1000;
-                            TBookHisDeal reply2 = MarketExecHandler.Instance.QueryExecHisDeal(temp);
-                            if (reply2 != null && reply2.datas != null && reply2.datas.Count > 0)
+                            exportRequest.pageNum = i;
+                            exportRequest.pageSize = 1000;
+                            TBookHisDeal pageReply = MarketExecHandler.Instance.QueryExecHisDeal(exportRequest);
+                            if (pageReply != null && pageReply.datas != null && pageReply.datas.Count > 0)
                             {
-                                foreach (GarrizaMdtTakerExecorders item in reply2.datas)
+                                foreach (GarrizaMdtTakerExecorders item in pageReply.datas)
                                 {
                                     lock (String.Intern(item.orderid))
                                     {

@@ -343,7 +343,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 lock (LockObj)
                 {
-                    long t1 = DateTime.Now.Ticks;
+                    long startTicks = DateTime.Now.Ticks;
 
                     // Upsert by message id: a new id adds a row, a known id overwrites every
                     // column of its row.
@@ -379,8 +379,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     // calls in clear() remove rows at once and leave no deleted rows behind in the
                     // table.
                     MsgDV.Table.AcceptChanges();
-                    long t2 = DateTime.Now.Ticks;
-                    Console.WriteLine("UpdateMsg time :" + ((t2 - t1) / 10000000.0).ToString());
+                    long endTicks = DateTime.Now.Ticks;
+                    Console.WriteLine("UpdateMsg time :" + ((endTicks - startTicks) / 10000000.0).ToString());
                 }
             }
             catch (Exception e)

@@ -128,7 +128,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         private string day = "";
         private string today = "";
         private BidirectionalMapping<string, string> dicCredit = new BidirectionalMapping<string, string>();
-        private AutoResetEvent autoEvent1 = new AutoResetEvent(false);
+        private AutoResetEvent emsClearedEvent = new AutoResetEvent(false);
         public QueryHisOrderReq Request
         {
             get
@@ -700,9 +700,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 // helper returns, with a trailing comma. For example, a user with two sales users
                 // gives "u,s1,s2,".
                 salesList.Append(LocalEnv.UserInfo.UserName).Append(",");
-                foreach (string f in sales)
+                foreach (string salesId in sales)
                 {
-                    salesList.Append(f).Append(",");
+                    salesList.Append(salesId).Append(",");
                 }
                 var sampleTime = DateTime.Now.Ticks;
                 request.userName = salesList.ToString();
@@ -891,14 +891,14 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         }
                         findingOrderDR[UPDATETIME_FIELD] = obj.updatetime;
 
-                        findingOrderDR[COUNTERPARTYSUBNAME_FIELD] = obj.counterpartysubname;//IEP-13844  分子母标识，没有存储         
+                        findingOrderDR[COUNTERPARTYSUBNAME_FIELD] = obj.counterpartysubname;//分子母标识，没有存储         
                         string venuesSelectDisplay = "TradeBook";                        
                         findingOrderDR[VENUES_SELECT_DISPLAY_FIELD] = venuesSelectDisplay;
                         // Expansion is restored from LastOrderid, so a reload keeps the chosen
                         // parent expanded and collapses all others.
                         if (lastOrder != null && this.LastOrderid.Equals(findingOrderDR["Key"]))
                         {
-                            findingOrderDR[IS_EXPANDED_FIELD] = true;//IEP-21624
+                            findingOrderDR[IS_EXPANDED_FIELD] = true;
                         }
                         else
                         {
@@ -1110,9 +1110,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                     // A non-empty date list must hold at least two entries, start then end, in a
                     // format that Convert.ToDateTime can parse.
-                    DateTime dt1 = Convert.ToDateTime(ilist[0].ToString());
-                    DateTime dt2 = Convert.ToDateTime(ilist[1].ToString());
-                    if (TimeUtils.Instance.TimeLengthMoreThanMonth(dt1, dt2))
+                    DateTime startDate = Convert.ToDateTime(ilist[0].ToString());
+                    DateTime endDate = Convert.ToDateTime(ilist[1].ToString());
+                    if (TimeUtils.Instance.TimeLengthMoreThanMonth(startDate, endDate))
                     {
                         showMessage("界面不支持半年以上订单筛选，请修改日期区间");
                         return;
@@ -1286,9 +1286,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 IList ilist = filterDic["TransactDate"];
                 if (ilist.Count > 0)
                 {
-                    DateTime dt1 = Convert.ToDateTime(ilist[0].ToString());
-                    DateTime dt2 = Convert.ToDateTime(ilist[1].ToString());
-                    if (TimeUtils.Instance.TimeLengthMoreThanMonth(dt1, dt2))
+                    DateTime startDate = Convert.ToDateTime(ilist[0].ToString());
+                    DateTime endDate = Convert.ToDateTime(ilist[1].ToString());
+                    if (TimeUtils.Instance.TimeLengthMoreThanMonth(startDate, endDate))
                     {
                         showMessage("界面不支持半年以上订单筛选，请修改日期区间");
                         return;
@@ -1418,11 +1418,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
             try
             {
-                // Both work items share autoEvent1. RequestEMSData blocks until clearEMSData has
-                // queued the clearing and signalled, so whichever thread starts first, the clear
-                // is queued before the reload.
-                ThreadPool.QueueUserWorkItem(clearEMSData, this.autoEvent1);
-                ThreadPool.QueueUserWorkItem(RequestEMSData, this.autoEvent1);
+                // Both work items share emsClearedEvent. RequestEMSData blocks until clearEMSData
+                // has queued the clearing and signalled, so whichever thread starts first, the
+                // clear is queued before the reload.
+                ThreadPool.QueueUserWorkItem(clearEMSData, this.emsClearedEvent);
+                ThreadPool.QueueUserWorkItem(RequestEMSData, this.emsClearedEvent);
             }
             catch (Exception ex)
             {
@@ -1432,7 +1432,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         private void RequestEMSData(Object state)
         {
             // 等到所有的异步操作完成之后再进行操作
-            this.autoEvent1.WaitOne();
+            this.emsClearedEvent.WaitOne();
             EMSIndex = 0;
             RequestEMSOrders();
         }
@@ -1442,7 +1442,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             clearEMS();
             // This must run after clearEMS, because the waiting reload starts as soon as the event
             // is set.
-            this.autoEvent1.Set();
+            this.emsClearedEvent.Set();
         }
 
         /// <summary>
@@ -1602,9 +1602,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     List<string> sales = SalesFolderSourceUtil.Instance.GetSales(LocalEnv.UserInfo.UserName);
                     StringBuilder salesList = new StringBuilder();
                     salesList.Append(LocalEnv.UserInfo.UserName).Append(",");
-                    foreach (string f in sales)
+                    foreach (string salesId in sales)
                     {
-                        salesList.Append(f).Append(",");
+                        salesList.Append(salesId).Append(",");
                     }
                     var req = new QueryHisOrderReq();
 
@@ -1641,10 +1641,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         {
                             req.pageNum = i;
                             req.pageSize = 1000;
-                            TBookHisOrder reply1 = TBookHandler.Instance.QueryHisOrderForTBook(req);
-                            if (reply1 != null && reply1.datas != null && reply1.datas.Count > 0)
+                            TBookHisOrder pageReply = TBookHandler.Instance.QueryHisOrderForTBook(req);
+                            if (pageReply != null && pageReply.datas != null && pageReply.datas.Count > 0)
                             {
-                                foreach (GarrizaMdtTakerOrders be in reply1.datas)
+                                foreach (GarrizaMdtTakerOrders be in pageReply.datas)
                                 {
                                     lock (string.Intern(be.orderid))
                                     {
@@ -1823,10 +1823,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             {
                                 req.pageNum = i;
                                 req.pageSize = 1000;
-                                TBookOrder reply1 = MarketExecHandler.Instance.QueryOrderForEMS(req);
-                                if (reply1 != null && reply1.datas != null && reply1.datas.Count > 0)
+                                TBookOrder pageReply = MarketExecHandler.Instance.QueryOrderForEMS(req);
+                                if (pageReply != null && pageReply.datas != null && pageReply.datas.Count > 0)
                                 {
-                                    foreach (ExecutionReport be in reply1.datas)
+                                    foreach (ExecutionReport be in pageReply.datas)
                                     {
                                         lock (string.Intern(be.OrderID))
                                         {

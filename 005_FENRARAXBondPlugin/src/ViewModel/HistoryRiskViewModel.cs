@@ -29,7 +29,7 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace FENRARA.XBond.Plugin.ViewModel
 {
-    //PROD-25027 委托控制录入历史风控ViewModel
+    //委托控制录入历史风控ViewModel
     public class HistoryRiskViewModel : ViewModelBase
     {
         #region 委托控制录入历史基础字段
@@ -84,7 +84,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
         public const string INSTITUTIONNAME_FIELD = "Institutionname";
         public const string TRADERID_FIELD = "Traderid";
         public const string TRADERNAME_FIELD = "Tradername";
-        //PROD-28576 委托控制录入界面需展示出具体处罚的规则和原因
+        //委托控制录入界面需展示出具体处罚的规则和原因
         public const string TYPE_FIELD = "Type";
         public const string INDICATOR_FIELD = "Indicator";
         public const string INDICATORVALUE_FIELD = "Indicatorvalue";
@@ -237,16 +237,16 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         _RiskDV.Table.Columns.Add(new DataColumn(INSTITUTIONNAME_FIELD, typeof(string)));
                         _RiskDV.Table.Columns.Add(new DataColumn(TRADERID_FIELD, typeof(string)));
                         _RiskDV.Table.Columns.Add(new DataColumn(TRADERNAME_FIELD, typeof(string)));
-                        //PROD-28576 委托控制录入界面需展示出具体处罚的规则和原因
+                        //委托控制录入界面需展示出具体处罚的规则和原因
                         _RiskDV.Table.Columns.Add(new DataColumn(TYPE_FIELD, typeof(string)));
                         _RiskDV.Table.Columns.Add(new DataColumn(INDICATOR_FIELD, typeof(string)));
                         _RiskDV.Table.Columns.Add(new DataColumn(INDICATORVALUE_FIELD, typeof(string)));
                         _RiskDV.Table.Columns.Add(new DataColumn(INDICATORLIMITVALUE_FIELD, typeof(string)));
                         _RiskDV.Table.Columns.Add(new DataColumn(INDICATORSOURCE_FIELD, typeof(string)));
                         _RiskDV.Table.Columns.Add(new DataColumn(RESULT_FIELD, typeof(string)));
-                        //ADD BEGIN PROD-28059 委托控制录入显示报价方式字段
+                        //ADD BEGIN 委托控制录入显示报价方式字段
                         _RiskDV.Table.Columns.Add(new DataColumn(VENUES_SELECT_DISPLAY_FIELD, typeof(string)));
-                        //ADD END PROD-28059 委托控制录入显示报价方式字段
+                        //ADD END 委托控制录入显示报价方式字段
                         _RiskDV.Sort = CREATETIME_FIELD + " desc";
                     }
                     return _RiskDV;
@@ -391,7 +391,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     dr[INSTITUTIONNAME_FIELD] = obj.institutionname;
                     dr[TRADERID_FIELD] = obj.traderid;
                     dr[TRADERNAME_FIELD] = obj.tradername;
-                    //PROD-28576 委托控制录入界面需展示出具体处罚的规则和原因
+                    //委托控制录入界面需展示出具体处罚的规则和原因
                     dr[TYPE_FIELD] = obj.type;
                     dr[INDICATOR_FIELD] = obj.indicator;
                     dr[INDICATORVALUE_FIELD] = obj.indicatorvalue;
@@ -399,7 +399,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     dr[INDICATORSOURCE_FIELD] = obj.indicatorsource;
                     dr[RESULT_FIELD] = obj.result;
 
-                    //ADD BEGIN PROD-28059 委托控制录入显示报价方式字段  
+                    //ADD BEGIN 委托控制录入显示报价方式字段  
                     string rst = "TradeBook";
                     //默认：指定报价方数量=场所报价方+自动选择已请求的IDB 
                     if (obj.venuesselectf == "2")
@@ -442,7 +442,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         rst = "";
                     }
                     dr[VENUES_SELECT_DISPLAY_FIELD] = rst;
-                    //ADD END PROD-28059 委托控制录入显示报价方式字段
+                    //ADD END 委托控制录入显示报价方式字段
                     RiskDV.Table.Rows.Add(dr);
                     dr.EndEdit();
                     RiskDV.Table.AcceptChanges();
@@ -550,7 +550,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         {
                             sb.Append("1");
                         }
-                        //PROD-29540 历史风控记录增加2次提醒选项
+                        //历史风控记录增加2次提醒选项
                         else if (listBoxItem.Content.ToString() == "2次提醒")
                         {
                             sb.Append("3");
@@ -571,7 +571,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                     Request.type = "";
                 }
             }
-            //PROD-27317 风控管理以及风控查询界面新增系统级场所筛选
+            //风控管理以及风控查询界面新增系统级场所筛选
             if (dealsFilterDic.ContainsKey(VENUES_FIELD))
             {
                 IList list = dealsFilterDic[VENUES_FIELD];
@@ -875,7 +875,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             ret.Indicatorlimitvalue = obj.indicatorlimitvalue;
             ret.Indicatorsource = obj.indicatorsource;
             ret.Result = obj.result;
-            //ADD BEGIN PROD-28059 委托控制录入显示报价方式字段    
+            //ADD BEGIN 委托控制录入显示报价方式字段    
             string rst = "TradeBook";
             //默认：指定报价方数量=场所报价方+自动选择已请求的IDB 
             if (obj.venuesselectf == "2")
@@ -912,7 +912,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 rst = "";
             }
             ret.VenuesSelectDisplay = rst;
-            //ADD END PROD-28059 委托控制录入显示报价方式字段
+            //ADD END 委托控制录入显示报价方式字段
             ret.Createtime = TimeUtils.Instance.ToTime(obj.createtime);
             ret.Tradedate = TimeUtils.Instance.ToDate(obj.tradedate);
             ret.UpdateTime = TimeUtils.Instance.ToTime(obj.updatetime);

@@ -32,8 +32,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 // first, without a manual refresh.
                 filteredMarketExecutions.IsLiveFilteringRequested = true;
                 filteredMarketExecutions.IsLiveSortingRequested = true;
-                SortDescription sd1 = new SortDescription("Time", ListSortDirection.Descending);
-                filteredMarketExecutions.SortDescriptions.Add(sd1);
+                SortDescription newestFirst = new SortDescription("Time", ListSortDirection.Descending);
+                filteredMarketExecutions.SortDescriptions.Add(newestFirst);
 
             }
             catch (Exception ex)

@@ -69,8 +69,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 // narrows what this view shows.
                 filteredMarketExecutions.Source = XBond.Plugin.Utils.DataProcesser.MarketExecutionProcesser.Processer.MyMarketExes;
                 filteredMarketExecutions.Filter += FilteredMarketExecutions_Filter;
-                SortDescription sd1 = new SortDescription("Time", ListSortDirection.Descending);
-                filteredMarketExecutions.SortDescriptions.Add(sd1);
+                SortDescription newestFirst = new SortDescription("Time", ListSortDirection.Descending);
+                filteredMarketExecutions.SortDescriptions.Add(newestFirst);
             }
             catch (Exception ex)
             {

@@ -776,12 +776,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
             // FirmFlag in ('1')". An empty search box leaves only the panel conditions.
             if (this.SearchText.Length > 0)
             {
-                StringBuilder filter2 = new StringBuilder();
                 // The search text is escaped before it goes inside the quoted LIKE pattern.
                 // Otherwise a quote would end the string literal, and % or * would act as
                 // wildcards.
-                filter2.Append(string.Format("SecurityID like '%{0}%'", EscapeLikeValue(this.SearchText)));
-                filter.Append(filter2.ToString());
+                filter.Append(string.Format("SecurityID like '%{0}%'", EscapeLikeValue(this.SearchText)));
             }
 
             if (this.filter_orders.Length > 0)
@@ -925,9 +923,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
             StringBuilder filter = new StringBuilder();
             if (this.SearchText.Length > 0)
             {
-                StringBuilder filter2 = new StringBuilder();
-                filter2.Append(string.Format("SecurityID like '%{0}%'", EscapeLikeValue(this.SearchText)));
-                filter.Append(filter2.ToString());
+                filter.Append(string.Format("SecurityID like '%{0}%'", EscapeLikeValue(this.SearchText)));
             }
 
             if (this.filter_cancelOrders.Length > 0)
@@ -958,8 +954,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
             // fields must not be used to build a cancel request.
             if (SelectedItem_MyOrders != null && SelectedItem_MyOrders.Row.RowState != DataRowState.Detached)
             {
-                bool flag = CustomMessageBox.Question("是否撤销该笔报价？", "删除订单");
-                if (flag)
+                bool confirmed = CustomMessageBox.Question("是否撤销该笔报价？", "删除订单");
+                if (confirmed)
                 {
                     if (ClientApi.Instance.EnabledMsgLog == "1")
                     {
@@ -1023,27 +1019,26 @@ namespace FENRARA.XBond.Plugin.ViewModel
             // The combo text is set to the chosen action so it shows what was triggered.
             cbm.Text = selected;
 
-            bool flag = false;
+            bool confirmed = false;
             // The quantitative-only action and the general cancel-all ask different questions
             // because they pick different rows in SubDeleteAllOrders.
             if (selected == "一键撤量化订单")
             {
-                flag = CustomMessageBox.Question("是否撤销该用户下的量化报价？", "删除订单");
+                confirmed = CustomMessageBox.Question("是否撤销该用户下的量化报价？", "删除订单");
             }
             else
             {
-                flag = CustomMessageBox.Question("是否撤销全部报价（不包括点价FAK订单和量化订单）？", "删除订单");
+                confirmed = CustomMessageBox.Question("是否撤销全部报价（不包括点价FAK订单和量化订单）？", "删除订单");
             }
 
-            if (flag)
+            if (confirmed)
             {
                 if (ClientApi.Instance.EnabledMsgLog == "1")
                 {
                     LogHandler.Info(selected);
                 }
 
-                StringBuilder error = null;
-                error = await SubDeleteAllOrders(selected);
+                StringBuilder error = await SubDeleteAllOrders(selected);
 
                 if (error != null && error.Length > 0)
                 {
@@ -1104,20 +1099,19 @@ namespace FENRARA.XBond.Plugin.ViewModel
                         {
                             if (po != null)
                             {
-                                OrderCancelRequest temp = po;
                                 TBookCancelReplyPo reply = null;
                                 try
                                 {
-                                    reply = OrdersHandler.Instance.CancelOrder(temp);
+                                    reply = OrdersHandler.Instance.CancelOrder(po);
                                 }
                                 catch (Exception ex)
                                 {
                                     LogHandler.Error(ex);
-                                    error.AppendLine("订单号" + temp.OrderID + ":" + ex.Message);
+                                    error.AppendLine("订单号" + po.OrderID + ":" + ex.Message);
                                 }
                                 // Replies are stored by OrderID. The wait below compares the
                                 // number of entries with the number of requests.
-                                dic[temp.OrderID] = reply;
+                                dic[po.OrderID] = reply;
                             }
                             try
                             {
@@ -1163,16 +1157,15 @@ namespace FENRARA.XBond.Plugin.ViewModel
         {
             // The confirmation shows CheckedCount4MyOrders, the number AdjustAllChkStatus last
             // counted. The set actually sent is recomputed from the view below.
-            bool flag = CustomMessageBox.Question(String.Format("是否撤销选中{0}笔报价？", CheckedCount4MyOrders), "删除订单");
-            if (flag)
+            bool confirmed = CustomMessageBox.Question(String.Format("是否撤销选中{0}笔报价？", CheckedCount4MyOrders), "删除订单");
+            if (confirmed)
             {
                 if (ClientApi.Instance.EnabledMsgLog == "1")
                 {
                     LogHandler.Info("选中订单撤单");
                 }
 
-                StringBuilder error = null;
-                error = await CancelSelectedOrdersAsync();
+                StringBuilder error = await CancelSelectedOrdersAsync();
 
                 if (error.Length > 0)
                 {

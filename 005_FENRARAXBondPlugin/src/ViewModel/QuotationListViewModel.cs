@@ -1171,19 +1171,19 @@ namespace FENRARA.XBond.Plugin.ViewModel
         /// </summary>
         private void RefreshQueue()
         {
-            MarketDataSnapshotFullRefresh obj = null;
+            MarketDataSnapshotFullRefresh snapshot = null;
             while (true)
             {
                 try
                 {
-                    if (this._ctPriceQueue.TryDequeue(out obj))
+                    if (this._ctPriceQueue.TryDequeue(out snapshot))
                     {
                         if (ClientApi.Instance.EnabledMsgLog == "1")
                         {
-                            LogHelper.Info("Into refreshQueue, security:" + obj.SecurityID);
+                            LogHelper.Info("Into refreshQueue, security:" + snapshot.SecurityID);
                         }
 
-                        UpdateData(obj);
+                        UpdateData(snapshot);
                     }
                     else
                     {

@@ -690,15 +690,14 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             // Custom form is "MM.dd+N", for example "06.30+1": June 30 of the
                             // current year, settle type T+1. The suffix is applied even when the
                             // month-day part does not parse.
-                            var split1 = settle.Split(new string[] { "+" }, StringSplitOptions.RemoveEmptyEntries);
+                            var settleParts = settle.Split(new string[] { "+" }, StringSplitOptions.RemoveEmptyEntries);
                             var m = 0;
                             var d = 0;
-                            if (split1 != null && split1.Length > 1)
+                            if (settleParts != null && settleParts.Length > 1)
                             {
-                                var split2 = split1[0].Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
-                                if (split2 != null && split2.Length > 1 && int.TryParse(split2[0], out m) && int.TryParse(split2[1], out d))
+                                var dateParts = settleParts[0].Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
+                                if (dateParts != null && dateParts.Length > 1 && int.TryParse(dateParts[0], out m) && int.TryParse(dateParts[1], out d))
                                 {
-                                    var year = DateTime.Now.Year;
                                     var selectDate = new DateTime(DateTime.Now.Year, m, d);
                                     try
                                     {
@@ -712,12 +711,12 @@ namespace FENRARA.XBond.Plugin.ViewModel
 
                                 // Only "0" and "1" are recognised as suffixes. Any other suffix
                                 // leaves the previous combo index and settle type.
-                                if (split1[1].Equals("0"))
+                                if (settleParts[1].Equals("0"))
                                 {
                                     this.ComboBoxSelectIndex = 0;
                                     SendPriceItem.SettleType = "T+0";
                                 }
-                                else if (split1[1].Equals("1"))
+                                else if (settleParts[1].Equals("1"))
                                 {
                                     this.ComboBoxSelectIndex = 1;
                                     SendPriceItem.SettleType = "T+1";

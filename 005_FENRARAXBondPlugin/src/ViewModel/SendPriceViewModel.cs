@@ -136,15 +136,15 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 firmTimeLimit = value;
                 AddEnable = DownEnable = firmTimeLimit;
-                decimal de = 0.0M;
-                if (decimal.TryParse(sendPriceItem.NonfirmTime, out de))
+                decimal nonfirmTime = 0.0M;
+                if (decimal.TryParse(sendPriceItem.NonfirmTime, out nonfirmTime))
                 {
-                    if (de >= 120)
+                    if (nonfirmTime >= 120)
                     {
                         AddEnable = false;
                         DownEnable = true;
                     }
-                    else if (de <= 1)
+                    else if (nonfirmTime <= 1)
                     {
                         AddEnable = true;
                         DownEnable = false;
@@ -517,10 +517,10 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 var old = netPrice;
                 netPrice = value;
-                decimal c = 0.0M;
+                decimal parsed = 0.0M;
                 // A parsable clean price that differs from the old one asks the calculator for the
                 // matching yield.
-                if (!isSendReq && !string.IsNullOrEmpty(value)&&!old.Equals(value) && decimal.TryParse(value, out c))
+                if (!isSendReq && !string.IsNullOrEmpty(value)&&!old.Equals(value) && decimal.TryParse(value, out parsed))
                 {
                     CalBond("2", GetSetttle(), netPrice);
                 }
@@ -597,11 +597,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
         /// </summary>
         private string NumChange(string price)
         {
-            decimal c = 0.0M;
-            if (decimal.TryParse(price, out c))
+            decimal parsed = 0.0M;
+            if (decimal.TryParse(price, out parsed))
             {
-                c = c / 100;
-                price = c.ToString();
+                parsed = parsed / 100;
+                price = parsed.ToString();
             }
             return price;
         }
@@ -685,9 +685,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 {
                     // ChangeUI can reset DirectionCheck through OnCheckInner, so the current value
                     // is saved and restored, and the view is told about it again.
-                    var c = directionCheck;
+                    var savedDirectionCheck = directionCheck;
                     ChangeUI();
-                    directionCheck = c;
+                    directionCheck = savedDirectionCheck;
                     OnPropertyChanged("DirectionCheck");
                     UpdateBestPrice();
                 }
@@ -724,9 +724,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 OnPropertyChanged("ComboBoxSelectIndex");
                 if (!old.Equals(value))
                 {
-                    var c = directionCheck;
+                    var savedDirectionCheck = directionCheck;
                     ChangeUI();
-                    directionCheck = c;
+                    directionCheck = savedDirectionCheck;
                     OnPropertyChanged("DirectionCheck");
                     UpdateBestPrice();
                 }
@@ -2021,15 +2021,15 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 }
             }
 
-            var rl = 0;
+            var secondLevelCount = 0;
             
             if (DefaultSecondItems != null)
             {
-                rl += DefaultSecondItems.Count;
+                secondLevelCount += DefaultSecondItems.Count;
             }
             // The label shows the count of second-level channels, e.g. 5 items gives the text with
             // 5.
-            RandomTxt = string.Format(RANDOMTXT, rl);
+            RandomTxt = string.Format(RANDOMTXT, secondLevelCount);
             _sendPriceAdapter.SetFilterParam(!firmChecked, GetSetttle());
             _sendPriceAdapter.Init(SendPriceItem);
 
@@ -2575,65 +2575,65 @@ namespace FENRARA.XBond.Plugin.ViewModel
             BaseReplyPo reply = new BaseReplyPo();
             reply.Code = "10001";
             List<TPlaceOrderResult> results = new List<TPlaceOrderResult>();
-            TPlaceOrderResult doucds = new TPlaceOrderResult();
-            doucds.Code = "10003";
-            doucds.DoubleWarn = false;
+            TPlaceOrderResult checkResult = new TPlaceOrderResult();
+            checkResult.Code = "10003";
+            checkResult.DoubleWarn = false;
             decimal qd;//取值
             if (CheckAllVisibility == Visibility.Collapsed && CheckInnerVisibility == Visibility.Collapsed && CheckXBondVisibility == Visibility.Collapsed)
             {
-                doucds.Reason = "没有撮合渠道权限";
+                checkResult.Reason = "没有撮合渠道权限";
             }
             else if (string.IsNullOrEmpty(sendPriceItem.Security))
             {
-                doucds.Reason = "未选择债券";
+                checkResult.Reason = "未选择债券";
             }
             else if (!decimal.TryParse(CustomPrice, out qd) || qd == 0)
             {
-                doucds.Reason = "未填写价格或价格为0";
+                checkResult.Reason = "未填写价格或价格为0";
             }
             else if (!decimal.TryParse(sendPriceItem.Amount, out qd) || qd == 0)
             {
-                doucds.Reason = "未填写量或量为0";
+                checkResult.Reason = "未填写量或量为0";
             }
             else if (string.IsNullOrEmpty(NetPrice))
             {
                 if (calBondErrMsg.Length > 0)
                 {
-                    doucds.Reason = calBondErrMsg + ", 调用计算器服务失败,请重新打开窗口或修改报价参数";
+                    checkResult.Reason = calBondErrMsg + ", 调用计算器服务失败,请重新打开窗口或修改报价参数";
                 }
                 else
                 {
-                    doucds.Reason = "调用计算器服务失败,请重新打开窗口或修改报价参数";
+                    checkResult.Reason = "调用计算器服务失败,请重新打开窗口或修改报价参数";
                 }
 
             }
             else if (!CheckAll && !CheckInner && !CheckXBond)
             {
-                doucds.Reason = "必须选择一个撮合渠道";
+                checkResult.Reason = "必须选择一个撮合渠道";
             }
             else if (!CheckAll && !CheckInner && CheckXBond)
             {
-                doucds.Reason = "撮合渠道不能单选X-bond";
+                checkResult.Reason = "撮合渠道不能单选X-bond";
             }
             else if ((DirectionCheck && CheckAll) || (_isXBond && DirectionCheck))
             {
                 if (string.IsNullOrEmpty(_sendPriceAdapter.GetSelectItem(myWindow.FindName("lbDirect") as ListBox)))
                 {
-                    doucds.Reason = "余量发送渠道-指定，必须选择一个渠道";
+                    checkResult.Reason = "余量发送渠道-指定，必须选择一个渠道";
                 }
             }
             else if (CheckAll && !CheckNotOut && !DirectionCheck && !DefaultCheck)
             {
-                doucds.Reason = "余量发送渠道必须选择一个";
+                checkResult.Reason = "余量发送渠道必须选择一个";
             }
             else if (DefaultCheck && AllowanceChannelVisibility == Visibility.Visible)
             {
                 decimal rad = 0.0M;
                 if (decimal.TryParse(SendPriceItem.RandomNum, out rad))
                 {
-                    if (rad > (decimal)defaultSecondItems.Count)
+                    if (rad > defaultSecondItems.Count)
                     {
-                        doucds.Reason = "随机渠道数不能大于二级渠道数";
+                        checkResult.Reason = "随机渠道数不能大于二级渠道数";
                     }
 
                 }
@@ -2642,16 +2642,16 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             _lastCalResult.IsSuccess() && !string.IsNullOrEmpty(_lastReqData) &&
                             !_lastCalResult.ReqData.Equals(_lastReqData))
             {
-                doucds.Reason = "调用计算器服务太频繁,请稍等一会再修改报价参数";
+                checkResult.Reason = "调用计算器服务太频繁,请稍等一会再修改报价参数";
             }
-            decimal nctgky = 0.0M;
+            decimal amount = 0.0M;
             // The quantity must be a whole multiple of 100, e.g. 1050 is rejected and 1100 is
             // accepted.
-            if (decimal.TryParse(sendPriceItem.Amount, out nctgky) && nctgky % 100 > 0)
+            if (decimal.TryParse(sendPriceItem.Amount, out amount) && amount % 100 > 0)
             {
-                doucds.Reason = string.Format("量必须是100的整数倍，当前输入值：{0}", sendPriceItem.Amount);
+                checkResult.Reason = string.Format("量必须是100的整数倍，当前输入值：{0}", sendPriceItem.Amount);
             }
-            results.Add(doucds);
+            results.Add(checkResult);
             reply.Msg = MsgHelper.Serializer(results);
             return reply;
         }
@@ -2659,11 +2659,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
         private BaseReplyPo GetErrorTxt(BaseReplyPo reply)
         {
             List<TPlaceOrderResult> results = new List<TPlaceOrderResult>();
-            TPlaceOrderResult doucds = new TPlaceOrderResult();
-            doucds.Code = "10003";
-            doucds.DoubleWarn = false;
-            doucds.Reason = reply.Msg;
-            results.Add(doucds);
+            TPlaceOrderResult checkResult = new TPlaceOrderResult();
+            checkResult.Code = "10003";
+            checkResult.DoubleWarn = false;
+            checkResult.Reason = reply.Msg;
+            results.Add(checkResult);
             reply.Msg = MsgHelper.Serializer(results);
             return reply;
         }
@@ -2720,7 +2720,7 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 decimal rad = 0.0M;
                 if (decimal.TryParse(SendPriceItem.RandomNum, out rad))
                 {
-                    if (rad > (decimal)defaultSecondItems.Count)
+                    if (rad > defaultSecondItems.Count)
                     {
                         isRight = false;
                     }
@@ -2735,8 +2735,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
             {
                 isRight = false;
             }
-            decimal nctgky = 0.0M;
-            if (decimal.TryParse(sendPriceItem.Amount, out nctgky) && nctgky % 100 > 0)
+            decimal amount = 0.0M;
+            if (decimal.TryParse(sendPriceItem.Amount, out amount) && amount % 100 > 0)
             {
                 isRight = false;
             }

@@ -46,7 +46,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
            get => _randomNumBCO;
             set
             {
-                _ = this._randomNumBCO;
                 _randomNumBCO = value;
                 base.OnPropertyChanged("RandomNumBCO");
             }
@@ -64,7 +63,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get => _isSendOutBCO;
             set
             {
-                _ = _isSendOutBCO;
                 _isSendOutBCO = value;
                 OnPropertyChanged("IsSendOutBCO");
                 // Only turning the mode on has side effects. Turning it off is done by the other
@@ -106,7 +104,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get => _defaultCheckedBCO;
             set
             {
-                _ = _defaultCheckedBCO;
                 _defaultCheckedBCO = value;
                 OnPropertyChanged("DefaultCheckedBCO");
                 // The notification is raised before the other modes are cleared, so bindings see
@@ -156,7 +153,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get => _directionCheckedBCO;
             set
             {
-                _ = _directionCheckedBCO;
                 _directionCheckedBCO = value;
                 OnPropertyChanged("DirectionCheckedBCO");
                 if (value)
@@ -263,7 +259,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get => _randomNum;
             set
             {
-                _ = _randomNum;
                 _randomNum = value;
                 OnPropertyChanged("RandomNum");
             }
@@ -281,7 +276,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get => _isSendOut;
             set
             {
-                _ = _isSendOut;
                 _isSendOut = value;
                 OnPropertyChanged("IsSendOut");
                 if (value)
@@ -315,7 +309,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get => _defaultChecked;
             set
             {
-                _ = _defaultChecked;
                 _defaultChecked = value;
                 OnPropertyChanged("DefaultChecked");
                 if (value)
@@ -360,7 +353,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get => _directionChecked;
             set
             {
-                _ = _directionChecked;
                 _directionChecked = value;
                 OnPropertyChanged("DirectionChecked");
                 if (value)
@@ -677,14 +669,6 @@ namespace FENRARA.XBond.Plugin.ViewModel
             get { return _defaultAmount; }
             set
             {
-                if (_defaultAmount != null)
-                {
-                    _ = _defaultAmount;
-                }
-                else
-                {
-                    _ = string.Empty;
-                }
                 _defaultAmount = value;
                 OnPropertyChanged("DefaultAmount");
             }

@@ -143,7 +143,7 @@ namespace FENRARA.XBond.Plugin.Utils.DataProcesser
             isInit = true;
         }
 
-        private void HomePageDataHandler_OnFavoritesChanged(HomePageDataHandler.FavoriteTypeEnum type, string groupID1, string securityID)
+        private void HomePageDataHandler_OnFavoritesChanged(HomePageDataHandler.FavoriteTypeEnum type, string groupID, string securityID)
         {
             lock (lockObj)
             {

@@ -529,7 +529,7 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                 }
             }
 
-            StringBuilder sb2 = new StringBuilder();//交易场所筛选
+            StringBuilder venueSB = new StringBuilder();//交易场所筛选
             if (filterDic != null && filterDic.ContainsKey("Venues"))
             {
                 var venuesSelectedItems = filterDic["Venues"];
@@ -537,47 +537,47 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                 {
                     foreach (ListBoxItem item in venuesSelectedItems)
                     {
-                        if (sb2.Length > 0)
+                        if (venueSB.Length > 0)
                         {
-                            sb2.Append(" or ");
+                            venueSB.Append(" or ");
                         }
                         switch (item.Content.ToString())
                         {
                             case "IDB":
-                                sb2.Append("Source = 'IDB'");
+                                venueSB.Append("Source = 'IDB'");
                                 break;
                             case "量化":
-                                sb2.Append("Source = 'QUANT'");
+                                venueSB.Append("Source = 'QUANT'");
                                 break;
                             case "人工":
-                                sb2.Append("Source = 'MANUAL'");
+                                venueSB.Append("Source = 'MANUAL'");
                                 break;
                             case "内部":
                                 // "内部" (internal) is the union of the three internal sources. "全部"
                                 // (all) here means the five listed external sources, not every
                                 // venue.
-                                sb2.Append("(Source = 'IDB' or Source = 'QUANT' or Source = 'MANUAL')");
+                                venueSB.Append("(Source = 'IDB' or Source = 'QUANT' or Source = 'MANUAL')");
                                 break;
                             case "X-Bond":
-                                sb2.Append("Source = 'ODM'");
+                                venueSB.Append("Source = 'ODM'");
                                 break;
                             case "全部":
-                                sb2.Append("(Source = 'CNEX' or Source = 'TPSC' or Source = 'CCTB' or Source = 'CTTJ' or Source = 'PTCN')");
+                                venueSB.Append("(Source = 'CNEX' or Source = 'TPSC' or Source = 'CCTB' or Source = 'CTTJ' or Source = 'PTCN')");
                                 break;
                             case "国际":
-                                sb2.Append("Source = 'CNEX'");
+                                venueSB.Append("Source = 'CNEX'");
                                 break;
                             case "国利":
-                                sb2.Append("Source = 'TPSC'");
+                                venueSB.Append("Source = 'TPSC'");
                                 break;
                             case "中诚":
-                                sb2.Append("Source = 'CCTB'");
+                                venueSB.Append("Source = 'CCTB'");
                                 break;
                             case "信唐":
-                                sb2.Append("Source = 'CTTJ'");
+                                venueSB.Append("Source = 'CTTJ'");
                                 break;
                             case "平安":
-                                sb2.Append("Source = 'PTCN'");
+                                venueSB.Append("Source = 'PTCN'");
                                 break;
 
                             default:
@@ -587,7 +587,7 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                 }
             }
 
-            StringBuilder sb3 = new StringBuilder();//结算方式筛选
+            StringBuilder settleSB = new StringBuilder();//结算方式筛选
             if (filterDic != null && filterDic.ContainsKey("SettlType"))
             {
                 var settlTypeSelectedItems = filterDic["SettlType"];
@@ -595,9 +595,9 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                 {
                     foreach (ListBoxItem item in settlTypeSelectedItems)
                     {
-                        if (sb3.Length > 0)
+                        if (settleSB.Length > 0)
                         {
-                            sb3.Append(" or ");
+                            settleSB.Append(" or ");
                         }
                         if (item.Content.ToString() == "T+1")
                         {
@@ -605,15 +605,15 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                             // several settlement codes. T+1 accepts either code 2 or code 3. Any
                             // label other than T+1 or T+0 selects quotes with a non-empty
                             // SettlType_yuan.
-                            sb3.Append("(SettlType like '%2%' or SettlType like '%3%')");
+                            settleSB.Append("(SettlType like '%2%' or SettlType like '%3%')");
                         }
                         else if (item.Content.ToString() == "T+0")
                         {
-                            sb3.Append("SettlType like '%1%'");
+                            settleSB.Append("SettlType like '%1%'");
                         }
                         else
                         {
-                            sb3.Append("SettlType_yuan <> ''");
+                            settleSB.Append("SettlType_yuan <> ''");
                         }
                     }
                 }
@@ -634,26 +634,26 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                     rowFilterSB.Append(string.Format("({0})", sbR));
                 }
             }
-            if (sb2.Length > 0)
+            if (venueSB.Length > 0)
             {
                 if (rowFilterSB.Length > 0)
                 {
-                    rowFilterSB.Append(string.Format(" and ({0})", sb2));
+                    rowFilterSB.Append(string.Format(" and ({0})", venueSB));
                 }
                 else
                 {
-                    rowFilterSB.Append(string.Format("({0})", sb2));
+                    rowFilterSB.Append(string.Format("({0})", venueSB));
                 }
             }
-            if (sb3.Length > 0)
+            if (settleSB.Length > 0)
             {
                 if (rowFilterSB.Length > 0)
                 {
-                    rowFilterSB.Append(string.Format(" and ({0})", sb3));
+                    rowFilterSB.Append(string.Format(" and ({0})", settleSB));
                 }
                 else
                 {
-                    rowFilterSB.Append(string.Format("({0})", sb3));
+                    rowFilterSB.Append(string.Format("({0})", settleSB));
                 }
             }
 
@@ -663,10 +663,10 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
             foreach (DataRowView cur in this.BondView)
             {
                 string bondId = CommonUtils.ConvertToString(cur[SECURITY_ID_FIELD]);
-                MarketDataSnapshotFullRefresh obj = PriceHandler.Instance.GetCacheCTPrice(bondId);
+                MarketDataSnapshotFullRefresh ctPrice = PriceHandler.Instance.GetCacheCTPrice(bondId);
                 // This runs on the caller's thread. CalculateBestPrice locks the bond's base view
                 // but writes the BondView row without lockObj.
-                this.CalculateBestPrice(obj, cur.Row);
+                this.CalculateBestPrice(ctPrice, cur.Row);
             }
         }
 
@@ -1366,9 +1366,9 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                         }
                         decimal temp = CommonUtils.ConvertToDecimal(tempPx);
                         int tempQty = CommonUtils.ConvertToInt(CommonUtils.ConvertToString(dv["Qty"]));
-                        string tempT0 = CommonUtils.ConvertToString(CommonUtils.ConvertToString(dv["SettlType"]));
-                        string tempYuan = CommonUtils.ConvertToString(CommonUtils.ConvertToString(dv["SettlType_yuan"]));
-                        string tempFirm = CommonUtils.ConvertToString(CommonUtils.ConvertToString(dv["FirmFlag"]));
+                        string tempT0 = CommonUtils.ConvertToString(dv["SettlType"]);
+                        string tempYuan = CommonUtils.ConvertToString(dv["SettlType_yuan"]);
+                        string tempFirm = CommonUtils.ConvertToString(dv["FirmFlag"]);
                         // The comparison is by decimal value, not by string, so "3.1" and "3.10"
                         // count as the same level.
                         if (reference != temp)
@@ -1407,9 +1407,9 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                             break;
                         }
                         int tempQty = CommonUtils.ConvertToInt(CommonUtils.ConvertToString(dv["Qty"]));
-                        string tempT0 = CommonUtils.ConvertToString(CommonUtils.ConvertToString(dv["SettlType"]));
-                        string tempYuan = CommonUtils.ConvertToString(CommonUtils.ConvertToString(dv["SettlType_yuan"]));
-                        string tempFirm = CommonUtils.ConvertToString(CommonUtils.ConvertToString(dv["FirmFlag"]));
+                        string tempT0 = CommonUtils.ConvertToString(dv["SettlType"]);
+                        string tempYuan = CommonUtils.ConvertToString(dv["SettlType_yuan"]);
+                        string tempFirm = CommonUtils.ConvertToString(dv["FirmFlag"]);
                         resultQty += tempQty;
                         if (tempT0.Contains("1"))
                         {
@@ -1669,11 +1669,11 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
         /// </summary>
         private void BindIsSameTagToUI(string securityID, DataRow item)
         {
-            DataRowView myOrder = MyOrderProcesser.Processer.GetLstOrderBySecurityID(securityID, "1");
-            if (myOrder != null)
+            DataRowView myBidOrder = MyOrderProcesser.Processer.GetLstOrderBySecurityID(securityID, "1");
+            if (myBidOrder != null)
             {
                 decimal tempBid = CommonUtils.ConvertToDecimal(item[BEST_BID_PRICE_FIELD].ToString());
-                var tempMy = CommonUtils.ConvertToString(myOrder["Price"]);
+                var tempMy = CommonUtils.ConvertToString(myBidOrder["Price"]);
                 decimal my = CommonUtils.ConvertToDecimal(tempMy);
                 if (tempBid == my && CommonUtils.IsNumeric(item[BEST_BID_PRICE_FIELD].ToString()) && CommonUtils.IsNumeric(tempMy))
                 {
@@ -1688,11 +1688,11 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
             {
                 item[IS_BID_SAME_FIELD] = "0";
             }
-            DataRowView myOrder2 = MyOrderProcesser.Processer.GetLstOrderBySecurityID(securityID, "2");
-            if (myOrder2 != null)
+            DataRowView myOfrOrder = MyOrderProcesser.Processer.GetLstOrderBySecurityID(securityID, "2");
+            if (myOfrOrder != null)
             {
                 decimal tempOfr = CommonUtils.ConvertToDecimal(item[BEST_OFR_PRICE_FIELD].ToString());
-                var tempMy = CommonUtils.ConvertToString(myOrder2["Price"]);
+                var tempMy = CommonUtils.ConvertToString(myOfrOrder["Price"]);
                 decimal my = CommonUtils.ConvertToDecimal(tempMy);
                 if (tempOfr == my && CommonUtils.IsNumeric(item[BEST_OFR_PRICE_FIELD].ToString())
                     && CommonUtils.IsNumeric(tempMy))
@@ -2103,10 +2103,10 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                 }
                 string bondCode = CommonUtils.ConvertToString(item[SECURITY_ID_FIELD]);
                 string bondName = CommonUtils.ConvertToString(item[SYMBOL_FIELD]);
-                decimal decPrice2 = CommonUtils.ConvertToDecimal(CommonUtils.ConvertToString(item[BEST_BID_PRICE_FIELD]));
-                string price2 = decPrice2 < 0 ? "--" : decPrice2.ToString("N4") + "%";
-                string quantity2 = CommonUtils.ConvertToString(item[BEST_BID_QTY_FIELD]);
-                quantity2 = quantity2 == "0" ? "--" : quantity2;
+                decimal decPrice_b = CommonUtils.ConvertToDecimal(CommonUtils.ConvertToString(item[BEST_BID_PRICE_FIELD]));
+                string price_b = decPrice_b < 0 ? "--" : decPrice_b.ToString("N4") + "%";
+                string quantity_b = CommonUtils.ConvertToString(item[BEST_BID_QTY_FIELD]);
+                quantity_b = quantity_b == "0" ? "--" : quantity_b;
                 decimal decPrice_o = CommonUtils.ConvertToDecimal(CommonUtils.ConvertToString(item[BEST_OFR_PRICE_FIELD]));
                 string price_o = decPrice_o < 0 ? "--" : decPrice_o.ToString("N4") + "%";
                 string quantity_o = CommonUtils.ConvertToString(item[BEST_OFR_QTY_FIELD]);
@@ -2115,15 +2115,15 @@ namespace FENRARA.XBond.Plugin.ViewModel.HomePage
                 referSB.Append("【复制双边】 ");
                 referSB.Append(bondCode);referSB.Append(" ");
                 referSB.Append(bondName);referSB.Append(" ");
-                referSB.Append("bid ");referSB.Append(price2);
-                referSB.Append(" ");referSB.Append(quantity2);
+                referSB.Append("bid ");referSB.Append(price_b);
+                referSB.Append(" ");referSB.Append(quantity_b);
                 referSB.Append("w / ofr ");referSB.Append(price_o);
                 referSB.Append(" ");referSB.Append(quantity_o);
                 referSB.Append("w ");
                 StringBuilder excelSB = new StringBuilder();
-                excelSB.Append("<p>" + bondCode + "&#9;" + bondName + "&#9;bid&#9;" + price2 + "&#9;" + quantity2 + "w&#9;/&#9;ofr&#9;" + price_o + "&#9;" + quantity_o + "w&#9;</p>");
+                excelSB.Append("<p>" + bondCode + "&#9;" + bondName + "&#9;bid&#9;" + price_b + "&#9;" + quantity_b + "w&#9;/&#9;ofr&#9;" + price_o + "&#9;" + quantity_o + "w&#9;</p>");
                 StringBuilder plainSB = new StringBuilder();
-                plainSB.Append(bondCode + "\t" + bondName + "\tbid\t" + price2 + "\t" + quantity2 + "w\t/\tofr\t" + price_o + "\t" + quantity_o + "w\t");
+                plainSB.Append(bondCode + "\t" + bondName + "\tbid\t" + price_b + "\t" + quantity_b + "w\t/\tofr\t" + price_o + "\t" + quantity_o + "w\t");
                 ClipboardHelper.CopyToClipboard(excelSB.ToString(), plainSB.ToString());
                 var win = new HomePageCopyWindow();
                 win.tbRefer.Text = referSB.ToString();
