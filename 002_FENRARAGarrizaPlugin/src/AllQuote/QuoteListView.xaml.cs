@@ -146,9 +146,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             if (!colorLoopActive)
             {
                 colorLoopActive = true;
-                Thread colorThread = new Thread(RefreshColor);
-                colorThread.IsBackground = true;
-                colorThread.Start();
+                RefreshColor();
             }
 
             // Loaded can fire again when the control re-enters the visual tree; this flag makes
