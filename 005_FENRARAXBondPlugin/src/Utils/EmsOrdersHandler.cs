@@ -82,9 +82,7 @@ namespace FENRARA.XBond.Plugin.Utils
                     {
                         lock (string.Intern(kv.Key))
                         {
-                            _UpdateEmsOrderCallbackDic[kv.Key] = kv.Value;
-                            RequestEmsOrders(kv.Key);
-                            MarketExecHandler.Instance.SubscribeOrderBySecurtityIDs(new List<string>() { kv.Key }, Instance_OnEmsOrder);
+                            StartSecurity(kv.Key, kv.Value);
                         }
                     }
                 }
@@ -104,23 +102,24 @@ namespace FENRARA.XBond.Plugin.Utils
             //历史数据补偿已经有方法处理类似的结果了，投行EMS上的报单较多，如果这儿在缓存的话，需要考虑缓存溢出问题。
             bool isUpdateBlockNum = false;
             int cachedBlockNum;
+            int blockNum = CommonUtils.ConvertToInt(obj.BlockNum);
             if (blocknumDic.TryGetValue(obj.StrategyOrderId, out cachedBlockNum))
             {
                 // Higher BlockNum than the cached one: the parent's older reports are evicted
                 // below. Lower: the report is discarded. Equal: it is cached alongside.
-                if (cachedBlockNum.CompareTo(CommonUtils.ConvertToInt(obj.BlockNum)) < 0)
+                if (cachedBlockNum.CompareTo(blockNum) < 0)
                 {
-                    blocknumDic[obj.StrategyOrderId] = CommonUtils.ConvertToInt(obj.BlockNum);
+                    blocknumDic[obj.StrategyOrderId] = blockNum;
                     isUpdateBlockNum = true;
                 }
-                else if (cachedBlockNum.CompareTo(CommonUtils.ConvertToInt(obj.BlockNum)) > 0)//母订单相同但小于等于缓存的BlockNum的，直接丢弃处理。
+                else if (cachedBlockNum.CompareTo(blockNum) > 0)//母订单相同但小于等于缓存的BlockNum的，直接丢弃处理。
                 {
                     return;
                 }
             }
             else
             {
-                blocknumDic[obj.StrategyOrderId] = CommonUtils.ConvertToInt(obj.BlockNum);
+                blocknumDic[obj.StrategyOrderId] = blockNum;
             }
             // Interned so all reports with one OrderID lock the same object, keeping eviction and
             // insert together.
@@ -218,6 +217,17 @@ namespace FENRARA.XBond.Plugin.Utils
             });
         }
 
+        /// <summary>
+        /// Sets the security's callbacks, queries its orders and subscribes its live reports.
+        /// </summary>
+        private void StartSecurity(string securityID, Action<ExecutionReport> callBack)
+        {
+            _UpdateEmsOrderCallbackDic[securityID] = callBack;
+            //接收行情通知时，可能行情已经被Remove了，需要重新请求。
+            RequestEmsOrders(securityID);
+            MarketExecHandler.Instance.SubscribeOrderBySecurtityIDs(new List<string>() { securityID }, Instance_OnEmsOrder);
+        }
+
         public void RegistEMSOrdersBySecurityID(string securityID, Action<ExecutionReport> callBack)
         {
             if (!string.IsNullOrEmpty(securityID) && callBack != null)
@@ -241,10 +251,7 @@ namespace FENRARA.XBond.Plugin.Utils
                     // not added again, but its count still rises.
                     if (!_UpdateEmsOrderCallbackDic.ContainsKey(securityID))
                     {
-                        _UpdateEmsOrderCallbackDic[securityID] = callBack;
-                        //接收行情通知时，可能行情已经被Remove了，需要重新请求。
-                        RequestEmsOrders(securityID);
-                        MarketExecHandler.Instance.SubscribeOrderBySecurtityIDs(new List<string>() { securityID }, Instance_OnEmsOrder);
+                        StartSecurity(securityID, callBack);
                     }
                     else if (Array.IndexOf(_UpdateEmsOrderCallbackDic[securityID].GetInvocationList(), callBack) < 0)
                     {
