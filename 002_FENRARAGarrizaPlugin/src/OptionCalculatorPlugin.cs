@@ -61,7 +61,7 @@ namespace FENRARA.Garriza.Plugin
             }
             else
             {
-                view = new WebView("https://sittest.example/#/pomtoptionCalculator");
+                view = new WebView("https://sittest.example/#/noAuth");
             }
             mainView = new TabMain2View();
             mainView.AddMain(view);
