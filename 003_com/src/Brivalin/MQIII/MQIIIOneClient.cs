@@ -279,6 +279,9 @@ namespace Brivalin.MQIII
         }
         public void Start()
         {
+            // Set before the worker starts, so subscriptions queued before Start or during the
+            // connection are processed, not dropped by ThreadFunc.
+            m_running = true;
             // The worker thread is started once and reused across Stop/Start cycles. It is started
             // before connecting so that the login-success resubscribe item has a consumer.
             if (m_msgQueueThread == null)
@@ -289,9 +292,6 @@ namespace Brivalin.MQIII
                 
             }
             Connection();
-            // Set only after Connection returns. Items the worker takes off the queue before this
-            // point are dropped by ThreadFunc.
-            m_running = true;
         }
         public void Stop()
         {
