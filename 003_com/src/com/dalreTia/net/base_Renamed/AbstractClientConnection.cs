@@ -457,8 +457,9 @@ namespace com.dalreTia.net.base_Renamed
             }
 
             // The loop reads while connected and reconnects otherwise, waiting the retry interval
-            // after a failed connect.
-            while (m_bHasRun)
+            // after a failed connect. A loop whose thread is no longer the listener (close, then
+            // start made a new one) leaves, so only one loop reads and reconnects.
+            while (m_bHasRun && m_thrListener == Thread.CurrentThread)
             {
                 try
                 {
@@ -486,8 +487,9 @@ namespace com.dalreTia.net.base_Renamed
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void start()
         {
-            // Only one loop thread is ever created. The run flag is set before the thread starts,
-            // so the loop that reads the login reply is running once the first connect is done.
+            // A loop thread is created only when there is none, that is first and after close. The
+            // run flag is set before the thread starts, so the loop that reads the login reply is
+            // running once the first connect is done.
             this.m_bHasRun = true;
             if (m_thrListener == null)
             {
