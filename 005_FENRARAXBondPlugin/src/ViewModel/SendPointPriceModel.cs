@@ -472,6 +472,8 @@ namespace FENRARA.XBond.Plugin.ViewModel
                             // follows the requested code.
                             ComboBoxSelectIndex = isTomorrow ? 0 : 1;
                             SendPriceItem.SettleType = isTomorrow ? "T+0" : "T+1";
+                            // Init built the price filter before this date came; it is built again.
+                            this._sendPriceAdapter.SetFilterParam(!this.FirmChecked, this.GetSetttle());
                             this.isSendReq = false;
                         }));
                     }
@@ -698,9 +700,11 @@ namespace FENRARA.XBond.Plugin.ViewModel
                                 var dateParts = settleParts[0].Split(new string[] { "." }, StringSplitOptions.RemoveEmptyEntries);
                                 if (dateParts != null && dateParts.Length > 1 && int.TryParse(dateParts[0], out m) && int.TryParse(dateParts[1], out d))
                                 {
-                                    var selectDate = new DateTime(DateTime.Now.Year, m, d);
                                     try
                                     {
+                                        // A month or day out of range throws here and leaves
+                                        // the date as it was.
+                                        var selectDate = new DateTime(DateTime.Now.Year, m, d);
                                         this.SelectDate = selectDate;
                                         this.SendPriceItem.CustomSettleDate = selectDate.ToString("yyy-MM-dd");
                                     }
@@ -847,8 +851,9 @@ namespace FENRARA.XBond.Plugin.ViewModel
                 SendPriceItem.NonfirmTime = userVenues[0].firmtonontime;
 
             }
-            // The filter is built from the fully parsed settlement. FirmChecked is still false
-            // after OnBidClick or OnOfrClick, so the first argument is true here.
+            // The filter is built from the parsed settlement (a tomorrow token's date comes later,
+            // and CalBond builds it again). FirmChecked is still false after OnBidClick or
+            // OnOfrClick, so the first argument is true here.
             this._sendPriceAdapter.SetFilterParam(!this.FirmChecked, this.GetSetttle());
             this._sendPriceAdapter.Init(this.SendPriceItem);
             this.BindSalesRele();
