@@ -537,8 +537,9 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         }
 
         /// <summary>
-        /// A clear notification with IsClear "Y" drops the subscriptions, empties every list and
-        /// subscribes again, so the topics are rebuilt from the current institution data.
+        /// A clear notification with IsClear "Y" drops the subscriptions, empties every list and the
+        /// source data and subscribes again, so the topics are rebuilt from the current institution
+        /// data.
         /// </summary>
         private void Instance_OnClear(ClearPo clearPo)
         {
@@ -555,6 +556,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
                     {
                         quoteView.Value.Clear();
                     }
+                    dicSourceData.Clear();
                     SubscribeData();
                 }));
             }
@@ -1679,8 +1681,8 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         }
         /// <summary>
         /// param becomes null only when every text box is empty and no button is selected in the
-        /// groups listed here. Region, industry and publish buttons are not in this test, so
-        /// selecting only one of those leaves param null.
+        /// groups listed here. Region and industry buttons are not in this test (nor in
+        /// GetBondParam), so selecting only one of those leaves param null.
         /// </summary>
         private void CheckAllButton()
         {
@@ -1694,6 +1696,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
                 && !CheckButtonSelected(listBtnBondType)
                 && !CheckButtonSelected(listBtnBondType2)
                 && !CheckButtonSelected(listBtnLocalBond)
+                && !CheckButtonSelected(listBtnPublish)
                           && !CheckButtonSelected(listBtnMunicipal)
             && !CheckButtonSelected(listBtnEnterprise)//企业属性
             && !CheckButtonSelected(listBtnBondRating))
@@ -1963,7 +1966,7 @@ namespace FENRARA.Garriza.Plugin.AllQuote
         /// <summary>
         /// A picked bond clears the other filters and favourite groups and shows only that bond. A
         /// null pick clears the bond filter and shows all source data in the "全部" list, with
-        /// favourites marked.
+        /// favourites marked, and all of their own data in the channel tabs.
         /// </summary>
         private void uiBondId_AfterSearch(BondsInfoPo bond)
         {
@@ -2007,6 +2010,10 @@ namespace FENRARA.Garriza.Plugin.AllQuote
             {
                 BondId = "";
                 uiQLViewAll.FilterData(dicSourceData.Values.ToList(), dicFacorites);
+                foreach (var quoteView in dicQuoteView)
+                {
+                    quoteView.Value.ShowDataAll();
+                }
             }
         }
 
