@@ -9,7 +9,8 @@ namespace FENRARA.Common.Model.Fix.Message
         public ExecutionAcknowledgement()
         {
             // The message type code for this message is set on every new instance. Clone later
-            // replaces the whole header, so a clone's message type comes from the source header.
+            // replaces the whole header with a copy of the source's, so a clone's message type
+            // comes from the source header.
             this.StandardHeader.MsgType = "BN";
         }
         public string VenueTypeGW
@@ -48,9 +49,10 @@ namespace FENRARA.Common.Model.Fix.Message
         {
             ExecutionAcknowledgement clone = new ExecutionAcknowledgement();
             // This replaces the header the constructor set up, including the message type set
-            // there.
-            clone.StandardHeader = this.StandardHeader;
-            clone.StandardTrailer = this.StandardTrailer;
+            // there, with copies of the source's header and trailer, so a change to the clone's
+            // header leaves the source as it is.
+            clone.StandardHeader = this.StandardHeader.Clone();
+            clone.StandardTrailer = this.StandardTrailer.Clone();
             // Values are copied through the five properties only. Any other key put on the source
             // message does not reach the clone.
             clone.VenueTypeGW = this.VenueTypeGW;

@@ -1399,11 +1399,11 @@ namespace FENRARA.Common.Model.Fix.Message
         {
             // The object initializer runs after the constructor, so the MsgType "8" set there is
             // overwritten when StandardHeader is assigned from this report. The copy's header is
-            // whatever this report's header is.
+            // a copy of this report's header (its MsgType).
             return new ExecutionReport
             {
-                StandardHeader = this.StandardHeader,
-                StandardTrailer = this.StandardTrailer,
+                StandardHeader = this.StandardHeader.Clone(),
+                StandardTrailer = this.StandardTrailer.Clone(),
 
                 VenueTypeGW = this.VenueTypeGW,
                 Venues = this.Venues,

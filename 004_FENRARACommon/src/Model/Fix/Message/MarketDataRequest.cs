@@ -11,7 +11,7 @@ namespace FENRARA.Common.Model.Fix.Message
     {
         /// <summary>
         /// The message type is set here. A Clone or object initializer that assigns StandardHeader
-        /// afterwards replaces this header with the one assigned.
+        /// afterwards replaces this header with the one assigned (Clone assigns a copy).
         /// </summary>
         public MarketDataRequest()
         {
@@ -185,8 +185,8 @@ namespace FENRARA.Common.Model.Fix.Message
 		{
 			return new MarketDataRequest
 			{
-				StandardHeader = StandardHeader,
-				StandardTrailer = StandardTrailer,
+				StandardHeader = StandardHeader.Clone(),
+				StandardTrailer = StandardTrailer.Clone(),
 				VenueTypeGW = VenueTypeGW,
 				Venues = Venues,
 				MDBookType = MDBookType,

@@ -155,8 +155,8 @@ namespace FENRARA.Common.Model.Fix.Message
 		{
 			return new MarketDataRequestReject
 			{
-				StandardHeader = StandardHeader,
-				StandardTrailer = StandardTrailer,
+				StandardHeader = StandardHeader.Clone(),
+				StandardTrailer = StandardTrailer.Clone(),
 				VenueTypeGW = VenueTypeGW,
 				Venues = Venues,
 				MDReqID = MDReqID,

@@ -18,7 +18,7 @@ namespace FENRARA.Common.Model.Fix.Message
         public MarketDataSnapshotFullRefresh()
         {
             // The message type is set at construction. A Clone that assigns StandardHeader
-            // afterwards overrides it with the source header.
+            // afterwards overrides it with a copy of the source header.
             this.StandardHeader.MsgType = "W";
         }
 
@@ -509,11 +509,10 @@ namespace FENRARA.Common.Model.Fix.Message
 		public MarketDataSnapshotFullRefresh Clone()
 		{
 			MarketDataSnapshotFullRefresh o = new MarketDataSnapshotFullRefresh();
-			// Reads and writes the header as a property. Whether the copy gets its own header
-			// object depends on the base class, and the constructor's message type is overwritten
-			// by the source's header.
-			o.StandardHeader = this.StandardHeader;
-			o.StandardTrailer = this.StandardTrailer;
+			// The copy gets its own header and trailer, copied from the source's, and the
+			// constructor's message type is overwritten by the source's.
+			o.StandardHeader = this.StandardHeader.Clone();
+			o.StandardTrailer = this.StandardTrailer.Clone();
 			o.VenueTypeGW = this.VenueTypeGW;
 			o.Venues = this.Venues;
 			o.MDBookType = this.MDBookType;

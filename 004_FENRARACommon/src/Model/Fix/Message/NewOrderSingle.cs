@@ -587,14 +587,14 @@ namespace FENRARA.Common.Model.Fix.Message
         public NewOrderSingle Clone()
         {
             // The object initializer runs after the constructor. The "D" set by the constructor is
-            // therefore replaced by the assignment of StandardHeader, and the copy's header is
-            // whatever this instance's StandardHeader property returns. The values copied are the
+            // therefore replaced by the assignment of StandardHeader, and the copy's header is a
+            // copy of this instance's StandardHeader (its MsgType). The values copied are the
             // strings produced by the getters, so each field in the copy holds the text form
             // returned by DataTypeConverter.ToString.
             return new NewOrderSingle
             {
-                StandardHeader = StandardHeader,
-                StandardTrailer = StandardTrailer,
+                StandardHeader = StandardHeader.Clone(),
+                StandardTrailer = StandardTrailer.Clone(),
                 VenueTypeGW = VenueTypeGW,
                 Venues = Venues,
                 StrategyOrderVenues = StrategyOrderVenues,

@@ -106,12 +106,12 @@ namespace FENRARA.Common.Model.Fix.Message
         public OrderCancelReject Clone()
         {
             // As in NewOrderSingle.Clone, the initializer runs after the constructor. Assigning
-            // StandardHeader replaces the "9" header with this instance's header. Only the fields
+            // StandardHeader replaces the "9" header with a copy of this instance's header. Only the fields
             // listed are carried into the copy.
             return new OrderCancelReject
             {
-                StandardHeader = StandardHeader,
-                StandardTrailer = StandardTrailer,
+                StandardHeader = StandardHeader.Clone(),
+                StandardTrailer = StandardTrailer.Clone(),
                 VenueTypeGW = VenueTypeGW,
                 Venues = Venues,
                 MarketIndicator = MarketIndicator,

@@ -234,8 +234,8 @@ namespace FENRARA.Common.Model.Fix.Message
         {
             OrderCancelRequest clone = new OrderCancelRequest()
             {
-                StandardHeader = this.StandardHeader,
-                StandardTrailer = this.StandardTrailer,
+                StandardHeader = this.StandardHeader.Clone(),
+                StandardTrailer = this.StandardTrailer.Clone(),
                 VenueTypeGW = this.VenueTypeGW,
                 Venues = this.Venues,
                 MarketIndicator = this.MarketIndicator,

@@ -78,15 +78,16 @@ namespace FENRARA.Common.Model.Fix.Message
         }
 
         /// <summary>
-        /// Copies the header, the trailer and every session field into a new instance. A new field
+        /// Copies the header, the trailer and every session field into a new instance; the header
+        /// and trailer are copies of their own, not shared. A new field
         /// must be added here too, or clones will drop it.
         /// </summary>
         public SessionStatus Clone()
         {
             SessionStatus clone = new SessionStatus()
             {
-                StandardHeader = this.StandardHeader,
-                StandardTrailer = this.StandardTrailer,
+                StandardHeader = this.StandardHeader.Clone(),
+                StandardTrailer = this.StandardTrailer.Clone(),
                 TargetSessionId = this.TargetSessionId,
                 NetStatus = this.NetStatus,
                 MarketIndicator = this.MarketIndicator,
