@@ -414,7 +414,9 @@ namespace FENRARA.Frame.UI
                     AdminHandler.Instance.stcUserQuery();
 
                     // History is written only after a successful login, so a failed attempt never
-                    // overwrites the saved credentials.
+                    // overwrites the saved credentials. The box takes the new password first (which
+                    // also clears isMemory), so the new one is remembered, not the old.
+                    this.Dispatcher.Invoke(() => this.pbPwd.Password = password);
                     WriteHistory();
 
                     LocalEnv.UserInfo.UserId = result.userId;
