@@ -169,7 +169,8 @@ namespace com.dalreTia.message
 
         /// <summary>
         /// Splits a line into up to four fields separated by spaces or tabs. A double-quoted field
-        /// may contain spaces. Empty lines and lines starting with '#' give null.
+        /// may contain spaces. Empty or blank lines, lines without an ID and lines starting with
+        /// '#' give null.
         /// </summary>
         MappingItem parserMappingLine(string szLine)
         {
@@ -306,6 +307,11 @@ namespace com.dalreTia.message
                 curSection = MAPPING_SECTION_SPACE;
             }
             else if (buf.Length > 0)
+            {
+                return null;
+            }
+            // A blank line or one holding only a name has no ID to convert.
+            if (szID.Length == 0)
             {
                 return null;
             }
