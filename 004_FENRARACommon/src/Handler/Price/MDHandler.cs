@@ -66,15 +66,14 @@ namespace FENRARA.Common.Handler.Price
         }
         
         /// <summary>
-        /// This overload removes the callbacks only when the symbol is itself a key in symbolDic.
-        /// Keys are added as full topics from getTopic, so a bare symbol matches only if it equals
-        /// such a topic.
+        /// This overload removes the callbacks only when one of the symbol's topics (CT or h0, as
+        /// Init adds them) is in symbolDic, and forgets both topics.
         /// </summary>
         public void UnSubscribe(string symbol,Action<MarketDataSnapshotFullRefresh> onMDCTPriceCallback, Action<MarketDataSnapshotFullRefresh> onMDBestPriceCallback)
         {
-            if (symbolDic.ContainsKey(symbol))
+            string h0Topic = ClientApi.Instance.getTopic("garriza.md.", "h0", symbol, string.Empty, string.Empty);
+            if (symbolDic.Remove(GetCtTopic(symbol)) | symbolDic.Remove(h0Topic))
             {
-                symbolDic.Remove(symbol);
                 if (onMDCTPriceCallback != null)
                 {
                     OnMDCTPrice -= onMDCTPriceCallback;
