@@ -53,11 +53,11 @@ public class NumericTextBox : TextBox
         get { return (int)GetValue(DecimalLengthProperty); }
         set
         {
-            // While NumericValue is null this setter stores nothing. XAML and bindings call
-            // SetValue directly and do not go through this check.
+            // The value is always stored; the text is reformatted only when there is a value,
+            // because OnFormatChanged reads NumericValue.Value.
+            SetValue(DecimalLengthProperty, value);
             if (this.NumericValue != null)
             {
-                SetValue(DecimalLengthProperty, value);
                 this.OnFormatChanged();
             }
         }
