@@ -1,12 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Ats.Foundation.Message;
 using Brivalin.MQIII;
 using FENRARA.Common.Api;
 using FENRARA.Common.Handler.Admin;
 using FENRARA.Common.Handler.Distribution.Model;
 using FENRARA.Common.Handler.OperationRecord;
+using FENRARA.Common.Handler.Price;
 using FENRARA.Common.Model.Admin;
 using FENRARA.Common.Model.Base;
 using FENRARA.Common.Model.Fix.Message;
@@ -223,6 +225,38 @@ namespace FENRARA.Tests
 			Assert.Equal(new[] { "0", "1" }, back.NoMDEntries.Select(e => e.MDEntryType));
 			Assert.Equal("1", back.getGroup(0, "NoMDEntries")["FirmFlag"]);
 			Assert.Equal("W", ((Dictionary<string, object>)back["StandardHeader"])["MsgType"]);
+		}
+
+		[Fact]
+		public void FixMessageCloneHasAHeaderOfItsOwn()
+		{
+			// As OrdersHandler clones the stored replacement before placing it.
+			var order = new NewOrderSingle { SecurityID = "190210" };
+
+			NewOrderSingle copy = order.Clone();
+			copy.StandardHeader.MsgType = "G";
+
+			Assert.Equal("D", order.StandardHeader.MsgType);
+			Assert.Equal("190210", copy.SecurityID);
+		}
+
+		[Fact]
+		public void UnsubscribeBySymbolStopsItsPriceCallback()
+		{
+			LogIn("secret");
+			var prices = new List<string>();
+			Action<MarketDataSnapshotFullRefresh> onPrice = p => { lock (prices) prices.Add(p.SecurityID); };
+			MDHandler.Instance.Init("200210", onPrice, null);
+			string topic = MDHandler.Instance.GetCtTopic("200210");
+			Assert.True(WaitFor(() => server.Subscriptions.Contains(topic)));
+			server.Push(topic, "{\"SecurityID\":\"200210\"}");
+			Assert.True(WaitFor(() => { lock (prices) return prices.Count == 1; }));
+
+			MDHandler.Instance.UnSubscribe("200210", onPrice, null);
+			server.Push(topic, "{\"SecurityID\":\"200210\"}");
+			Thread.Sleep(500);
+
+			Assert.Single(prices);
 		}
 	}
 }

@@ -54,17 +54,23 @@ namespace FENRARA.Tests
 			get { return events.Count(e => e == MQIIIEventStatus.CONNECTION_LOGIN_SUCCESS); }
 		}
 
-		/// <summary>Starts the client the way LoginHandler does: the login JSON rides in field 3 of LoginMessage.</summary>
-		private void Start(string user, string password)
+		/// <summary>The link the way LoginHandler sets it up: the login JSON rides in field 3 of LoginMessage.</summary>
+		private ClientInfo Info(string user, string password)
 		{
 			Message loginMsg = new Message();
 			JObject param = new JObject { ["userName"] = user, ["password"] = password };
 			loginMsg.MessageBody.addString(3, new JObject { ["method"] = "login", ["isManage"] = "N", ["parameter"] = param }.ToString());
-			info = new ClientInfo();
-			info.setAddress("127.0.0.1", server.Port);
-			info.setUser(user, "******");
-			info.Protocol = ClientInfo.PROTOCOL_TCP;
-			info.LoginMessage = loginMsg;
+			ClientInfo link = new ClientInfo();
+			link.setAddress("127.0.0.1", server.Port);
+			link.setUser(user, "******");
+			link.Protocol = ClientInfo.PROTOCOL_TCP;
+			link.LoginMessage = loginMsg;
+			return link;
+		}
+
+		private void Start(string user, string password)
+		{
+			info = Info(user, password);
 			MQIIIManager.Instance.StartDefaultServer(info, login);
 		}
 
@@ -165,6 +171,52 @@ namespace FENRARA.Tests
 			Assert.Equal(1, server.PingCount);
 			Assert.Equal(1, server.LoginCount);
 			Assert.True(MQIIIManager.Instance.RequestEnabled("BaseSvr"));
+		}
+
+		[Fact]
+		public void SubscriptionMadeBeforeStartIsSentOnLogin()
+		{
+			var client = new MQIIIOneClient(MQIIIManager.Instance, MQIIIManager.DefaultAppName, Info("trader", "secret"));
+			var handler = new MessageHandler(MQIIIManager.Instance, client.AppName);
+			client.addMessageHandler(handler);
+			handler.MQMessage += (app, dest, msg) => pushes.Enqueue(dest);
+			handler.SubscribeTopics(new string[] { "garriza.cdh.d.**" });
+			client.Start();
+			try
+			{
+				Assert.True(WaitFor(() => server.Subscriptions.Contains("garriza.cdh.d.**")));
+				server.Push("garriza.cdh.d.7", "{}");
+				Assert.True(WaitFor(() => pushes.Count == 1));
+			}
+			finally
+			{
+				client.Stop();
+			}
+		}
+
+		[Fact]
+		public void CloseThenStartLeavesOneLoopToReconnect()
+		{
+			IClientConnection link = ClientConnectionFactory.createConnection(Info("trader", "secret"));
+			link.ReconnectMode = 2;
+			link.start();
+			try
+			{
+				Assert.True(WaitFor(() => server.LoginCount == 1));
+				link.close();
+				link.start();
+				Assert.True(WaitFor(() => server.LoginCount == 2));
+
+				// The old loop wakes when its link drops too; only one loop may log in again.
+				server.DropClients();
+				Assert.True(WaitFor(() => server.LoginCount >= 3));
+				Thread.Sleep(2000);
+				Assert.Equal(3, server.LoginCount);
+			}
+			finally
+			{
+				link.stop();
+			}
 		}
 
 		[Fact]

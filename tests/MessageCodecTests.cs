@@ -47,5 +47,19 @@ namespace FENRARA.Tests
 
 			Assert.Equal(0, ReadBack(Request()).MessageBody.size());
 		}
+
+		[Fact]
+		public void MappingFileSkipsLinesWithoutAnId()
+		{
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(file, "BondID 12\n   \nNameOnly\nPrice 13\n");
+			var dict = new MappingDictionary();
+
+			dict.MappingFile = file;
+			System.IO.File.Delete(file);
+
+			Assert.Equal(12, dict.getIDByName("bondid"));
+			Assert.Equal("PRICE", dict.getNameByID(13));
+		}
 	}
 }
